@@ -1,0 +1,10 @@
+namespace Module.Parapheur.Modeles
+{
+    public enum TypeUtilisateur
+    {
+        Referent ,
+        Redacteur ,
+        Viseur ,
+        Signataire
+    }
+}

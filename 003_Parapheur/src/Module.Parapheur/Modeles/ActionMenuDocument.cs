@@ -1,0 +1,12 @@
+namespace Module.Parapheur.Modeles
+{
+    public enum ActionMenuDocument
+    {
+        Telecharger,
+        TelechargerAvecQrCode,
+        OuvrirInformations,
+        Modifier,
+        Supprimer,
+        Remplacer
+    }
+}

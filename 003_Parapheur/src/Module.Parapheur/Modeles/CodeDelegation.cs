@@ -1,0 +1,9 @@
+namespace Module.Parapheur.Modeles
+{
+    public enum CodeDelegation
+    {
+        MesDossiersEtDelegations,
+        MessDossiers,
+        MesDelegations
+    }
+}

@@ -1,0 +1,10 @@
+namespace Module.Parapheur.Modeles
+{
+    public enum TypeHistorique
+    {
+        Document,
+        CircuitVisa,
+        CircuitSignature,
+        Modele
+    }
+}

@@ -1,0 +1,8 @@
+namespace Module.Parapheur.Modeles
+{
+    public enum TypeMotif
+    {
+        Visa,
+        Refus
+    }
+}

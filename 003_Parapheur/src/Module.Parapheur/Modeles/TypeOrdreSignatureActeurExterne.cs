@@ -1,0 +1,12 @@
+using System.ComponentModel;
+
+namespace Module.Parapheur.Modeles
+{
+    public enum TypeOrdreSignatureActeurExterne
+    {
+        [Description("sequentiel")]
+        Sequentiel,
+        [Description("parallele")]
+        Parallele
+    }
+}

@@ -1,0 +1,15 @@
+using MudBlazor;
+
+namespace Module.Parapheur.Modeles;
+
+public class ListItemModel<T>
+{
+	public T Model { get; set; }
+
+	public MudListItem Ref { get; set; }
+
+	public ListItemModel(T model)
+	{
+		Model = model;
+	}
+}

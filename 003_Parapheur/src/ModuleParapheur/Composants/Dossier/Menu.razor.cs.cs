@@ -1,0 +1,3 @@
+namespace Module.Parapheur.Composants.Dossier
+{
+}

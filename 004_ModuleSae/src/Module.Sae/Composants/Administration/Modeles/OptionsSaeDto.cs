@@ -1,0 +1,6 @@
+namespace Module.Sae.Composants.Administration.Modeles;
+
+public class OptionsSaeDto
+{
+    public SparkArchivesParametresDto SparkArchives { get; set; }
+}

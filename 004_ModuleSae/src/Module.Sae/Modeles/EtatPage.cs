@@ -1,0 +1,6 @@
+namespace Module.Sae.Modeles;
+
+public enum EtatPage
+{
+    Suivi = 1
+}

@@ -1,0 +1,8 @@
+namespace Module.Actes.Modeles
+{
+    public class ResultatSignature
+    {
+        public bool EstSignatureLocale { get; set; }
+        public bool EstSignatureServeur { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Module.Helios.Modeles
+{    
+    public class Parametres
+    {
+        public string NomFichier { get; set; }
+        public string TypeFichier { get; set; }
+        public string Version { get; set; }
+    }
+}
