@@ -2,13 +2,8 @@ using Authentification.Modeles;
 using System.Net.Http.Json;
 using Partage.Helpers;
 using System.Net.Http.Headers;
-using Partage.Composants.FormulaireDynamique.Components;
 using Newtonsoft.Json;
-using Partage.Modeles;
-using Partage.Modeles.Facture;
-using Partage.Enumerations;
 using System.Net.Http;
-using Module.Parapheur.Models.Dossiers;
 using Module.Core;
 
 namespace Module.Facture

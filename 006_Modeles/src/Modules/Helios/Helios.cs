@@ -1,4 +1,3 @@
-using Authentification.Composants;
 using Authentification.Modeles;
 using Module.Core;
 using System.Net.Http;

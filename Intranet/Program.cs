@@ -1,0 +1,14 @@
+using Intranet;
+using Microsoft.AspNetCore.Components.Web;
+using Microsoft.AspNetCore.Components.WebAssembly.Hosting;
+
+var builder = WebAssemblyHostBuilder.CreateDefault(args);
+builder.RootComponents.Add<App>("#app");
+builder.RootComponents.Add<HeadOutlet>("head::after");
+
+// L'adresse de l'API vient de wwwroot/appsettings.json.
+builder.Services.AddScoped(_ => new HttpClient { BaseAddress = new Uri(builder.Configuration["UrlApi"] ?? builder.HostEnvironment.BaseAddress) });
+builder.Services.AjouterIntranet();
+
+
+await builder.Build().RunAsync();

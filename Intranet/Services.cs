@@ -1,0 +1,46 @@
+using Authentification.Service;
+using Authentification.Store;
+using Fluxor;
+using Microsoft.AspNetCore.Components.Authorization;
+using Microsoft.Extensions.DependencyInjection;
+using Module.Core;
+using MudBlazor.Services;
+using Partage.Composants.Helpers;
+
+namespace Intranet;
+
+/// <summary>
+/// Services de l'Intranet, communs au démarrage et aux tests.
+/// </summary>
+public static class Services
+{
+    /// <summary>
+    /// Modules chargés, dans l'ordre du menu.
+    /// </summary>
+    public static IReadOnlyList<IModule> Modules { get; } =
+    [
+        new Module.Formulaire.Formulaire(),
+        new Module.Template.Template(),
+        new Module.Parapheur.Parapheur(),
+        new Module.Sae.Sae(),
+        new Module.Actes.Actes(),
+        new Module.Helios.Helios(),
+        new Module.Facture.Facture(),
+    ];
+
+    public static IServiceCollection AjouterIntranet(this IServiceCollection services)
+    {
+        if (Cache.Modules.Count == 0)
+            Cache.Modules.AddRange(Modules);
+
+        services.AddMudServices();
+        services.AddFluxor(options => options.ScanAssemblies(typeof(AuthentificationState).Assembly,
+            Modules.Select(m => m.GetType().Assembly).Distinct().ToArray()));
+        services.AddAuthorizationCore();
+        services.AddScoped<AuthenticationStateProvider, AuthentificationStateProvider>();
+        services.AddScoped<IAuthService, AuthService>();
+        services.AddScoped<CacheSession>();
+        services.AddScoped<ResourcesHelper>();
+        return services;
+    }
+}

@@ -1,0 +1,5 @@
+namespace Authentification.Modeles;
+
+public class Service : Element<long>
+{
+}

@@ -1,0 +1,29 @@
+namespace Partage.Helpers.Modeles;
+
+public class Utilisateur
+{
+    public int Identifiant { get; set; }
+    public string Nom { get; set; }
+    public string Prenom { get; set; }
+    public string NomUtilisateur { get; set; }
+    public string Email { get; set; }
+    public string Avatar { get; set; }
+
+    public override string ToString() => $"{Prenom} {Nom}".Trim();
+}
+
+public class UtilisateurRecherche
+{
+    public int Identifiant { get; set; }
+    public string Nom { get; set; }
+    public string Prenom { get; set; }
+    public string NomUtilisateur { get; set; }
+    public string Email { get; set; }
+    public List<string> Droits { get; set; } = [];
+}
+
+public class PrenomNom
+{
+    public string Prenom { get; set; }
+    public string Nom { get; set; }
+}

@@ -1,0 +1,20 @@
+// Bouchon du backend de l'Intranet : il sert l'application WebAssembly et l'API, sur un magasin en mémoire.
+using Api.Donnees;
+using Api.Points;
+
+var builder = WebApplication.CreateBuilder(args);
+builder.WebHost.UseUrls(builder.Configuration["urls"] ?? "http://localhost:5000");
+// Fichiers de l'application (wwwroot de l'Intranet, _framework, _content) servis depuis les projets construits.
+builder.WebHost.UseStaticWebAssets();
+builder.Services.AddSingleton<Magasin>();
+builder.Services.AddCors(o => o.AddDefaultPolicy(p => p.AllowAnyOrigin().AllowAnyHeader().AllowAnyMethod()));
+
+var app = builder.Build();
+app.UseCors();
+app.UseBlazorFrameworkFiles();
+app.UseStaticFiles();
+
+app.MapAuthentification();
+
+app.MapFallbackToFile("index.html");
+app.Run();
