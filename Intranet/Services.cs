@@ -1,4 +1,5 @@
 using Authentification.Service;
+using Blazored.SessionStorage;
 using Authentification.Store;
 using Fluxor;
 using Microsoft.AspNetCore.Components.Authorization;
@@ -39,6 +40,7 @@ public static class Services
         services.AddAuthorizationCore();
         services.AddScoped<AuthenticationStateProvider, AuthentificationStateProvider>();
         services.AddScoped<IAuthService, AuthService>();
+        services.AddBlazoredSessionStorage();
         services.AddScoped<CacheSession>();
         services.AddScoped<ResourcesHelper>();
         return services;
