@@ -1,4 +1,5 @@
 using Authentification.Service;
+using Blazored.LocalStorage;
 using Blazored.SessionStorage;
 using Authentification.Store;
 using Fluxor;
@@ -6,7 +7,9 @@ using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.Extensions.DependencyInjection;
 using Module.Core;
 using MudBlazor.Services;
+using Module.Template.Extensions;
 using Partage.Composants.Helpers;
+using Partage.Composants.RechercheAvancee;
 
 namespace Intranet;
 
@@ -43,6 +46,9 @@ public static class Services
         services.AddBlazoredSessionStorage();
         services.AddScoped<CacheSession>();
         services.AddScoped<ResourcesHelper>();
+        services.AddBlazoredLocalStorage();
+        services.AddScoped<ClientProfils>();
+        services.AjouterModuleTemplate();
         return services;
     }
 }

@@ -15,6 +15,7 @@ app.UseBlazorFrameworkFiles();
 app.UseStaticFiles();
 
 app.MapAuthentification();
+app.MapProfils();
 
 app.MapFallbackToFile("index.html");
 app.Run();

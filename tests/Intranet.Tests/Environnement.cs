@@ -2,14 +2,16 @@ using Bunit;
 using Fluxor;
 using Intranet;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
+using MudBlazor;
 
 namespace Intranet.Tests;
 
 /// <summary>
 /// Contexte de rendu avec les services de l'Intranet, dont le HttpClient appelle le bouchon stubs/Api en mémoire.
 /// </summary>
-public class Environnement : BunitContext
+public class Environnement : BunitContext, IAsyncLifetime
 {
     private static readonly WebApplicationFactory<Api.Donnees.Magasin> api = new();
 
@@ -20,4 +22,22 @@ public class Environnement : BunitContext
         Services.AjouterIntranet();
         Services.GetRequiredService<IStore>().InitializeAsync().GetAwaiter().GetResult();
     }
+
+    /// <summary>
+    /// Fournisseurs MudBlazor de la mise en page de l'Intranet : dialogues, info-bulles et messages s'y affichent.
+    /// </summary>
+    protected IRenderedComponent<MudDialogProvider> Dialogues { get; private set; }
+    protected IRenderedComponent<MudSnackbarProvider> Messages { get; private set; }
+
+    protected IRenderedComponent<T> Ouvrir<T>(Action<ComponentParameterCollectionBuilder<T>> parametres = null) where T : IComponent
+    {
+        Render<MudPopoverProvider>();
+        Dialogues = Render<MudDialogProvider>();
+        Messages = Render<MudSnackbarProvider>();
+        return Render(parametres);
+    }
+
+    public Task InitializeAsync() => Task.CompletedTask;
+
+    Task IAsyncLifetime.DisposeAsync() => base.DisposeAsync().AsTask();
 }

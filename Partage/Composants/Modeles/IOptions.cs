@@ -5,4 +5,8 @@ namespace Partage.Composants.Modeles;
 /// </summary>
 public interface IOptions
 {
+    /// <summary>
+    /// Case de sélection des dossiers.
+    /// </summary>
+    bool Selection { get; }
 }

@@ -25,8 +25,43 @@ public class Magasin
     /// </summary>
     public ConcurrentDictionary<string, string> Sessions { get; } = new();
 
+    /// <summary>
+    /// Profils de recherche par page : « module:état » -> profils.
+    /// </summary>
+    public ConcurrentDictionary<string, List<ProfilRecherche>> Profils { get; } = new();
+
+    private int dernierProfil;
+
+    public List<ProfilRecherche> ObtenirProfils(int idModule, int etat) =>
+        Profils.TryGetValue($"{idModule}:{etat}", out var profils) ? profils : [];
+
+    /// <summary>
+    /// Crée une fois les profils prédéfinis d'une page : périodes usuelles sur le champ de date donné
+    /// (codes de période du portail : 1 aujourd'hui, 2 sept jours, 3 trente jours).
+    /// </summary>
+    public void AssurerProfilsPredefinis(int idModule, int etat, string champDate)
+    {
+        Profils.GetOrAdd($"{idModule}:{etat}", _ =>
+            new[] { (1, "Aujourd'hui"), (2, "7 derniers jours"), (3, "30 derniers jours") }
+                .Select(p => new ProfilRecherche
+                {
+                    Identifiant = Interlocked.Increment(ref dernierProfil),
+                    Libelle = p.Item2,
+                    Predefini = true,
+                    Recherche = JsonSerializer.Serialize(new Dictionary<string, object> { [champDate] = new { code = p.Item1 } })
+                }).ToList());
+    }
+
     private T Lire<T>(string fichier) =>
         JsonSerializer.Deserialize<T>(File.ReadAllText(Path.Combine(dossier, fichier)), optionsJson);
+}
+
+public class ProfilRecherche
+{
+    public int Identifiant { get; set; }
+    public string Libelle { get; set; }
+    public bool Predefini { get; set; }
+    public string Recherche { get; set; }
 }
 
 public class UtilisateurSeme

@@ -12,6 +12,13 @@ public partial class ActionA : PartageComposant.BoutonAction<Dossier>
 {
     [Inject] private ResourcesHelper? ResourcesHelper { get; set; }
 
+    protected override void OnInitialized()
+    {
+        Libelle = "Action A";
+        Icone = Icons.Material.Filled.PlayArrow;
+        base.OnInitialized();
+    }
+
     public override Task<bool> Executer()
     {
         Snackbar.Add("Action A effectuée", Severity.Normal);

@@ -25,7 +25,6 @@ public class MenuOptions : Partage.Composants.TableauDeBord.MenuOptions<OptionTa
                     contenu.AddComponentParameter(6, "ValueChanged", EventCallback.Factory.Create<bool>(this, async (bool b) => { await OnChangeDiagrammeCirculaire(b); }));
                     contenu.AddComponentParameter(7, "Value", CurrentOptions.DiagrammeCirculaire);
                     contenu.AddComponentParameter(8, "Label", Partage.Composants.PartageResources.DiagrammeCirculaire);
-                    contenu.AddComponentParameter(9, "ChildContent", (RenderFragment)(texte => texte.AddContent(10, Partage.Composants.PartageResources.DiagrammeCirculaire)));
                     contenu.CloseComponent();
                 }));
                 builder.CloseComponent();
@@ -56,6 +55,6 @@ public class MenuOptions : Partage.Composants.TableauDeBord.MenuOptions<OptionTa
 
         await base.OnChange();
 
-        ComposantMenuOptions.CloseMenu();
+        await ComposantMenuOptions.CloseMenuAsync();
     }
 }

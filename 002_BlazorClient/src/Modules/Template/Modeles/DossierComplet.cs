@@ -5,8 +5,8 @@ public partial class DossierComplet
 {
     private static List<DossierComplet>? dossiersExemple;
 
-    private static readonly string fichier1 = File.ReadAllText(@"wwwroot/Exemples/Documents/fichier1.txt");
-    private static readonly string fichier2 = File.ReadAllText(@"wwwroot/Exemples/Documents/fichier2.txt");
+    private static readonly string fichier1 = LireExemple(@"wwwroot/Exemples/Documents/fichier1.txt");
+    private static readonly string fichier2 = LireExemple(@"wwwroot/Exemples/Documents/fichier2.txt");
 
     public int Identifiant { get; set; }
     public Fichier DocumentPrincipal { get; set; }
@@ -48,6 +48,13 @@ public partial class DossierComplet
         {
             dossiersExemple = value;
         }
+    }
+
+    // Les documents d'exemple sont embarqués dans l'assemblage : le navigateur n'a pas de système de fichiers.
+    private static string LireExemple(string chemin)
+    {
+        using var flux = typeof(DossierComplet).Assembly.GetManifestResourceStream(chemin);
+        return new StreamReader(flux!).ReadToEnd();
     }
 
     static string FichierBase64(int i)

@@ -32,7 +32,7 @@ public class PageBase : Partage.Composants.PageBase<Dossier>
         DialogOptions options = new()
         {
             MaxWidth = MaxWidth.Large,
-            DisableBackdropClick = true
+            BackdropClick = false
         };
 
 

@@ -1,0 +1,55 @@
+using System.ComponentModel;
+
+namespace Partage.Composants.Modeles;
+
+/// <summary>
+/// Période d'une recherche sur une date.
+/// </summary>
+public enum CodeDate
+{
+    [Description("Toutes les dates")] Tous,
+    [Description("Aujourd'hui")] Aujourdhui,
+    [Description("7 derniers jours")] SeptDerniersJours,
+    [Description("30 derniers jours")] TrenteDerniersJours,
+    [Description("Année en cours")] AnneeEnCours,
+    [Description("Période personnalisée")] Personnalisee
+}
+
+/// <summary>
+/// Critère de date d'une recherche : une période prédéfinie ou des bornes choisies.
+/// </summary>
+public class RechercheConfigurationDate
+{
+    public CodeDate Code { get; set; }
+    public DateTime? DateDebut { get; set; }
+    public DateTime? DateFin { get; set; }
+
+    public void Reset()
+    {
+        Code = CodeDate.Tous;
+        DateDebut = null;
+        DateFin = null;
+    }
+
+    /// <summary>
+    /// Bornes de la période, la fin comprise jusqu'à la dernière seconde de la journée.
+    /// </summary>
+    public (DateTime, DateTime) ObtenirDates()
+    {
+        DateTime finJournee = DateTime.Today.AddDays(1).AddSeconds(-1);
+        return Code switch
+        {
+            CodeDate.Aujourdhui => (DateTime.Today, finJournee),
+            CodeDate.SeptDerniersJours => (DateTime.Today.AddDays(-6), finJournee),
+            CodeDate.TrenteDerniersJours => (DateTime.Today.AddDays(-29), finJournee),
+            CodeDate.AnneeEnCours => (new DateTime(DateTime.Today.Year, 1, 1), finJournee),
+            CodeDate.Personnalisee => (DateDebut ?? DateTime.MinValue, DateFin ?? DateTime.MaxValue),
+            _ => (DateTime.MinValue, DateTime.MaxValue)
+        };
+    }
+
+    public override bool Equals(object obj) =>
+        obj is RechercheConfigurationDate autre && autre.Code == Code && autre.DateDebut == DateDebut && autre.DateFin == DateFin;
+
+    public override int GetHashCode() => HashCode.Combine(Code, DateDebut, DateFin);
+}

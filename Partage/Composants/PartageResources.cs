@@ -1,0 +1,80 @@
+namespace Partage.Composants;
+
+/// <summary>
+/// Textes et icônes communs aux modules du portail (les icônes manquantes sont vides).
+/// </summary>
+public static class PartageResources
+{
+    public static string AdresseEmail => "Adresse e-mail";
+    public static string AfficherPleinEcran => "Afficher en plein écran";
+    public static string Agrandir => "Agrandir";
+    public static string AltAvatarRedacteur => "Avatar du rédacteur {0}";
+    public static string AltAvatarReferent => "Avatar du référent {0}";
+    public static string Annuler => "Annuler";
+    public static string Apercu => "Aperçu";
+    public static string AucunApercu => "Aucun aperçu disponible";
+    public static string AucunDossier => "Aucun dossier";
+    public static string Charger => "Charger";
+    public static string ChargerDocuments => "Charger des documents";
+    public static string Circuits => "Circuits";
+    public static string ConfirmationDossierRefuse => "Le dossier a été refusé";
+    public static string ConfirmationDossiersRefuses => "Les {0} dossiers ont été refusés";
+    public static string Copier => "Copier";
+    public static string Creer => "Créer";
+    public static string CsvFile => "<path d=\"\"/>";
+    public static string DateCreation => "Date de création";
+    public static string DiagrammeCirculaire => "Diagramme circulaire";
+    public static string DossierCopie => "Le dossier a été copié";
+    public static string DossierPrecedent => "Dossier précédent";
+    public static string DossiersCopies => "Les dossiers ont été copiés";
+    public static string DossiersSupprimesSucces => "Les dossiers ont été supprimés";
+    public static string DossierSuivant => "Dossier suivant";
+    public static string DossierSupprimeSucces => "Le dossier a été supprimé";
+    public static string Enregistrer => "Enregistrer";
+    public static string ErreurAuthentificationParCertificat => "Erreur lors de l'authentification par certificat";
+    public static string ErreurFichierNull => "Le fichier est vide";
+    public static string ErreurServeur => "Une erreur est survenue sur le serveur";
+    public static string EtatDossier => "État";
+    public static string Exporter => "Exporter";
+    public static string Fermer => "Fermer";
+    public static string IconParapheurGris => "<path d=\"\"/>";
+    public static string Identifiant => "Identifiant";
+    public static string Importer => "Importer";
+    public static string Informations => "Informations";
+    public static string JsonFile => "<path d=\"\"/>";
+    public static string LabelNomProfil => "Nom du profil";
+    public static string LibelleDragAndDropMultiple => "Glissez-déposez ou choisissez un ou plusieurs fichiers";
+    public static string Matiere => "Matière";
+    public static string MessageHistoriqueTableauVide => "Aucun historique";
+    public static string Nature => "Nature";
+    public static string Natures => "Natures";
+    public static string Nom => "Nom";
+    public static string NomDuDossier => "Nom du dossier";
+    public static string NumeroActe => "Numéro de l'acte";
+    public static string Precedent => "Précédent";
+    public static string Prenom => "Prénom";
+    public static string Recherche => "Recherche";
+    public static string RechercheAvancee => "Recherche avancée";
+    public static string RechercheAvanceeSnackBarErreurNewProfil => "Le profil n'a pas pu être enregistré";
+    public static string Redacteur => "Rédacteur";
+    public static string Redacteurs => "Rédacteurs";
+    public static string SaisieObligatoire => "Saisie obligatoire";
+    public static string Sauvegarder => "Sauvegarder";
+    public static string sign_deleg => "<path d=\"\"/>";
+    public static string Statut => "Statut";
+    public static string Suivant => "Suivant";
+    public static string SuppressionDossier => "Suppression du dossier";
+    public static string SuppressionDossierQuestion => "Etes-vous sûr de vouloir supprimer ce dossier ?";
+    public static string SuppressionDossiersQuestion => "Etes-vous sûr de vouloir supprimer ces {0} dossiers ?";
+    public static string Supprimer => "Supprimer";
+    public static string Telecharger => "Télécharger";
+    public static string TelechargerDocument => "Télécharger le document";
+    public static string Telephone => "Téléphone";
+    public static string TexteAfficheTableauVide => "Aucun dossier à afficher";
+    public static string TooltipDossierPrecedent => "Aller au dossier précédent";
+    public static string TooltipDossierSuivant => "Aller au dossier suivant";
+    public static string Tous => "Tous";
+    public static string ToutSelectionner => "Tout sélectionner";
+    public static string Transmettre => "Transmettre";
+    public static string Valider => "Valider";
+}
