@@ -1,3 +1,4 @@
+using System.Globalization;
 using Intranet;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components.WebAssembly.Hosting;
@@ -10,5 +11,6 @@ builder.RootComponents.Add<HeadOutlet>("head::after");
 builder.Services.AddScoped(_ => new HttpClient { BaseAddress = new Uri(builder.Configuration["UrlApi"] ?? builder.HostEnvironment.BaseAddress) });
 builder.Services.AjouterIntranet();
 
-
+// Portail en français : dates, nombres et textes humanisés.
+CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("fr-FR");
 await builder.Build().RunAsync();

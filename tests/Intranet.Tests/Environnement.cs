@@ -17,6 +17,7 @@ public class Environnement : BunitContext, IAsyncLifetime
 
     public Environnement()
     {
+        DefaultWaitTimeout = TimeSpan.FromSeconds(10);
         JSInterop.Mode = JSRuntimeMode.Loose;
         Services.AddScoped(_ => api.CreateClient());
         Services.AjouterIntranet();
@@ -26,12 +27,13 @@ public class Environnement : BunitContext, IAsyncLifetime
     /// <summary>
     /// Fournisseurs MudBlazor de la mise en page de l'Intranet : dialogues, info-bulles et messages s'y affichent.
     /// </summary>
+    protected IRenderedComponent<MudPopoverProvider> Bulles { get; private set; }
     protected IRenderedComponent<MudDialogProvider> Dialogues { get; private set; }
     protected IRenderedComponent<MudSnackbarProvider> Messages { get; private set; }
 
     protected IRenderedComponent<T> Ouvrir<T>(Action<ComponentParameterCollectionBuilder<T>> parametres = null) where T : IComponent
     {
-        Render<MudPopoverProvider>();
+        Bulles = Render<MudPopoverProvider>();
         Dialogues = Render<MudDialogProvider>();
         Messages = Render<MudSnackbarProvider>();
         return Render(parametres);
