@@ -92,7 +92,7 @@ namespace Module.Helios.Composants.Pages
                 if (!string.IsNullOrEmpty(DateDebut) || !string.IsNullOrEmpty(DateFin))
                 {
                     rechercheDate = true;
-                    recherche.DateCreation.Code = Partage.Composants.Modeles.CodeDate.Personnalise;
+                    recherche.DateCreation.Code = Partage.Composants.Modeles.CodeDate.Personnalisee;
                     if (!string.IsNullOrEmpty(DateDebut) && DateTime.TryParse(DateDebut, out DateTime _dateDebut))
                         recherche.DateCreation.DateDebut = _dateDebut;
 

@@ -55,7 +55,7 @@ namespace Module.Sae.Composants.Pages
                 var recherche = ConvertDynamicRecherche() as Recherche;
                 if (!string.IsNullOrEmpty(DateDebut) || !string.IsNullOrEmpty(DateFin))
                 {
-                    recherche.DateCreation.Code = CodeDate.PERIODE;
+                    recherche.DateCreation.Code = CodeDate.Personnalisee;
 
                     if (!string.IsNullOrEmpty(DateDebut) && DateTime.TryParse(DateDebut, out var dateDebut))
                         recherche.DateCreation.DateDebut = dateDebut;

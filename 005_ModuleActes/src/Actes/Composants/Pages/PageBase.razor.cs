@@ -217,7 +217,7 @@ public class PageBase : Partage.Composants.PageBase<Dossier>
             {
                 restreindre = true;
 
-                recherche.DateCreation.Code = CodeDate.Defini;
+                recherche.DateCreation.Code = CodeDate.Personnalisee;
 
                 if (!string.IsNullOrEmpty(DateDebut) && DateTime.TryParse(DateDebut, out DateTime dateDebut))
                 {
