@@ -35,4 +35,5 @@ public static class Ui
     public static bool EstMobileOuPortrait() => EstMobile() || EstModePortrait();
     public static bool IsSmallerThanMd() => largeur < 960;
     public static bool IsMdAndDown() => largeur < 1280;
+    public static bool IsMdAndDown(MudBlazor.Services.BrowserWindowSize taille) => taille.Width < 1280;
 }
