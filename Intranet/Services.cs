@@ -7,6 +7,7 @@ using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.Extensions.DependencyInjection;
 using Module.Core;
 using MudBlazor.Services;
+using Module.Sae.Extensions;
 using Module.Template.Extensions;
 using Partage.Composants.Helpers;
 using Partage.Composants.RechercheAvancee;
@@ -49,6 +50,7 @@ public static class Services
         services.AddBlazoredLocalStorage();
         services.AddScoped<ClientProfils>();
         services.AjouterModuleTemplate();
+        services.AjouterModuleSae();
         return services;
     }
 }

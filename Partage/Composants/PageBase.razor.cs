@@ -72,6 +72,15 @@ public partial class PageBase<TItem> : ComponentBase where TItem : class, IDossi
             FiltreEtatsTextuels = Etats.Split(',', StringSplitOptions.RemoveEmptyEntries).ToList();
     }
 
+    /// <summary>
+    /// Une page sans liste (seulement un tableau) reste en mode tableau.
+    /// </summary>
+    protected override void OnParametersSet()
+    {
+        if (ComposantListe == null && ComposantTableau != null)
+            ModeTableau = true;
+    }
+
     protected override async Task OnAfterRenderAsync(bool firstRender)
     {
         if (firstRender && ChargerDossierInitialisation)
@@ -80,7 +89,17 @@ public partial class PageBase<TItem> : ComponentBase where TItem : class, IDossi
 
     public virtual Task ChargerDossiers() => Task.CompletedTask;
 
-    public virtual Task AfficherMessage(TItem dossier) => Task.CompletedTask;
+    /// <summary>
+    /// Ouvre un dossier ; sans visualisation propre au module, ses informations.
+    /// </summary>
+    public virtual async Task AfficherMessage(TItem dossier)
+    {
+        if (dossier == null)
+            return;
+        var dialogue = await DialogService.ShowAsync<Dialog.DialogInformationsDossier>(dossier.Libelle,
+            new DialogParameters { { nameof(Dialog.DialogInformationsDossier.Dossier), dossier } }, new DialogOptions { MaxWidth = MaxWidth.Small, FullWidth = true });
+        await dialogue.Result;
+    }
 
     public virtual IRecherche ConvertDynamicRecherche() => null;
 
@@ -157,14 +176,14 @@ public partial class PageBase<TItem> : ComponentBase where TItem : class, IDossi
     public List<string> EtatsRecherches() => FiltreEtatsTextuels.Select(e => e.Replace("%20", " ")).ToList();
 
     /// <summary>
-    /// Fin d'un chargement ; appliquerFiltres applique au tableau les filtres venus de l'adresse.
+    /// Fin d'un chargement : le tableau applique ses filtres (demandés, ou venus de l'adresse).
     /// </summary>
     public void OnChargerDossiers(bool appliquerFiltres = false)
     {
         Chargement = false;
         BarreOutilsBase?.Actualiser();
         TableauDossiers?.Rafraichir();
-        if (appliquerFiltres && ModeTableau && TableauDossiers != null)
+        if ((appliquerFiltres || FiltreEtatsTextuels.Count > 0) && ModeTableau && TableauDossiers != null)
             _ = InvokeAsync(TableauDossiers.AppliquerLesFiltres);
         StateHasChanged();
     }

@@ -7,6 +7,7 @@ builder.WebHost.UseUrls(builder.Configuration["urls"] ?? "http://localhost:5000"
 // Fichiers de l'application (wwwroot de l'Intranet, _framework, _content) servis depuis les projets construits.
 builder.WebHost.UseStaticWebAssets();
 builder.Services.AddSingleton<Magasin>();
+builder.Services.AddSingleton(s => DonneesSae.Charger(s.GetRequiredService<IWebHostEnvironment>()));
 builder.Services.AddCors(o => o.AddDefaultPolicy(p => p.AllowAnyOrigin().AllowAnyHeader().AllowAnyMethod()));
 
 var app = builder.Build();
@@ -16,6 +17,7 @@ app.UseStaticFiles();
 
 app.MapAuthentification();
 app.MapProfils();
+app.MapSae();
 
 app.MapFallbackToFile("index.html");
 app.Run();

@@ -244,34 +244,35 @@ public class SfGrid<TValue> : ComponentBase, IGrille
         builder.AddAttribute(7, "style", $"height:{Height ?? "auto"};width:{Width ?? "100%"};overflow:auto");
         builder.OpenElement(8, "table");
         builder.AddAttribute(9, "class", "e-table");
-        builder.OpenElement(10, "thead");
-        builder.OpenElement(11, "tr");
+        builder.AddAttribute(10, "style", "width:100%");
+        builder.OpenElement(11, "thead");
+        builder.OpenElement(12, "tr");
         foreach (var colonne in colonnes)
         {
-            builder.OpenElement(12, "th");
-            builder.AddAttribute(13, "style", colonne.Width == null ? null : $"width:{colonne.Width}px");
-            builder.AddAttribute(14, "onclick", EventCallback.Factory.Create(this, () => Trier(colonne)));
+            builder.OpenElement(13, "th");
+            builder.AddAttribute(14, "style", colonne.Width == null ? null : $"width:{colonne.Width}px");
+            builder.AddAttribute(15, "onclick", EventCallback.Factory.Create(this, () => Trier(colonne)));
             if (colonne.HeaderTemplate != null)
-                builder.AddContent(15, colonne.HeaderTemplate(colonne));
+                builder.AddContent(16, colonne.HeaderTemplate(colonne));
             else
-                builder.AddContent(16, colonne.HeaderText);
+                builder.AddContent(17, colonne.HeaderText);
             if (champTri != null && champTri == colonne.Field)
-                builder.AddContent(17, triDecroissant ? " ▼" : " ▲");
+                builder.AddContent(18, triDecroissant ? " ▼" : " ▲");
             builder.CloseElement();
         }
         builder.CloseElement();
         builder.CloseElement();
-        builder.OpenElement(18, "tbody");
+        builder.OpenElement(19, "tbody");
         if (donnees.Count == 0)
         {
-            builder.OpenElement(19, "tr");
-            builder.OpenElement(20, "td");
-            builder.AddAttribute(21, "colspan", Math.Max(1, colonnes.Count));
-            builder.AddAttribute(22, "class", "e-emptyrow");
+            builder.OpenElement(20, "tr");
+            builder.OpenElement(21, "td");
+            builder.AddAttribute(22, "colspan", Math.Max(1, colonnes.Count));
+            builder.AddAttribute(23, "class", "e-emptyrow");
             if (modeles?.EmptyRecordTemplate != null)
-                builder.AddContent(23, modeles.EmptyRecordTemplate(new EmptyRecordTemplateContext()));
+                builder.AddContent(24, modeles.EmptyRecordTemplate(new EmptyRecordTemplateContext()));
             else
-                builder.AddContent(24, "Aucun enregistrement à afficher");
+                builder.AddContent(25, "Aucun enregistrement à afficher");
             builder.CloseElement();
             builder.CloseElement();
         }
@@ -279,19 +280,19 @@ public class SfGrid<TValue> : ComponentBase, IGrille
         foreach (var element in donnees.Skip(indice).Take(taille))
         {
             var ligne = indice++;
-            builder.OpenElement(25, "tr");
+            builder.OpenElement(26, "tr");
             builder.SetKey(element);
-            builder.AddAttribute(26, "class", SelectedRecords.Contains(element) ? "e-row e-selected" : "e-row");
-            builder.AddAttribute(27, "onclick", EventCallback.Factory.Create(this, () => Selectionner(element, ligne)));
+            builder.AddAttribute(27, "class", SelectedRecords.Contains(element) ? "e-row e-selected" : "e-row");
+            builder.AddAttribute(28, "onclick", EventCallback.Factory.Create(this, () => Selectionner(element, ligne)));
             foreach (var colonne in colonnes)
             {
-                builder.OpenElement(28, "td");
+                builder.OpenElement(29, "td");
                 if (colonne.Template != null)
-                    builder.AddContent(29, colonne.Template(element));
+                    builder.AddContent(30, colonne.Template(element));
                 else
                 {
                     var valeur = Valeur(element, colonne.Field);
-                    builder.AddContent(30, valeur is IFormattable f && colonne.Format != null ? f.ToString(colonne.Format, CultureInfo.CurrentCulture) : valeur);
+                    builder.AddContent(31, valeur is IFormattable f && colonne.Format != null ? f.ToString(colonne.Format, CultureInfo.CurrentCulture) : valeur);
                 }
                 builder.CloseElement();
             }
@@ -301,15 +302,15 @@ public class SfGrid<TValue> : ComponentBase, IGrille
         builder.CloseElement();
         if (AllowPaging && pages > 1)
         {
-            builder.OpenElement(31, "div");
-            builder.AddAttribute(32, "class", "e-pager");
+            builder.OpenElement(32, "div");
+            builder.AddAttribute(33, "class", "e-pager");
             for (var numero = 0; numero < pages; numero++)
             {
                 var cible = numero;
-                builder.OpenElement(33, "button");
-                builder.AddAttribute(34, "class", cible == page ? "e-currentitem" : "e-numericitem");
-                builder.AddAttribute(35, "onclick", EventCallback.Factory.Create(this, () => page = cible));
-                builder.AddContent(36, numero + 1);
+                builder.OpenElement(34, "button");
+                builder.AddAttribute(35, "class", cible == page ? "e-currentitem" : "e-numericitem");
+                builder.AddAttribute(36, "onclick", EventCallback.Factory.Create(this, () => page = cible));
+                builder.AddContent(37, numero + 1);
                 builder.CloseElement();
             }
             builder.CloseElement();

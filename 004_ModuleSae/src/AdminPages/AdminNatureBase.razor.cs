@@ -179,6 +179,8 @@ namespace Module.Sae.Composants.Administration
             {
                 droitNature.PlanClassementId = planResultat.ClassementId;
                 droitNature.PlanClassementLabel = planResultat.Label;
+                // Le clic vient d'une cellule de la grille : la page se redessine elle-même.
+                StateHasChanged();
             }
         }
     }

@@ -56,6 +56,8 @@ namespace Module.Sae.Composants.Pages
                 if (!string.IsNullOrEmpty(DateDebut) || !string.IsNullOrEmpty(DateFin))
                 {
                     recherche.DateCreation.Code = CodeDate.Personnalisee;
+                    // Depuis le tableau de bord : tous les états, le tableau filtre sur celui demandé.
+                    recherche.Etat = EtatDossier.Tous;
 
                     if (!string.IsNullOrEmpty(DateDebut) && DateTime.TryParse(DateDebut, out var dateDebut))
                         recherche.DateCreation.DateDebut = dateDebut;

@@ -79,6 +79,10 @@ public class Administration : ClientApiBase
 
     public async Task ModifierDroitsNatures<T>(List<T> naturesModifies, int identifiantModule)
     {
-        await HttpClient.PostJsonAsync<RetourApi<string>>($"sae/admin/natures/{identifiantModule}", naturesModifies);
+        RetourApi<string> retour = await HttpClient.PostJsonAsync<RetourApi<string>>($"sae/admin/natures/{identifiantModule}", naturesModifies);
+        if (retour == null || retour.Error)
+        {
+            throw new Exception("Erreur sauvegarde : " + retour?.Message);
+        }
     }
 }

@@ -9,6 +9,7 @@ namespace Module.Sae.Composants.Dialogs;
 public partial class PlanClassementListeDialog
 {
     private List<PlanClassementItemDto> ListePlanClassements { get; set; } = new();
+    private bool chargement = true;
     [CascadingParameter]
     private MudDialogInstance MudDialog { get; set; }
 
@@ -37,6 +38,7 @@ public partial class PlanClassementListeDialog
     protected override async Task OnInitializedAsync()
     {
         ListePlanClassements = await AdminApi.ObtenirSparkArchivesPlanClassement();
+        chargement = false;
         if (!string.IsNullOrEmpty(PlanClassementIdSelectionne) && ListePlanClassements != null)
         {
             PlanClassementSelectionne =

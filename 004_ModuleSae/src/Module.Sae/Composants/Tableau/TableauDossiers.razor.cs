@@ -8,8 +8,6 @@ using MudBlazor;
 using Partage.Composants.Helpers;
 using Partage.Composants.Tableau;
 using Partage.Helpers;
-using Module.Sae.AccessData.Repositories;
-using Module.Sae.Composants.Modales;
 using Module.Sae.Composants.Pages;
 using Module.Sae.Helpers;
 using Module.Sae.Modeles;
@@ -96,7 +94,7 @@ namespace Module.Sae.Composants.Tableaux
 
         private string ObtenirId(EtatPage etat)
         {
-            return $"factureTableau{etat}";
+            return $"saeTableau{etat}";
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder __builder)
@@ -189,7 +187,7 @@ namespace Module.Sae.Composants.Tableaux
                     item.AddComponentParameter(1, "Text", ObtenirTooltipStatut(dossier));
                     item.AddAttribute(2, "ChildContent", (RenderFragment)(tooltip =>
                     {
-                        tooltip.OpenComponent<MudChip>(0);
+                        tooltip.OpenComponent<MudChip<string>>(0);
                         tooltip.AddComponentParameter(1, "Color", Etat.ObtenirCouleur(dossier.Statut));
                         tooltip.AddComponentParameter(2, "Size", Size.Small);
                         tooltip.AddAttribute(3, "ChildContent", (RenderFragment)(chip => chip.AddContent(0, Etat.ObtenirLibelle(dossier.Statut))));

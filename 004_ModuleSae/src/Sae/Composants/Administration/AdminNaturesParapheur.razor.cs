@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
 using Partage.Composants;
-using Partage.Composants.Enumeration;
 using Partage.Composants.Modeles;
 using Partage.Helpers;
 using Module.Sae.Composants.Administration.Modeles;

@@ -5,7 +5,6 @@ using Module.Sae.Composants.Administration.Modeles;
 using Partage.Composants;
 using Partage.Composants.Helpers;
 using Partage.Helpers;
-using Partage.Helpers.Api.Sae;
 
 namespace Module.Sae.Composants.Administration
 {

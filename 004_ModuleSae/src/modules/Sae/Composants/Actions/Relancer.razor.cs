@@ -51,7 +51,11 @@ public class Relancer : BoutonAction<Modeles.Dossier>
         {
             List<int> lstIdentifiantMessage = Page.Dossiers.Where(d => d.Selectionne).Select(d => d.IdentifiantMessage)
                 .ToList();
-            await SuiviClient.RelancerTransferts(lstIdentifiantMessage);
+            var retour = await SuiviClient.RelancerTransferts(lstIdentifiantMessage);
+            if (retour == null || retour.Error || !retour.Payload)
+                Snackbar.Add(retour?.Message is { Length: > 0 } message ? message : Partage.Composants.PartageResources.ErreurServeur, Severity.Error);
+            else
+                Snackbar.Add("Archivage relancé", Severity.Success);
             Page.ChargerDossiers();
 
             return true;

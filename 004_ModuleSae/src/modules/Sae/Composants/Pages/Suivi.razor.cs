@@ -9,6 +9,7 @@ namespace Module.Sae.Pages;
 
 [Authorize(Roles = "145-Suivi des dépôts")]
 [Route("/sae/suivi")]
+[Route("/sae/suivi/etats/{Etats}/dateDebut/{DateDebut}/dateFin/{DateFin}")]
 public class Suivi : PageBase
 {
     [Inject]

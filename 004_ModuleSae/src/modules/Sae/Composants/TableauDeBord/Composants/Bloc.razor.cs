@@ -53,13 +53,13 @@ public class Bloc : ComponentBase
 
     private string ObtenirHref(Ligne? ligne)
     {
-        if (ligne == null) return "/actes/tableaudebord";
+        if (ligne == null) return "/sae/tableauDeBord";
 
         (string DateDebut, string DateFin) dates = ObtenirDates();
         string dateDebut = dates.DateDebut;
         string dateFin = dates.DateFin;
 
-        return $"/template/exemple/etats/{Etat.ObtenirLibelle(ligne.Etat)}/dateDebut/{dateDebut}/dateFin/{dateFin}";
+        return $"/sae/suivi/etats/{Etat.ObtenirLibelle(ligne.Etat)}/dateDebut/{dateDebut}/dateFin/{dateFin}";
     }
 
     private (string DateDebut, string DateFin) ObtenirDates()

@@ -23,7 +23,7 @@ public class MenuOptions : MenuOptions<OptionTableauDeBord>
     {
         CurrentOptions.DiagrammeCirculaire = value;
         await OnChange();
-        ComposantMenuOptions.CloseMenu();
+        await ComposantMenuOptions.CloseMenuAsync();
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder __builder)

@@ -5,7 +5,6 @@ using Module.Sae.Helpers;
 using Module.Sae.Modeles;
 using Module.Sae.TableauDeBord.Modeles;
 using Partage.Composants;
-using Partage.Composants.Common;
 using Partage.Composants.Helpers;
 using Partage.Helpers;
 using TableauDeBordPartage = Partage.Composants.TableauDeBord.TableauDeBord;
@@ -15,8 +14,25 @@ namespace Module.Sae.TableauDeBord.Composants;
 
 public class TableauDeBord: TableauDeBordPartage
 {
-    protected async Task Charger()
+    protected override async Task Charger()
     {
+        stats = await ClientTableauDeBord.ChargerStatistiques(dateDebut, dateFin) ?? new();
+        options = new()
+        {
+            OptionsHelper<OptionTableauDeBord>.ObtenirOptions("saeEnAttente", Resources.EnAttenteArchivage, AuthentificationState.Value.Authentification),
+            OptionsHelper<OptionTableauDeBord>.ObtenirOptions("saeArchive", Resources.DossiersArchives, AuthentificationState.Value.Authentification),
+            OptionsHelper<OptionTableauDeBord>.ObtenirOptions("saeErreur", Resources.Erreur, AuthentificationState.Value.Authentification)
+        };
+        lignesEtatA = new() { new Ligne { Etat = (int)EtatDossier.EnAttente, Libelle = Resources.EnAttenteArchivage, Valeur = stats.FirstOrDefault(s => s.Etat == (int)EtatDossier.EnAttente)?.Nombre ?? 0 } };
+        lignesEtatB = new() { new Ligne { Etat = (int)EtatDossier.Archive, Libelle = Resources.DossiersArchives, Valeur = stats.FirstOrDefault(s => s.Etat == (int)EtatDossier.Archive)?.Nombre ?? 0 } };
+        lignesEtatC = new() { new Ligne { Etat = (int)EtatDossier.Erreur, Libelle = Resources.Erreur, Valeur = stats.FirstOrDefault(s => s.Etat == (int)EtatDossier.Erreur)?.Nombre ?? 0 } };
+        tableauDeBords = new()
+        {
+            new Modeles.TableauDeBord(DossiersParEtat("saeEnAttente", Resources.EnAttenteArchivage, lignesEtatA), options[0]),
+            new Modeles.TableauDeBord(DossiersParEtat("saeArchive", Resources.DossiersArchives, lignesEtatB), options[1]),
+            new Modeles.TableauDeBord(DossiersParEtat("saeErreur", Resources.Erreur, lignesEtatC), options[2])
+        };
+        blocElements = tableauDeBords.Select(t => t.Composant).ToList();
     }
 
     [Inject]
