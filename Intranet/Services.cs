@@ -49,6 +49,8 @@ public static class Services
         services.AddScoped<ResourcesHelper>();
         services.AddBlazoredLocalStorage();
         services.AddScoped<ClientProfils>();
+        services.AddScoped<Partage.Helpers.Avatar>();
+        services.AddScoped<Partage.Helpers.Services.BrowserService>();
         services.AjouterModuleTemplate();
         services.AjouterModuleSae();
         return services;

@@ -1,5 +1,15 @@
 // Fonctions JavaScript appelées par le code partagé du portail.
 window.partage = {
     dimensions: () => [window.innerWidth, window.innerHeight],
-    agent: () => navigator.userAgent
+    agent: () => navigator.userAgent,
+    dimensionsFenetre: () => ({ width: window.innerWidth, height: window.innerHeight }),
+    pourcentageElement: (classe) => {
+        const element = document.getElementsByClassName(classe)[0];
+        return element ? element.getBoundingClientRect().height * 100 / window.innerHeight : 0;
+    },
+    hauteurCss: (variable, identifiant) => {
+        const element = identifiant ? document.getElementById(identifiant) : null;
+        const haut = element ? element.getBoundingClientRect().top : 0;
+        document.documentElement.style.setProperty(variable, (window.innerHeight - haut - 150) + 'px');
+    }
 };

@@ -17,6 +17,7 @@ app.UseStaticFiles();
 
 app.MapAuthentification();
 app.MapProfils();
+app.MapAvatars();
 app.MapSae();
 
 app.MapFallbackToFile("index.html");

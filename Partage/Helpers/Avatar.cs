@@ -1,0 +1,16 @@
+using Microsoft.Extensions.Configuration;
+using Partage.Helpers.Extensions;
+
+namespace Partage.Helpers;
+
+/// <summary>
+/// Adresse de l'avatar d'un utilisateur (ou d'un texte : fonction, service...), servi par l'API.
+/// </summary>
+public class Avatar(IConfiguration configuration)
+{
+    public string ObtenirUrl(long identifiant, bool miniature) =>
+        ObtenirUrlViaParam($"idUsr={identifiant}") + (miniature ? "&taille=40" : string.Empty);
+
+    public string ObtenirUrlViaParam(string parametres) =>
+        configuration.ObtenirUrlAbsolue($"api/avatar?{parametres}");
+}

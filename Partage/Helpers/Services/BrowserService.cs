@@ -1,0 +1,27 @@
+using Microsoft.JSInterop;
+
+namespace Partage.Helpers.Services;
+
+/// <summary>
+/// Dimensions de la fenêtre et des éléments de la page, lues dans le navigateur.
+/// </summary>
+public class BrowserService(IJSRuntime js)
+{
+    public Task<BrowserDimension> GetDimensions() => js.InvokeAsync<BrowserDimension>("partage.dimensionsFenetre").AsTask();
+
+    /// <summary>
+    /// Part de la hauteur de la fenêtre occupée par le premier élément de cette classe, en pourcentage.
+    /// </summary>
+    public Task<double> GetPourcentageElement(string classe) => js.InvokeAsync<double>("partage.pourcentageElement", classe).AsTask();
+
+    /// <summary>
+    /// Donne à la variable CSS la hauteur restante de la fenêtre sous l'élément d'identifiant donné.
+    /// </summary>
+    public Task SetCssHeightVariable(string variable, string identifiant) => js.InvokeVoidAsync("partage.hauteurCss", variable, identifiant).AsTask();
+}
+
+public class BrowserDimension
+{
+    public int Width { get; set; }
+    public int Height { get; set; }
+}
