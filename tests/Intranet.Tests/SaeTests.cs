@@ -104,6 +104,9 @@ public class SaeTests : Environnement
         }
     }
 
+    private void Choisir(string plan) =>
+        Dialogues.InvokeAsync(() => Dialogues.FindAll(".plan-class-liste-ligne").Single(l => l.TextContent.Contains(plan)).Click()).Wait();
+
     [Fact]
     public void Natures_PlanRefuseOuChoisi_PuisEnregistrement()
     {
@@ -112,9 +115,9 @@ public class SaeTests : Environnement
 
         page.FindAll(".selection-plan-classement")[2].Click();
         Dialogues.WaitForAssertion(() => Assert.NotEmpty(Dialogues.FindAll(".plan-class-liste-ligne")));
-        Dialogues.FindAll(".plan-class-liste-ligne").Single(l => l.TextContent.Contains("PC-FACTURE")).Click();
+        Choisir("PC-FACTURE");
         Messages.WaitForAssertion(() => Assert.Contains("n'est plus valide", Messages.Markup));
-        Dialogues.FindAll(".plan-class-liste-ligne").Single(l => l.TextContent.Contains("PC-DELIB")).Click();
+        Choisir("PC-DELIB");
         page.WaitForAssertion(() => Assert.Equal("Délibérations", page.FindAll(".selection-plan-classement")[2].TextContent.Trim()));
 
         page.Find("button.bouton-action").Click();
