@@ -31,6 +31,7 @@ public class BoutonAction<TItem> : ComponentBase where TItem : class, IDossier
 
     public string Libelle { get; set; }
     public string Icone { get; set; }
+    public string Tooltip { get; set; }
     public bool VerifierPresenceDossiers { get; set; } = true;
     public bool Desactiver { get; set; }
     public IconBouton.TypeBouton Type { get; set; }

@@ -46,7 +46,14 @@ public partial class PageBase<TItem> : ComponentBase where TItem : class, IDossi
 
     public List<string> FiltreEtatsTextuels { get; set; } = new();
     public string FiltreNature { get; set; }
-    public string NatureSuivi { get; set; }
+    [Parameter] public string NatureSuivi { get; set; }
+
+    /// <summary>
+    /// Nature de suivi venue de l'adresse (tableau de bord), appliquée au tableau.
+    /// </summary>
+    public string FiltreNatureSuivi { get; set; }
+
+    public string NatureSuiviRecherches() => FiltreNatureSuivi?.Replace("%20", " ");
 
     public TableauDossiersBase<TItem> TableauDossiers { get; set; }
     public ListeBase<TItem> ListeBase { get; set; }
@@ -70,6 +77,9 @@ public partial class PageBase<TItem> : ComponentBase where TItem : class, IDossi
 
         if (!string.IsNullOrEmpty(Etats))
             FiltreEtatsTextuels = Etats.Split(',', StringSplitOptions.RemoveEmptyEntries).ToList();
+
+        if (!string.IsNullOrEmpty(NatureSuivi))
+            FiltreNatureSuivi = NatureSuivi;
     }
 
     protected override async Task OnAfterRenderAsync(bool firstRender)
@@ -178,6 +188,14 @@ public partial class PageBase<TItem> : ComponentBase where TItem : class, IDossi
         }
         if (!ModeTableau && ListeBase?.ListeDossiers?.Liste != null)
             await ListeBase.ListeDossiers.Liste.Initialiser();
+        StateHasChanged();
+    }
+
+    public void ActualiserDossierAffiche(int identifiant, TItem dossier)
+    {
+        int index = Dossiers.FindIndex(d => d.Identifiant == identifiant);
+        if (index >= 0)
+            Dossiers[index] = dossier;
         StateHasChanged();
     }
 

@@ -16,6 +16,7 @@ app.UseStaticFiles();
 
 app.MapAuthentification();
 app.MapProfils();
+app.MapActes();
 
 app.MapFallbackToFile("index.html");
 app.Run();

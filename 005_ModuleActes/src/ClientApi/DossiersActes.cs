@@ -1,20 +1,15 @@
 using Microsoft.AspNetCore.Components;
 using Newtonsoft.Json;
 using System.Net.Http;
-using Module.Actes.Composants.Helpers;
 using Module.Actes.Modeles;
 using MudBlazor;
 using System;
-using Partage.Services.Api;
 using System.Net.Http.Headers;
 using System.Web;
-using Module.Actes.Controles;
 using Partage.Helpers;
 using Partage.Helpers.Extensions;
 using Humanizer;
-using Humanizer.Localisation;
 using Module.Core;
-using Module.Core.ClientApi;
 using Module.Core.Modeles;
 
 namespace Module.Actes.ClientApi

@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using Newtonsoft.Json;
 using System.Net.Http;
-using Module.Actes.Composants.Helpers;
 using Module.Actes.Modeles;
 using MudBlazor;
 using System;
@@ -10,13 +9,12 @@ using Module.Core;
 using Module.Core.Modeles;
 using System.Net.Http.Headers;
 using System.Web;
-using Module.Actes.Controles;
 using Partage.Helpers;
 using Partage.Helpers.Extensions;
 using Humanizer;
 using static System.Net.WebRequestMethods;
-using Humanizer.Localisation;
 using Module.Actes.Historique.Modeles;
+using Dossier = Module.Actes.Modeles.Dossier;
 
 namespace Module.Actes.ClientApi
 {

@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using Module.Actes.Modeles;
-using Partage.Services.Api;
 using Partage.Helpers.Extensions;
 
 using Module.Core;

@@ -10,7 +10,6 @@ using System.Net.Http.Json;
 using Blazored.SessionStorage;
 using Blazored.LocalStorage;
 using Module.Actes.Modeles;
-using Modele;
 using Partage.Composants.Helpers;
 
 namespace Module.Actes.TableauDeBord.Composants

@@ -33,6 +33,13 @@ public partial class TableauDossiersBase<TItem> : ComponentBase where TItem : cl
     /// </summary>
     public void Rafraichir() => InvokeAsync(StateHasChanged);
 
+    [Inject] public Partage.Composants.Helpers.Avatar Avatar { get; set; }
+
+    /// <summary>
+    /// Redessine le tableau après un changement des dossiers.
+    /// </summary>
+    public Task Actualiser() => InvokeAsync(StateHasChanged);
+
     public virtual Task AppliquerLesFiltres() => Task.CompletedTask;
 
     public Action<MouseEventArgs> ObtenirOpenAction(TItem dossier) => _ => MessageClick.InvokeAsync(dossier);

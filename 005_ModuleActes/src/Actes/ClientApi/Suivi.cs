@@ -110,7 +110,7 @@ public class Suivi(HttpClient httpClient, IJSRuntime jsRuntime) : ClientApiBase(
         {
             return 0;
         }
-        var fichierAjoute = JsonConvert.DeserializeObject<Fichier>(await response.Content.ReadAsStringAsync());
+        var fichierAjoute = JsonConvert.DeserializeObject<Modeles.Fichier>(await response.Content.ReadAsStringAsync());
 
         if (fichierAjoute == null)
         {

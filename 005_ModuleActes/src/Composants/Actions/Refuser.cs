@@ -51,7 +51,7 @@ namespace Module.Actes.Composants.Actions
             Icone = "<path d=\"M0 0h24v24H0V0z\" fill=\"none\"/><path d=\"M12 2C6.48 2 2 6.48 2 12s4.48 10 10 10 10-4.48 10-10S17.52 2 12 2zm5 11H7v-2h10v2z\"/>";
             
             // Couleur
-            Color = Color.Default;
+            Color = MudBlazor.Color.Default;
 
 
             Type = IconBouton.TypeBouton.Principal;

@@ -1,7 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using Module.Actes.ClientApi;
-using Module.Actes.Historique.ClientApi;
 using Module.Actes.Modeles;
 using MudBlazor;
 using Partage.Composants;

@@ -5,13 +5,12 @@ using Microsoft.Extensions.Configuration;
 using MudBlazor;
 using Module.Actes.ClientApi;
 using Module.Actes.Modeles;
-using Module.Actes.Services.Commun;
-using Module.Actes.Services.Enumerations;
 using Partage.Composants;
 using Partage.Composants.Helpers;
 using Partage.Helpers;
 using Partage.Helpers.Extensions;
 using System.ComponentModel.DataAnnotations;
+using Fichier = Module.Actes.Modeles.Fichier;
 
 namespace Module.Actes.Composants.Visualisation
 {

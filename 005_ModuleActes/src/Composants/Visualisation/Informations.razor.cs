@@ -7,7 +7,6 @@ using Module.Actes.Modeles;
 using Module.Actes.Nomenclature.Modeles;
 using Partage.Composants;
 using Partage.Composants.Helpers;
-using Partage.Composants.Translations;
 using Partage.Helpers;
 using Partage.Helpers.Extensions;
 using System.Net.Http;
@@ -39,7 +38,7 @@ namespace Module.Actes.Composants.Visualisation
         /// L'historiqe des étapes réalisées.
         /// </summary>
         [Parameter]
-        public List<Historique> EtapeHistoriques { get; set; } = new();
+        public List<Modeles.Historique> EtapeHistoriques { get; set; } = new();
 
         /// <summary>
         /// Appelé lors du changement des dossiers sélectionnés.

@@ -14,10 +14,9 @@ using Partage.Composants.Dialog;
 using Partage.Composants.Helpers;
 using Partage.Helpers;
 using Partage.Helpers.Services;
-using Partage.Python;
-using Partage.RenderFragmentHelpers;
 using Humanizer;
 using System.Diagnostics.CodeAnalysis;
+using Fichier = Module.Actes.Modeles.Fichier;
 
 namespace Module.Actes.Composants.Visualisation
 {
@@ -337,7 +336,7 @@ namespace Module.Actes.Composants.Visualisation
         private BrowserService BrowserService { get; set; }
 
         [Inject]
-        private IResizeListenerService ResizeListener { get; set; }
+        private IBrowserViewportService ResizeListener { get; set; }
 
         [Inject]
         private Microsoft.Extensions.Configuration.IConfiguration Configuration { get; set; }

@@ -28,7 +28,7 @@ namespace Module.Actes.Modeles
         /// <summary>
         /// Identifiant du plugin
         /// </summary>
-        public int IdPlugin => Actes.ObtenirIdentifiant();
+        public int IdPlugin => global::Module.Actes.Actes.ObtenirIdentifiant();
 
         /// <summary>
         /// Liste des états

@@ -17,6 +17,7 @@ using Module.Actes.Preparer.Composants;
 using Module.Actes.Preparer.Dialogs;
 using Module.Actes.Preparer.Modeles;
 using PageBase = Module.Actes.Composants.Pages.PageBase;
+using Fichier = Module.Actes.Modeles.Fichier;
 
 namespace Module.Actes.Preparer
 {
@@ -664,12 +665,11 @@ namespace Module.Actes.Preparer
                 builder2.AddComponentParameter(2, "Etat", etat);
                 builder2.AddComponentParameter(3, "Natures", Natures);
                 builder2.AddComponentParameter(4, "NaturesChanged",
-                    EventCallback.Factory.Create<List<Classification>>(this, __value => Natures = __value,
-                        Natures));
+                    EventCallback.Factory.Create<List<Classification>>(this, __value => Natures = __value));
 
                 builder2.AddComponentParameter(5, "DossierCourant", DossierCourant);
                 builder2.AddComponentParameter(6, "DossierCourantChanged",
-                    EventCallback.Factory.Create<DocumentActes>(this, __value => DossierCourant = __value, DossierCourant));
+                    EventCallback.Factory.Create<DocumentActes>(this, __value => DossierCourant = __value));
                 builder2.AddComponentReferenceCapture(7, __value => ComposantMesDocuments = (MesDocuments)__value);
 
                 builder2.CloseComponent();
@@ -687,7 +687,7 @@ namespace Module.Actes.Preparer
                 builder2.OpenComponent<Informations>(0);
                 builder2.AddComponentParameter(1, "ModeAssistant", ModeAssistant);
                 builder2.AddComponentParameter(2, "DossierCourant", DossierCourant);
-                builder2.AddComponentParameter(3, "DossierCourantChanged", EventCallback.Factory.Create<DocumentActes>(this, __value => DossierCourant = __value, DossierCourant));
+                builder2.AddComponentParameter(3, "DossierCourantChanged", EventCallback.Factory.Create<DocumentActes>(this, __value => DossierCourant = __value));
                 builder2.AddComponentReferenceCapture(4, __value => ComposantInformations = (Informations)__value);
                 builder2.CloseComponent();
             }));

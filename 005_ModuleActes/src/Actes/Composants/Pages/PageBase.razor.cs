@@ -24,6 +24,7 @@ using Partage.Composants.Listes;
 using Partage.Composants.Tableau;
 using Partage.Helpers;
 using Partage.Helpers.Modeles;
+using Partage.Composants.Modeles;
 
 namespace Module.Actes.Composants.Pages;
 
@@ -87,7 +88,7 @@ public class PageBase : Partage.Composants.PageBase<Dossier>
         var options = new DialogOptions
         {
             MaxWidth = MaxWidth.Medium,
-            DisableBackdropClick = true
+            BackdropClick = false
         };
 
         if (Ui.EstMobile())
@@ -302,6 +303,7 @@ public class PageBase : Partage.Composants.PageBase<Dossier>
 
     public override async Task<DialogResult> OuvrirDialogRechercheAvanceeModule(string titre, DialogParameters parametres, DialogOptions options)
     {
+        parametres.Add("Etat", Etat);
         return await DialogService.Show<RechercheAvancee>(PartageResources.RechercheAvancee, parametres, options).Result;
     }
 

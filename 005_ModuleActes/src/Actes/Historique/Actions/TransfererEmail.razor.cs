@@ -37,7 +37,7 @@ namespace Module.Actes.Historique.Actions
         public override async Task<bool> Executer()
         {
 
-            var options = new DialogOptions() { MaxWidth = MaxWidth.ExtraExtraLarge, DisableBackdropClick = true };
+            var options = new DialogOptions() { MaxWidth = MaxWidth.ExtraExtraLarge, BackdropClick = false };
             var parameters = new DialogParameters();
 
             var dialog = await DialogService.Show<DialogEnvoiEmail>(Resources.Exporter, parameters, options).Result;

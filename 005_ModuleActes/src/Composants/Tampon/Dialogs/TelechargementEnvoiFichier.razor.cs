@@ -79,7 +79,7 @@ public class TelechargementEnvoiFichier : ComponentBase
 
     private async Task EnvoiParEmail()
     {
-        DialogOptions options = new DialogOptions() { MaxWidth = MaxWidth.Large, DisableBackdropClick = true };
+        DialogOptions options = new DialogOptions() { MaxWidth = MaxWidth.Large, BackdropClick = false };
         DialogParameters parameters = new DialogParameters();
 
         var result = await DialogService.Show<DialogEnvoiEmail>

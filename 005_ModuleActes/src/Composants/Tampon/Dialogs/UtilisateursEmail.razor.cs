@@ -12,6 +12,7 @@ using Partage.Composants;
 using Partage.Composants.Helpers;
 using Partage.Helpers;
 using Syncfusion.Blazor.Grids;
+using Utilisateur = Module.Actes.Historique.Modeles.Utilisateur;
 
 namespace Module.Actes.Composants.Tampon.Dialogs;
 

@@ -12,13 +12,14 @@ using Partage.Helpers.Extensions;
 using System.Net.Http;
 using SpanJson;
 using Module.Core.Modeles;
+using Fichier = Module.Actes.Modeles.Fichier;
 
 namespace Module.Actes.Composants.Visualisation
 {
     public class MenuDocuments : ComponentBase
     {
 
-        [Inject] private Suivi ClientSuivi { get; set; }
+        [Inject] private ClientApi.Suivi ClientSuivi { get; set; }
 
         [Inject] private IJSRuntime JsRuntime { get; set; }
 

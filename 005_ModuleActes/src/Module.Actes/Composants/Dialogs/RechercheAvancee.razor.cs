@@ -12,8 +12,6 @@ using Humanizer;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Module.Actes.ClientApi;
-using Module.Actes.Composants.Dialog;
-using Module.Actes.Composants.Utils;
 using Module.Actes.Helpers;
 using Module.Actes.Modeles;
 using Module.Actes.Nomenclature.Modeles;
@@ -37,6 +35,8 @@ namespace Module.Actes.Composants.Dialogs
         [Inject] private ClientApi.Nomenclature ClientNomenclature { get; set; }
         [Inject] private Avatar Avatar { get; set; }
         [Inject] private ResourcesHelper ResourcesHelper { get; set; }
+
+        [Parameter] public new int Etat { get; set; }
 
         private readonly Func<int, string> etatsDisplayConverter = (e) => Module.Actes.Helpers.Etat.ObtenirLibelle(e);
         private readonly Func<Service, string> servicesDisplayConverter = (Service s) => s?.Libelle;

@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using MudBlazor;
 using Partage.Composants;
-using Partage.Composants.Extensions;
 using Partage.Composants.Helpers;
 using System.Net.Http;
 

@@ -40,8 +40,8 @@ namespace Module.Actes.Preparer.Actions
         {
             Libelle = "Préparer";
             Icone = @"<path d=""M0 0h24v24H0z"" fill=""none""/><path d=""M19 13h-6v6h-2v-6H5v-2h6V5h2v6h6v2z""/>";
-            Color = Color.Primary;
-            Variant = Variant.Filled;
+            Color = MudBlazor.Color.Primary;
+            Variant = MudBlazor.Variant.Filled;
             VerifierPresenceDossiers = false;
 
             base.OnInitialized();
@@ -66,7 +66,7 @@ namespace Module.Actes.Preparer.Actions
         public override async Task<bool> Executer()
         {
 
-            DialogOptions dialogOptions = new() { MaxWidth = MaxWidth.Medium, DisableBackdropClick = true };
+            DialogOptions dialogOptions = new() { MaxWidth = MaxWidth.Medium, BackdropClick = false };
 
             if (Ui.EstMobile())
             {

@@ -71,7 +71,7 @@ namespace Module.Actes.Preparer.Actions
         {
             Libelle = PartageResources.Transmettre;
             Icone = @"<path d=""M0 0h24v24H0z"" fill=""none""/><path d=""M12 8V4l8 8-8 8v-4H4V8z""/>";
-            Color = Color.Primary;
+            Color = MudBlazor.Color.Primary;
             base.OnInitialized();
         }
     }

@@ -44,7 +44,7 @@ public class Visualisation(HttpClient httpClient) : ClientApiBase(httpClient)
     /// <summary>Charger l'historique du courrier/de l'acte</summary>
     /// <param name="idMsg">Identifiant du message dossier</param>
     /// <returns>Retourne l'historique ou un tableau vide</returns>
-    public async Task<List<Historique>> ChargerHistorique(int idMsg)
+    public async Task<List<Modeles.Historique>> ChargerHistorique(int idMsg)
     {
         if (idMsg < 0) return new();
 
@@ -56,7 +56,7 @@ public class Visualisation(HttpClient httpClient) : ClientApiBase(httpClient)
         string chaine = await httpRep.Content.ReadAsStringAsync();
         if (string.IsNullOrEmpty(chaine)) return new();
 
-        return (JsonConvert.DeserializeObject<List<Historique>>(chaine) ?? new());
+        return (JsonConvert.DeserializeObject<List<Modeles.Historique>>(chaine) ?? new());
     }
 
     /// <summary>Charger le résumé d'un message</summary>

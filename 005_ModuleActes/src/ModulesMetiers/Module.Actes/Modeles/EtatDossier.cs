@@ -103,5 +103,25 @@ public enum EtatDossier
     /// <summary>
     /// En cours de création
     /// </summary>
-    EnCoursDeCreation = 98
+    EnCoursDeCreation = 98,
+
+    /// <summary>
+    /// En attente de visa ou de signature sur le serveur libératoire (EtatMessage 102).
+    /// </summary>
+    EnAttenteVisaServeurLiberatoire = 102,
+
+    EnAttenteSignatureServeurLiberatoire = 103,
+
+    ATeleverEncours = 110,
+
+    ATeleverErreur = 111,
+
+    AnnuleSucces = 120,
+
+    AnnuleErreur = 121,
+
+    /// <summary>
+    /// Aucune liste à charger.
+    /// </summary>
+    ToutRemonter = -1
 }

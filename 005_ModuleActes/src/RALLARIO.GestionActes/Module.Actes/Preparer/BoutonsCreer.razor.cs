@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using MudBlazor;
 using Partage.Composants;
 using Partage.Composants.Helpers;
-using Partage.Composants.ModeleChamps;
 
 namespace Module.Actes.Preparer
 {

@@ -39,8 +39,8 @@ public class VisualisationListeDocuments : ComponentBase
     [Parameter]
     public DocumentActes VisualisationModel { get; set; } = new DocumentActes();
     
-    object selectedValue = 0;
-    public MudListItem? SelectedItem { get; set; }
+    int selectedValue = 0;
+    public MudListItem<int>? SelectedItem { get; set; }
 
     public void Actualiser()
     {
@@ -59,19 +59,16 @@ public class VisualisationListeDocuments : ComponentBase
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
-        builder.OpenComponent<MudList>(0);
+        builder.OpenComponent<MudList<int>>(0);
         builder.AddAttribute(1, "Class", "doc-list");
         builder.AddAttribute(2, "Dense", true);
-        builder.AddAttribute(3, "Clickable", true);
-        builder.AddAttribute(4, "SelectedItem", SelectedItem);
-        builder.AddAttribute(5, "SelectedItemChanged", EventCallback.Factory.Create<MudListItem>(this, valeur => SelectedItem = valeur));
         builder.AddAttribute(6, "SelectedValue", selectedValue);
-        builder.AddAttribute(7, "SelectedValueChanged", EventCallback.Factory.Create<object>(this, valeur => selectedValue = valeur));
+        builder.AddAttribute(7, "SelectedValueChanged", EventCallback.Factory.Create<int>(this, valeur => selectedValue = valeur));
         builder.AddAttribute(8, "ChildContent", (RenderFragment)(liste =>
         {
             foreach (Fichier doc in DocumentsList)
             {
-                liste.OpenComponent<MudListItem>(9);
+                liste.OpenComponent<MudListItem<int>>(9);
                 liste.AddAttribute(10, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => OnClickDocument.InvokeAsync(doc)));
                 liste.AddAttribute(11, "Value", doc.Index);
                 liste.AddAttribute(12, "ChildContent", (RenderFragment)(element =>

@@ -14,7 +14,7 @@ public partial class DialogVisualisation : DialogVisualisation<Dossier>
 
   public override void Close(object result = null)
   {
-    if (PageVisualisation is Visualisation pageVisualisation)
+    if (PageVisualisation is Visualisation.Visualisation pageVisualisation)
     {
       if (pageVisualisation.ComposantTamponner?.IsDossiersTamponnes ?? false)
       {

@@ -45,6 +45,6 @@ public class MenuOptions : Partage.Composants.TableauDeBord.MenuOptions<Modeles.
     {
         CurrentOptions.DiagrammeCirculaire = value;
         await OnChange();
-        ComposantMenuOptions.CloseMenu();
+        ComposantMenuOptions.CloseMenuAsync();
     }
 }

@@ -30,7 +30,7 @@ public class Viser : BoutonAction<Modeles.Dossier>
     /// </summary>
     private async Task<Certificat> ChoisirCertificat()
     {
-        DialogOptions options = new DialogOptions { Position = DialogPosition.Center, DisableBackdropClick = true, MaxWidth = MaxWidth.Large };
+        DialogOptions options = new DialogOptions { Position = DialogPosition.Center, BackdropClick = false, MaxWidth = MaxWidth.Large };
         if (Partage.Helpers.Ui.EstMobile()) { options = new DialogOptions { Position = DialogPosition.Center, FullScreen = true }; }
 
         var parametres = new DialogParameters
@@ -73,7 +73,7 @@ public class Viser : BoutonAction<Modeles.Dossier>
 
         foreach (var doc in DossiersSelectionnes)
         {
-          if (await ClientViser.ObtenirEtat(doc.Identifiant) != Modeles.EtatDossier.EnAttenteVisaServeurLiberatoire)
+          if (await ClientViser.ObtenirEtat(doc.Identifiant) != (int)Modeles.EtatDossier.EnAttenteVisaServeurLiberatoire)
           {
             Snackbar.Add(string.Format(Module.Actes.Resources.ViserErreurEtat, doc.Libelle), Severity.Error);
           }
@@ -97,8 +97,8 @@ public class Viser : BoutonAction<Modeles.Dossier>
         Libelle = Module.Actes.Resources.Viser;
         Icone = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M9 16.17L4.83 12l-1.42 1.41L9 19 21 7l-1.41-1.41z\"/>";
         Type = IconBouton.TypeBouton.Liste;
-        Color = Color.Primary;
-        Variant = Variant.Filled;
+        Color = MudBlazor.Color.Primary;
+        Variant = MudBlazor.Variant.Filled;
 
         base.OnInitialized();
     }

@@ -68,7 +68,7 @@ namespace Module.Actes.Composants.Tampon.Dialogs
 
         private async Task EnvoiParEmail()
         {
-            var options = new DialogOptions { MaxWidth = MaxWidth.Large, DisableBackdropClick = true };
+            var options = new DialogOptions { MaxWidth = MaxWidth.Large, BackdropClick = false };
             var parameters = new DialogParameters();
 
             var dialog = DialogService.Show<DialogEnvoiEmail>("Envoi par e-mail", parameters, options);

@@ -13,7 +13,6 @@ using Partage.Composants;
 using Partage.Composants.Dialog;
 using Partage.Composants.Helpers;
 using Partage.Helpers.Modeles;
-using static Partage.Composants.ListeFiltres;
 using JsonSerializer = System.Text.Json.JsonSerializer;
 
 namespace Module.Actes.Composants.Dialogs

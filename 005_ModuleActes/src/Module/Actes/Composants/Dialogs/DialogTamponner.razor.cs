@@ -9,8 +9,6 @@ using Partage.Helpers.Services;
 using Partage.Composants;
 using Partage.Composants.Helpers;
 using System;
-using Partage.Models;
-using Authentification.Entites;
 using System.Web;
 using Module.Actes.Composants.Tampon;
 

@@ -941,7 +941,7 @@ namespace Module.Actes.Preparer.Composants
                                             builder8.AddComponentParameter(64, "xs", 12);
                                             builder8.AddAttribute(65, "ChildContent", (RenderFragment)(builder9 =>
                                             {
-                                                builder9.OpenComponent<MudList>(66);
+                                                builder9.OpenComponent<MudList<string>>(66);
                                                 builder9.AddComponentParameter(67, "Dense", true);
                                                 builder9.AddAttribute(68, "ChildContent", (RenderFragment)(builder10 => ConstruireTableauFichiers(builder10)));
                                                 builder9.CloseComponent();

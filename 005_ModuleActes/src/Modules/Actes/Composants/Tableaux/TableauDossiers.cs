@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
-using Partage.Composants.Composants;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,11 +9,9 @@ using System.Threading.Tasks;
 using Module.Actes.Composants.Commun;
 using Module.Actes.Composants.Pages;
 using Module.Actes.Modeles;
-using Module.Core.Composants.Composants;
 using MudBlazor;
 using Syncfusion.Blazor.Grids;
 using Partage.Helpers;
-using Partage.Modeles;
 using Partage.Composants.Tableau;
 using Partage.Composants.Modeles;
 using Partage.Composants.Helpers;
@@ -84,7 +81,7 @@ namespace Module.Actes.Composants.Tableaux
 
         private async Task FiltrerSurEtats()
         {
-            var propertyName = PropertyUtils.GetPropertyName(() => new Actes.Modeles.Dossier().EtatLibelle);
+            var propertyName = PropertyUtils.GetPropertyName(() => new Modeles.Dossier().EtatLibelle);
             Page.FiltreEtatsTextuels = Page.EtatsRecherches();
             if (Page.FiltreEtatsTextuels?.Any() == true)
             {
@@ -95,7 +92,7 @@ namespace Module.Actes.Composants.Tableaux
 
         private async Task FiltrerSurNatureSuivi()
         {
-            var propertyName = PropertyUtils.GetPropertyName(() => new Actes.Modeles.Dossier().Nature);
+            var propertyName = PropertyUtils.GetPropertyName(() => new Modeles.Dossier().Nature);
             Page.FiltreNatureSuivi = Page.NatureSuiviRecherches();
             if (!string.IsNullOrEmpty(Page.FiltreNatureSuivi))
             {
@@ -270,11 +267,11 @@ namespace Module.Actes.Composants.Tableaux
                                     builder.AddComponentParameter(67, nameof(MudTooltip.Text), Resources.ReponseEnvoyee);
                                     builder.AddAttribute(68, nameof(MudTooltip.ChildContent), (RenderFragment)(builder2 =>
                                     {
-                                        builder2.OpenComponent<MudChip>(69);
+                                        builder2.OpenComponent<MudChip<string>>(69);
                                         builder2.AddComponentParameter(70, "Size", Size.Small);
-                                        builder2.AddComponentParameter(71, nameof(MudChip.Color), Color.Success);
-                                        builder2.AddComponentParameter(72, nameof(MudChip.Icon), @"<path d=""M0 0h24v24H0z"" fill=""none""/><path d=""M9 16.17L4.83 12l-1.42 1.41L9 19 21 7l-1.41-1.41z""/>");
-                                        builder2.AddAttribute(73, nameof(MudChip.ChildContent), (RenderFragment)(builder3 =>
+                                        builder2.AddComponentParameter(71, nameof(MudChip<string>.Color), Color.Success);
+                                        builder2.AddComponentParameter(72, nameof(MudChip<string>.Icon), @"<path d=""M0 0h24v24H0z"" fill=""none""/><path d=""M9 16.17L4.83 12l-1.42 1.41L9 19 21 7l-1.41-1.41z""/>");
+                                        builder2.AddAttribute(73, nameof(MudChip<string>.ChildContent), (RenderFragment)(builder3 =>
                                         {
                                             builder3.AddContent(74, Resources.ReponseEnvoyee);
                                         }));
@@ -289,11 +286,11 @@ namespace Module.Actes.Composants.Tableaux
                                     builder.AddComponentParameter(77, nameof(MudTooltip.Text), Resources.ReponseRefusee);
                                     builder.AddAttribute(78, nameof(MudTooltip.ChildContent), (RenderFragment)(builder2 =>
                                     {
-                                        builder2.OpenComponent<MudChip>(79);
+                                        builder2.OpenComponent<MudChip<string>>(79);
                                         builder2.AddComponentParameter(80, "Size", Size.Small);
-                                        builder2.AddComponentParameter(81, nameof(MudChip.Color), Color.Error);
-                                        builder2.AddComponentParameter(82, nameof(MudChip.Icon), @"<path d=""M0 0h24v24H0z"" fill=""none""/><path d=""M19 6.41L17.59 5 12 10.59 6.41 5 5 6.41 10.59 12 5 17.59 6.41 19 12 13.41 17.59 19 19 17.59 13.41 12z""/>");
-                                        builder2.AddAttribute(83, nameof(MudChip.ChildContent), (RenderFragment)(builder3 =>
+                                        builder2.AddComponentParameter(81, nameof(MudChip<string>.Color), Color.Error);
+                                        builder2.AddComponentParameter(82, nameof(MudChip<string>.Icon), @"<path d=""M0 0h24v24H0z"" fill=""none""/><path d=""M19 6.41L17.59 5 12 10.59 6.41 5 5 6.41 10.59 12 5 17.59 6.41 19 12 13.41 17.59 19 19 17.59 13.41 12z""/>");
+                                        builder2.AddAttribute(83, nameof(MudChip<string>.ChildContent), (RenderFragment)(builder3 =>
                                         {
                                             builder3.AddContent(84, Resources.ReponseRefusee);
                                         }));
@@ -308,11 +305,11 @@ namespace Module.Actes.Composants.Tableaux
                                     builder.AddComponentParameter(87, nameof(MudTooltip.Text), Resources.ReponseEnAttente);
                                     builder.AddAttribute(88, nameof(MudTooltip.ChildContent), (RenderFragment)(builder2 =>
                                     {
-                                        builder2.OpenComponent<MudChip>(89);
+                                        builder2.OpenComponent<MudChip<string>>(89);
                                         builder2.AddComponentParameter(90, "Size", Size.Small);
-                                        builder2.AddComponentParameter(91, nameof(MudChip.Color), Color.Default);
-                                        builder2.AddComponentParameter(92, nameof(MudChip.Icon), @"<path d=""M0 0h24v24H0V0z"" fill=""none""/><path d=""M6 2v6h.01L6 8.01 10 12l-4 4 .01.01H6V22h12v-5.99h-.01L18 16l-4-4 4-3.99-.01-.01H18V2H6zm10 14.5V20H8v-3.5l4-4 4 4zm-4-5l-4-4V4h8v3.5l-4 4z""/>");
-                                        builder2.AddAttribute(93, nameof(MudChip.ChildContent), (RenderFragment)(builder3 =>
+                                        builder2.AddComponentParameter(91, nameof(MudChip<string>.Color), Color.Default);
+                                        builder2.AddComponentParameter(92, nameof(MudChip<string>.Icon), @"<path d=""M0 0h24v24H0V0z"" fill=""none""/><path d=""M6 2v6h.01L6 8.01 10 12l-4 4 .01.01H6V22h12v-5.99h-.01L18 16l-4-4 4-3.99-.01-.01H18V2H6zm10 14.5V20H8v-3.5l4-4 4 4zm-4-5l-4-4V4h8v3.5l-4 4z""/>");
+                                        builder2.AddAttribute(93, nameof(MudChip<string>.ChildContent), (RenderFragment)(builder3 =>
                                         {
                                             builder3.AddContent(94, Resources.ReponseEnAttente);
                                         }));
@@ -591,8 +588,13 @@ namespace Module.Actes.Composants.Tableaux
                                 builder2.AddAttribute(229, nameof(MudTooltip.ChildContent), (RenderFragment)(builder3 =>
                                 {
                                     builder3.OpenComponent<MudAvatar>(230);
-                                    builder3.AddComponentParameter(231, nameof(MudAvatar.Image), Avatar.ObtenirUrl(dossier.CodeUtilisateurExpediteur, true));
                                     builder3.AddComponentParameter(232, nameof(MudAvatar.Size), Size.Medium);
+                                    builder3.AddComponentParameter(233, nameof(MudAvatar.ChildContent), (RenderFragment)(image =>
+                                    {
+                                        image.OpenComponent<MudImage>(234);
+                                        image.AddComponentParameter(235, nameof(MudImage.Src), Avatar.ObtenirUrl(dossier.CodeUtilisateurExpediteur, true));
+                                        image.CloseComponent();
+                                    }));
                                     builder3.CloseComponent();
                                 }));
                                 builder2.CloseComponent();

@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using MudBlazor;
 using Module.Actes.ClientApi;
-using Module.Actes.ClientApi.Historique;
 using Module.Actes.Composants.Tampon.Dialogs;
 using Module.Actes.Historique.Modeles;
 using Module.Actes.Modeles;
@@ -23,7 +22,6 @@ using Microsoft.Extensions.Configuration;
 using static Partage.Composants.IconBouton;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
-using Module.Actes.Parapheurs.Modeles;
 
 namespace Module.Actes.Composants.Tampon
 {
@@ -35,7 +33,7 @@ namespace Module.Actes.Composants.Tampon
         [Inject] private ISnackbar Snackbar { get; set; }
         [Inject] private Module.Actes.ClientApi.Tampon ClientTampon { get; set; }
         [Inject] private IDialogService DialogService { get; set; }
-        [Inject] private Visualisation ClientVisualisation { get; set; }
+        [Inject] private ClientApi.Visualisation ClientVisualisation { get; set; }
         [Inject] private IConfiguration Configuration { get; set; }
         [Inject] private ResourcesHelper ResourcesHelper { get; set; }
         [Parameter] public int IdDossier { get; set; }
@@ -212,7 +210,7 @@ namespace Module.Actes.Composants.Tampon
             {
                 idsDossiersTamponnes.AddRange(IdsDossier);
 
-                DialogOptions options = new() { MaxWidth = MaxWidth.ExtraLarge, DisableBackdropClick = true, };
+                DialogOptions options = new() { MaxWidth = MaxWidth.ExtraLarge, BackdropClick = false, };
                 DialogParameters parameters = new() { { nameof(TelechargementEnvoiFichierMultiTampon.IdsDossier), IdsDossier }, { nameof(TelechargementEnvoiFichierMultiTampon.Page), OptionsTampon.PageTampon } };
                 parameters.Add(nameof(TelechargementEnvoiFichierMultiTampon.Documents), await ObtenirDocumentsPourTamponnageMultiple());
                 parameters.Add(nameof(TelechargementEnvoiFichierMultiTampon.DataTamponDto), ObtenirDataTamponDto());
@@ -224,7 +222,7 @@ namespace Module.Actes.Composants.Tampon
             {
                 idsDossiersTamponnes.Add(IdDossier);
 
-                DialogOptions options = new() { MaxWidth = MaxWidth.ExtraLarge, DisableBackdropClick = true, };
+                DialogOptions options = new() { MaxWidth = MaxWidth.ExtraLarge, BackdropClick = false, };
                 DialogParameters parameters = new() { { nameof(TelechargementEnvoiFichier.IdDossier), IdDossier }, { nameof(TelechargementEnvoiFichier.NomDossier), NomDossier }, { nameof(TelechargementEnvoiFichier.Page), OptionsTampon.PageTampon } };
                 parameters.Add(nameof(TelechargementEnvoiFichier.DocumentPrincipal), docsPrincipaux);
                 parameters.Add(nameof(TelechargementEnvoiFichier.DocumentsAnnexes), docsAnnexes);

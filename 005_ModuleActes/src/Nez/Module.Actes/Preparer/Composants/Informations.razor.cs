@@ -5,6 +5,7 @@ using Module.Actes.Modeles;
 using Module.Actes.Nomenclature.Modeles;
 using MudBlazor;
 using Partage.Composants.Helpers;
+using Fichier = Module.Actes.Modeles.Fichier;
 
 namespace Module.Actes.Preparer.Composants
 {

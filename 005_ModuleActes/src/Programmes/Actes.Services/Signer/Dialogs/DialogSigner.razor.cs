@@ -191,7 +191,7 @@ public class DialogSigner: ComponentBase
         DialogOptions dialogOptions = new()
         {
             Position = DialogPosition.Center, 
-            DisableBackdropClick = true, 
+            BackdropClick = false, 
             MaxWidth = MaxWidth.ExtraLarge
         };
         if (Ui.EstMobile())

@@ -90,8 +90,8 @@ namespace Module.Actes.Historique.Actions
         {
             Libelle = Resources.Repondre;
             Icone = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M9 16.17L4.83 12l-1.42 1.41L9 19 21 7l-1.41-1.41z\"/>";
-            Color = Color.Primary;
-            Variant = Variant.Filled;
+            Color = MudBlazor.Color.Primary;
+            Variant = MudBlazor.Variant.Filled;
             Type = IconBouton.TypeBouton.ToolTip;
             VerifierPresenceDossiers = true;
 

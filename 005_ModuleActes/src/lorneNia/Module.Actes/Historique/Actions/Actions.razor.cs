@@ -1,11 +1,7 @@
 using Microsoft.AspNetCore.Components;
-using Module.Actes.Composants.Preparation.Generation;
-using Module.Actes.Composants.Preparation.Import;
 using Module.Actes.Helpers;
 using Module.Actes.Modeles;
-using Module.Actes.Modeles.Naturalisations;
 using MudBlazor;
-using Fichier = Module.Actes.Modeles.Generateur.Fichier;
 
 namespace Module.Actes.Historique.Actions
 {

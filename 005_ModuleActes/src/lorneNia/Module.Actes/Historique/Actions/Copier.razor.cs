@@ -45,7 +45,7 @@ namespace Module.Actes.Historique.Actions
         {
             Libelle = "Relancer";
             Icone = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M12 5V1L7 6l5 5V7c3.31 0 6 2.69 6 6s-2.69 6-6 6-6-2.69-6-6H4c0 4.42 3.58 8 8 8s8-3.58 8-8-3.58-8-8-8z\"/>";
-            Color = Color.Default;
+            Color = MudBlazor.Color.Default;
             Type = IconBouton.TypeBouton.DialogConfirmation;
             VerifierPresenceDossiers = true;
 

@@ -15,7 +15,7 @@ namespace Module.Actes.Historique.Actions
         {
             Libelle = "Exporter par texte";
             Icone = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M2.01 21L23 12 2.01 3 2 10l15 2-15 2z\"/>";
-            Color = Color.Default;
+            Color = MudBlazor.Color.Default;
             Type = IconBouton.TypeBouton.DialogConfirmation;
             VerifierPresenceDossiers = true;
 

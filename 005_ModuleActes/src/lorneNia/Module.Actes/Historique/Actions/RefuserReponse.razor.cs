@@ -96,7 +96,7 @@ namespace Module.Actes.Historique.Actions
         {
             Libelle = "Refuser";
             Icone = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 6.41L17.59 5 12 10.59 6.41 5 5 6.41 10.59 12 5 17.59 6.41 19 12 13.41 17.59 19 19 17.59 13.41 12z\"/>";
-            Color = Color.Default;
+            Color = MudBlazor.Color.Default;
             Type = IconBouton.TypeBouton.DialogConfirmation;
             VerifierPresenceDossiers = true;
 

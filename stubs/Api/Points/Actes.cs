@@ -1,0 +1,336 @@
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace Api.Points;
+
+/// <summary>
+/// iXActes (module 1) : actes transmis au contrôle de légalité, semés depuis Donnees/actes.json ; statistiques du
+/// tableau de bord, classification, recherche par page, visualisation (dossier, historique, résumé PDF).
+/// </summary>
+public static class Actes
+{
+    private static readonly JsonSerializerOptions optionsJson = new(JsonSerializerDefaults.Web);
+    private static readonly object verrou = new();
+    private static JsonObject semis;
+    private static List<ActeSeme> actes;
+
+    /// <summary>
+    /// Etats de la page « éléments envoyés » (historique) : tout ce qui est parti en préfecture.
+    /// </summary>
+    private static readonly int[] etatsTransmis = [1, 3, 4, 5, 6, 7, 8, 9, 14];
+
+    public static void MapActes(this WebApplication app)
+    {
+        Semer(app.Environment);
+
+        app.MapGet("ControleLegaliteStatistiques/ObtenirStatistiques", (DateTime dateDebut, DateTime dateFin) =>
+        {
+            var periode = Actes_().Where(a => a.DateCreation.Date >= dateDebut.Date && a.DateCreation.Date <= dateFin.Date).ToList();
+            object Ligne(int index, string libelle, int valeur) => new { index, libelle, valeur };
+            int Nombre(params int[] etats) => periode.Count(a => etats.Contains(a.Etat));
+            return Results.Ok(new object[]
+            {
+                new { libelle = "Actions", etats = new[] { Ligne(15, "A préparer", Nombre(15)), Ligne(12, "A signer", Nombre(12)), Ligne(13, "A viser", Nombre(13)) } },
+                new { libelle = "Traitement", etats = new[] { Ligne(3, "Transmis", Nombre(3)), Ligne(4, "Accusé de réception reçu", Nombre(4)),
+                    Ligne(5, "Anomalie reçue", Nombre(5)), Ligne(8, "Annulé", Nombre(8)), Ligne(14, "Refusé", Nombre(14)) } },
+                new { libelle = "Suivi", etats = new[] { Ligne(200, "Courriers simples", NombreSuivi(periode, "Envoi de courrier simple")),
+                    Ligne(201, "Demandes de pièces complémentaires", NombreSuivi(periode, "Demande de pièces complémentaires")),
+                    Ligne(202, "Lettres d'observations", NombreSuivi(periode, "Lettre d'observations")),
+                    Ligne(203, "Déférés au tribunal administratif", NombreSuivi(periode, "Déféré tribunal administratif")) } }
+            });
+        });
+
+        app.MapGet("ControleLegalite/ChargerMatieres", (bool? creer) => Results.Ok(Classifications()));
+
+        app.MapGet("ActesProfil/GestionProfilsPredefinis", (int etat, Api.Donnees.Magasin magasin) =>
+        {
+            magasin.AssurerProfilsPredefinis(1, etat, "dateCreation");
+            return Results.Ok();
+        });
+
+        app.MapGet("ActesRecherche/ObtenirListeServicesOrganisation", (long idOrganisation) => Results.Ok(semis["services"]));
+
+        app.MapPost("ControleLegaliteUtilisateur/ObtenirRedacteurs", (JsonObject corps, Api.Donnees.Magasin magasin) =>
+        {
+            var ids = Actes_().Select(a => a.Redacteur).Distinct().ToHashSet();
+            var redacteurs = magasin.Utilisateurs.Where(u => ids.Contains(u.Identifiant))
+                .Select(u => new { identifiant = u.Identifiant, nom = u.Nom, prenom = u.Prenom, nomUtilisateur = u.NomUtilisateur, email = u.Email });
+            return Results.Ok(new { error = false, isSucces = true, payload = redacteurs });
+        });
+
+        app.MapPost("ControleLegalite/Rechercher", (JsonObject corps, Api.Donnees.Magasin magasin) =>
+        {
+            int etatPage = corps["etatDossier"]?.GetValue<int>() ?? 0;
+            JsonNode recherche = corps["recherche"];
+            var resultat = Actes_().Where(a => EstDeLaPage(a, etatPage)).Where(a => Correspond(a, recherche))
+                .Select(a => Dossier(a, magasin)).ToList();
+            return Results.Ok(new { error = false, isSucces = true, payload = resultat });
+        });
+
+        app.MapGet("Actes/Charger", (int idMsg, Api.Donnees.Magasin magasin) =>
+        {
+            ActeSeme acte = Actes_().FirstOrDefault(a => a.Identifiant == idMsg);
+            return acte == null
+                ? Results.Ok(new { error = true, message = "Acte introuvable", isSucces = false })
+                : Results.Ok(new { error = false, isSucces = true, payload = Document(acte, magasin) });
+        });
+
+        app.MapGet("ControleLegalite/ChargerHistorique", (int idMsg, Api.Donnees.Magasin magasin) =>
+        {
+            ActeSeme acte = Actes_().FirstOrDefault(a => a.Identifiant == idMsg);
+            return acte == null ? Results.Ok(Array.Empty<object>()) : Results.Ok(Historique(acte, magasin).Select(h => h.json));
+        });
+
+        app.MapGet("ControleLegalite/GenererResumePDF", (int idMsg, Api.Donnees.Magasin magasin) =>
+        {
+            ActeSeme acte = Actes_().FirstOrDefault(a => a.Identifiant == idMsg);
+            if (acte == null)
+                return Results.NotFound();
+            var lignes = new List<string> { $"Résumé de l'acte {acte.Numero}", $"Objet : {acte.Objet}", $"Nature : {Nature(acte)}",
+                $"Matière : {acte.Matiere}", $"Date de décision : {acte.DateDecision:dd/MM/yyyy}", $"Etat : {acte.Etat}" };
+            lignes.AddRange(Historique(acte, magasin).Select(h => $"{h.date:dd/MM/yyyy HH:mm} - {h.etat}"));
+            return Results.File(Pdf(lignes), "application/pdf", $"Résumé de l'acte - {acte.Numero}.pdf");
+        });
+
+        // Documents de l'acte (principal, annexes) et accusé de réception, aux liens que donne Actes/Charger.
+        app.MapGet("api/actes/{idMsg:int}/document/{index:int}", (int idMsg, int index) =>
+        {
+            ActeSeme acte = Actes_().FirstOrDefault(a => a.Identifiant == idMsg);
+            return acte == null ? Results.NotFound()
+                : Results.File(Pdf([$"Acte {acte.Numero}", acte.Objet, index == 0 ? "Document principal" : $"Annexe {index}"]), "application/pdf");
+        });
+
+        app.MapGet("ControleLegalite/TelechargerDocumentRetour", (int idMsg) =>
+        {
+            ActeSeme acte = Actes_().FirstOrDefault(a => a.Identifiant == idMsg);
+            return acte == null ? Results.NotFound()
+                : Results.File(System.Text.Encoding.UTF8.GetBytes($"<ARActe><Numero>{acte.Numero}</Numero><Etat>{acte.Etat}</Etat></ARActe>"), "application/xml");
+        });
+
+        app.MapPost("ControleLegalite/ObtenirApercu", (JsonObject corps) =>
+        {
+            int id = corps["idMsgParent"]?.GetValue<int>() ?? 0;
+            ActeSeme acte = Actes_().FirstOrDefault(a => a.Identifiant == id);
+            return acte == null ? Results.NoContent() : Results.File(Pdf([$"Acte {acte.Numero}", acte.Objet]), "application/pdf");
+        });
+    }
+
+    private static List<ActeSeme> Actes_()
+    {
+        lock (verrou)
+            return actes.ToList();
+    }
+
+    private static void Semer(IWebHostEnvironment environnement)
+    {
+        lock (verrou)
+        {
+            if (actes != null)
+                return;
+            string texte = File.ReadAllText(Path.Combine(environnement.ContentRootPath, "Donnees", "actes.json"));
+            semis = JsonNode.Parse(texte).AsObject();
+            actes = semis["actes"].Deserialize<List<ActeSeme>>(optionsJson);
+            foreach (ActeSeme acte in actes)
+                acte.DateCreation = DateTime.Today.AddDays(-acte.JoursCreation).AddHours(9);
+        }
+    }
+
+    private static JsonArray Classifications()
+    {
+        var liste = new JsonArray { new JsonObject { ["code"] = "date", ["libelle"] = semis["classificationDate"]!.GetValue<string>(), ["nature"] = "date" } };
+        foreach (JsonNode nature in semis["natures"]!.AsArray())
+            liste.Add(nature.DeepClone());
+        foreach (JsonNode matiere in semis["matieres"]!.AsArray())
+        {
+            JsonObject copie = matiere.DeepClone().AsObject();
+            copie["nature"] = "matiere";
+            liste.Add(copie);
+        }
+        return liste;
+    }
+
+    private static string Nature(ActeSeme acte) =>
+        semis["natures"]!.AsArray().FirstOrDefault(n => n["code"]!.GetValue<string>() == acte.NatureCode)?["libelle"]?.GetValue<string>();
+
+    private static string NatureCourte(ActeSeme acte) =>
+        semis["natures"]!.AsArray().FirstOrDefault(n => n["code"]!.GetValue<string>() == acte.NatureCode)?["libelle"]?.GetValue<string>() switch
+        {
+            "Délibérations" => "DE", "Arrêtés réglementaires" => "AR", "Arrêtés individuels" => "AI",
+            "Contrats et conventions" => "CC", "Documents budgetaires et financiers" => "BF", _ => "AU"
+        };
+
+    private static int NombreSuivi(List<ActeSeme> actes, string nature) => actes.Count(a => a.Suivi?.Nature == nature);
+
+    private static bool EstDeLaPage(ActeSeme acte, int etatPage) => etatPage switch
+    {
+        2 => etatsTransmis.Contains(acte.Etat),
+        21 => acte.Suivi != null,
+        _ => acte.Etat == etatPage
+    };
+
+    /// <summary>
+    /// Critères de la recherche avancée : date de création, numéro, date de décision, états, natures, matières,
+    /// rédacteurs, objet.
+    /// </summary>
+    private static bool Correspond(ActeSeme acte, JsonNode recherche)
+    {
+        if (recherche == null)
+            return true;
+        JsonNode date = recherche["DateCreation"];
+        if (date?["DateDebut"] is JsonNode debut && debut.GetValueKind() == JsonValueKind.String && acte.DateCreation < debut.GetValue<DateTime>())
+            return false;
+        if (date?["DateFin"] is JsonNode fin && fin.GetValueKind() == JsonValueKind.String && acte.DateCreation > fin.GetValue<DateTime>())
+            return false;
+        string numero = recherche["Numero"]?.GetValue<string>();
+        if (!string.IsNullOrWhiteSpace(numero) && !acte.Numero.Contains(numero, StringComparison.OrdinalIgnoreCase))
+            return false;
+        string objet = recherche["Objet"]?.GetValue<string>();
+        if (!string.IsNullOrWhiteSpace(objet) && !acte.Objet.Contains(objet, StringComparison.OrdinalIgnoreCase))
+            return false;
+        if (recherche["DateDecision"] is JsonNode decision && decision.GetValueKind() == JsonValueKind.String && acte.DateDecision.Date != decision.GetValue<DateTime>().Date)
+            return false;
+        var etats = recherche["Etats"]?.AsArray().Select(e => e.GetValue<int>()).ToList();
+        if (etats?.Count > 0 && !etats.Contains(acte.Etat))
+            return false;
+        var natures = recherche["Natures"]?.AsArray().Select(n => n["Code"]?.GetValue<string>()).ToList();
+        if (natures?.Count > 0 && !natures.Contains(acte.NatureCode))
+            return false;
+        var matieres = recherche["Matieres"]?.AsArray().Select(n => n["Code"]?.GetValue<string>()).ToList();
+        if (matieres?.Count > 0 && !matieres.Contains(acte.Matiere))
+            return false;
+        var redacteurs = recherche["Redacteurs"]?.AsArray().Select(r => r.GetValue<long>()).ToList();
+        if (redacteurs?.Count > 0 && !redacteurs.Contains(acte.Redacteur))
+            return false;
+        return true;
+    }
+
+    private static object Dossier(ActeSeme acte, Api.Donnees.Magasin magasin)
+    {
+        var redacteur = magasin.Utilisateurs.FirstOrDefault(u => u.Identifiant == acte.Redacteur);
+        return new
+        {
+            identifiant = acte.Identifiant,
+            libelle = acte.Numero,
+            etatMessage = acte.Etat,
+            nature = Nature(acte),
+            objet = acte.Objet,
+            libelleMatiere = acte.Matiere,
+            dateReception = acte.DateCreation,
+            dateDecision = acte.DateDecision,
+            expediteur = $"{redacteur?.Prenom} {redacteur?.Nom}",
+            codeUtilisateurExpediteur = acte.Redacteur,
+            identifiantExpediteur = acte.Redacteur,
+            nombreAnnexes = 1,
+            possedeSuivi = acte.Suivi != null,
+            demandeAcceptee = acte.Suivi?.DemandeAcceptee,
+            actes = Document(acte, magasin)
+        };
+    }
+
+    private static object Document(ActeSeme acte, Api.Donnees.Magasin magasin)
+    {
+        var redacteur = magasin.Utilisateurs.FirstOrDefault(u => u.Identifiant == acte.Redacteur);
+        object Fichier(int index, string nom) => new { identifiant = acte.Identifiant * 10 + index, index, nom, lien = $"api/actes/{acte.Identifiant}/document/{index}", taille = 2048 };
+        bool transmis = etatsTransmis.Contains(acte.Etat);
+        return new
+        {
+            identifiant = acte.Identifiant,
+            nom = acte.Numero,
+            redacteur = $"{redacteur?.Prenom} {redacteur?.Nom}".ToUpperInvariant(),
+            natureActeCourt = NatureCourte(acte),
+            document = Fichier(0, $"{acte.Numero}.pdf"),
+            annexes = new[] { Fichier(1, $"{acte.Numero}_annexe.pdf") },
+            transaction = new { actDate = acte.DateDecision, actID = acte.Numero, actNature = acte.NatureCode, content = acte.Matiere, subject = acte.Objet,
+                classificationVersionDate = semis["classificationDate"]!.GetValue<string>() },
+            transmission = transmis ? new { accepte = acte.Etat == 4 || acte.Etat == 6, date = acte.DateCreation.AddDays(1).ToString("dd/MM/yyyy"),
+                numeroInterne = $"{acte.Identifiant}-AR", fichier = new { identifiant = acte.Identifiant * 10 + 9, nom = $"AR_{acte.Numero}.xml",
+                    lien = $"ControleLegalite/TelechargerDocumentRetour?idMsg={acte.Identifiant}" } } : null,
+            suivi = acte.Suivi == null ? null : new { nature = acte.Suivi.Nature, libelleActeReponse = acte.Suivi.LibelleActeReponse, motif = acte.Suivi.Motif,
+                demandeAcceptee = acte.Suivi.DemandeAcceptee, documentsReponse = Array.Empty<object>() }
+        };
+    }
+
+    private static List<(DateTime date, int idEtat, string etat)> Etapes(ActeSeme acte)
+    {
+        var etapes = new List<(DateTime, int, string)> { (acte.DateCreation, 15, "En préparation") };
+        if (acte.Etat is 12 or 13 || etatsTransmis.Contains(acte.Etat))
+            etapes.Add((acte.DateCreation.AddHours(2), 12, "En attente de signature"));
+        if (etatsTransmis.Contains(acte.Etat))
+        {
+            etapes.Add((acte.DateCreation.AddHours(3), 112, "Signé"));
+            etapes.Add((acte.DateCreation.AddHours(4), 3, "Envoyé"));
+            if (acte.Etat != 3)
+                etapes.Add((acte.DateCreation.AddDays(1), acte.Etat, acte.Etat switch { 4 => "Accusé de réception reçu", 5 => "Anomalie reçue", 8 => "Annulé", 14 => "Refusé", _ => "Traité" }));
+        }
+        else if (acte.Etat == 13)
+            etapes.Add((acte.DateCreation.AddHours(3), 13, "En attente de visa"));
+        return etapes;
+    }
+
+    private static List<(DateTime date, int idEtat, string etat, string utilisateur)> HistoriqueBrut(ActeSeme acte, Api.Donnees.Magasin magasin)
+    {
+        var redacteur = magasin.Utilisateurs.FirstOrDefault(u => u.Identifiant == acte.Redacteur);
+        return Etapes(acte).Select(e => (e.date, e.idEtat, e.etat, $"{redacteur?.Prenom} {redacteur?.Nom}")).ToList();
+    }
+
+    private static List<(DateTime date, string etat, object json)> Historique(ActeSeme acte, Api.Donnees.Magasin magasin) =>
+        HistoriqueBrut(acte, magasin).Select(h => (h.date, h.etat, (object)new { date = h.date, idEtat = h.idEtat, etat = h.etat, utilisateur = h.utilisateur, commentaire = "" })).ToList();
+
+    /// <summary>
+    /// PDF d'une page dont chaque ligne est un texte (Helvetica).
+    /// </summary>
+    private static byte[] Pdf(IEnumerable<string> lignes)
+    {
+        string Echapper(string t) => (t ?? string.Empty).Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)");
+        var contenu = new System.Text.StringBuilder("BT /F1 12 Tf 50 800 Td 16 TL\n");
+        foreach (string ligne in lignes)
+            contenu.Append('(').Append(Echapper(ligne)).Append(") Tj T*\n");
+        contenu.Append("ET");
+        var latin = System.Text.Encoding.Latin1;
+        string flux = contenu.ToString();
+        var objets = new[]
+        {
+            "<< /Type /Catalog /Pages 2 0 R >>",
+            "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+            "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 595 842] /Contents 4 0 R /Resources << /Font << /F1 5 0 R >> >> >>",
+            $"<< /Length {latin.GetByteCount(flux)} >>\nstream\n{flux}\nendstream",
+            "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica /Encoding /WinAnsiEncoding >>"
+        };
+        var pdf = new System.Text.StringBuilder("%PDF-1.4\n");
+        var positions = new List<int>();
+        for (int i = 0; i < objets.Length; i++)
+        {
+            positions.Add(latin.GetByteCount(pdf.ToString()));
+            pdf.Append($"{i + 1} 0 obj\n{objets[i]}\nendobj\n");
+        }
+        int xref = latin.GetByteCount(pdf.ToString());
+        pdf.Append($"xref\n0 {objets.Length + 1}\n0000000000 65535 f \n");
+        foreach (int position in positions)
+            pdf.Append($"{position:D10} 00000 n \n");
+        pdf.Append($"trailer\n<< /Size {objets.Length + 1} /Root 1 0 R >>\nstartxref\n{xref}\n%%EOF");
+        return latin.GetBytes(pdf.ToString());
+    }
+
+    private class ActeSeme
+    {
+        public int Identifiant { get; set; }
+        public string Numero { get; set; }
+        public int Etat { get; set; }
+        public string NatureCode { get; set; }
+        public string Matiere { get; set; }
+        public string Objet { get; set; }
+        public DateTime DateDecision { get; set; }
+        public int JoursCreation { get; set; }
+        public DateTime DateCreation { get; set; }
+        public long Redacteur { get; set; }
+        public SuiviSeme Suivi { get; set; }
+    }
+
+    private class SuiviSeme
+    {
+        public string Nature { get; set; }
+        public string LibelleActeReponse { get; set; }
+        public string Motif { get; set; }
+        public bool? DemandeAcceptee { get; set; }
+    }
+}

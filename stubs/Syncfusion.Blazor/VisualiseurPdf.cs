@@ -1,0 +1,219 @@
+// Remplaçant du visualiseur PDF de Syncfusion (SfPdfViewer) : il affiche le document dans le lecteur PDF du navigateur,
+// au chemin {ServiceUrl}/{DocumentPath}, et garde les annotations importées ; seuls les membres que le code appelle.
+using System.Drawing;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Rendering;
+
+namespace Syncfusion.Blazor.PdfViewer
+{
+    public enum ToolbarItem { PageNavigationTool, MagnificationTool, PanTool, SelectionTool, PrintOption, DownloadOption }
+
+    public class PdfViewerToolbarSettings
+    {
+        public List<ToolbarItem> ToolbarItems { get; set; } = new();
+    }
+
+    public class AjaxHeader
+    {
+        public string HeaderName { get; set; }
+        public string HeaderValue { get; set; }
+    }
+
+    public class PdfViewerAjaxRequestSettings
+    {
+        public bool WithCredentials { get; set; }
+        public List<AjaxHeader> AjaxHeaders { get; set; } = new();
+    }
+
+    public class PdfViewerCustomStamp
+    {
+        public string CustomStampName { get; set; }
+        public string CustomStampImageSource { get; set; }
+    }
+
+    public class Bound
+    {
+        public double Left { get; set; }
+        public double Top { get; set; }
+        public double X { get; set; }
+        public double Y { get; set; }
+        public double Width { get; set; }
+        public double Height { get; set; }
+    }
+
+    /// <summary>
+    /// Annotation posée sur le document (tampon importé).
+    /// </summary>
+    public class PdfAnnotation
+    {
+        public string Author { get; set; }
+        public Bound Bound { get; set; } = new();
+    }
+
+    public class AnnotationMoveEventArgs { public Bound CurrentPosition { get; set; } }
+    public class AnnotationRemoveEventArgs { public string AnnotationId { get; set; } }
+    public class PageData { public Dictionary<int, SizeF> PageSizes { get; set; } = new(); }
+    public class LoadEventArgs { public PageData PageData { get; set; } = new(); }
+
+    public class SfPdfViewer : ComponentBase
+    {
+        [Parameter] public PdfViewerAjaxRequestSettings AjaxRequestSettings { get; set; }
+        [Parameter] public bool IsSignatureEditable { get; set; }
+        [Parameter] public bool IsThumbnailPanelOpen { get; set; }
+        [Parameter] public bool EnableBookmarkPanel { get; set; }
+        [Parameter] public bool EnableCommentPanel { get; set; }
+        [Parameter] public bool EnableDesktopMode { get; set; }
+        [Parameter] public PdfViewerToolbarSettings ToolbarSettings { get; set; }
+        [Parameter] public string DocumentPath { get; set; }
+        [Parameter] public string Height { get; set; }
+        [Parameter] public string ServiceUrl { get; set; }
+        [Parameter] public RenderFragment ChildContent { get; set; }
+
+        internal PdfViewerEvents Evenements { get; set; }
+
+        private readonly List<PdfAnnotation> annotations = new();
+        private string documentCharge;
+
+        /// <summary>
+        /// Nombre de pages connu du visualiseur : une page tant que le document n'en dit pas plus.
+        /// </summary>
+        public int PageCount { get; private set; } = 1;
+
+        public Task<List<PdfAnnotation>> GetAnnotationsAsync() => Task.FromResult(annotations.ToList());
+
+        public Task GoToLastPageAsync() => Task.CompletedTask;
+
+        /// <summary>
+        /// Importe les annotations (JSON des annotations de tampon par page) : chaque tampon devient une annotation.
+        /// </summary>
+        public Task ImportAnnotationAsync(string json)
+        {
+            var racine = System.Text.Json.Nodes.JsonNode.Parse(string.IsNullOrEmpty(json) ? "{}" : json);
+            foreach (var tampon in Tampons(racine))
+            {
+                annotations.Add(new PdfAnnotation
+                {
+                    Author = tampon["Author"]?.GetValue<string>(),
+                    Bound = new Bound { X = tampon["Rect"]?["X"]?.GetValue<double>() ?? 0, Y = tampon["Rect"]?["Y"]?.GetValue<double>() ?? 0 }
+                });
+            }
+            StateHasChanged();
+            return Task.CompletedTask;
+        }
+
+        private static IEnumerable<System.Text.Json.Nodes.JsonObject> Tampons(System.Text.Json.Nodes.JsonNode noeud)
+        {
+            if (noeud is System.Text.Json.Nodes.JsonObject objet)
+            {
+                foreach (var (nom, valeur) in objet)
+                {
+                    if (nom == "StampAnnotations" && valeur is System.Text.Json.Nodes.JsonArray liste)
+                        foreach (var t in liste.OfType<System.Text.Json.Nodes.JsonObject>()) yield return t;
+                    else
+                        foreach (var t in Tampons(valeur)) yield return t;
+                }
+            }
+            else if (noeud is System.Text.Json.Nodes.JsonArray tableau)
+                foreach (var element in tableau)
+                    foreach (var t in Tampons(element)) yield return t;
+        }
+
+        protected override async Task OnAfterRenderAsync(bool firstRender)
+        {
+            if (documentCharge != DocumentPath && Evenements != null)
+            {
+                documentCharge = DocumentPath;
+                await Evenements.DocumentLoaded.InvokeAsync(new LoadEventArgs
+                {
+                    PageData = new PageData { PageSizes = new Dictionary<int, SizeF> { { 0, new SizeF(793, 1122) } } }
+                });
+            }
+        }
+
+        protected override void BuildRenderTree(RenderTreeBuilder builder)
+        {
+            builder.OpenComponent<CascadingValue<SfPdfViewer>>(0);
+            builder.AddAttribute(1, "Value", this);
+            builder.AddAttribute(2, "IsFixed", true);
+            builder.AddAttribute(3, "ChildContent", ChildContent);
+            builder.CloseComponent();
+            builder.OpenElement(4, "object");
+            builder.AddAttribute(5, "class", "sf-pdfviewer");
+            builder.AddAttribute(6, "type", "application/pdf");
+            builder.AddAttribute(7, "data", $"{ServiceUrl?.TrimEnd('/')}/{DocumentPath}");
+            builder.AddAttribute(8, "style", $"width: 100%; height: {Height ?? "100%"}");
+            builder.CloseElement();
+        }
+    }
+
+    public class PdfViewerEvents : ComponentBase
+    {
+        [CascadingParameter] public SfPdfViewer Visualiseur { get; set; }
+        [Parameter] public EventCallback<AnnotationRemoveEventArgs> AnnotationRemoved { get; set; }
+        [Parameter] public EventCallback<AnnotationMoveEventArgs> AnnotationMoved { get; set; }
+        [Parameter] public EventCallback<LoadEventArgs> DocumentLoaded { get; set; }
+
+        protected override void OnParametersSet()
+        {
+            if (Visualiseur != null)
+                Visualiseur.Evenements = this;
+        }
+    }
+
+    public class PdfViewerCustomStampSettings : ComponentBase
+    {
+        [Parameter] public List<PdfViewerCustomStamp> CustomStamps { get; set; }
+    }
+}
+
+namespace Syncfusion.Drawing
+{
+    /// <summary>
+    /// Image lue depuis un flux : seules ses dimensions (en-tête PNG, GIF, BMP ou JPEG) sont lues.
+    /// </summary>
+    public class Image
+    {
+        public int Width { get; private set; }
+        public int Height { get; private set; }
+
+        public static Image FromStream(Stream flux)
+        {
+            using var memoire = new MemoryStream();
+            flux.CopyTo(memoire);
+            byte[] o = memoire.ToArray();
+            var image = new Image();
+            if (o.Length >= 24 && o[0] == 0x89 && o[1] == 'P')
+            {
+                image.Width = (o[16] << 24) | (o[17] << 16) | (o[18] << 8) | o[19];
+                image.Height = (o[20] << 24) | (o[21] << 16) | (o[22] << 8) | o[23];
+            }
+            else if (o.Length >= 10 && o[0] == 'G' && o[1] == 'I')
+            {
+                image.Width = o[6] | (o[7] << 8);
+                image.Height = o[8] | (o[9] << 8);
+            }
+            else if (o.Length >= 26 && o[0] == 'B' && o[1] == 'M')
+            {
+                image.Width = BitConverter.ToInt32(o, 18);
+                image.Height = Math.Abs(BitConverter.ToInt32(o, 22));
+            }
+            else if (o.Length >= 4 && o[0] == 0xFF && o[1] == 0xD8)
+            {
+                int i = 2;
+                while (i + 9 < o.Length && o[i] == 0xFF)
+                {
+                    byte marqueur = o[i + 1];
+                    int longueur = (o[i + 2] << 8) | o[i + 3];
+                    if (marqueur >= 0xC0 && marqueur <= 0xC3)
+                    {
+                        image.Height = (o[i + 5] << 8) | o[i + 6];
+                        image.Width = (o[i + 7] << 8) | o[i + 8];
+                        break;
+                    }
+                    i += 2 + longueur;
+                }
+            }
+            return image;
+        }
+    }
+}
