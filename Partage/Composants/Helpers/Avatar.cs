@@ -1,20 +1,18 @@
-using Microsoft.Extensions.Configuration;
-using Partage.Helpers.Extensions;
-
 namespace Partage.Composants.Helpers;
 
 /// <summary>
-/// Adresse de l'image d'un utilisateur (avatar), servie par le socle.
+/// Adresse de l'image d'un utilisateur (avatar), servie par l'API.
 /// </summary>
 public class Avatar
 {
-    private readonly IConfiguration configuration;
+    private readonly HttpClient httpClient;
 
-    public Avatar(IConfiguration configuration)
+    public Avatar(HttpClient httpClient)
     {
-        this.configuration = configuration;
+        this.httpClient = httpClient;
     }
 
     public string ObtenirUrl(int identifiantUtilisateur, bool miniature) =>
-        configuration.ObtenirUrlAbsolue($"api/utilisateurs/{identifiantUtilisateur}/avatar?miniature={miniature.ToString().ToLowerInvariant()}");
+        new Uri(httpClient.BaseAddress ?? new Uri("http://localhost/"),
+            $"api/utilisateurs/{identifiantUtilisateur}/avatar?miniature={miniature.ToString().ToLowerInvariant()}").ToString();
 }
