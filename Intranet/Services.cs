@@ -9,6 +9,7 @@ using Module.Core;
 using MudBlazor.Services;
 using Module.Sae.Extensions;
 using Module.Template.Extensions;
+using Module.Actes.Extensions;
 using Partage.Composants.Helpers;
 using Partage.Composants.RechercheAvancee;
 
@@ -53,6 +54,7 @@ public static class Services
         services.AddScoped<Partage.Helpers.Services.BrowserService>();
         services.AjouterModuleTemplate();
         services.AjouterModuleSae();
+        services.AjouterModuleActes();
         return services;
     }
 }

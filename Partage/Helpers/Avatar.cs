@@ -1,16 +1,13 @@
-using Microsoft.Extensions.Configuration;
-using Partage.Helpers.Extensions;
-
 namespace Partage.Helpers;
 
 /// <summary>
 /// Adresse de l'avatar d'un utilisateur (ou d'un texte : fonction, service...), servi par l'API.
 /// </summary>
-public class Avatar(IConfiguration configuration)
+public class Avatar(HttpClient httpClient)
 {
     public string ObtenirUrl(long identifiant, bool miniature) =>
         ObtenirUrlViaParam($"idUsr={identifiant}") + (miniature ? "&taille=40" : string.Empty);
 
     public string ObtenirUrlViaParam(string parametres) =>
-        configuration.ObtenirUrlAbsolue($"api/avatar?{parametres}");
+        new Uri(httpClient.BaseAddress ?? new Uri("http://localhost/"), $"api/avatar?{parametres}").ToString();
 }

@@ -2,10 +2,10 @@ using Newtonsoft.Json;
 
 namespace Partage.Helpers;
 
+/// <summary>
+/// Lecture JSON (Newtonsoft) ; null si le texte est vide.
+/// </summary>
 public static class JsonUtils
 {
-    /// <summary>
-    /// Objet lu depuis son JSON (noms de propriétés sans distinction de casse).
-    /// </summary>
-    public static T Deserialize<T>(string json) => JsonConvert.DeserializeObject<T>(json);
+    public static T Deserialize<T>(string json) => string.IsNullOrWhiteSpace(json) ? default : JsonConvert.DeserializeObject<T>(json);
 }

@@ -19,6 +19,7 @@ app.MapAuthentification();
 app.MapProfils();
 app.MapAvatars();
 app.MapSae();
+app.MapActes();
 
 app.MapFallbackToFile("index.html");
 app.Run();

@@ -19,9 +19,3 @@ public class BrowserService(IJSRuntime js)
     /// </summary>
     public Task SetCssHeightVariable(string variable, string identifiant) => js.InvokeVoidAsync("partage.hauteurCss", variable, identifiant).AsTask();
 }
-
-public class BrowserDimension
-{
-    public int Width { get; set; }
-    public int Height { get; set; }
-}
