@@ -153,7 +153,7 @@ public class SfGrid<TValue> : ComponentBase, IGrille
     }
 
     /// <summary>Filtre une colonne : « equal » ou « contains », sur une valeur ou une liste de valeurs jointes par « or ».</summary>
-    public Task FilterByColumnAsync(string fieldName, string filterOperator, object filterValue, string predicate = "and")
+    public Task FilterByColumnAsync(string fieldName, string filterOperator, object filterValue, string predicate = "and", bool? matchCase = false, bool? ignoreAccent = false)
     {
         var valeurs = filterValue is IEnumerable<object> liste && filterValue is not string
             ? liste.Select(v => v?.ToString()).ToList()

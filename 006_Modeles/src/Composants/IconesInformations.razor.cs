@@ -1,7 +1,5 @@
 using Microsoft.AspNetCore.Components.Rendering;
 using Module.Helios.Modeles;
-using Module.Helios.Services.Frontal;
-using Partage.Composants.Formulaires.Valeurs;
 using Partage.Composants.Helpers;
 using System;
 using System.Collections.Generic;

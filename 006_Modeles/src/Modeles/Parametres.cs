@@ -1,4 +1,4 @@
-namespace Module.Helios.Modeles
+namespace Module.Helios.Modeles.Parametres
 {    
     public class Parametres
     {

@@ -52,7 +52,7 @@ namespace Module.Helios.Composants.Pages
             if (dossier == null)
                 return;
 
-            var options = new DialogOptions { MaxWidth = MaxWidth.ExtraSmall, DisableBackdropClick = true };
+            var options = new DialogOptions { MaxWidth = MaxWidth.ExtraSmall, BackdropClick = false };
             if (Ui.EstMobile())
                 options = new DialogOptions { FullScreen = true };
 

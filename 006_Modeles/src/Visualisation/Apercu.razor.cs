@@ -8,13 +8,10 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using MudBlazor;
 using Module.Helios.Modeles;
-using Module.Helios.Composants.Directs;
 using Partage.Helpers;
-using Partage.Helpers.Constantes;
 using Partage.Helpers.Extensions;
 using Microsoft.Extensions.Configuration;
 using Newtonsoft.Json;
-using ConfigurationExtension = Partage.Helpers.Extensions.ConfigurationExtension;
 using Partage.Composants.Helpers;
 
 namespace Module.Helios.Composants.Visualisation

@@ -1,4 +1,3 @@
-using Humanizer.Localisation;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Configuration;
 using Microsoft.JSInterop;
@@ -6,7 +5,6 @@ using Module.Helios.Modeles;
 using Newtonsoft.Json;
 using Partage.Composants.Helpers;
 using Partage.Helpers.Extensions;
-using Partage.Helpers.Http;
 using System.Text.Json;
 
 namespace Module.Helios.Composants.Tableaux

@@ -14,7 +14,6 @@ using System.Linq.Expressions;
 using System.Threading.Tasks;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
-using Partage.Composants.Core;
 using Partage.Composants.Modeles;
 using Module.Helios.Composants.Commun;
 
@@ -280,7 +279,12 @@ namespace Module.Helios.Composants.Tableaux
                     contenu.AddAttribute(2, "ChildContent", (RenderFragment)(avatar =>
                     {
                         avatar.OpenComponent<MudAvatar>(0);
-                        avatar.AddComponentParameter(1, "Image", Avatar.ObtenirUrl(dossier.IdentifiantExpediteur, true));
+                        avatar.AddComponentParameter(1, "ChildContent", (RenderFragment)(image =>
+                        {
+                            image.OpenComponent<MudImage>(0);
+                            image.AddComponentParameter(1, "Src", Avatar.ObtenirUrl(dossier.IdentifiantExpediteur, true));
+                            image.CloseComponent();
+                        }));
                         avatar.AddComponentParameter(2, "Size", Size.Medium);
                         avatar.CloseComponent();
                     }));
@@ -295,7 +299,7 @@ namespace Module.Helios.Composants.Tableaux
             if (context is Dossier dossier)
             {
                 builder.OpenElement(10, "div");
-                builder.AddAttribute(11, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, e => AfficherEtat(e, dossier)));
+                builder.AddAttribute(11, "onclick", EventCallback.Factory.Create<MouseEventArgs>(this, e => AfficherEtat(e, dossier as TItem)));
                 AjouterPopover(builder, idDossierPourEtatAffiche == dossier.Identifiant, dossier.Etat);
                 builder.OpenComponent<MudChipDossierEtat>(12);
                 builder.AddComponentParameter(13, "Dossier", dossier);

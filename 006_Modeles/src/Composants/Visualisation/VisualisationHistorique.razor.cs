@@ -1,14 +1,9 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web.Virtualization;
-using Module.Helios.Controllers;
-using Module.Helios.Fonctions;
 using Module.Helios.Modeles;
 using MudBlazor;
 using Newtonsoft.Json.Linq;
-using Partage.Composants.Boutons;
-using Partage.Composants.Dialogs;
 using Partage.Composants.Helpers;
-using Partage.Composants.Liste;
 using SpanJson;
 using System.Security;
 

@@ -26,6 +26,10 @@ public enum EtatMessage
     EnAttenteEnvoi = 13,
     Refuse = 14,
     EnPreparation = 15,
+    /// <summary>
+    /// Flux enregistré (état d'historique)
+    /// </summary>
+    Enregistre = 16,
 
     EnCoursEnregistrement = 97,
     EnCoursDeCreation = 98, // utilisé pour l'affichage et l'envoi vers Helios
@@ -60,5 +64,28 @@ public enum EtatDossier
     Viser = 13,
     Refuse = 14,
     Recu = 1,
-    Envoye = 200
+    Envoye = 200,
+
+    /// <summary>
+    /// Aucun état : la page n'a pas encore reçu le sien
+    /// </summary>
+    Tous = 0,
+    /// <summary>
+    /// Flux lus (traités)
+    /// </summary>
+    Lus = 2,
+    // Autres noms des états donnés par les composants
+    Preparation = Preparer,
+    Importe = Preparer,
+    Vise = Viser,
+    Signe = Signer
+}
+
+/// <summary>
+/// Etat Helios d'un flux pour les actions (circuits, certificat) : valeurs des états de message
+/// </summary>
+public enum EtatHelios
+{
+    En_preparation = 15,
+    Viser = 13
 }

@@ -21,7 +21,7 @@ namespace Module.Helios.Preparer.Actions
         public override async Task<bool> Executer()
         {
             DialogParameters parametres = new();
-            DialogOptions options = new() { DisableBackdropClick = true };
+            DialogOptions options = new() { BackdropClick = false };
             DialogResult resultat = await DialogService.Show<DialogImporter>(Resources.ImporterPes, parametres, options).Result;
             if (resultat.Canceled)
             {
@@ -39,8 +39,8 @@ namespace Module.Helios.Preparer.Actions
         {
             Libelle = Resources.Importer;
             Icone = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 13h-6v6h-2v-6H5v-2h6V5h2v6h6v2z\"/>";
-            Color = Color.Primary;
-            Variant = Variant.Filled;
+            Color = MudBlazor.Color.Primary;
+            Variant = MudBlazor.Variant.Filled;
             VerifierPresenceDossiers = false;
             base.OnInitialized();
         }

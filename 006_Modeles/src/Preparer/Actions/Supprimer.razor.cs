@@ -43,7 +43,7 @@ namespace Module.Helios.Preparer.Actions
         {
             Libelle = Resources.Supprimer;
             Icone = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M6 19c0 1.1.9 2 2 2h8c1.1 0 2-.9 2-2V7H6v12zM19 4h-3.5l-1-1h-5l-1 1H5v2h14V4z\"/>";
-            Color = Color.Default;
+            Color = MudBlazor.Color.Default;
             Type = IconBouton.TypeBouton.Bouton;
             base.OnInitialized();
         }

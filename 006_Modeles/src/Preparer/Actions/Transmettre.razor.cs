@@ -78,7 +78,7 @@ namespace Module.Helios.Preparer.Actions
         {
             Libelle = Partage.Composants.PartageResources.Transmettre;
             Icone = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M12 8V4l8 8-8 8v-4H4V8z\"/>";
-            Color = Color.Primary;
+            Color = MudBlazor.Color.Primary;
             base.OnInitialized();
         }
 

@@ -4,6 +4,7 @@ using Partage.Composants;
 
 using Module.Helios.ClientApi;
 using Module.Helios.Modeles;
+using Dossier = Module.Helios.Modeles.Dossier;
 
 using MudBlazor;
 using System.Net.Http;
@@ -31,7 +32,7 @@ public class DialogRefuser : ComponentBase
     #region Injections
 
     [Inject]
-    private Viser ClientViser { get; set; } = null!;
+    private ClientApi.Viser ClientViser { get; set; } = null!;
     [Inject]
     private IDialogService DialogService { get; set; } = null!;
     [Inject]

@@ -146,7 +146,7 @@ public class ListeDossiers : Partage.Composants.Listes.ListeDossiers<Dossier>
         builder.AddComponentParameter(4, "ListeDossiers", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Partage.Composants.Listes.ListeDossiers<Dossier>>(this));
         builder.AddComponentParameter(5, "OnSelectAll", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, () => OnSelectAll.InvokeAsync())));
         builder.AddComponentParameter(6, "Recherche", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(Recherche));
-        builder.AddComponentParameter(7, "RechercheChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Recherche = __value, Recherche))));
+        builder.AddComponentParameter(7, "RechercheChanged", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => { Recherche = __value; }, Recherche))));
         builder.AddAttribute(8, "Ligne", (Microsoft.AspNetCore.Components.RenderFragment<Dossier>)((dossier) => (__builder2) =>
         {
             __builder2.OpenComponent<MudGrid>(9);
@@ -163,7 +163,12 @@ public class ListeDossiers : Partage.Composants.Listes.ListeDossiers<Dossier>
                     
                     if (Options.Selection)
                     {
-                        __Blazor.Module.Helios.Composants.Listes.ListeDossiers.TypeInference.CreateMudCheckBox_0(__builder4, 18, 19, "mb-0", 20, true, 21, dossier.Selectionne, 22, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>(this, async b => await ActualiserDossierSelectionne(dossier)));
+                        __builder4.OpenComponent<MudCheckBox<bool>>(18);
+                        __builder4.AddComponentParameter(19, "Class", "mb-0");
+                        __builder4.AddComponentParameter(20, "Dense", true);
+                        __builder4.AddComponentParameter(21, "Value", dossier.Selectionne);
+                        __builder4.AddComponentParameter(22, "ValueChanged", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<bool>(this, async b => await ActualiserDossierSelectionne(dossier)));
+                        __builder4.CloseComponent();
                     }
                 }
                     
@@ -251,7 +256,7 @@ public class ListeDossiers : Partage.Composants.Listes.ListeDossiers<Dossier>
                             __builder4.AddAttribute(57, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder5) =>
                             {
                                 __builder5.OpenComponent<MudHighlighter>(58);
-                                __builder5.AddComponentParameter(59, "Text", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(Helios.Resources.NatureMetier + " : " + dossier.NatureMetier));
+                                __builder5.AddComponentParameter(59, "Text", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(Resources.NatureMetier + " : " + dossier.NatureMetier));
                                 __builder5.AddComponentParameter(60, "HighlightedText", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(Liste.Recherche));
                                 __builder5.CloseComponent();
                             }

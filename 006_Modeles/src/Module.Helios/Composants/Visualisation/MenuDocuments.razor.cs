@@ -22,12 +22,12 @@ public class MenuDocuments : ComponentBase
     [Parameter] public DocumentHelios Document { get; set; } = new();
     [Parameter] public EventCallback<List<Dossier>> DossiersChanged { get; set; }
     [Parameter] public EtatDossier Etat { get; set; }
-    [Parameter] public EventCallback OnClickApercu { get; set; }
+    [Parameter] public EventCallback<object> OnClickApercu { get; set; }
     [Parameter] public EventCallback OnClickApercuPj { get; set; }
     [Parameter] public int IdentifiantDossier { get; set; }
-    public MudListItem? SelectedItem { get; set; }
+    public MudListItem<int>? SelectedItem { get; set; }
 
-    private object selectedValue = 0;
+    private int selectedValue = 0;
 
     public static string ClassIcon(PieceJointe pieceJointe, string cssClass = "")
     {
@@ -95,14 +95,12 @@ public class MenuDocuments : ComponentBase
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
-        builder.OpenComponent<MudList>(0);
+        builder.OpenComponent<MudList<int>>(0);
         builder.AddComponentParameter(1, "Class", "doc-list");
         builder.AddComponentParameter(2, "Dense", true);
-        builder.AddComponentParameter(3, "Clickable", true);
-        builder.AddComponentParameter(4, "SelectedItem", SelectedItem);
-        builder.AddComponentParameter(5, "SelectedItemChanged", EventCallback.Factory.Create<MudListItem>(this, valeur => { SelectedItem = valeur; }));
+        builder.AddComponentParameter(3, "SelectionMode", SelectionMode.SingleSelection);
         builder.AddComponentParameter(6, "SelectedValue", selectedValue);
-        builder.AddComponentParameter(7, "SelectedValueChanged", EventCallback.Factory.Create<object>(this, valeur => { selectedValue = valeur; }));
+        builder.AddComponentParameter(7, "SelectedValueChanged", EventCallback.Factory.Create<int>(this, valeur => { selectedValue = valeur; }));
         builder.AddComponentParameter(8, "ChildContent", (RenderFragment)(liste =>
         {
             if (Document != null)
@@ -119,7 +117,7 @@ public class MenuDocuments : ComponentBase
 
     private void AjouterDocumentPrincipal(RenderTreeBuilder liste)
     {
-        liste.OpenComponent<MudListItem>(0);
+        liste.OpenComponent<MudListItem<int>>(0);
         liste.AddComponentParameter(1, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => OnClickApercu.InvokeAsync()));
         liste.AddComponentParameter(2, "Value", 0);
         liste.AddComponentParameter(3, "ChildContent", (RenderFragment)(element =>
@@ -154,7 +152,7 @@ public class MenuDocuments : ComponentBase
 
     private void AjouterPieceJointe(RenderTreeBuilder liste, PieceJointe pieceJointe)
     {
-        liste.OpenComponent<MudListItem>(0);
+        liste.OpenComponent<MudListItem<int>>(0);
         liste.AddComponentParameter(1, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => OnClickApercu.InvokeAsync(pieceJointe)));
         liste.AddComponentParameter(2, "Value", GetIndexFichier(pieceJointe));
         liste.AddComponentParameter(3, "ChildContent", (RenderFragment)(element =>

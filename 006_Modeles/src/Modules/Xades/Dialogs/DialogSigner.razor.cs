@@ -27,7 +27,7 @@ namespace Module.Helios.Signer.Dialogs
     {
         [Inject] private WebsocketFactory WebsocketFactory { get; set; }
 
-        [Inject] private Preparer ClientPreparer { get; set; }
+        [Inject] private ClientApi.Preparer ClientPreparer { get; set; }
 
         [Inject] private CertificatService CertificatService { get; set; }
 

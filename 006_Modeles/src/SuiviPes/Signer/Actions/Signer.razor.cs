@@ -38,7 +38,7 @@ namespace Module.Helios.Signer.Actions
             Libelle = Resources.Signer;
             Icone = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M18.41 5.8L17.2 4.59c-.78-.78-2.05-.78-2.83 0l-2.68 2.68L3 15.96V20h4.04l8.74-8.74 2.63-2.63c.79-.78.79-2.05 0-2.83zM6.21 18H5v-1.21l8.66-8.66 1.21 1.21L6.21 18zM11 20l4-4h6v4H11z\"/>";
             Type = IconBouton.TypeBouton.ActionMasse;
-            Variant = Variant.Filled;
+            Variant = MudBlazor.Variant.Filled;
             base.OnInitialized();
         }
 
@@ -54,7 +54,7 @@ namespace Module.Helios.Signer.Actions
 
             var options = Ui.EstMobile()
                 ? new DialogOptions { FullScreen = true }
-                : new DialogOptions { MaxWidth = MaxWidth.ExtraExtraLarge, DisableBackdropClick = true };
+                : new DialogOptions { MaxWidth = MaxWidth.ExtraExtraLarge, BackdropClick = false };
             var parameters = new DialogParameters { { "Dossiers", DossiersSelectionnes } };
 
             var dlgVisu = await DialogService.Show<DialogSigner>(Resources.Signature, parameters, options).Result;

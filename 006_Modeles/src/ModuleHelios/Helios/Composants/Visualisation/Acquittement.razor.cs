@@ -20,7 +20,7 @@ namespace Module.Helios.Composants.Visualisation
         private ISnackbar Snackbar { get; set; }
 
         [Inject]
-        private Fichier ClientFichier { get; set; }
+        private ClientApi.Fichier ClientFichier { get; set; }
 
         [Inject]
         private HttpClient HttpClient { get; set; }

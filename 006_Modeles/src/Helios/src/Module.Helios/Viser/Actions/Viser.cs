@@ -6,7 +6,6 @@ using Partage.Composants;
 using Partage.Composants.Certificats;
 using Partage.Composants.Helpers;
 using Partage.Composants.Modeles;
-using Syncfusion.Blazor.Inputs;
 namespace Module.Helios.Viser.Actions;
 
 public class Viser : BoutonAction<Dossier>
@@ -81,7 +80,7 @@ public class Viser : BoutonAction<Dossier>
                 <path d="M0 0h24v24H0z" fill="none"/><path d="M9 16.17L4.83 12l-1.42 1.41L9 19 21 7l-1.41-1.41z"/>
                 """;
         this.Type = IconBouton.TypeBouton.Principale;
-        this.Variant = Variant.Filled;
+        this.Variant = MudBlazor.Variant.Filled;
         base.OnInitialized();
     }
 }

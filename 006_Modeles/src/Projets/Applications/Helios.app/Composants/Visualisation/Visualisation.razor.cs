@@ -28,7 +28,7 @@ namespace Module.Helios.Composants.Visualisation
         /// </summary>
         [Inject] BrowserService BrowserService { get; set; } = null!;
 
-        [Inject] IResizeListenerService ResizeListener { get; set; } = null!;
+        [Inject] IBrowserViewportService ResizeListener { get; set; } = null!;
 
         [Inject] IConfiguration Configuration { get; set; } = null!;
 

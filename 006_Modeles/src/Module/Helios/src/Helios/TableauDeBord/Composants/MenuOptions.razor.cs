@@ -52,7 +52,7 @@ namespace Module.Helios.TableauDeBord.Composants
         {
             CurrentOptions.DiagrammeCirculaire = value;
             await OnChange();
-            ComposantMenuOptions.CloseMenu();
+            await ComposantMenuOptions.CloseMenuAsync();
         }
     }
 }

@@ -1,0 +1,18 @@
+using Module.Core;
+
+namespace Module.Helios.ClientApi;
+
+public class Profil : ClientApiBase
+{
+    public Profil(HttpClient httpClient) : base(httpClient)
+    {
+    }
+
+    public async Task GestionProfilsPredefinis(int etat)
+    {
+        var reponse = await HttpClient.GetAsync($"HeliosProfil/GestionProfilsPredefinis?etat={etat}");
+
+        if (!reponse.IsSuccessStatusCode)
+            Console.WriteLine("Erreur lors du chargement des profils prédéfinis");
+    }
+}

@@ -1,0 +1,25 @@
+using Microsoft.Extensions.Configuration;
+
+namespace Partage.Helpers.Services;
+
+/// <summary>
+/// Crée les connexions à l'agent local de signature : ws(s)://{adresse de l'API}agent/{route}.
+/// </summary>
+public class WebsocketFactory
+{
+    private readonly IConfiguration configuration;
+    private readonly HttpClient httpClient;
+
+    public WebsocketFactory(IConfiguration configuration, HttpClient httpClient)
+    {
+        this.configuration = configuration;
+        this.httpClient = httpClient;
+    }
+
+    public Websocket CreerWebsocket(string route)
+    {
+        var adresse = new UriBuilder(new Uri(httpClient.BaseAddress ?? new Uri(configuration["UrlApi"]), $"agent/{route}"));
+        adresse.Scheme = adresse.Scheme == "https" ? "wss" : "ws";
+        return new Websocket(adresse.Uri);
+    }
+}
