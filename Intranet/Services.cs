@@ -8,6 +8,7 @@ using Microsoft.Extensions.DependencyInjection;
 using Module.Core;
 using MudBlazor.Services;
 using Module.Template.Extensions;
+using Module.Helios.Extensions;
 using Partage.Composants.Helpers;
 using Partage.Composants.RechercheAvancee;
 
@@ -49,6 +50,7 @@ public static class Services
         services.AddBlazoredLocalStorage();
         services.AddScoped<ClientProfils>();
         services.AjouterModuleTemplate();
+        services.AjouterModuleHelios();
         return services;
     }
 }

@@ -16,6 +16,7 @@ app.UseStaticFiles();
 
 app.MapAuthentification();
 app.MapProfils();
+app.MapHelios();
 
 app.MapFallbackToFile("index.html");
 app.Run();

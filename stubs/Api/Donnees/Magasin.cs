@@ -48,6 +48,7 @@ public class Magasin
                     Identifiant = Interlocked.Increment(ref dernierProfil),
                     Libelle = p.Item2,
                     Predefini = true,
+                    Etat = etat,
                     Recherche = JsonSerializer.Serialize(new Dictionary<string, object> { [champDate] = new { code = p.Item1 } })
                 }).ToList());
     }
@@ -61,6 +62,7 @@ public class ProfilRecherche
     public int Identifiant { get; set; }
     public string Libelle { get; set; }
     public bool Predefini { get; set; }
+    public int Etat { get; set; }
     public string Recherche { get; set; }
 }
 
