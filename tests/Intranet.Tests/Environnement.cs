@@ -1,3 +1,4 @@
+using Microsoft.Extensions.Configuration;
 using Bunit;
 using Fluxor;
 using Intranet;
@@ -20,6 +21,11 @@ public class Environnement : BunitContext, IAsyncLifetime
         DefaultWaitTimeout = TimeSpan.FromSeconds(10);
         JSInterop.Mode = JSRuntimeMode.Loose;
         Services.AddScoped(_ => api.CreateClient());
+        // Réglages que le programme lit dans wwwroot/appsettings.json.
+        Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string>
+        {
+            ["UrlApi"] = "http://localhost/", ["UrlSocleWeb"] = "http://localhost/"
+        }).Build());
         Services.AjouterIntranet();
         Services.GetRequiredService<IStore>().InitializeAsync().GetAwaiter().GetResult();
     }

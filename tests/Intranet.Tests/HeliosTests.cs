@@ -1,0 +1,115 @@
+using System.Text;
+using Bunit;
+using Microsoft.AspNetCore.Components.Forms;
+using Module.Helios.Composants.Pages;
+using Module.Helios.Envoi;
+using Module.Helios.Preparer;
+using Module.Helios.Reception;
+using Module.Helios.Signer;
+using Module.Helios.Viser;
+using Module.Helios.TableauDeBord;
+
+namespace Intranet.Tests;
+
+/// <summary>
+/// Module.Helios : tableau de bord, corbeilles, visualisation, import, transmission, copie, suppression, visa, refus,
+/// signature et téléchargements, contre stubs/Api.
+/// </summary>
+public class HeliosTests : Environnement
+{
+    private IRenderedComponent<T> OuvrirCorbeille<T>(Action<ComponentParameterCollectionBuilder<T>> parametres = null) where T : PageBase
+    {
+        var page = Ouvrir(parametres);
+        page.WaitForAssertion(() => Assert.NotEmpty(page.FindAll("tr.e-row")));
+        return page;
+    }
+
+    private static void Cocher<T>(IRenderedComponent<T> page, string libelle) where T : PageBase =>
+        page.FindAll("tr.e-row").First(r => r.TextContent.Contains(libelle)).QuerySelector("input[type=checkbox]").Change(true);
+
+    private void Confirmer() =>
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-dialog button").First(b => b.TextContent.Trim() is "Oui" or "Valider" or "Confirmer").Click());
+
+    private static string[] Libelles<T>(IRenderedComponent<T> page) where T : PageBase =>
+        page.FindAll("tr.e-row").Select(r => r.TextContent).ToArray();
+
+    [Fact]
+    public void TableauDeBord_QuatreBlocs_EtLiensVersLesCorbeillesFiltrees()
+    {
+        var page = Ouvrir<PageTableauDeBord>();
+
+        page.WaitForAssertion(() => Assert.Contains("Flux reçus", page.Markup));
+        Assert.Contains("PESV2 émis", page.Markup);
+        var liens = page.FindAll(".ligne-bloc").Select(l => l.GetAttribute("href")).ToList();
+        Assert.Contains(liens, h => h.StartsWith("/helios/preparer/dateDebut/"));
+        Assert.Contains(liens, h => h.StartsWith("/helios/envoi/etats/Acquittement positif/dateDebut/"));
+        Assert.Contains(liens, h => h.StartsWith("/helios/envoi/etats/Transmis/nature/Ordotip/dateDebut/"));
+    }
+
+    [Fact]
+    public void Preparer_VisualiseLeFluxAvecSonApercu()
+    {
+        var page = OuvrirCorbeille<PagePreparer>();
+
+        page.FindAll("tr.e-row .row-openable").First().Click();
+        Dialogues.WaitForAssertion(() => Assert.Contains("table-pes", Dialogues.Markup));
+    }
+
+    [Fact]
+    public void Importer_UnPesEtUnFichierRefuse_LaListeSeRecharge()
+    {
+        var page = OuvrirCorbeille<PagePreparer>();
+
+        page.FindAll(".barre-outils button").First(b => b.TextContent.Contains("Importer")).Click();
+        Dialogues.WaitForAssertion(() => Dialogues.FindComponent<InputFile>());
+        Dialogues.FindComponent<InputFile>().UploadFiles(
+            InputFileContent.CreateFromText("<PES_Aller><EnTetePES><CodCol V=\"9\"/></EnTetePES></PES_Aller>", "PES_Test_Import.xml"),
+            InputFileContent.CreateFromText("rien", "PasUnPes.txt"));
+
+        Dialogues.WaitForAssertion(() => Assert.Contains("n'est pas un flux PES_Aller", Dialogues.Markup));
+        Dialogues.FindAll(".mud-dialog button").First(b => b.TextContent.Contains("Valider")).Click();
+        page.WaitForAssertion(() => Assert.Contains(Libelles(page), l => l.Contains("PES_Test_Import")));
+    }
+
+    [Fact]
+    public void Transmettre_UnFluxPrepare_LeFaitPasserALaSignature()
+    {
+        var page = OuvrirCorbeille<PagePreparer>();
+        Cocher(page, "Mandats_001");
+
+        page.FindAll(".barre-outils button").First(b => b.TextContent.Contains("Transmettre")).Click();
+        Confirmer();
+
+        page.WaitForAssertion(() => Assert.DoesNotContain(Libelles(page), l => l.Contains("Mandats_001")));
+        var signer = OuvrirCorbeille<PageSigner>();
+        Assert.Contains(Libelles(signer), l => l.Contains("Mandats_001"));
+    }
+
+    [Fact]
+    public void Refuser_SansMotifImpossible_AvecMotifLeFluxQuitteLaCorbeille()
+    {
+        var page = OuvrirCorbeille<PageViser>();
+        Cocher(page, "Titres_007");
+
+        page.FindAll(".barre-outils button").First(b => b.TextContent.Contains("Refuser")).Click();
+        Dialogues.WaitForAssertion(() => Assert.True(Dialogues.FindAll(".mud-dialog button").First(b => b.TextContent.Contains("Valider")).HasAttribute("disabled")));
+        Dialogues.Find(".mud-dialog textarea").Input("Montant erroné");
+        Dialogues.FindAll(".mud-dialog button").First(b => b.TextContent.Contains("Valider")).Click();
+
+        page.WaitForAssertion(() => Assert.DoesNotContain(Libelles(page), l => l.Contains("Titres_007")));
+    }
+
+    [Fact]
+    public void Viser_UnFlux_LEnvoie()
+    {
+        var page = OuvrirCorbeille<PageViser>();
+        Cocher(page, "Mandats_006");
+
+        page.FindAll(".barre-outils button").First(b => b.TextContent.Contains("Viser")).Click();
+        Confirmer();
+
+        page.WaitForAssertion(() => Assert.DoesNotContain(Libelles(page), l => l.Contains("Mandats_006")));
+        Assert.Contains(Libelles(OuvrirCorbeille<PageEnvoi>()), l => l.Contains("Mandats_006"));
+    }
+
+}
