@@ -10,6 +10,7 @@ using MudBlazor.Services;
 using Module.Sae.Extensions;
 using Module.Template.Extensions;
 using Module.Actes.Extensions;
+using Module.Helios.Extensions;
 using Partage.Composants.Helpers;
 using Partage.Composants.RechercheAvancee;
 
@@ -55,6 +56,7 @@ public static class Services
         services.AjouterModuleTemplate();
         services.AjouterModuleSae();
         services.AjouterModuleActes();
+        services.AjouterModuleHelios();
         return services;
     }
 }

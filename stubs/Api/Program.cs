@@ -20,6 +20,7 @@ app.MapProfils();
 app.MapAvatars();
 app.MapSae();
 app.MapActes();
+app.MapHelios();
 
 app.MapFallbackToFile("index.html");
 app.Run();

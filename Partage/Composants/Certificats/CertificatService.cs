@@ -1,11 +1,29 @@
+using Newtonsoft.Json;
 using Partage.Composants.Modeles;
 
 namespace Partage.Composants.Certificats;
 
 /// <summary>
-/// Certificats de l'utilisateur : le dernier choisi est retenu pour la session.
+/// Certificat de signature de l'utilisateur : celui qu'il a choisi, ou le premier certificat serveur que l'API propose.
 /// </summary>
 public class CertificatService
 {
+    private readonly HttpClient httpClient;
+
+    public CertificatService(HttpClient httpClient)
+    {
+        this.httpClient = httpClient;
+    }
+
     public Certificat CertificatSelectionne { get; set; }
+
+    public async Task<Certificat> ChoisirCertificat()
+    {
+        var reponse = await httpClient.GetAsync("api/certificats");
+        if (!reponse.IsSuccessStatusCode)
+            return null;
+
+        var certificats = JsonConvert.DeserializeObject<List<Certificat>>(await reponse.Content.ReadAsStringAsync()) ?? new();
+        return certificats.FirstOrDefault(c => !c.Local) ?? certificats.FirstOrDefault();
+    }
 }

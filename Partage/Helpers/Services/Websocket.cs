@@ -17,6 +17,11 @@ public class Websocket : IDisposable
     }
 
     /// <summary>
+    /// Délai d'attente d'une réponse.
+    /// </summary>
+    public TimeSpan TimeoutReception { get; set; } = TimeSpan.FromMinutes(1);
+
+    /// <summary>
     /// Envoie le texte puis lit les messages jusqu'à celui que estReponse accepte.
     /// </summary>
     public async Task<byte[]> Get(Func<string, bool> estReponse, string message)
@@ -51,7 +56,8 @@ public class Websocket : IDisposable
         WebSocketReceiveResult resultat;
         do
         {
-            resultat = await client.ReceiveAsync(tampon, CancellationToken.None);
+            using var annulation = new CancellationTokenSource(TimeoutReception);
+            resultat = await client.ReceiveAsync(tampon, annulation.Token);
             if (resultat.MessageType == WebSocketMessageType.Close)
                 return null;
             memoire.Write(tampon, 0, resultat.Count);

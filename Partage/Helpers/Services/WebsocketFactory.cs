@@ -3,21 +3,23 @@ using Microsoft.Extensions.Configuration;
 namespace Partage.Helpers.Services;
 
 /// <summary>
-/// Crée les connexions à l'agent local de signature, à l'adresse du réglage « UrlAgentSignature »
-/// (à défaut, le chemin « agent/ » du socle web).
+/// Crée les connexions à l'agent local de signature : ws(s)://{adresse de l'API}agent/{route}.
 /// </summary>
 public class WebsocketFactory
 {
     private readonly IConfiguration configuration;
+    private readonly HttpClient httpClient;
 
-    public WebsocketFactory(IConfiguration configuration)
+    public WebsocketFactory(IConfiguration configuration, HttpClient httpClient)
     {
         this.configuration = configuration;
+        this.httpClient = httpClient;
     }
 
-    public Websocket CreerWebsocket(string chemin)
+    public Websocket CreerWebsocket(string route)
     {
-        string racine = configuration["UrlAgentSignature"] ?? $"{configuration["UrlSocleWeb"]?.Replace("http", "ws")}agent/";
-        return new Websocket(new Uri(new Uri(racine.EndsWith('/') ? racine : racine + "/"), chemin));
+        var adresse = new UriBuilder(new Uri(httpClient.BaseAddress ?? new Uri(configuration["UrlApi"]), $"agent/{route}"));
+        adresse.Scheme = adresse.Scheme == "https" ? "wss" : "ws";
+        return new Websocket(adresse.Uri);
     }
 }

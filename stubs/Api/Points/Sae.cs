@@ -35,7 +35,7 @@ public static class Sae
             {
                 var transferts = sae.Transferts.Where(t => identifiants.Contains(t.IdentifiantMessage)).ToList();
                 if (transferts.Count != identifiants.Distinct().Count())
-                    return Results.Ok(new { error = true, message = "Transfert inconnu.", payload = false });
+                    return Results.Ok(new { error = true, message = "TransfertSae inconnu.", payload = false });
                 var nonRelancables = transferts.Where(t => t.Statut != "erreur").Select(t => t.NomDossier).ToList();
                 if (nonRelancables.Count > 0)
                     return Results.Ok(new { error = true, message = "Seuls les transferts en erreur peuvent être relancés : " + string.Join(", ", nonRelancables), payload = false });
@@ -119,7 +119,7 @@ public static class Sae
     /// <summary>
     /// État d'archivage demandé : 0 erreur, 1 en attente, 2 archivé, 3 tous.
     /// </summary>
-    private static bool Correspond(Transfert transfert, int etat) => etat switch
+    private static bool Correspond(TransfertSae transfert, int etat) => etat switch
     {
         0 => transfert.Statut == "erreur",
         1 => transfert.Statut != "erreur" && transfert.Statut != "closed",
@@ -136,7 +136,7 @@ public class ParametresSpark
     public string CodeUtilisateur { get; set; }
 }
 
-public class Transfert
+public class TransfertSae
 {
     public int Identifiant { get; set; }
     public int IdentifiantMessage { get; set; }
@@ -154,7 +154,7 @@ public class Transfert
     public DateTime DateMiseAjour { get; set; }
 }
 
-public class PlanClassement
+public class PlanClassementSae
 {
     public string ClassementId { get; set; }
     public string Label { get; set; }
@@ -168,9 +168,9 @@ public class PlanClassement
 public class DonneesSae
 {
     public ParametresSpark SparkArchives { get; set; }
-    public List<PlanClassement> PlansClassement { get; set; } = [];
+    public List<PlanClassementSae> PlansClassement { get; set; } = [];
     public Dictionary<string, JsonArray> Natures { get; set; } = [];
-    public List<Transfert> Transferts { get; set; } = [];
+    public List<TransfertSae> Transferts { get; set; } = [];
 
     public static DonneesSae Charger(IWebHostEnvironment environnement)
     {
