@@ -5,10 +5,7 @@ using MudBlazor;
 using Module.Core;
 using Module.Parapheur.Helpers;
 using Module.Parapheur.Parapheur.Delegations;
-using Module.Parapheur.Themes.Themes;
 using Partage.Composants.Helpers;
-using Partage.Composants.Methodes;
-using Partage.Shared;
 
 namespace Module.Parapheur.Profil;
 

@@ -217,3 +217,11 @@ namespace Syncfusion.Drawing
         }
     }
 }
+
+namespace Syncfusion.Blazor.PdfViewer
+{
+    // Réglages d'annotation (flèche, cercle, texte libre) que le code lit et écrit.
+    public class PdfViewerArrowSettings { public string StrokeColor { get; set; } public double Thickness { get; set; } public double Opacity { get; set; } = 1; }
+    public class PdfViewerCircleSettings { public string StrokeColor { get; set; } public string FillColor { get; set; } public double Thickness { get; set; } public double Opacity { get; set; } = 1; }
+    public class PdfViewerFreeTextSettings { public string FontFamily { get; set; } public double FontSize { get; set; } public string FontColor { get; set; } public string BorderColor { get; set; } public double Opacity { get; set; } = 1; }
+}

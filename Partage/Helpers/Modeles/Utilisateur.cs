@@ -8,6 +8,7 @@ public class Utilisateur
     public string NomUtilisateur { get; set; }
     public string Email { get; set; }
     public string Avatar { get; set; }
+    public List<int> IdServices { get; set; } = [];
 
     public override string ToString() => $"{Prenom} {Nom}".Trim();
 }

@@ -1,7 +1,7 @@
 using Module.Core;
 using Module.Core.Modeles;
 using Module.Parapheur.Modeles;
-using Module.Parapheur.Modeles.Circuit;
+using static Module.Parapheur.Modeles.Circuit;
 using Partage.Helpers.Extensions;
 using Partage.Helpers.Modeles;
 using System.Net.Http.Json;

@@ -12,7 +12,6 @@ using Newtonsoft.Json;
 using Partage.Helpers.Extensions;
 using AnnotationDossierRequest = Module.Parapheur.Modeles.AnnotationDossierRequest;
 using IdDossierRequest = Module.Parapheur.Modeles.IdDossierRequest;
-using ConfigurationParapheur = Parapheur.Configuration;
 using Utilisateur = Authentification.Modeles.Utilisateur;
 using System.Text;
 using Humanizer;
@@ -168,13 +167,13 @@ public class Dossier : ClientApiBase
             EnvoyerEmail = true,
             RedacteurIdentifiant = (int)utilisateur.Identifiant,
             RedacteurLibelle = utilisateur.ToString(),
-            Texte = ConfigurationParapheur.TexteAnnotationsPriveesAssistants,
+            Texte = global::Module.Parapheur.Parapheur.Configuration.TexteAnnotationsPriveesAssistants,
             Type = Modeles.Annotation.TypeAnnotation.Privée,
             Visible = true
         };
 
         var contenu = new AnnotationDossierRequest(organisationIdentifiant,
-            utilisateurIdentifiant, identifiantMessage, annotation, ConfigurationParapheur.SignatureAnnotationsPriveesAssistants);
+            utilisateurIdentifiant, identifiantMessage, annotation, global::Module.Parapheur.Parapheur.Configuration.SignatureAnnotationsPriveesAssistants);
         var jsonData = JsonConvert.SerializeObject(contenu);
 
         var httpContent = new StringContent(jsonData, System.Text.Encoding.UTF8, "application/json");

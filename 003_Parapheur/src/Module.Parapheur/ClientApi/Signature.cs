@@ -14,6 +14,7 @@ using Newtonsoft.Json.Converters;
 using Partage.Composants.Modeles;
 using Partage.Helpers.Extensions;
 using SpanJson;
+using Certificat = Partage.Composants.Modeles.Certificat;
 
 namespace Module.Parapheur.ClientApi
 {

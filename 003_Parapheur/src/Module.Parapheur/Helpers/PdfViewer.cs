@@ -8,7 +8,7 @@ using Partage.Helpers.Extensions;
 using Syncfusion.Blazor.PdfViewer;
 
 using Module.Parapheur.ClientApi;
-using Module.Parapheur.Modeles.Circuit;
+using static Module.Parapheur.Modeles.Circuit;
 using Module.Parapheur.Extensions;
 using Module.Parapheur.Modeles;
 using MudBlazor;

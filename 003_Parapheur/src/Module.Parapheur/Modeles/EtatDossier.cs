@@ -4,6 +4,7 @@ namespace Module.Parapheur.Modeles
 {
     public enum EtatDossier
     {
+        NonAttribuer = 0,
         Recu = 1,
         Traite = 2,
         Envoye = 3,
@@ -27,6 +28,8 @@ namespace Module.Parapheur.Modeles
         EnAttenteDeSignatureOuVisaServeurLiberatoire = 102,
         DepotDossierTraitement = 103,
         EnAttenteDeTransmission = 104,
+        EnCoursValidation = 105,
+        EnCoursValidationPapier = 106,
         Suivi = 200
     }
 

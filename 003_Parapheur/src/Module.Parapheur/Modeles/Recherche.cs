@@ -12,7 +12,7 @@ namespace Module.Parapheur.Modeles
         public RechercheConfigurationDate DateReference { get; set; } = new RechercheConfigurationDate();
 
         public int IdPlugin
-            => Parapheur.ObtenirIdentifiant();
+            => global::Module.Parapheur.Parapheur.ObtenirIdentifiant();
 
         public List<int> ModelesCircuit { get; set; } = [];
         public List<MotClef> MotsClefs { get; set; } = [];

@@ -6,7 +6,6 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.JSInterop;
 using MudBlazor;
 using Partage.Composants.Helpers;
-using Compatibilite;
 using Module.Parapheur.Modeles;
 
 namespace Module.Parapheur.Preparer;

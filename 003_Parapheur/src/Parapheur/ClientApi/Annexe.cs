@@ -4,7 +4,6 @@ using Module.Core.Modeles;
 using Module.Parapheur.Modeles;
 using Newtonsoft.Json;
 using Partage.Helpers.Extensions;
-using Fichier = Module.Parapheur.Modeles.Fichier;
 
 namespace Module.Parapheur.ClientApi;
 

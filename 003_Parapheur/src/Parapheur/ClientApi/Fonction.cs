@@ -2,19 +2,11 @@ using CsvHelper;
 using Fluxor;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Configuration;
-using Module.Core.Constantes;
-using Module.Core.Helpers;
 using Module.Core.Modeles;
 using Module.Parapheur.Modeles;
-using Module.Parapheur.Modeles.Api;
-using Module.Parapheur.Modeles.Circuit;
-using Module.Parapheur.Stores.Historique;
-using Module.Parapheur.Stores.Utilisateur;
+using static Module.Parapheur.Modeles.Circuit;
 using Newtonsoft.Json;
-using Partage.Helpers.Enumerations;
 using Partage.Helpers.Extensions;
-using Syncfusion.Blazor.Popups;
-using Syncfusion.Blazor.RichTextEditor;
 using Syncfusion.Blazor.Spinner;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,17 +18,10 @@ using Module.Core;
 using MudBlazor;
 using SpanJson;
 using System;
-using Module.Parapheur.Modeles.Organisations;
-using Module.Parapheur.Modeles.Proprietes;
-using Module.Core.Outils;
 using Partage.Composants;
 using Microsoft.AspNetCore.Components.Forms;
 using File = System.IO.File;
-using Module.Core.IHM;
-using Partage.Composants.IHM.Bouton;
 using Microsoft.JSInterop;
-using Parametre = Module.Parapheur.Modeles.Parametres.Parametre;
-using Module.Parapheur.Stores;
 
 namespace Module.Parapheur.ClientApi
 {

@@ -1,12 +1,10 @@
 using Module.Core;
-using Module.Core.Outils;
 using Module.Parapheur.Modeles;
 using MudBlazor;
 using Newtonsoft.Json;
 using Partage.Helpers.Extensions;
 using System.Net.Http.Json;
 using Module.Core.Modeles;
-using Module.Parapheur.Stores.Utilisateur;
 using Fluxor;
 
 namespace Module.Parapheur.ClientApi

@@ -1,8 +1,6 @@
 using Module.Core;
-using Module.Core.Helpers;
 using Module.Core.Modeles;
 using Module.Parapheur.Modeles;
-using Module.Parapheur.Modeles.Parametres;
 using MudBlazor;
 using Newtonsoft.Json;
 using SpanJson;

@@ -1,4 +1,3 @@
-using CsvHelper.Configuration.Attributes;
 
 namespace Module.Parapheur.Preparer.Modeles;
 

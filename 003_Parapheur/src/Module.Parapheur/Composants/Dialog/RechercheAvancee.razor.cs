@@ -16,7 +16,7 @@ namespace Module.Parapheur.Composants.Dialog;
 public partial class RechercheAvancee : Partage.Composants.RechercheAvancee.RechercheAvanceeBase<Module.Parapheur.Modeles.Recherche>
 {
     [Inject]
-    private Avatar Avatar { get; set; }
+    private Partage.Helpers.Avatar Avatar { get; set; }
 
     [Inject]
     private ResourcesHelper ResourcesHelper { get; set; }

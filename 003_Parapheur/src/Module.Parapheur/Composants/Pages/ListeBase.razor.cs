@@ -5,22 +5,18 @@ using System.Threading.Tasks;
 using Partage.Composants.Helpers;
 using Partage.Composants.Listes;
 using Partage.Helpers;
-using Module.Helios.Composants.Stockeur.Modeles;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Module.Parapheur.Composants.Listes;
 using Module.Parapheur.Modeles;
 using MudBlazor;
-using Partage.Composants.Res;
 using MudBlazor.Services;
 
 namespace Module.Parapheur.Composants.Pages;
 
 public class ListeBase : ListeBase<Modeles.Dossier>
 {
-    [Inject]
-    private IResizeService ResizeService { get; set; }
 
     [Inject]
     private ResourcesHelper ResourcesHelper { get; set; }

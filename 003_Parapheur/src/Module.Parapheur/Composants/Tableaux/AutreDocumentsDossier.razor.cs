@@ -3,15 +3,9 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using Module.Parapheur.ClientApi;
-using Module.Parapheur.Forms;
 using Module.Parapheur.Modeles;
 using MudBlazor;
 using System.Net.Http.Json;
-using Module.Parapheur.Pages;
-using Partage.Composants.Forms;
-using Partage.Forms;
-using Partage.Forms.Donnees;
-using Partage.Modeles.Avm.Node;
 using Module.Core.Modeles;
 using Module.Parapheur.Helpers;
 

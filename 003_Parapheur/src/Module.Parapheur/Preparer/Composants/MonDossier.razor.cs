@@ -9,7 +9,6 @@ using Module.Parapheur.ClientApi;
 using Module.Parapheur.Modeles;
 using MudBlazor;
 using Partage.Helpers;
-using Partage.Helpers.Interfaces;
 using Partage.Helpers.Extensions;
 using Utilisateur = Partage.Helpers.Services.Utilisateur;
 using ModeleUtilisateur = Partage.Helpers.Modeles.Utilisateur;

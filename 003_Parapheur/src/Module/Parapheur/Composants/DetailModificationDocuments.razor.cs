@@ -1,5 +1,4 @@
 using Microsoft.AspNetCore.Components;
-using Module.Autorisation.Exports;
 using Module.Parapheur.Modeles;
 using Partage.Composants.Helpers;
 using Partage.Helpers;

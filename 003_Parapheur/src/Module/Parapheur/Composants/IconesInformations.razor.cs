@@ -4,8 +4,6 @@ using Module.Parapheur.Modeles;
 using Partage.Composants.Helpers;
 using Partage.Helpers;
 using Partage.Composants.Informations;
-using Module.Helios.Services;
-using Module.Parapheur.Services;
 
 namespace Module.Parapheur.Composants;
 

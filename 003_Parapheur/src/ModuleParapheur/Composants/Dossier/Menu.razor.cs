@@ -3,18 +3,11 @@ using Blazored.SessionStorage;
 using Fluxor;
 using Microsoft.AspNetCore.Components;
 using Authentification.Store;
-using Module.Parapheur.Composants.Dossier.Actions;
 using Module.Parapheur.Modeles;
-using Module.Parapheur.Store.Dossier;
-using Module.Parapheur.Store.Parapheur;
-using Module.Parapheur.ViewModels;
-using Module.Parapheur.ViewModels.ActionsDeportees;
-using Module.Parapheur.ViewModels.Dossier;
 using MudBlazor;
 using Partage.Composants;
 using Partage.Composants.Helpers;
 using Partage.Helpers;
-using Partage.Services;
 using System.Reflection;
 
 namespace Module.Parapheur.Composants.Dossier;

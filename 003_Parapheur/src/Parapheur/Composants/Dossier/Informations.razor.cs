@@ -2,16 +2,11 @@ using Fluxor;
 using Microsoft.AspNetCore.Components.Web;
 using Partage.Helpers.Modeles;
 using Microsoft.AspNetCore.Components;
-using Module.Parapheur.Services.Filtrage;
-using Module.Parapheur.Utilities;
 using Resources = Module.Parapheur.Modeles.Resources;
-using Partage.Helpers.Exceptions;
 using Microsoft.Extensions.Configuration;
 using Authentification.Modeles;
-using Composants.Constantes;
 using Module.Parapheur.Modeles;
 using Module.Parapheur.Helpers;
-using Module.Parapheur.Services.Selection;
 
 namespace Module.Parapheur.Composants.Dossier
 {

@@ -4,7 +4,6 @@ using Partage.Composants;
 using Partage.Composants.Helpers;
 using Partage.Composants.TableauDeBord;
 using Partage.Helpers;
-using Syncfusion.Blazor.Calendars;
 using Module.Parapheur.TableauDeBord.Modeles;
 
 namespace Module.Parapheur.TableauDeBord.Composants

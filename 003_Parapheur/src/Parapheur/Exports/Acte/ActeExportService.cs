@@ -1,4 +1,3 @@
-using Compatibilite;
 using Microsoft.Extensions.Logging;
 using Module.Core;
 using Module.Parapheur.Modeles;

@@ -1,6 +1,5 @@
 using Authentification.Modeles;
 using Authentification.Store;
-using Compatibilite;
 using Fluxor;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Configuration;

@@ -3,7 +3,6 @@ using Blazored.LocalStorage;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.Extensions.Configuration;
-using Module.Core.ParapheurAdministration.Modeles;
 using Module.Parapheur.ClientApi;
 using Module.Parapheur.Modeles;
 using MudBlazor;

@@ -5,7 +5,6 @@ using Authentification.Store;
 using Microsoft.AspNetCore.Components.Forms;
 using MudBlazor;
 using Fluxor;
-using Module.Helios.ApiClient.Helpers;
 using Module.Parapheur.Modeles;
 using Module.Parapheur.Preparer.Composants;
 using Partage.Composants;

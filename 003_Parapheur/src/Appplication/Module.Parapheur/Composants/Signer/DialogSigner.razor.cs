@@ -12,7 +12,6 @@ using Module.Core.Modeles;
 using Module.Parapheur.ClientApi;
 using Module.Parapheur.Extensions;
 using Module.Parapheur.Modeles;
-using Module.Parapheur.Properties;
 using Module.Parapheur.Resources;
 using MudBlazor;
 using Newtonsoft.Json;

@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using MudBlazor;
 using Partage.Composants.Helpers;
-using static MudBlazor.CategoryTypes;
 
 namespace Module.Parapheur.Composants.Dossier;
 

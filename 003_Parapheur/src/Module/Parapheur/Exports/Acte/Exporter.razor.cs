@@ -1,14 +1,10 @@
 using Microsoft.AspNetCore.Components;
-using Module.Autorisation.Exports;
 using MudBlazor;
 using Module.Parapheur.Modeles;
-using Module.Helios.Services;
-using Module.Parapheur.Services;
 using Module.Core;
 using Partage.Composants;
 using Partage.Composants.Helpers;
 using Partage.Helpers;
-using Compatibilite;
 
 namespace Module.Parapheur.Exports.Acte;
 

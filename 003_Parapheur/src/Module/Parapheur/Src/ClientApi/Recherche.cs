@@ -2,6 +2,7 @@ using System.Diagnostics;
 using System.Net;
 using System.Text;
 using Module.Core;
+using Module.Core.Modeles;
 using Module.Parapheur.Modeles;
 using Module.Parapheur.Preparer.Modeles;
 using Newtonsoft.Json;
@@ -103,7 +104,7 @@ namespace Module.Parapheur.ClientApi
 				throw new HttpRequestException(Resources.ErreurServeur);
 			}
 
-			var retourApi = JsonSerializer.Generic.Utf8.Deserialize<RetourApi<List<Dossier>>>(await response.Content.ReadAsByteArrayAsync());
+			var retourApi = SpanJson.JsonSerializer.Generic.Utf8.Deserialize<RetourApi<List<Dossier>>>(await response.Content.ReadAsByteArrayAsync());
 
 			return retourApi.Payload;
 		}
@@ -122,7 +123,7 @@ namespace Module.Parapheur.ClientApi
 
 			var sw = new Stopwatch();
 			sw.Start();
-			var retourApi = JsonSerializer.Generic.Utf8.Deserialize<RetourApi<List<Dossier>>>(await response.Content.ReadAsByteArrayAsync());
+			var retourApi = SpanJson.JsonSerializer.Generic.Utf8.Deserialize<RetourApi<List<Dossier>>>(await response.Content.ReadAsByteArrayAsync());
 			sw.Stop();
 			Console.WriteLine($"Deserialisation de {retourApi?.Payload?.Count ?? 0} dossiers en {sw.ElapsedMilliseconds} ms");
 			return retourApi.Payload;

@@ -1,5 +1,6 @@
 using System.Net.Http.Json;
 using Module.Core;
+using Module.Core.Modeles;
 using Module.Parapheur.Modeles;
 using Newtonsoft.Json;
 using Partage.Helpers.Extensions;

@@ -1,4 +1,5 @@
 using Module.Core;
+using Module.Core.Modeles;
 using Module.Parapheur.Modeles;
 using Newtonsoft.Json;
 using Partage.Helpers.Extensions;
@@ -21,13 +22,13 @@ namespace Module.Parapheur.ClientApi
 
 		#region ChargerServicesUtilisateurDroitCreer
 
-		public async Task<List<Service>> ChargerServicesUtilisateurDroitCreer(Circuit.TypeEtape typeEtape, int identifiantNature, long identifiantOrganisation)
+		public async Task<List<Service>> ChargerServicesUtilisateurDroitCreer(Modeles.Circuit.TypeEtape typeEtape, int identifiantNature, long identifiantOrganisation)
 		{
 			var cleCache = $"servicesUtilisateursDroitCreer{typeEtape}{identifiantNature}{identifiantOrganisation}";
 			var services = cacheSession.Obtenir<List<Service>>(cleCache);
 			if (services != null)
 				return services;
-			var estViseur = typeEtape == Circuit.TypeEtape.Visa;
+			var estViseur = typeEtape == Modeles.Circuit.TypeEtape.Visa;
 			var response = await HttpClient.GetAsync($"ParapheurNatures/ChargerServicesUtilisateurDroitCreer?" +
 													 $"estAViser={estViseur.ToString().ToLower()}" +
 													 $"&natures={identifiantNature}" +
@@ -35,7 +36,7 @@ namespace Module.Parapheur.ClientApi
 													 $"&isV5={true}");
 
 			var bytesJson = await response.Content.ReadAsByteArrayAsync();
-			services = JsonSerializer.Generic.Utf8.Deserialize<List<Service>>(bytesJson);
+			services = SpanJson.JsonSerializer.Generic.Utf8.Deserialize<List<Service>>(bytesJson);
 			services = services ?? new List<Service>();
 			cacheSession.Ajouter(cleCache, services);
 			return services;
@@ -110,7 +111,7 @@ namespace Module.Parapheur.ClientApi
 				return services;
 			var response = await HttpClient.GetAsync($"api/servicesfonction/{identifiantOrganisation}");
 			var bytesJson = await response.Content.ReadAsByteArrayAsync();
-			services = JsonSerializer.Generic.Utf8.Deserialize<List<Partage.Helpers.Modeles.ServiceFonction>>(bytesJson) ?? new List<ServiceFonction>();
+			services = SpanJson.JsonSerializer.Generic.Utf8.Deserialize<List<Partage.Helpers.Modeles.ServiceFonction>>(bytesJson) ?? new List<ServiceFonction>();
 			cacheSession.Ajouter(cleCache, services);
 			return services;
 		}

@@ -1,11 +1,9 @@
 using Authentification.Store;
-using Compatibilite;
 using Fluxor;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Configuration;
 using Microsoft.JSInterop;
 using Module.Parapheur.ClientApi;
-using Module.Parapheur.Composants.Formulaires;
 using MudBlazor;
 using Newtonsoft.Json;
 using Partage.Composants;

@@ -2,7 +2,6 @@ using Humanizer;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using Module.Parapheur.Modeles;
-using Module.Parapheur.Modeles.Croisements;
 using MudBlazor;
 using Partage.Composants;
 using Partage.Composants.Helpers;

@@ -5,20 +5,14 @@ using Fluxor;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Configuration;
 using Microsoft.JSInterop;
-using Module.Helios.Composants.Aide;
-using Module.Helios.Modeles.Php;
 using Module.Parapheur.Composants.Dialog;
-using Module.Parapheur.Composants.Edition;
 using Module.Parapheur.Modeles;
 using MudBlazor;
 using Partage.Composants.Helpers;
-using Partage.Composants.Utilisateur;
 using Partage.Helpers;
 using Partage.Helpers.Extensions;
 using Partage.Helpers.Services;
-using Partage.Styles;
 using Syncfusion.Blazor.PdfViewer;
-using Document = Module.Parapheur.Modeles.Document;
 
 namespace Module.Parapheur.Composants.Dossier
 {

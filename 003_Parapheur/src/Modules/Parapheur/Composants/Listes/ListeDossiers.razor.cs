@@ -35,8 +35,6 @@ public class ListeDossiers : Partage.Composants.Listes.ListeDossiers<Dossier>
     [Inject]
     private ISessionStorageService SessionStorage { get; set; } = default!;
 
-    [Inject]
-    private IResizeListenerService resizeListener { get; set; } = default!;
 
     [Inject]
     private Microsoft.Extensions.Configuration.IConfiguration Configuration { get; set; } = default!;

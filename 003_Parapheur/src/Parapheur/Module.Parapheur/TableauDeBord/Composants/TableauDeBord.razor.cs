@@ -3,17 +3,11 @@ using Authentification.Store;
 using Fluxor.Blazor.Web.Components;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
-using Module.Helios.Composants.Theme.Store;
-using Module.Helios.Domaine.Theme.Actions;
 using Module.Parapheur.Helpers;
-using Module.Parapheur.Store.Option;
 using Module.Parapheur.TableauDeBord.Modeles;
 using MudBlazor;
 using Partage.Composants.Helpers;
 using Partage.Composants.TableauDeBord;
-using Partage.Domaine;
-using Partage.Domaine.Agent.Query;
-using Partage.Domaine.Organisation.Query;
 using Partage.Helpers;
 
 namespace Module.Parapheur.TableauDeBord.Composants;

@@ -15,6 +15,7 @@ namespace Module.Parapheur.Modeles
         public enum CategorieDestinataire
         {
             Utilisateur,
+            Individu = Utilisateur,
             Service,
             Fonction,
             Hierarchie,

@@ -1,4 +1,3 @@
-using SignatarePapier.Plugins.Pdf;
 using System;
 using System.Security.Permissions;
 using Newtonsoft.Json;

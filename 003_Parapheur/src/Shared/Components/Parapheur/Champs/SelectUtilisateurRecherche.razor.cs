@@ -1,6 +1,4 @@
 using MudBlazor;
-using Partage.Composants.Enums;
-using Partage.Composants.Extensions;
 using Partage.Composants.Helpers;
 using Partage.Composants.Modeles;
 using Partage.Helpers;

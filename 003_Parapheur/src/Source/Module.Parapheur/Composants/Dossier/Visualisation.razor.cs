@@ -28,7 +28,6 @@ public partial class Visualisation : ComponentBase
     [Inject] private ClientApi.Dossier DossiersClient { get; set; }
     [Inject] private ClientApi.Circuit CircuitsClient { get; set; }
     [Inject] private BrowserService BrowserService { get; set; }
-    [Inject] private IResizeListenerService ResizeListener { get; set; }
     [Inject] private IDialogService DialogService { get; set; }
     [Inject] private ResourcesHelper ResourcesHelper { get; set; }
 

@@ -52,14 +52,14 @@ public partial class DialogActeurExterneEdition
         MudDialog.Cancel();
     }
 
-    private static async Task<IEnumerable<CodeLibelle>> RechercheLangue(string value)
+    private static async Task<IEnumerable<CodeLibelle>> RechercheLangue(string value, CancellationToken annulation)
     {
         await Task.Delay(0);
         var liste = Localisation.Langues();
         return RechercheBase(value, liste);
     }
 
-    private static async Task<IEnumerable<CodeLibelle>> RecherchePays(string value)
+    private static async Task<IEnumerable<CodeLibelle>> RecherchePays(string value, CancellationToken annulation)
     {
         await Task.Delay(0);
         var liste = Localisation.Pays();

@@ -1,13 +1,10 @@
-using Compatibilite;
 using Microsoft.AspNetCore.Components;
 using MudBlazor;
 using Partage.Composants;
 using Partage.Composants.Helpers;
 using Partage.Helpers;
 using Module.Core;
-using Module.Parapheur.Droits;
 using Module.Parapheur.Modeles;
-using Partage.Security.Helpers;
 
 namespace Module.Parapheur.Exports.Helios;
 

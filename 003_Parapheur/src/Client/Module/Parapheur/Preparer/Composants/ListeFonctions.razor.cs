@@ -3,14 +3,11 @@ using Fluxor;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Configuration;
 using Modeles = Module.Parapheur.Modeles;
-using Module.Core.Composants;
 using Module.Parapheur.ClientApi;
 using Module.Parapheur.Modeles;
 using MudBlazor;
 using Partage.Composants.Helpers;
-using Partage.Helpers.Constante;
 using Syncfusion.Blazor.Grids;
-using Module.Parapheur.Store;
 
 namespace Module.Parapheur.Preparer.Composants
 {

@@ -11,7 +11,6 @@ using Partage.Helpers.Services;
 using Module.Parapheur.Modeles;
 using Module.Parapheur.Preparer.Composants;
 using static MudBlazor.CategoryTypes;
-using Module.Parapheur.Store;
 
 namespace Module.Parapheur.Preparer
 {

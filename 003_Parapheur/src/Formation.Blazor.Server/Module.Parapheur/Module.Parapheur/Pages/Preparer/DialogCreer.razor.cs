@@ -9,7 +9,6 @@ using Module.Parapheur.Preparer.Modeles;
 using MudBlazor;
 using Partage.Composants;
 using Partage.Composants.Helpers;
-using Partage.Composants.IntegrationContent;
 using Partage.Helpers;
 using Partage.Helpers.Services;
 

@@ -9,10 +9,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Partage.Composants.Helpers;
-using Traductions;
 
 namespace Module.Parapheur.Composants.Commun
 {
+    using Dossier = Module.Parapheur.Modeles.Dossier;
     /// <summary>
     /// Barre d'outils de l'onglet
     /// </summary>

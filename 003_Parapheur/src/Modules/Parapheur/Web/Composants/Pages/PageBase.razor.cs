@@ -28,7 +28,7 @@ namespace Module.Parapheur.Composants.Pages
         #region injection
         [Inject] private IState<AuthentificationState> AuthentificationState { get; set; } = null!;
         [Inject] ClientApi.Recherche RechercheClient { get; set; } = null!;
-        [Inject] private Profil ClientProfil { get; set; } = null!;
+        [Inject] private ClientApi.Profil ClientProfil { get; set; } = null!;
         [Inject] HttpClient HttpClient { get; set; } = null!;
         [Inject] private ISnackbar Snackbar { get; set; } = null!;
         [Inject] ResourcesHelper ResourcesHelper { get; set; } = null!;

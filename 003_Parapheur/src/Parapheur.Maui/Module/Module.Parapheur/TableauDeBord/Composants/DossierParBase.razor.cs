@@ -9,8 +9,6 @@ using Module.Parapheur.Modeles;
 using Module.Parapheur.TableauDeBord.Modeles;
 using Partage.Composants;
 using Partage.Composants.Helpers;
-using Partage.Composants.PieChart;
-using Partage.Composants.Section;
 using Partage.Composants.TableauDeBord;
 using static Module.Parapheur.TableauDeBord.Modeles.OptionTableauDeBordHelper;
 namespace Module.Parapheur.TableauDeBord.Composants;
