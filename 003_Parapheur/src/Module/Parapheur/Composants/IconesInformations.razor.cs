@@ -10,7 +10,7 @@ namespace Module.Parapheur.Composants;
 public partial class IconesInformations : ComponentBase
 {
     [Parameter]
-    public Dossier Dossier { get; set; } = null!;
+    public Modeles.Dossier Dossier { get; set; } = null!;
 
     [Inject]
     private ResourcesHelper ResourcesHelper { get; set; } = null!;
@@ -38,7 +38,7 @@ public partial class IconesInformations : ComponentBase
     {
         return Dossier.TypeSignatureDossier switch
         {
-            (int)TypeSignature.Manuscript => Resources.IconeTooltipSignatureManuscript,
+            (int)TypeSignature.Manuscrite => Resources.IconeTooltipSignatureManuscript,
             (int)TypeSignature.Scannee => Resources.IconeTooltipSignatureScannee,
             (int)TypeSignature.Horodatee => Resources.IconeTooltipSignatureHorodatee,
             _ => Resources.IconeTooltipSignatureElectronique
@@ -49,7 +49,7 @@ public partial class IconesInformations : ComponentBase
     {
         return Dossier.TypeSignatureDossier switch
         {
-            (int)TypeSignature.Manuscript => "M",
+            (int)TypeSignature.Manuscrite => "M",
             (int)TypeSignature.Scannee => "S",
             (int)TypeSignature.Horodatee => "H",
 
@@ -59,17 +59,17 @@ public partial class IconesInformations : ComponentBase
 
     private bool ContientEtapeSignature()
     {
-        if (Dossier.EtapePrecedentes.Exists(d => d.TypeEtape == (int)TypeEtape.Etape))
+        if (Dossier.EtapePrecedentes.Exists(d => d.TypeEtape == (int)Modeles.Circuit.TypeEtape.Signature))
         {
             return true;
         }
 
-        if (Dossier.EtapeEnCours?.TypeEtape == (int)TypeEtape.Etape)
+        if (Dossier.EtapeEnCours?.TypeEtape == (int)Modeles.Circuit.TypeEtape.Signature)
         {
             return true;
         }
 
-        if (Dossier.EtapesSuivantes.Exists(d => d.TypeEtape == (int)TypeEtape.Etape))
+        if (Dossier.EtapesSuivantes.Exists(d => d.TypeEtape == (int)Modeles.Circuit.TypeEtape.Signature))
         {
             return true;
         }

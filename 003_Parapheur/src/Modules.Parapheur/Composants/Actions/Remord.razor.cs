@@ -1,3 +1,5 @@
+using MudBlazor;
+using Microsoft.AspNetCore.Components;
 using Fluxor;
 using Partage.Composants;
 

@@ -1,3 +1,5 @@
+using MudBlazor;
+using Microsoft.AspNetCore.Components;
 using Authentification.Store;
 using Fluxor;
 using Partage.Composants;

@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.Components;
 using MudBlazor;
 using Partage.Composants;
 using static Partage.Composants.IconBouton;

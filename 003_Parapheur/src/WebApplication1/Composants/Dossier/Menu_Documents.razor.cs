@@ -93,7 +93,7 @@ public class MenuDocuments : ComponentBase
     [Inject]
     public ISnackbar Snackbar { get; set; } = default!;
 
-    public MudListItem SelectedItem { get; set; } = null!;
+    public MudListItem<Fichier> SelectedItem { get; set; } = null!;
     public object SelectedValue = 0;
 
     private bool chargementFormulaire = true;
@@ -177,7 +177,7 @@ public class MenuDocuments : ComponentBase
         builder.AddAttribute(4, "Clickable", true);
         builder.AddAttribute(5, "role", "list");
         builder.AddAttribute(6, "SelectedItem", SelectedItem);
-        builder.AddAttribute(7, "SelectedItemChanged", EventCallback.Factory.Create<MudListItem>(this, valeur => SelectedItem = valeur));
+        builder.AddAttribute(7, "SelectedItemChanged", EventCallback.Factory.Create<MudListItem<Fichier>>(this, valeur => SelectedItem = valeur));
         builder.AddAttribute(8, "SelectedValue", SelectedValue);
         builder.AddAttribute(9, "SelectedValueChanged", EventCallback.Factory.Create<object>(this, valeur => SelectedValue = valeur));
         builder.AddAttribute(10, "ChildContent", (RenderFragment)(liste =>
@@ -197,7 +197,7 @@ public class MenuDocuments : ComponentBase
     /// <param name="item">Le document dans la liste.</param>
     private void AjouterElementListe(RenderTreeBuilder builder, ListItemModel<Fichier> item)
     {
-        builder.OpenComponent<MudListItem>(0);
+        builder.OpenComponent<MudListItem<Fichier>>(0);
         builder.AddAttribute(1, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => OnClick.InvokeAsync(item.Model)));
         builder.AddAttribute(2, "Value", (object)GetIndexFichier(item));
         builder.AddAttribute(3, "role", "listitem");

@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.Components;
 using Module.Parapheur.Composants.Pages;
 using Module.Parapheur.Viser.Composants;
 using MudBlazor;
