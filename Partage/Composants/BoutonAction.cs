@@ -26,8 +26,14 @@ public class BoutonAction<TItem> : ComponentBase where TItem : class, IDossier
     [Parameter] public int Xs { get; set; } = 12;
     [Parameter] public int Lg { get; set; } = 6;
     [Parameter] public string BoutonId { get; set; }
-    [Parameter] public Variant? Variant { get; set; }
-    [Parameter] public Color? Color { get; set; }
+    [Parameter] public Variant Variant { get => variante ?? Variant.Text; set => variante = value; }
+    [Parameter] public Color Color { get => couleur ?? Color.Primary; set => couleur = value; }
+
+    /// <summary>
+    /// Apparence choisie par l'action ; sans choix, le type du bouton la donne.
+    /// </summary>
+    private Variant? variante;
+    private Color? couleur;
 
     public string Libelle { get; set; }
     public string Icone { get; set; }
@@ -116,8 +122,8 @@ public class BoutonAction<TItem> : ComponentBase where TItem : class, IDossier
         builder.AddComponentParameter(12, "Libelle", Libelle);
         builder.AddComponentParameter(13, "Icon", Icone);
         builder.AddComponentParameter(14, "Type", Type);
-        builder.AddComponentParameter(15, "Variant", Variant);
-        builder.AddComponentParameter(16, "Color", Color);
+        builder.AddComponentParameter(15, "Variant", variante);
+        builder.AddComponentParameter(16, "Color", couleur);
         builder.AddComponentParameter(17, "Disabled", desactive);
         builder.AddComponentParameter(18, "IsIcon", icone);
         builder.AddComponentParameter(19, "OnClick", clic);

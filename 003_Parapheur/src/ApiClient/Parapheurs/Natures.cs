@@ -22,7 +22,7 @@ public class Natures : ClientApiBase
         this.cacheSession = cacheSession;
     }
 
-    public async Task<List<Motif>> ObtenirMotifs(IEnumerable<Dossier> dossiers)
+    public async Task<List<Motif>> ObtenirMotifs(IEnumerable<Modeles.Dossier> dossiers)
     {
         var content = new StringContent(JsonConvert.SerializeObject(new
         {
@@ -84,7 +84,7 @@ public class Natures : ClientApiBase
 
 
     public async Task<List<Utilisateur>> ObtenirUtilisateursVisaIntermediaire(long idOrganisation, long idService,
-        Dossier dossier)
+        Modeles.Dossier dossier)
     {
         List<Utilisateur> utilisateurs = [];
 

@@ -26,7 +26,7 @@ namespace Module.Parapheur.ClientApi
         }
         ISnackbar snackbar;
 
-        public async Task<bool> ActionServeurPossible(Dossier dossier, Certificat certificat)
+        public async Task<bool> ActionServeurPossible(Modeles.Dossier dossier, Certificat certificat)
         {
             var content = new FormUrlEncodedContent(new[] {
                 new KeyValuePair<string, string>("idMsgs[]", dossier.Identifiant.ToString()),
@@ -104,7 +104,7 @@ namespace Module.Parapheur.ClientApi
             return await httpResponse.Content.ReadAsByteArrayAsync();
         }
 
-        public async Task<dynamic> ObtenirFichiersASigner(Dossier dossier)
+        public async Task<dynamic> ObtenirFichiersASigner(Modeles.Dossier dossier)
         {
             var httpResponse = await HttpClient.GetAsync($"ParapheurSignature/ObtenirFichiersASigner?idMsg={dossier.Identifiant}&etat={dossier.Etat}");
 
@@ -121,7 +121,7 @@ namespace Module.Parapheur.ClientApi
             return HttpClient.GetStringAsync($"ParapheurSignature/ObtenirHash?idAnnexe={identifiantAnnexe}");
         }
 
-        public async Task<string> ObtenirImageSignatureBase64(Dossier dossier)
+        public async Task<string> ObtenirImageSignatureBase64(Modeles.Dossier dossier)
         {
             var response = await HttpClient.GetStringAsync($"ParapheurSignature/ObtenirImageSignatureBase64?idMsg={dossier.Identifiant}&etat={dossier.Etat}");
 
@@ -175,7 +175,7 @@ namespace Module.Parapheur.ClientApi
             return Helpers.Signature.ObtenirTypeSignature(chaine);
         }
 
-        public async Task<bool> ActionServeurSiPossibleViser(Dossier dossier)
+        public async Task<bool> ActionServeurSiPossibleViser(Modeles.Dossier dossier)
         {
             var content = new FormUrlEncodedContent(new[] {
                     new KeyValuePair<string, string>("idMsgs[]", $"{dossier.Identifiant}")});

@@ -9,7 +9,6 @@ using Syncfusion.Blazor.PdfViewer;
 
 using Module.Parapheur.ClientApi;
 using static Module.Parapheur.Modeles.Circuit;
-using Module.Parapheur.Extensions;
 using Module.Parapheur.Modeles;
 using MudBlazor;
 using Stampannotation = Partage.Composants.Modeles.SF_PDF.Stampannotation;
@@ -88,7 +87,7 @@ public static class PdfViewer
         };
     }
 
-    public static Stampannotation CreerStampAnnotation(Base64Image image, double x, double y, string auteur, Emplacement emplacement)
+    public static Stampannotation CreerStampAnnotation(Base64Image image, double x, double y, string auteur, Modeles.Emplacement emplacement)
     {
         return CreerStampAnnotation(image, x, y, auteur, emplacement.Page, emplacement.AnnotationId, emplacement.Ordre);
     }
@@ -159,7 +158,7 @@ public static class PdfViewer
     
     public static async Task<Base64Image?> GetImage(SignatairePdf signataire, IJSRuntime jsRuntime) => await GetImage(signataire.Etape.Destinataire, signataire.Libelle, jsRuntime);
 
-    public static async Task<Base64Image?> GetImage(Emplacement emplacement, IJSRuntime jsRuntime)
+    public static async Task<Base64Image?> GetImage(Modeles.Emplacement emplacement, IJSRuntime jsRuntime)
     {
          var libelle = emplacement.Type switch
         {
@@ -246,14 +245,14 @@ public static class PdfViewer
         
     }
 
-    public static async Task ImporterEmplacementsSignatures(SfPdfViewer pdfViewer, Dictionary<int, SizeF> pageSizes, List<Emplacement> emplacements,
+    public static async Task ImporterEmplacementsSignatures(SfPdfViewer pdfViewer, Dictionary<int, SizeF> pageSizes, List<Modeles.Emplacement> emplacements,
         string auteur, IJSRuntime jsRuntime, bool afficherEmplacementLibre)
     {
         var data = await ObtenirAnnotationJson(pageSizes, emplacements, auteur, jsRuntime, true, pdfViewer.PageCount, afficherEmplacementLibre);
         await pdfViewer.ImportAnnotationAsync(data, AnnotationDataFormat.Json);
     }
 
-    public static void SetCoordonnees(Emplacement emplacement, SizeF pageSize, double x, double y)
+    public static void SetCoordonnees(Modeles.Emplacement emplacement, SizeF pageSize, double x, double y)
     {
         emplacement.Coordonnees.XPourcent = x / pageSize.Width;
         emplacement.Coordonnees.YPourcent = 1 - (y / pageSize.Height);
@@ -298,7 +297,7 @@ public static class PdfViewer
         return null;
     }
     
-    private static async Task<string?> ObtenirAnnotationJson(Dictionary<int, SizeF> pageSizes, List<Emplacement> emplacements,
+    private static async Task<string?> ObtenirAnnotationJson(Dictionary<int, SizeF> pageSizes, List<Modeles.Emplacement> emplacements,
         string auteur, IJSRuntime jsRuntime, bool isImport, int nombrePages, bool afficherEmplacementLibre)
     {
         SF_PdfAnnotation sF_PdfAnnotation = new(nombrePages);
@@ -321,7 +320,7 @@ public static class PdfViewer
     }
     
     private static async Task<List<Stampannotation>> ObtenirTamponEmplacements(Dictionary<int, SizeF> pageSizes,
-        List<Emplacement> emplacements, string auteur, IJSRuntime jsRuntime, bool isImport, bool afficherEmplacementLibre)
+        List<Modeles.Emplacement> emplacements, string auteur, IJSRuntime jsRuntime, bool isImport, bool afficherEmplacementLibre)
     {
         var stamps = new List<Stampannotation>();
         
