@@ -30,7 +30,8 @@ public static class Helios
             var expediteur = magasin.Utilisateurs.First(u => u.NomUtilisateur == "helios");
             var dossiers = flux.Flux.ToList().Where(f => DansLaCorbeille(f, corps.Etat) && Repond(f, corps.Recherche ?? new Recherche()))
                 .OrderByDescending(f => f.DateReception).Select(f => VersDossier(f, expediteur)).ToList();
-            return Results.Ok(new { error = false, message = "", payload = dossiers });
+            // Le client lit avec Newtonsoft : l'état voyage sous le nom « etatMessage » (attribut du modèle).
+            return Results.Text(JsonConvert.SerializeObject(new { error = false, message = "", payload = dossiers }), "application/json");
         });
 
         app.MapGet("HeliosProfil/GestionProfilsPredefinis", (int etat, Magasin magasin) =>
@@ -119,16 +120,16 @@ public static class Helios
         });
 
         // Signature par le certificat du serveur.
-        app.MapPost("Helios/Signer", (int idMsg, CertificatSeme certificat) =>
+        app.MapPost("Helios/Signer", (int idMsg, SignatureServeur certificat) =>
         {
             var f = flux.Trouver(idMsg);
             if (f is not { Etat: 12 })
                 return Results.Ok(new { Valeur = false, Motif = "Le flux n'est pas à signer" });
-            if (!CertificatValide(flux, new CertificatSeme { Identifiant = certificat.Identifiant, MotdePasse = certificat.MotdePasse }))
+            if (!CertificatValide(flux, new CertificatSeme { Identifiant = certificat.IdentifiantCertificat, MotdePasse = certificat.MotDePasse }))
                 return Results.Ok(new { Valeur = false, Motif = "Certificat ou mot de passe incorrect" });
-            f.Signature = Signer(f, certificat.Identifiant);
+            f.Signature = Signer(f, certificat.IdentifiantCertificat);
             Changer(f, 12, _ => 13);
-            return Results.Ok(new { Valeur = true, Motif = $"Signé avec {certificat.Identifiant}" });
+            return Results.Ok(new { Valeur = true, Motif = $"Signé avec {certificat.IdentifiantCertificat}" });
         });
 
         // Signature par l'agent local : empreinte et options, puis dépôt de la signature XAdES qu'il a rendue.
@@ -161,6 +162,11 @@ public static class Helios
     }
 
     public record MotifRefus(string Motif);
+
+    /// <summary>
+    /// Corps envoyé par ClientApi.Signer.SignerDossier.
+    /// </summary>
+    public record SignatureServeur(string IdentifiantCertificat, string MotDePasse);
 
     private static IResult Vrai(bool valeur) => Results.Text(valeur ? "true" : "false");
 

@@ -21,8 +21,7 @@ public class ListeDossiers : Partage.Composants.Listes.ListeDossiers<Dossier>
 
     public OptionsListeDossiers Options { get; set; } = new OptionsListeDossiers();
 
-    [CascadingParameter]
-    private Pages.PageBase Page { get; set; }
+    private new Pages.PageBase Page => (Pages.PageBase)base.Page;
 
     /// <summary>
     ///     Initialisation du composant Blazor
@@ -142,7 +141,7 @@ public class ListeDossiers : Partage.Composants.Listes.ListeDossiers<Dossier>
         builder.OpenComponent<Partage.Composants.Listes.ListeDossiersBase<Dossier>>(0);
         builder.AddComponentParameter(1, "MessageClick", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<Dossier>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Dossier>(this, MessageClick)));
         builder.AddComponentParameter(2, "ElementsTris", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<List<ElementTri>>(ElementsTris));
-        builder.AddComponentParameter(3, "OnActualiser", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, (d) => ActionTermine(d as List<Dossier>))));
+        builder.AddComponentParameter(3, "OnActualiser", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<object>(this, (d) => ActionTermine(d as List<Dossier>)));
         builder.AddComponentParameter(4, "ListeDossiers", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Partage.Composants.Listes.ListeDossiers<Dossier>>(this));
         builder.AddComponentParameter(5, "OnSelectAll", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, () => OnSelectAll.InvokeAsync())));
         builder.AddComponentParameter(6, "Recherche", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<string>(Recherche));

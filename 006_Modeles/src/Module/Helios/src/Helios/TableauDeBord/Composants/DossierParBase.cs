@@ -23,10 +23,11 @@ public class DossierParBase : ComponentBase
         (DateTime debut, DateTime fin) = TableauDeBord.RechercheDate.ObtenirDates();
         var periode = $"dateDebut/{debut:yyyy-MM-dd}/dateFin/{fin:yyyy-MM-dd}";
         var etats = ligne.EtatMsg ?? new List<int>();
+        var morceaux = (ligne.Libelle ?? string.Empty).Split(" : ");
 
-        // Flux à émettre : chaque corbeille de travail a sa page
+        // Flux à émettre : chaque corbeille de travail a sa page (Préparer n'a de période qu'avec une nature)
         if (etats.Count == 1 && etats[0] == (int)Module.Helios.Modeles.EtatMessage.EnPreparation)
-            return $"/helios/preparer/{periode}";
+            return $"/helios/preparer/nature/{(morceaux.Length == 2 ? morceaux[0] : "PESV2")}/{periode}";
         if (etats.Count == 1 && etats[0] == (int)Module.Helios.Modeles.EtatMessage.EnAttenteDeSignature)
             return $"/helios/signer/{periode}";
         if (etats.Count == 1 && etats[0] == (int)Module.Helios.Modeles.EtatMessage.EnAttenteEnvoi)
@@ -35,7 +36,6 @@ public class DossierParBase : ComponentBase
         // Flux envoyés ou reçus : liste filtrée sur les libellés d'états, et sur la nature pour les autres flux (« Nature : Etat »)
         var page = etats.Contains((int)Module.Helios.Modeles.EtatMessage.Recu) || etats.Contains((int)Module.Helios.Modeles.EtatMessage.Traite) ? "reception" : "envoi";
         var libelles = string.Join(",", etats.Select(e => Module.Helios.Modeles.EtatMessages.ObtenirLibelle((Module.Helios.Modeles.EtatMessage)e, page == "reception")).Distinct());
-        var morceaux = (ligne.Libelle ?? string.Empty).Split(" : ");
         return morceaux.Length == 2
             ? $"/helios/{page}/etats/{libelles}/nature/{morceaux[0]}/{periode}"
             : $"/helios/{page}/etats/{libelles}/{periode}";
