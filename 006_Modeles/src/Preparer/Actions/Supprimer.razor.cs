@@ -19,7 +19,7 @@ namespace Module.Helios.Preparer.Actions
 
         public override async Task<bool> Executer()
         {
-            if (!await DemanderValidation(Resources.SuppressionDossier, ResourcesHelper.AdapterEtesVousSur(Resources.ConfirmationSuppressionDossier)))
+            if (!await DemanderValidation(Resources.SuppressionDossier, ResourcesHelper.AdapterEtesVousSur(string.Format(Resources.ConfirmationSuppressionDossier, string.Join(", ", DossiersSelectionnes.Select(d => d.Libelle))))))
             {
                 return false;
             }

@@ -41,10 +41,11 @@ public partial class RechercheAvancee : RechercheAvanceeBase<Module.Helios.Model
 
 	protected override void OnInitialized()
 	{
+		base.OnInitialized();
 		optionsEtats = new List<IdLibelle>
 		{
 			EtatMessages.ObtenirIdLibelle(EtatMessage.Recu, false),
-			EtatMessages.ObtenirIdLibelle(EtatMessage.Traite, ProfilSelectionne.Etat == 1),
+			EtatMessages.ObtenirIdLibelle(EtatMessage.Traite, ProfilSelectionne?.Etat == 1),
 			EtatMessages.ObtenirIdLibelle(EtatMessage.Envoye, false),
 			EtatMessages.ObtenirIdLibelle(EtatMessage.AccuseReceptionRecu, false),
 			EtatMessages.ObtenirIdLibelle(EtatMessage.AccuseReceptionRetire, false),
@@ -63,7 +64,6 @@ public partial class RechercheAvancee : RechercheAvanceeBase<Module.Helios.Model
 			EtatMessages.ObtenirIdLibelle(EtatMessage.NackPesV2, false),
 			EtatMessages.ObtenirIdLibelle(EtatMessage.AckPesV2, false),
 		};
-		base.OnInitialized();
 	}
 
 	public override Task OnChangeProfil(ProfilRecherche profil)

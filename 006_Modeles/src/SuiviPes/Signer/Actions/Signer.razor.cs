@@ -44,7 +44,7 @@ namespace Module.Helios.Signer.Actions
 
         public override async Task<bool> Executer()
         {
-            var question = ResourcesHelper.AdapterEtesVousSur(Resources.ConfirmationDossiersASigner);
+            var question = ResourcesHelper.AdapterEtesVousSur(string.Format(Resources.ConfirmationDossiersASigner, DossiersSelectionnes.Count));
             if (DossiersSelectionnes.Count == 1)
             {
                 question = ResourcesHelper.AdapterEtesVousSur(string.Format(Resources.ConfirmationDossierASigner, DossiersSelectionnes.First().Libelle));
