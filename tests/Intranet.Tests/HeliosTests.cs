@@ -41,7 +41,7 @@ public class HeliosTests : Environnement
         page.WaitForAssertion(() => Assert.Contains("Flux reçus", page.Markup));
         Assert.Contains("PESV2 émis", page.Markup);
         var liens = page.FindAll(".ligne-bloc").Select(l => l.GetAttribute("href")).ToList();
-        Assert.Contains(liens, h => h.StartsWith("/helios/preparer/dateDebut/"));
+        Assert.Contains(liens, h => h.StartsWith("/helios/preparer/nature/PESV2/dateDebut/"));
         Assert.Contains(liens, h => h.StartsWith("/helios/envoi/etats/Acquittement positif/dateDebut/"));
         Assert.Contains(liens, h => h.StartsWith("/helios/envoi/etats/Transmis/nature/Ordotip/dateDebut/"));
     }
@@ -112,4 +112,92 @@ public class HeliosTests : Environnement
         Assert.Contains(Libelles(OuvrirCorbeille<PageEnvoi>()), l => l.Contains("Mandats_006"));
     }
 
+    [Fact]
+    public void Reception_FiltreeSurTraiteDepuisLeTableauDeBord_NeMontreQueLesFluxTraites()
+    {
+        var page = OuvrirCorbeille<PageReception>(p => p.Add(x => x.Etats, "Traité").Add(x => x.DateDebut, "2000-01-01").Add(x => x.DateFin, "2100-01-01"));
+
+        page.WaitForAssertion(() => Assert.Collection(Libelles(page), l => Assert.Contains("PES_Retour_Recette_2026_014", l)));
+    }
+
+    [Fact]
+    public void Preparer_ModeListe_MontreLesFluxEnFiches()
+    {
+        var page = OuvrirCorbeille<PagePreparer>();
+
+        page.Find("button.changer-mode").Click();
+
+        page.WaitForAssertion(() => Assert.Contains("Nom : PESV2_2026_Titres_002", page.Markup));
+        Assert.Empty(page.FindAll("tr.e-row"));
+    }
+
+    [Fact]
+    public void RechercheAvancee_SurLeNom_FiltreLesFluxEnvoyes()
+    {
+        var page = OuvrirCorbeille<PageEnvoi>();
+
+        page.FindAll(".barre-outils button").First(b => b.InnerHtml.Contains("M10 18h4v-2h-4v2z")).Click();
+        Dialogues.WaitForAssertion(() => Assert.Contains("Numero Bordereau", Dialogues.Markup));
+        Dialogues.FindAll(".mud-dialog .mud-input-control").First(c => c.TextContent.Contains("Nom")).QuerySelector("input").Change("Titres");
+        Dialogues.FindAll(".mud-dialog button").First(b => b.TextContent.Contains("Recherche")).Click();
+
+        page.WaitForAssertion(() => Assert.All(Libelles(page), l => Assert.Contains("Titres", l)));
+        Assert.Contains(Libelles(page), l => l.Contains("Titres_010"));
+    }
+
+    [Fact]
+    public void Signer_ParLeCertificatDuServeur_LeFluxPasseAuVisa()
+    {
+        var page = OuvrirCorbeille<PageSigner>();
+        Cocher(page, "Mandats_004");
+
+        page.FindAll(".barre-outils button").First(b => b.TextContent.Contains("Signer")).Click();
+        Confirmer();
+
+        page.WaitForAssertion(() => Assert.DoesNotContain(Libelles(page), l => l.Contains("Mandats_004")));
+        Assert.Contains(Libelles(OuvrirCorbeille<PageViser>()), l => l.Contains("Mandats_004"));
+    }
+
+    [Fact]
+    public void Copier_PuisSupprimer_LaCopie()
+    {
+        var page = OuvrirCorbeille<PagePreparer>();
+        Cocher(page, "Titres_002");
+
+        page.FindAll(".barre-outils button").First(b => b.TextContent.Contains("Copier")).Click();
+        Confirmer();
+        page.WaitForAssertion(() => Assert.Equal(2, Libelles(page).Count(l => l.Contains("Titres_002"))));
+
+        Cocher(page, "Titres_002");
+        page.FindAll(".barre-outils button").First(b => b.TextContent.Contains("Supprimer")).Click();
+        Dialogues.WaitForAssertion(() => Assert.Contains("supprimer le dossier PESV2_2026_Titres_002", Dialogues.Markup));
+        Confirmer();
+        page.WaitForAssertion(() => Assert.Equal(1, Libelles(page).Count(l => l.Contains("Titres_002"))));
+    }
+
+    [Fact]
+    public void Visualisation_PieceJointe_ApercuEtTelechargement()
+    {
+        var page = OuvrirCorbeille<PageEnvoi>();
+
+        page.FindAll("tr.e-row").First(r => r.TextContent.Contains("Mandats_009")).QuerySelector(".row-openable").Click();
+        Dialogues.WaitForAssertion(() => Assert.Contains("Facture_2026_0102.pdf", Dialogues.Markup));
+        Dialogues.FindAll(".doc-list .mud-list-item").First(i => i.TextContent.Contains("Facture_2026_0102.pdf")).Click();
+        Dialogues.WaitForAssertion(() => Assert.Equal("Facture_2026_0102.pdf", Dialogues.FindComponent<Module.Helios.Composants.Visualisation.Apercu>().Instance.PieceJointe?.Fichier.Libelle));
+
+        Dialogues.FindAll(".doc-list .mud-list-item").First(i => i.TextContent.Contains("Facture_2026_0102.pdf")).QuerySelector(".mud-menu button").Click();
+        Bulles.WaitForAssertion(() => Bulles.FindAll(".mud-popover-open .mud-menu-item, .mud-popover-open .mud-list-item").First(i => i.TextContent.Contains("Télécharger")).Click());
+        Bulles.WaitForAssertion(() => Assert.Equal("Facture_2026_0102.pdf", JSInterop.VerifyInvoke("telechargerFichier").Arguments[0]));
+    }
+
+    [Fact]
+    public void TelechargerSortie_DUnFluxEnvoye()
+    {
+        var page = OuvrirCorbeille<PageEnvoi>();
+        Cocher(page, "Mandats_009");
+
+        page.FindAll(".barre-outils button").First(b => b.TextContent.Contains("sortie")).Click();
+
+        page.WaitForAssertion(() => Assert.Equal("PESV2_2026_Mandats_009.xml", JSInterop.VerifyInvoke("telechargerFichier").Arguments[0]));
+    }
 }
