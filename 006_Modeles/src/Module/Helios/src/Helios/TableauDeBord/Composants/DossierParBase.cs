@@ -35,7 +35,10 @@ public class DossierParBase : ComponentBase
 
         // Flux envoyés ou reçus : liste filtrée sur les libellés d'états, et sur la nature pour les autres flux (« Nature : Etat »)
         var page = etats.Contains((int)Module.Helios.Modeles.EtatMessage.Recu) || etats.Contains((int)Module.Helios.Modeles.EtatMessage.Traite) ? "reception" : "envoi";
-        var libelles = string.Join(",", etats.Select(e => Module.Helios.Modeles.EtatMessages.ObtenirLibelle((Module.Helios.Modeles.EtatMessage)e, page == "reception")).Distinct());
+        // Un flux acquitté garde l'état « AR reçu » : son libellé (Acquittement positif, Anomalies métier) est celui de la ligne
+        var libelles = string.Join(",", etats.Select(e => e == (int)Module.Helios.Modeles.EtatMessage.AccuseReceptionRecu
+            ? morceaux[^1]
+            : Module.Helios.Modeles.EtatMessages.ObtenirLibelle((Module.Helios.Modeles.EtatMessage)e, page == "reception")).Distinct());
         return morceaux.Length == 2
             ? $"/helios/{page}/etats/{libelles}/nature/{morceaux[0]}/{periode}"
             : $"/helios/{page}/etats/{libelles}/{periode}";
