@@ -68,6 +68,28 @@ public partial class PageBase<TItem> : ComponentBase where TItem : class, IDossi
     /// </summary>
     protected string cleModeTableau;
 
+    /// <summary>
+    /// Paramètres de route du dernier affichage : une autre adresse vers la même page recharge ses dossiers.
+    /// </summary>
+    private Dictionary<string, object> parametresRoute;
+    private bool premierChargementFait;
+
+    public override async Task SetParametersAsync(ParameterView parameters)
+    {
+        var valeurs = parameters.ToDictionary().Where(p => p.Value is null or string or int or long or Enum).ToDictionary(p => p.Key, p => p.Value);
+        bool changement = parametresRoute != null && (valeurs.Count != parametresRoute.Count
+            || valeurs.Any(v => !parametresRoute.TryGetValue(v.Key, out object avant) || !Equals(avant, v.Value)));
+        parametresRoute = valeurs;
+        await base.SetParametersAsync(parameters);
+        if (changement && premierChargementFait)
+        {
+            FiltreEtatsTextuels = string.IsNullOrEmpty(Etats) ? new() : Etats.Split(',', StringSplitOptions.RemoveEmptyEntries).ToList();
+            if (TableauDossiers?.DefaultGrid != null)
+                await TableauDossiers.DefaultGrid.ClearFilteringAsync();
+            await ChargerDossiers();
+        }
+    }
+
     protected override void OnInitialized()
     {
         if (!string.IsNullOrEmpty(cleModeTableau) && LocalStorage.ContainKey(cleModeTableau))
@@ -95,6 +117,7 @@ public partial class PageBase<TItem> : ComponentBase where TItem : class, IDossi
     {
         if (firstRender && ChargerDossierInitialisation)
             await ChargerDossiers();
+        premierChargementFait |= firstRender;
     }
 
     public virtual Task ChargerDossiers() => Task.CompletedTask;
