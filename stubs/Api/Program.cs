@@ -21,6 +21,7 @@ app.MapAvatars();
 app.MapSae();
 app.MapActes();
 app.MapHelios();
+app.MapFacture();
 
 app.MapFallbackToFile("index.html");
 app.Run();

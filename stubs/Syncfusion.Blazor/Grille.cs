@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Reflection;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.JSInterop;
 
 namespace Syncfusion.Blazor.Grids;
 
@@ -171,6 +172,18 @@ public class SfGrid<TValue> : ComponentBase, IGrille
     }
 
     public Task<List<TValue>> GetSelectedRecordsAsync() => Task.FromResult(SelectedRecords.ToList());
+
+    [Inject] private IJSRuntime JsRuntime { get; set; }
+
+    /// <summary>Exporte les lignes données (sinon les lignes filtrées) dans Export.xlsx, par la fonction JS telechargerFichier.</summary>
+    public async Task ExportToExcelAsync(ExcelExportProperties proprietes)
+    {
+        var colonnes = Columns.Where(c => !string.IsNullOrEmpty(c.Field) && (c.Visible || proprietes.IncludeHiddenColumn)).ToList();
+        var lignes = ((proprietes.DataSource as IEnumerable<TValue>) ?? Filtrer())
+            .Select(d => (IList<string>)colonnes.Select(c => Convert.ToString(Valeur(d, c.Field), CultureInfo.CurrentCulture)).ToList());
+        var contenu = ClasseurExcel.Ecrire(colonnes.Select(c => c.HeaderText ?? c.Field).ToList(), lignes, proprietes.IncludeHeaderRow);
+        await JsRuntime.InvokeVoidAsync("telechargerFichier", "Export.xlsx", "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", contenu);
+    }
 
     /// <summary>Les enregistrements filtrés et triés, toutes pages confondues.</summary>
     public Task<List<TValue>> GetFilteredRecordsAsync() => Task.FromResult(Filtrer());

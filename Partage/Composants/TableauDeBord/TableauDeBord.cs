@@ -21,6 +21,9 @@ public class TableauDeBord : ComponentBase
     [Parameter] public string NomModule { get; set; }
     [Parameter] public bool AfficherRechercheDate { get; set; } = true;
 
+    /// <summary>Titre affiché à la place de « Tableau de bord {NomModule} » quand un module en donne un.</summary>
+    public string Titre { get; set; }
+
     public RechercheConfigurationDate RechercheDate { get; set; } = new() { Code = CodeDate.TrenteDerniersJours };
 
     protected DateTime dateDebut;
@@ -44,6 +47,16 @@ public class TableauDeBord : ComponentBase
         StateHasChanged();
     }
 
+    /// <summary>Recharge les blocs (alias de Recharger appelé par les modules).</summary>
+    public Task Initialiser() => Recharger();
+
+    /// <summary>Affiche le chargement en attendant qu'un autre composant fournisse les données.</summary>
+    public void ActiverChargement()
+    {
+        chargement = true;
+        StateHasChanged();
+    }
+
     public Task OnOptionChanged(IOptionTableauDeBord option)
     {
         StateHasChanged();
@@ -64,7 +77,7 @@ public class TableauDeBord : ComponentBase
         builder.AddAttribute(1, "class", "tableau-de-bord d-flex align-center flex-wrap gap-4 mb-4");
         builder.OpenComponent<MudText>(2);
         builder.AddComponentParameter(3, "Typo", Typo.h5);
-        builder.AddComponentParameter(4, "ChildContent", (RenderFragment)(texte => texte.AddContent(5, $"Tableau de bord {NomModule}")));
+        builder.AddComponentParameter(4, "ChildContent", (RenderFragment)(texte => texte.AddContent(5, Titre ?? $"Tableau de bord {NomModule}")));
         builder.CloseComponent();
         if (AfficherRechercheDate)
         {

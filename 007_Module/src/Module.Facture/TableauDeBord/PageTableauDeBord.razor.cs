@@ -30,7 +30,7 @@ public partial class PageTableauDeBord : FluxorComponent
     {
         DateDebut = dateDebut;
         DateFin = dateFin;
-        tableauDeBordReception.ActiverChargement();
+        tableauDeBordReception?.ActiverChargement();
         Stats = await ClientTableauDeBord.ChargerStatistiques(dateDebut, dateFin);
         await tableauDeBordReception.Reinitialiser();
     }

@@ -1,7 +1,5 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
-using Module.Facture.Converters;
-using Module.Facture.Store.DetailDossierFacture;
 using System.Net.Http.Headers;
 using System.Text.Json;
 using Module.Facture.Helpers;

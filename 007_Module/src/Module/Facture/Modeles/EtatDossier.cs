@@ -3,6 +3,12 @@ namespace Module.Facture.Modeles
     public enum EtatDossier
     {
         /// <summary>
+        /// Aucun état : rien à charger
+        /// </summary>
+        Tout = 0,
+
+
+        /// <summary>
         /// On a reçu le Dossier
         /// </summary>
         Recu = 1,
@@ -20,6 +26,21 @@ namespace Module.Facture.Modeles
         /// <summary>
         /// Le Dossier est en préparation
         /// </summary>
-        Preparer = 15
+        Preparer = 15,
+
+        /// <summary>
+        /// Dossier en contrôle avant envoi (la page Préparer)
+        /// </summary>
+        Controle = Preparer,
+
+        /// <summary>
+        /// Dossier envoyé en cours de traitement (la page des factures envoyées)
+        /// </summary>
+        Encours = Envoye,
+
+        /// <summary>
+        /// Dossier en réception (la page des factures reçues)
+        /// </summary>
+        Reception = Recu
     }
 }

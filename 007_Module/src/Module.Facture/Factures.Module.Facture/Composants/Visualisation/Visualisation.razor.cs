@@ -22,7 +22,7 @@ public class Visualisation : Partage.Composants.Visualisation<Dossier>
     private BrowserService BrowserService { get; set; } = null!;
 
     [Inject]
-    private IResizeListenerService ResizeListener { get; set; } = null!;
+    private IBrowserViewportService ResizeListener { get; set; } = null!;
 
     [Inject]
     private IConfiguration Configuration { get; set; } = null!;
@@ -102,7 +102,7 @@ public class Visualisation : Partage.Composants.Visualisation<Dossier>
             return null;
 
         var annexesHelper = new Partage.Helpers.Annexes(HttpClient);
-        var url = await annexesHelper.GetUrlAnnexe(identifiantAnnexe, hash);
+        var url = await annexesHelper.GetUrlAnnexe(identifiantAnnexe, hash, 0);
         if (string.IsNullOrWhiteSpace(url) || url == "\"\"")
             return null;
 

@@ -26,19 +26,18 @@ public partial class MenuDocuments : ComponentBase
 
     protected override void BuildRenderTree(RenderTreeBuilder __builder)
     {
-        __builder.OpenComponent(0, typeof(MudList));
+        __builder.OpenComponent(0, typeof(MudList<int>));
         __builder.AddAttribute(1, "Class", "doc-list");
         __builder.AddAttribute(2, "Dense", true);
-        __builder.AddAttribute(3, "Clickable", true);
         __builder.AddAttribute(4, "ChildContent", (RenderFragment)(__builder2 =>
         {
             foreach (Document item in ListItemFichiers)
             {
                 if (item != null && !string.IsNullOrEmpty(item.Libelle))
                 {
-                    __builder2.OpenComponent(5, typeof(MudListItem));
+                    __builder2.OpenComponent(5, typeof(MudListItem<int>));
                     __builder2.AddAttribute(6, "OnClick", EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, () => TelechargerAnnexe(item)));
-                    __builder2.AddAttribute(7, "Value", (object)ListItemFichiers.IndexOf(item));
+                    __builder2.AddAttribute(7, "Value", ListItemFichiers.IndexOf(item));
                     __builder2.AddAttribute(8, "ChildContent", (RenderFragment)(__builder3 =>
                     {
                         __builder3.OpenComponent(9, typeof(MudItem));

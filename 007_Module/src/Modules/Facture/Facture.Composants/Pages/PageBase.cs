@@ -50,7 +50,7 @@ public class PageBase : Partage.Composants.PageBase<Dossier>
     if (dossier == null) return;
 
     DialogOptions options = new()
-    { MaxWidth = MaxWidth.ExtraLarge, DisableBackdropClick = true };
+    { MaxWidth = MaxWidth.ExtraLarge, BackdropClick = false };
 
     if (Partage.Helpers.Ui.EstMobile())
       options = new DialogOptions { FullScreen = true };
@@ -120,6 +120,7 @@ public class PageBase : Partage.Composants.PageBase<Dossier>
           await (TableauDossiers?.DefaultGrid?.ClearFilteringAsync());
       }
 
+      OnChargerDossiers();
       Chargement = false;
       StateHasChanged();
     }

@@ -3,7 +3,6 @@ using Fluxor;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Module.Facture.TableauDeBord.Modeles;
-using Module.Facture.TableauDeBord.Store;
 using Partage.Composants.Helpers;
 using Partage.Composants.TableauDeBord;
 

@@ -2,7 +2,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using MudBlazor;
 using Module.Facture.Modeles;
-using static Module.Facture.Modeles.Config.Etats;
 using Partage.Composants;
 using Partage.Composants.Helpers;
 using Authentification.Store;
