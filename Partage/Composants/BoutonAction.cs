@@ -29,7 +29,7 @@ public class BoutonAction<TItem> : ComponentBase where TItem : class, IDossier
     [Parameter] public Variant? Variant { get; set; }
     [Parameter] public Color? Color { get; set; }
 
-    public string Libelle { get; set; }
+    [Parameter] public string Libelle { get; set; }
     public string Icone { get; set; }
     public string Tooltip { get; set; }
     public bool VerifierPresenceDossiers { get; set; } = true;

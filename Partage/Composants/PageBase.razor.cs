@@ -207,6 +207,7 @@ public partial class PageBase<TItem> : ComponentBase where TItem : class, IDossi
         }
         if (!ModeTableau && ListeBase?.ListeDossiers?.Liste != null)
             await ListeBase.ListeDossiers.Liste.Initialiser();
+        TableauDossiers?.Rafraichir();
         StateHasChanged();
     }
 

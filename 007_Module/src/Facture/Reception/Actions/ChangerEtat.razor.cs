@@ -78,7 +78,6 @@ public class ChangerEtat : BoutonAction<Dossier>
             else
             {
                 dossier.Etat = EtatDestination;
-                dossier.Nom = Module.Facture.Helpers.Etat.ObtenirLibelle(dossier.Etat);
                 Snackbar.Add(string.Format(Resources.ChangementEtatSucces, dossier.Nom), Severity.Success);
             }
         }
