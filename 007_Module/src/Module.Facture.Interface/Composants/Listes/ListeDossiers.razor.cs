@@ -18,7 +18,7 @@ namespace Module.Facture.Composants.Listes
 
         [Inject] private Partage.Composants.Helpers.ResourcesHelper ResourcesHelper { get; set; }
 
-        [CascadingParameter] private Composants.Pages.PageBase Page { get; set; }
+        private new Composants.Pages.PageBase Page => base.Page as Composants.Pages.PageBase;
 
         protected override async Task OnInitializedAsync()
         {
@@ -52,25 +52,25 @@ namespace Module.Facture.Composants.Listes
                 new()
                 {
                     Nom = triFournisseurLibelle,
-                    Libelle = "Nature (ordre alphabétique décroissant)",
+                    Libelle = "Nom fournisseur (ordre alphabétique décroissant)",
                     EstCroissant = false,
                 },
                 new()
                 {
                     Nom = triFournisseurLibelle,
-                    Libelle = "Nature (ordre alphabétique croissant)",
+                    Libelle = "Nom fournisseur (ordre alphabétique croissant)",
                     EstCroissant = true,
                 },
                 new()
                 {
                     Nom = triDestinataireLibelle,
-                    Libelle = "Nature (ordre alphabétique décroissant)",
+                    Libelle = "Nom destinataire (ordre alphabétique décroissant)",
                     EstCroissant = false,
                 },
                 new()
                 {
                     Nom = triDestinataireLibelle,
-                    Libelle = "Nature (ordre alphabétique croissant)",
+                    Libelle = "Nom destinataire (ordre alphabétique croissant)",
                     EstCroissant = true,
                 },
             };

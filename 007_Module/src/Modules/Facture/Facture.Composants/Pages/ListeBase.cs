@@ -39,7 +39,7 @@ public class ListeBase : Partage.Composants.Listes.ListeBase<Dossier>
     }
     protected override async Task OnParametersSetAsync()
     {
-      if (Dossiers is null || !Dossiers.Any())
+      if (Dossiers is null || !Dossiers.Any() || Partage.Helpers.Ui.EstMobile())
         return;
 
       // attendre que la visualisation soit bien là
