@@ -140,8 +140,8 @@ public static class Factures
         app.MapPost("Facture/Cloturer", (int idMsg, int etat) =>
         {
             var facture = magasin.Trouver(idMsg);
-            if (facture == null || !DansLaPage(facture, etat) || etat is not ((int)EtatDossier.Recu or (int)EtatDossier.Envoye))
-                return Results.BadRequest("Seules les factures envoyées ou reçues peuvent être clôturées.");
+            if (facture == null || facture.Cloturee || EstPreparee(facture) || facture.Dossier.Etat != etat)
+                return Results.BadRequest("Seules les factures envoyées ou reçues, dans l'état affiché, peuvent être clôturées.");
             facture.Cloturee = true;
             facture.Historiser(facture.Dossier.Etat, "Facture clôturée");
             return Results.Ok();
