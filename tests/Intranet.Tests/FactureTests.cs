@@ -100,8 +100,6 @@ public class FactureTests : Environnement
     public void Telecharger_EtExporterEnExcel_LesFacturesCochees()
     {
         var page = OuvrirPage<PageHistorique>();
-        page.FindAll("tr.e-row").First(r => r.TextContent.Contains("FAC-2026-0090")).Click();
-        page.WaitForAssertion(() => Assert.Contains("FAC-2026-0090", page.Find("tr.e-selected").TextContent));
         Cocher(page, "FAC-2026-0090");
         page.WaitForAssertion(() => Assert.False(page.FindAll(".barre-outils button").First(b => b.TextContent.Contains("Exporter en excel")).HasAttribute("disabled")));
 

@@ -56,12 +56,25 @@ public partial class TableauDossiersBase<TItem> : ComponentBase where TItem : cl
     private void Selectionner(TItem dossier, bool valeur)
     {
         dossier.Selectionne = valeur;
+        SynchroniserSelectionGrille();
         Page?.BarreOutilsBase?.Actualiser();
     }
 
     private void ToutSelectionner(bool valeur)
     {
         Page?.Dossiers?.ForEach(d => d.Selectionne = valeur);
+        SynchroniserSelectionGrille();
         Page?.BarreOutilsBase?.Actualiser();
+    }
+
+    /// <summary>
+    /// La colonne de cases à cocher est la sélection de la grille (lignes rendues par GetSelectedRecordsAsync).
+    /// </summary>
+    private void SynchroniserSelectionGrille()
+    {
+        if (DefaultGrid == null)
+            return;
+        DefaultGrid.SelectedRecords.Clear();
+        DefaultGrid.SelectedRecords.AddRange(Page?.Dossiers?.Where(d => d.Selectionne) ?? []);
     }
 }
