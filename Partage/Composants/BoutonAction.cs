@@ -35,7 +35,7 @@ public class BoutonAction<TItem> : ComponentBase where TItem : class, IDossier
     private Variant? variante;
     private Color? couleur;
 
-    public string Libelle { get; set; }
+    [Parameter] public string Libelle { get; set; }
     public string Icone { get; set; }
     public string Tooltip { get; set; }
     public bool VerifierPresenceDossiers { get; set; } = true;

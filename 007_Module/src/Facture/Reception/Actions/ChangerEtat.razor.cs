@@ -1,7 +1,5 @@
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
-using Module.Facture.Converters;
-using Module.Facture.Store.DetailDossierFacture;
 using System.Net.Http.Headers;
 using System.Text.Json;
 using Module.Facture.Helpers;
@@ -80,7 +78,6 @@ public class ChangerEtat : BoutonAction<Dossier>
             else
             {
                 dossier.Etat = EtatDestination;
-                dossier.Nom = Module.Facture.Helpers.Etat.ObtenirLibelle(dossier.Etat);
                 Snackbar.Add(string.Format(Resources.ChangementEtatSucces, dossier.Nom), Severity.Success);
             }
         }
