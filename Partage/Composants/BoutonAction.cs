@@ -33,7 +33,7 @@ public class BoutonAction<TItem> : ComponentBase where TItem : class, IDossier
     public string Icone { get; set; }
     public string Tooltip { get; set; }
     public bool VerifierPresenceDossiers { get; set; } = true;
-    public bool Desactiver { get; set; }
+    [Parameter] public bool Desactiver { get; set; }
     public IconBouton.TypeBouton Type { get; set; }
 
     public List<TItem> DossiersSelectionnes => Dossiers?.Where(d => d.Selectionne).Distinct().ToList() ?? new List<TItem>();

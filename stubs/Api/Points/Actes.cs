@@ -63,7 +63,7 @@ public static class Actes
             int etatPage = corps["etatDossier"]?.GetValue<int>() ?? 0;
             JsonNode recherche = corps["recherche"];
             var resultat = Actes_().Where(a => EstDeLaPage(a, etatPage)).Where(a => Correspond(a, recherche))
-                .Select(a => Dossier(a, magasin)).ToList();
+                .Select(a => Dossier(a, magasin, etatPage)).ToList();
             return Results.Ok(new { error = false, isSucces = true, payload = resultat });
         });
 
@@ -104,7 +104,7 @@ public static class Actes
         {
             ActeSeme acte = Actes_().FirstOrDefault(a => a.Identifiant == idMsg);
             return acte == null ? Results.NotFound()
-                : Results.File(System.Text.Encoding.UTF8.GetBytes($"<ARActe><Numero>{acte.Numero}</Numero><Etat>{acte.Etat}</Etat></ARActe>"), "application/xml");
+                : Results.File(System.Text.Encoding.UTF8.GetBytes(AccuseReception(acte)), "application/xml");
         });
 
         app.MapPost("ControleLegalite/ObtenirApercu", (JsonObject corps) =>
@@ -148,6 +148,8 @@ public static class Actes
         }
         return liste;
     }
+
+    private static string AccuseReception(ActeSeme acte) => $"<ARActe><Numero>{acte.Numero}</Numero><Etat>{acte.Etat}</Etat></ARActe>";
 
     private static string Nature(ActeSeme acte) =>
         semis["natures"]!.AsArray().FirstOrDefault(n => n["code"]!.GetValue<string>() == acte.NatureCode)?["libelle"]?.GetValue<string>();
@@ -204,7 +206,8 @@ public static class Actes
         return true;
     }
 
-    private static object Dossier(ActeSeme acte, Api.Donnees.Magasin magasin)
+    // Dans les éléments reçus (21), la nature d'une ligne est celle du courrier de la préfecture.
+    private static object Dossier(ActeSeme acte, Api.Donnees.Magasin magasin, int etatPage)
     {
         var redacteur = magasin.Utilisateurs.FirstOrDefault(u => u.Identifiant == acte.Redacteur);
         return new
@@ -212,7 +215,7 @@ public static class Actes
             identifiant = acte.Identifiant,
             libelle = acte.Numero,
             etatMessage = acte.Etat,
-            nature = Nature(acte),
+            nature = etatPage == 21 && acte.Suivi != null ? acte.Suivi.Nature : Nature(acte),
             objet = acte.Objet,
             libelleMatiere = acte.Matiere,
             dateReception = acte.DateCreation,
@@ -235,7 +238,7 @@ public static class Actes
         return new
         {
             identifiant = acte.Identifiant,
-            nom = acte.Numero,
+            nom = $"{acte.Numero}-{NatureCourte(acte)}", // le nom d'un acte finit par le code court de sa nature
             redacteur = $"{redacteur?.Prenom} {redacteur?.Nom}".ToUpperInvariant(),
             natureActeCourt = NatureCourte(acte),
             document = Fichier(0, $"{acte.Numero}.pdf"),
@@ -243,7 +246,7 @@ public static class Actes
             transaction = new { actDate = acte.DateDecision, actID = acte.Numero, actNature = acte.NatureCode, content = acte.Matiere, subject = acte.Objet,
                 classificationVersionDate = semis["classificationDate"]!.GetValue<string>() },
             transmission = transmis ? new { accepte = acte.Etat == 4 || acte.Etat == 6, date = acte.DateCreation.AddDays(1).ToString("dd/MM/yyyy"),
-                numeroInterne = $"{acte.Identifiant}-AR", fichier = new { identifiant = acte.Identifiant * 10 + 9, nom = $"AR_{acte.Numero}.xml",
+                numeroInterne = $"{acte.Identifiant}-AR", fichier = new { identifiant = acte.Identifiant * 10 + 9, nom = $"AR_{acte.Numero}.xml", contenu = AccuseReception(acte),
                     lien = $"ControleLegalite/TelechargerDocumentRetour?idMsg={acte.Identifiant}" } } : null,
             suivi = acte.Suivi == null ? null : new { nature = acte.Suivi.Nature, libelleActeReponse = acte.Suivi.LibelleActeReponse, motif = acte.Suivi.Motif,
                 demandeAcceptee = acte.Suivi.DemandeAcceptee, documentsReponse = Array.Empty<object>() }

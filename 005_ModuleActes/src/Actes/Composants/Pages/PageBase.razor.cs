@@ -263,7 +263,7 @@ public class PageBase : Partage.Composants.PageBase<Dossier>
         finally
         {
             Chargement = false;
-            StateHasChanged();
+            OnChargerDossiers(true);
         }
     }        
 

@@ -71,7 +71,8 @@ namespace Module.Actes.Composants.Dialogs
             optionsNatures = ClassificationHelper.ChargerNatures(classifications);
             optionsServices = await ClientRecherche.RechercheServices(AuthentificationState.Value.Authentification.Organisation.Identifiant);
    await base.OnInitializedAsync();
-            await OnChangeProfil(ProfilSelectionne);
+            // Sans profil correspondant, la recherche en cours tient lieu de profil
+            await OnChangeProfil(ProfilSelectionne ?? new ProfilRecherche { Identifiant = Recherche.IdProfil, Recherche = Recherche });
         }
 
         public override Task OnChangeProfil(ProfilRecherche profil)
