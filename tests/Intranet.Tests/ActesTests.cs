@@ -92,6 +92,19 @@ public class ActesTests : Environnement
     }
 
     [Fact]
+    public void ElementsRecus_VisualisationMontreLeCourrierDeLaPrefectureSurLActeDOrigine()
+    {
+        var page = Ouvrir<PageSuivi>();
+        page.WaitForAssertion(() => Assert.NotEmpty(page.FindAll("tr.e-row")));
+        page.Find("tr.e-row .row-openable").Click();
+
+        Dialogues.WaitForAssertion(() => Assert.Contains("LO-2025-12.pdf", Dialogues.Markup));
+        Dialogues.WaitForAssertion(() => Assert.Contains("Accusé de réception reçu", Dialogues.Markup));
+        Dialogues.FindAll(".mud-dialog button").First(b => b.TextContent.Contains("Suivi")).Click();
+        Dialogues.WaitForAssertion(() => Assert.Contains("Pièce manquante", Dialogues.Markup));
+    }
+
+    [Fact]
     public void Nomenclature_NaturesEtMatieres()
     {
         var page = Ouvrir<PageNomenclature>();

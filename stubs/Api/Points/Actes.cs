@@ -100,11 +100,19 @@ public static class Actes
                 : Results.File(Pdf([$"Acte {acte.Numero}", acte.Objet, index == 0 ? "Document principal" : $"Annexe {index}"]), "application/pdf");
         });
 
-        app.MapGet("ControleLegalite/TelechargerDocumentRetour", (int idMsg) =>
+        app.MapGet("api/actes/{idMsg:int}/accuseReception", (int idMsg) =>
         {
             ActeSeme acte = Actes_().FirstOrDefault(a => a.Identifiant == idMsg);
             return acte == null ? Results.NotFound()
                 : Results.File(System.Text.Encoding.UTF8.GetBytes(AccuseReception(acte)), "application/xml");
+        });
+
+        // Document retour du suivi : le courrier de la préfecture sur l'acte.
+        app.MapGet("ControleLegalite/TelechargerDocumentRetour", (int idMsg) =>
+        {
+            ActeSeme acte = Actes_().FirstOrDefault(a => a.Identifiant == idMsg);
+            return acte?.Suivi == null ? Results.NotFound()
+                : Results.File(Pdf([acte.Suivi.Nature, acte.Suivi.LibelleActeReponse, $"Acte {acte.Numero}", acte.Suivi.Motif]), "application/pdf");
         });
 
         app.MapPost("ControleLegalite/ObtenirApercu", (JsonObject corps) =>
@@ -210,12 +218,15 @@ public static class Actes
     private static object Dossier(ActeSeme acte, Api.Donnees.Magasin magasin, int etatPage)
     {
         var redacteur = magasin.Utilisateurs.FirstOrDefault(u => u.Identifiant == acte.Redacteur);
+        bool recu = etatPage == 21 && acte.Suivi != null;
         return new
         {
-            identifiant = acte.Identifiant,
+            // un élément reçu est le courrier de la préfecture (son propre message), rattaché à l'acte d'origine
+            identifiant = recu ? acte.Identifiant + 10000 : acte.Identifiant,
+            identifiantParent = recu ? acte.Identifiant : 0,
             libelle = acte.Numero,
             etatMessage = acte.Etat,
-            nature = etatPage == 21 && acte.Suivi != null ? acte.Suivi.Nature : Nature(acte),
+            nature = recu ? acte.Suivi.Nature : Nature(acte),
             objet = acte.Objet,
             libelleMatiere = acte.Matiere,
             dateReception = acte.DateCreation,
@@ -247,9 +258,13 @@ public static class Actes
                 classificationVersionDate = semis["classificationDate"]!.GetValue<string>() },
             transmission = transmis ? new { accepte = acte.Etat == 4 || acte.Etat == 6, date = acte.DateCreation.AddDays(1).ToString("dd/MM/yyyy"),
                 numeroInterne = $"{acte.Identifiant}-AR", fichier = new { identifiant = acte.Identifiant * 10 + 9, nom = $"AR_{acte.Numero}.xml", contenu = AccuseReception(acte),
-                    lien = $"ControleLegalite/TelechargerDocumentRetour?idMsg={acte.Identifiant}" } } : null,
+                    lien = $"api/actes/{acte.Identifiant}/accuseReception" } } : null,
             suivi = acte.Suivi == null ? null : new { nature = acte.Suivi.Nature, libelleActeReponse = acte.Suivi.LibelleActeReponse, motif = acte.Suivi.Motif,
-                demandeAcceptee = acte.Suivi.DemandeAcceptee, documentsReponse = Array.Empty<object>() }
+                demandeAcceptee = acte.Suivi.DemandeAcceptee, documentsReponse = Array.Empty<object>(),
+                estCS = acte.Suivi.Nature == "Envoi de courrier simple", estDPC = acte.Suivi.Nature == "Demande de pièces complémentaires",
+                estLO = acte.Suivi.Nature == "Lettre d'observations", estDTA = acte.Suivi.Nature == "Déféré tribunal administratif",
+                documentRetour = new { identifiant = acte.Identifiant * 10 + 8, nom = $"{acte.Suivi.LibelleActeReponse}.pdf",
+                    lien = $"ControleLegalite/TelechargerDocumentRetour?idMsg={acte.Identifiant}" } }
         };
     }
 
