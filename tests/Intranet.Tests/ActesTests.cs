@@ -1,4 +1,6 @@
+using Authentification.Service;
 using Bunit;
+using Microsoft.Extensions.DependencyInjection;
 using Microsoft.AspNetCore.Components;
 using Module.Actes.Composants.Dialogs;
 using Module.Actes.Historique;
@@ -10,7 +12,10 @@ namespace Intranet.Tests;
 /// <summary>
 /// iXActes : tableau de bord, listes par état, recherche avancée, visualisation d'un acte et nomenclature,
 /// contre les données semées de stubs/Api.
+/// Seuls (hors parallélisme) : la recherche rapide attend un minuteur, que des tests parallèles peuvent affamer.
 /// </summary>
+[CollectionDefinition(nameof(ActesTests), DisableParallelization = true)]
+[Collection(nameof(ActesTests))]
 public class ActesTests : Environnement
 {
     private static IReadOnlyList<string> Lignes<T>(IRenderedComponent<T> page) where T : IComponent =>
@@ -59,6 +64,8 @@ public class ActesTests : Environnement
     [Fact]
     public void RechercheAvancee_SurLObjet_RechargeLaListe()
     {
+        // Les services proposés sont ceux de l'organisation de l'utilisateur connecté
+        Services.GetRequiredService<IAuthService>().Login("admin", "admin").GetAwaiter().GetResult();
         var page = OuvrirHistorique();
         Assert.Equal(5, page.FindAll("tr.e-row").Count);
 
