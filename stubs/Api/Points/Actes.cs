@@ -186,10 +186,9 @@ public static class Actes
     {
         if (recherche == null)
             return true;
-        JsonNode date = recherche["DateCreation"];
-        if (date?["DateDebut"] is JsonNode debut && debut.GetValueKind() == JsonValueKind.String && acte.DateCreation < debut.GetValue<DateTime>())
-            return false;
-        if (date?["DateFin"] is JsonNode fin && fin.GetValueKind() == JsonValueKind.String && acte.DateCreation > fin.GetValue<DateTime>())
+        // Période prédéfinie (code) ou bornes choisies
+        (DateTime debut, DateTime fin) = (recherche["DateCreation"]?.Deserialize<Partage.Composants.Modeles.RechercheConfigurationDate>() ?? new()).ObtenirDates();
+        if (acte.DateCreation < debut || acte.DateCreation > fin)
             return false;
         string numero = recherche["Numero"]?.GetValue<string>();
         if (!string.IsNullOrWhiteSpace(numero) && !acte.Numero.Contains(numero, StringComparison.OrdinalIgnoreCase))
