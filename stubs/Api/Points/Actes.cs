@@ -63,7 +63,7 @@ public static class Actes
             int etatPage = corps["etatDossier"]?.GetValue<int>() ?? 0;
             JsonNode recherche = corps["recherche"];
             var resultat = Actes_().Where(a => EstDeLaPage(a, etatPage)).Where(a => Correspond(a, recherche))
-                .Select(a => Dossier(a, magasin)).ToList();
+                .Select(a => Dossier(a, magasin, etatPage)).ToList();
             return Results.Ok(new { error = false, isSucces = true, payload = resultat });
         });
 
@@ -100,11 +100,19 @@ public static class Actes
                 : Results.File(Pdf([$"Acte {acte.Numero}", acte.Objet, index == 0 ? "Document principal" : $"Annexe {index}"]), "application/pdf");
         });
 
-        app.MapGet("ControleLegalite/TelechargerDocumentRetour", (int idMsg) =>
+        app.MapGet("api/actes/{idMsg:int}/accuseReception", (int idMsg) =>
         {
             ActeSeme acte = Actes_().FirstOrDefault(a => a.Identifiant == idMsg);
             return acte == null ? Results.NotFound()
-                : Results.File(System.Text.Encoding.UTF8.GetBytes($"<ARActe><Numero>{acte.Numero}</Numero><Etat>{acte.Etat}</Etat></ARActe>"), "application/xml");
+                : Results.File(System.Text.Encoding.UTF8.GetBytes(AccuseReception(acte)), "application/xml");
+        });
+
+        // Document retour du suivi : le courrier de la préfecture sur l'acte.
+        app.MapGet("ControleLegalite/TelechargerDocumentRetour", (int idMsg) =>
+        {
+            ActeSeme acte = Actes_().FirstOrDefault(a => a.Identifiant == idMsg);
+            return acte?.Suivi == null ? Results.NotFound()
+                : Results.File(Pdf([acte.Suivi.Nature, acte.Suivi.LibelleActeReponse, $"Acte {acte.Numero}", acte.Suivi.Motif]), "application/pdf");
         });
 
         app.MapPost("ControleLegalite/ObtenirApercu", (JsonObject corps) =>
@@ -149,6 +157,8 @@ public static class Actes
         return liste;
     }
 
+    private static string AccuseReception(ActeSeme acte) => $"<ARActe><Numero>{acte.Numero}</Numero><Etat>{acte.Etat}</Etat></ARActe>";
+
     private static string Nature(ActeSeme acte) =>
         semis["natures"]!.AsArray().FirstOrDefault(n => n["code"]!.GetValue<string>() == acte.NatureCode)?["libelle"]?.GetValue<string>();
 
@@ -176,10 +186,9 @@ public static class Actes
     {
         if (recherche == null)
             return true;
-        JsonNode date = recherche["DateCreation"];
-        if (date?["DateDebut"] is JsonNode debut && debut.GetValueKind() == JsonValueKind.String && acte.DateCreation < debut.GetValue<DateTime>())
-            return false;
-        if (date?["DateFin"] is JsonNode fin && fin.GetValueKind() == JsonValueKind.String && acte.DateCreation > fin.GetValue<DateTime>())
+        // Période prédéfinie (code) ou bornes choisies
+        (DateTime debut, DateTime fin) = (recherche["DateCreation"]?.Deserialize<Partage.Composants.Modeles.RechercheConfigurationDate>() ?? new()).ObtenirDates();
+        if (acte.DateCreation < debut || acte.DateCreation > fin)
             return false;
         string numero = recherche["Numero"]?.GetValue<string>();
         if (!string.IsNullOrWhiteSpace(numero) && !acte.Numero.Contains(numero, StringComparison.OrdinalIgnoreCase))
@@ -204,15 +213,19 @@ public static class Actes
         return true;
     }
 
-    private static object Dossier(ActeSeme acte, Api.Donnees.Magasin magasin)
+    // Dans les éléments reçus (21), la nature d'une ligne est celle du courrier de la préfecture.
+    private static object Dossier(ActeSeme acte, Api.Donnees.Magasin magasin, int etatPage)
     {
         var redacteur = magasin.Utilisateurs.FirstOrDefault(u => u.Identifiant == acte.Redacteur);
+        bool recu = etatPage == 21 && acte.Suivi != null;
         return new
         {
-            identifiant = acte.Identifiant,
+            // un élément reçu est le courrier de la préfecture (son propre message), rattaché à l'acte d'origine
+            identifiant = recu ? acte.Identifiant + 10000 : acte.Identifiant,
+            identifiantParent = recu ? acte.Identifiant : 0,
             libelle = acte.Numero,
             etatMessage = acte.Etat,
-            nature = Nature(acte),
+            nature = recu ? acte.Suivi.Nature : Nature(acte),
             objet = acte.Objet,
             libelleMatiere = acte.Matiere,
             dateReception = acte.DateCreation,
@@ -235,7 +248,7 @@ public static class Actes
         return new
         {
             identifiant = acte.Identifiant,
-            nom = acte.Numero,
+            nom = $"{acte.Numero}-{NatureCourte(acte)}", // le nom d'un acte finit par le code court de sa nature
             redacteur = $"{redacteur?.Prenom} {redacteur?.Nom}".ToUpperInvariant(),
             natureActeCourt = NatureCourte(acte),
             document = Fichier(0, $"{acte.Numero}.pdf"),
@@ -243,10 +256,14 @@ public static class Actes
             transaction = new { actDate = acte.DateDecision, actID = acte.Numero, actNature = acte.NatureCode, content = acte.Matiere, subject = acte.Objet,
                 classificationVersionDate = semis["classificationDate"]!.GetValue<string>() },
             transmission = transmis ? new { accepte = acte.Etat == 4 || acte.Etat == 6, date = acte.DateCreation.AddDays(1).ToString("dd/MM/yyyy"),
-                numeroInterne = $"{acte.Identifiant}-AR", fichier = new { identifiant = acte.Identifiant * 10 + 9, nom = $"AR_{acte.Numero}.xml",
-                    lien = $"ControleLegalite/TelechargerDocumentRetour?idMsg={acte.Identifiant}" } } : null,
+                numeroInterne = $"{acte.Identifiant}-AR", fichier = new { identifiant = acte.Identifiant * 10 + 9, nom = $"AR_{acte.Numero}.xml", contenu = AccuseReception(acte),
+                    lien = $"api/actes/{acte.Identifiant}/accuseReception" } } : null,
             suivi = acte.Suivi == null ? null : new { nature = acte.Suivi.Nature, libelleActeReponse = acte.Suivi.LibelleActeReponse, motif = acte.Suivi.Motif,
-                demandeAcceptee = acte.Suivi.DemandeAcceptee, documentsReponse = Array.Empty<object>() }
+                demandeAcceptee = acte.Suivi.DemandeAcceptee, documentsReponse = Array.Empty<object>(),
+                estCS = acte.Suivi.Nature == "Envoi de courrier simple", estDPC = acte.Suivi.Nature == "Demande de pièces complémentaires",
+                estLO = acte.Suivi.Nature == "Lettre d'observations", estDTA = acte.Suivi.Nature == "Déféré tribunal administratif",
+                documentRetour = new { identifiant = acte.Identifiant * 10 + 8, nom = $"{acte.Suivi.LibelleActeReponse}.pdf",
+                    lien = $"ControleLegalite/TelechargerDocumentRetour?idMsg={acte.Identifiant}" } }
         };
     }
 
