@@ -11,6 +11,7 @@ using Module.Sae.Extensions;
 using Module.Template.Extensions;
 using Module.Actes.Extensions;
 using Module.Helios.Extensions;
+using Module.Formulaire.Extensions;
 using Partage.Composants.Helpers;
 using Partage.Composants.RechercheAvancee;
 
@@ -57,6 +58,7 @@ public static class Services
         services.AjouterModuleSae();
         services.AjouterModuleActes();
         services.AjouterModuleHelios();
+        services.AjouterModuleFormulaire();
         return services;
     }
 }

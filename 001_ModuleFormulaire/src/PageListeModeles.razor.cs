@@ -67,7 +67,7 @@ namespace Module.Formulaire.GestionModeles
             else
             {
                 var clone = modele.Clone();
-                var options = new DialogOptions() { MaxWidth = MaxWidth.ExtraLarge, DisableBackdropClick = true };
+                var options = new DialogOptions() { MaxWidth = MaxWidth.ExtraLarge, BackdropClick = false };
                 var parameters = new DialogParameters()
                 {
                     { "Natures", Natures },

@@ -21,6 +21,7 @@ app.MapAvatars();
 app.MapSae();
 app.MapActes();
 app.MapHelios();
+app.MapFormulaire();
 
 app.MapFallbackToFile("index.html");
 app.Run();

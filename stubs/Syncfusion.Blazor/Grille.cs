@@ -82,7 +82,7 @@ public class GridEvents<T> : ReglageGrille
 }
 
 /// <summary>Grille de données.</summary>
-public class SfGrid<TValue> : ComponentBase, IGrille
+public partial class SfGrid<TValue> : ComponentBase, IGrille
 {
     [Parameter] public string ID { get; set; }
     [Parameter] public IEnumerable<TValue> DataSource { get; set; }

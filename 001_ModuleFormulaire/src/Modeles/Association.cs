@@ -1,4 +1,3 @@
-using Partage.Composants.Composants_Base.Modules.iXBlazor.Database.Indexes.Composants;
 namespace Module.Formulaire.Modeles
 {
     public class Association

@@ -1,4 +1,3 @@
-using Partage.Composants.Composants_Base.Modules.iXBlazor.Database.Indexes.Composants.Servers.Data;
 using System;
 using System.Collections.Generic;
 using System.Dynamic;

@@ -279,7 +279,7 @@ public static class Actes
     /// <summary>
     /// PDF d'une page dont chaque ligne est un texte (Helvetica).
     /// </summary>
-    private static byte[] Pdf(IEnumerable<string> lignes)
+    internal static byte[] Pdf(IEnumerable<string> lignes)
     {
         string Echapper(string t) => (t ?? string.Empty).Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)");
         var contenu = new System.Text.StringBuilder("BT /F1 12 Tf 50 800 Td 16 TL\n");

@@ -3,7 +3,6 @@ using Microsoft.JSInterop;
 using MudBlazor;
 using Module.Formulaire.ClientApi;
 using Module.Formulaire.Modeles;
-using Module.Formulaire.Store.Dossier;
 using Partage.Composants;
 using Partage.Composants.Helpers;
 using Partage.Helpers;

@@ -4,7 +4,6 @@ using MudBlazor;
 using Module.Formulaire.ClientApi;
 using Module.Formulaire.Composants.Dialogs;
 using Module.Formulaire.Modeles;
-using Module.Formulaire.Store.Dossier;
 using Newtonsoft.Json;
 using Partage.Composants;
 using Partage.Composants.Helpers;

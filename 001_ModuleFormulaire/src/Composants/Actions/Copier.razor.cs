@@ -2,21 +2,19 @@ using Microsoft.AspNetCore.Components;
 using MudBlazor;
 using Module.Formulaire.ClientApi;
 using Module.Formulaire.Modeles;
-using Module.Formulaire.Store.Dossier;
 using Partage.Composants;
 using Partage.Composants.Helpers;
 using Partage.Helpers;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using static Module.Formulaire.Helpers.ModelesDossierHelper;
 
 namespace Module.Formulaire.Composants.Actions;
 
 public class Copier : BoutonAction<Dossier>
 {
     [Inject] private ResourcesHelper ResourcesHelper { get; set; } = null!;
-    [Inject] public Preparer ClientPreparer { get; set; } = null!;
+    [Inject] public ClientApi.Preparer ClientPreparer { get; set; } = null!;
 
     protected override void OnInitialized()
     {

@@ -16,7 +16,7 @@ public class Creer : BoutonAction<Dossier>
     [Inject] private ResourcesHelper ResourcesHelper { get; set; } = null!;
     [Inject] public IDialogService DialogService { get; set; } = null!;
 
-    [Parameter] public List<ModeleFormulaire> ModelesFormulaire { get; set; } = null!;
+    [Parameter] public List<Modeles.ModeleFormulaire> ModelesFormulaire { get; set; } = null!;
 
     protected override void OnInitialized()
     {
@@ -24,7 +24,7 @@ public class Creer : BoutonAction<Dossier>
         Icone = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 13h-6v6h-2v-6H5v-2h6V5h2v6h6v2z\"/>";
         VerifierPresenceDossiers = false;
         Type = IconBouton.TypeBouton.Toolbar;
-        Variant = Variant.Filled;
+        Variant = MudBlazor.Variant.Filled;
         base.OnInitialized();
     }
 
@@ -34,7 +34,7 @@ public class Creer : BoutonAction<Dossier>
         {
             MaxWidth = MaxWidth.ExtraLarge,
             FullWidth = true,
-            DisableBackdropClick = true,
+            BackdropClick = false,
         };
 
         DialogParameters parameters = new()

@@ -6,7 +6,6 @@ using Module.Formulaire.Composants.Tableaux;
 using Module.Formulaire.Helpers;
 using Module.Formulaire.Modeles;
 using ModeleFormulaire = Module.Formulaire.Modeles.ModeleFormulaire;
-using AutorisationFormulaire = Module.Formulaire.Autorisations.Formulaire;
 using JsonConvert = Newtonsoft.Json.JsonConvert;
 using Microsoft.AspNetCore.Components;
 using MudBlazor;
@@ -30,7 +29,6 @@ public class PageBase : Partage.Composants.PageBase<Dossier>
     [Inject] private ClientApi.Nature ClientNature { get; set; } = null!;
     [Inject] private ClientApi.Recherche ClientRecherche { get; set; } = null!;
     [Inject] Partage.Composants.Helpers.ResourcesHelper ResourcesHelper { get; set; } = null!;
-    [Inject] public Parapheur.ClientApi.Recherche ClientParapheurRecherche { get; set; } = null!;
 
     private RechercheConfigurationDate rechercheDate = new();
 
@@ -65,7 +63,7 @@ public class PageBase : Partage.Composants.PageBase<Dossier>
         if (dossier is null)
             return;
 
-        var options = new DialogOptions { MaxWidth = MaxWidth.Medium, DisableBackdropClick = true};
+        var options = new DialogOptions { MaxWidth = MaxWidth.Medium, BackdropClick = false};
         if (Ui.EstMobile())
                 options = new DialogOptions { FullScreen = true };
 
@@ -451,7 +449,7 @@ public class PageBase : Partage.Composants.PageBase<Dossier>
 
     async Task ChargementNatures()
     {
-        var droit = this.EtatEnum == EtatDossier.Suivi ? DroitEnum.Suivre : DroitEnum.Visualiser;
+        var droit = this.EtatEnum == EtatDossier.Suivi ? DroitEnum.visualisation : DroitEnum.create_saisie;
         var naturesCharges = await ClientNature.ChargerNature(droit);
         natures = naturesCharges;
         StateHasChanged();

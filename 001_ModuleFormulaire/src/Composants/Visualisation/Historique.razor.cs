@@ -37,7 +37,7 @@ namespace Module.Formulaire.Composants.Visualisation
                         section.AddAttribute(5, "xs", 12);
                         section.AddAttribute(6, "ChildContent", (RenderFragment)(zone =>
                         {
-                            zone.OpenComponent<MudList>(0);
+                            zone.OpenComponent<MudList<string>>(0);
                             zone.AddAttribute(1, "Dense", true);
                             zone.AddAttribute(2, "Style", "margin-right: 0;");
                             zone.AddAttribute(3, "ChildContent", (RenderFragment)ConstruireTable);

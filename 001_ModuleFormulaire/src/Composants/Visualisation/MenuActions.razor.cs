@@ -70,28 +70,28 @@ namespace Module.Formulaire.Composants.Visualisation
                 grille.OpenComponent<Actions.Formulaire>(0);
                 grille.AddAttribute(1, "Xs", 6);
                 grille.AddAttribute(2, "Lg", 4);
-                grille.AddAttribute(3, "Affichage", ModeAffichage.IconeTexte);
+                grille.AddAttribute(3, "Affichage", ModeAffichage.IconeEtTexte);
                 grille.AddAttribute(4, "OnClick", EventCallback.Factory.Create(this, () => OnClickFormulaire.InvokeAsync()));
                 grille.CloseComponent();
 
                 grille.OpenComponent<Actions.Historique>(5);
                 grille.AddAttribute(6, "Xs", 6);
                 grille.AddAttribute(7, "Lg", 4);
-                grille.AddAttribute(8, "Affichage", ModeAffichage.IconeTexte);
+                grille.AddAttribute(8, "Affichage", ModeAffichage.IconeEtTexte);
                 grille.AddAttribute(9, "OnClick", EventCallback.Factory.Create(this, () => OnClickHistorique.InvokeAsync()));
                 grille.CloseComponent();
 
                 grille.OpenComponent<Actions.Telecharger>(10);
                 grille.AddAttribute(11, "Xs", 6);
                 grille.AddAttribute(12, "Lg", 4);
-                grille.AddAttribute(13, "Affichage", ModeAffichage.IconeTexte);
+                grille.AddAttribute(13, "Affichage", ModeAffichage.IconeEtTexte);
                 grille.AddAttribute(14, "Dossiers", DossiersSelectionnes);
                 grille.CloseComponent();
 
                 grille.OpenComponent<Actions.Apercu>(15);
                 grille.AddAttribute(16, "Xs", 6);
                 grille.AddAttribute(17, "Lg", 4);
-                grille.AddAttribute(18, "Affichage", ModeAffichage.IconeTexte);
+                grille.AddAttribute(18, "Affichage", ModeAffichage.IconeEtTexte);
                 grille.AddAttribute(19, "IdIframe", IdIframe);
                 grille.AddAttribute(20, "SelectedIdModele", Dossier.IdentifiantFormulaire);
                 grille.AddAttribute(21, "DansMenuHistorique", DansMenuHistorique);

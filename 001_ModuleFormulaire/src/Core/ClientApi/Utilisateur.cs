@@ -1,4 +1,5 @@
 using Partage.Composants.Modeles;
+using Partage.Helpers.Modeles;
 using System.Text;
 using Module.Core;
 using Module.Core.Modeles;

@@ -28,7 +28,7 @@ namespace Module.Formulaire.ClientApi
 
         public async Task<int?> Enregistrer(
             Dossier dossier,
-            ModeleFormulaire modele,
+            Modeles.ModeleFormulaire modele,
             string idIframe,
             IJSRuntime jSRuntime,
             ISnackbar snackbar,

@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components.Web.Virtualization;
-using Module.Formulaire.Composants.WorkflowFormulaire;
 using Module.Formulaire.Modeles;
 using Module.Parapheur.Helpers;
 using Module.Parapheur.Modeles;

@@ -4,9 +4,7 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Configuration;
 using Microsoft.JSInterop;
 using MudBlazor;
-using Module.Formulaire.Modeles.Query.Parapheur;
 using Partage.Composants.Helpers;
-using Partage.Composants.Ressources.LesFormulaires;
 
 namespace Module.Formulaire.Composants.Visualisation;
 

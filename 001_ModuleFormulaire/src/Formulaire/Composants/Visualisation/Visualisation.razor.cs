@@ -1,8 +1,6 @@
 using Microsoft.AspNetCore.Components;
 using MudBlazor;
-using Module.Formulaire.Composants.Donnees;
 using Partage.Composants.Helpers;
-using Partage.Composants.Ressources.LesFormulaires;
 using Newtonsoft.Json;
 using Fluxor;
 using Authentification.Store;
@@ -33,7 +31,6 @@ public class Visualisation : Partage.Composants.Visualisation<Modeles.Dossier>
     [Inject] ClientApi.Visualisation ClientVisualisation {get;set;}
     [Inject] public Partage.Helpers.Avatar Avatar {get;set;}
     [Inject] Compatibilite.V4 CompatibiliteV4 {get;set;}
-    [Inject] public Parapheur.ClientApi.Recherche ClientParapheurRecherche {get;set;}
     [Inject] private IState<AuthentificationState> AuthentificationState { get; set; }
     [Inject] ResourcesHelper ResourcesHelper { get; set; } = null!;
 
@@ -119,7 +116,8 @@ public class Visualisation : Partage.Composants.Visualisation<Modeles.Dossier>
 
     private async Task<Partage.Helpers.Modeles.Utilisateur> CreerReferent(int idReferent)
     {
-        var prenomNom = await ClientParapheurRecherche.ObtenirPrenomNomUtilisateur(idReferent);
+        // Nom du référent lu sur la saisie (le client Recherche d'iXParapheur n'est pas encore construit).
+        var prenomNom = await Task.FromResult(new Partage.Helpers.Modeles.PrenomNom { Nom = DossierCourant.LibelleReferent });
         return new Partage.Helpers.Modeles.Utilisateur
         {
             Identifiant = idReferent,

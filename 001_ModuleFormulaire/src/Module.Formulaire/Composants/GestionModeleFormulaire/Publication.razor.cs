@@ -1,13 +1,11 @@
 using System;
 using System.Threading.Tasks;
-using Compatibilite.Blazor.Forms;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Configuration;
 using Microsoft.JSInterop;
-using Module.Formulaire.Composants.Tools;
 using MudBlazor;
 using Module.Formulaire.ClientApi;
 using Partage.Helpers.Extensions;

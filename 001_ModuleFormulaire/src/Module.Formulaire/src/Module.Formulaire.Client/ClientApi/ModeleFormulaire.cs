@@ -96,7 +96,7 @@ namespace Module.Formulaire.ClientApi
             return (messages.Payload ?? -1, null);
         }
 
-        public async Task<bool> SauvegarderAssociation(List<Formulaire.Modeles.Association> associations, int idFormulaire)
+        public async Task<bool> SauvegarderAssociation(List<Modeles.Association> associations, int idFormulaire)
         {
             var content = new StringContent(JsonConvert.SerializeObject(new{associations, idFormulaire}), Encoding.UTF8,
                 "application/json");
@@ -116,15 +116,15 @@ namespace Module.Formulaire.ClientApi
             return retourApi.Payload;
         }
 
-        public async Task<List<Formulaire.Modeles.Transformation>> ObtenirTransformations(int idFormulaire)
+        public async Task<List<Modeles.Transformation>> ObtenirTransformations(int idFormulaire)
         {
             var response = await HttpClient.GetAsync($"Formulaire/RecupererLesFormulairesTransformations?identifiantFormulaire={idFormulaire}");
             if (response.IsSuccessStatusCode == false)
-                return new List<Formulaire.Modeles.Transformation>();
+                return new List<Modeles.Transformation>();
             var result = await response.Content.ReadAsStringAsync();
             if (string.IsNullOrEmpty(result))
-                return new List<Formulaire.Modeles.Transformation>();
-            var retourApi = JsonConvert.DeserializeObject<RetourApi<List<Formulaire.Modeles.Transformation>>>(result);
+                return new List<Modeles.Transformation>();
+            var retourApi = JsonConvert.DeserializeObject<RetourApi<List<Modeles.Transformation>>>(result);
             if (retourApi is { Error: true })
                 Console.WriteLine(retourApi.Message);
 

@@ -115,7 +115,7 @@ namespace Module.Formulaire.Composants.GestionModeleFormulaire
                         {"ButtonText", PartageResources.Valider},
                         {"ButtonTextCancel", PartageResources.Annuler}
                     };
-                var options = new DialogOptions() { DisableBackdropClick = true };
+                var options = new DialogOptions() { BackdropClick = false };
 
                 var dialog = DialogService.Show<ConfirmationDialog>("Verrouillage du formulaire", parameters, options);
                 var result = await dialog.Result;

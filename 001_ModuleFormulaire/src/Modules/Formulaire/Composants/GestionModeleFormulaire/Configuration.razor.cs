@@ -5,11 +5,9 @@ using Fluxor;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using MudBlazor;
-using Module.Formulaire.Composants.GestionModeleFormulaire.Modales;
 using Module.Formulaire.Modeles;
 using Partage.Composants;
 using Partage.Composants.Helpers;
-using Partage.Formulaire;
 using Partage.Helpers;
 
 namespace Module.Formulaire.Composants.GestionModeleFormulaire;

@@ -1,4 +1,4 @@
-using Microsoft.AspNetCore.Components;using Microsoft.AspNetCore.Components.Web;using Partage.Composants.Listes;using Partage.Composants.Listes.Modeles;using Partage.Composants.Modeles;using Authentification.Librairie;using Module.Formulaire.Modeles;namespace Module.Formulaire.Composants.Listes;
+using Microsoft.AspNetCore.Components;using Microsoft.AspNetCore.Components.Web;using Partage.Composants.Listes;using Partage.Composants.Listes.Modeles;using Partage.Composants.Modeles;using Module.Formulaire.Modeles;namespace Module.Formulaire.Composants.Listes;
 ///<summary>La liste des dossiers de l'utilisateur, avec tri et recherche.</summary>
 public partial class ListeDossiers : Partage.Composants.Listes.ListeDossiers<Dossier>{
      [Inject] private Partage.Composants.Helpers.ResourcesHelper ResourcesHelper { get; set; }

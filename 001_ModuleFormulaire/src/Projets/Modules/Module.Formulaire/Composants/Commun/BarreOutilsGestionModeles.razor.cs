@@ -34,7 +34,7 @@ public class BarreOutilsGestionModeles : ComponentBase
     /// </summary>
     private async Task OpenCreer()
     {
-        DialogOptions dialogOptions = new() { MaxWidth = MaxWidth.Medium, DisableBackdropClick = true };
+        DialogOptions dialogOptions = new() { MaxWidth = MaxWidth.Medium, BackdropClick = false };
         DialogParameters parameters = new();
         parameters.Add("Natures", Page.Natures);
         parameters.Add("Associations", Page.Associations);
@@ -57,7 +57,7 @@ public class BarreOutilsGestionModeles : ComponentBase
         {
             id = Page.Natures.First().Id;
         }
-        DialogOptions dialogOptions = new() { MaxWidth = MaxWidth.ExtraExtraLarge, DisableBackdropClick = true };
+        DialogOptions dialogOptions = new() { MaxWidth = MaxWidth.ExtraExtraLarge, BackdropClick = false };
         DialogParameters parameters = new();
         parameters.Add("IdNatureDefault", id);
         var dialog = await DialogService.Show<DialogImporterModele>("Importer un modèle", parameters, dialogOptions).Result;

@@ -105,7 +105,7 @@ namespace Module.Formulaire.Composants.Actions
         {
 
           // Option d'affichage de la boite de dialogue
-          DialogOptions options = new DialogOptions() { MaxWidth = MaxWidth.Medium, DisableBackdropClick = true };
+          DialogOptions options = new DialogOptions() { MaxWidth = MaxWidth.Medium, BackdropClick = false };
 
           // Passage des paramètres à la boite de dialogue
           DialogParameters parametres = new DialogParameters { { "IdReferentFormulaire", IdReferentFormulaire }, { "IdReferentConfiguration", IdReferentConfiguration } };

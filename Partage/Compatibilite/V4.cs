@@ -1,0 +1,22 @@
+using Microsoft.Extensions.Configuration;
+using Partage.Helpers.Extensions;
+
+namespace Compatibilite;
+
+/// <summary>
+/// Passerelle vers les pages de l'ancienne version (V4) du socle, affichées en iframe :
+/// construit l'adresse complète d'une page à partir du socle web, avec le ticket de connexion de l'utilisateur.
+/// </summary>
+public class V4(IConfiguration configuration)
+{
+    /// <summary>
+    /// Adresse complète de <paramref name="url"/> sur le socle web, munie du ticket de l'utilisateur.
+    /// </summary>
+    public Task<string> ConstruireUrlCompleteAvecTicket(string nomUtilisateur, string url)
+    {
+        var socle = configuration.ObtenirUrlSocleWeb() ?? string.Empty;
+        var adresse = socle.TrimEnd('/') + "/" + url.TrimStart('/');
+        var separateur = adresse.Contains('?') ? "&" : "?";
+        return Task.FromResult($"{adresse}{separateur}ticket={Uri.EscapeDataString(nomUtilisateur ?? string.Empty)}");
+    }
+}

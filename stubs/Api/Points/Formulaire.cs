@@ -1,0 +1,293 @@
+using System.Text;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using Api.Donnees;
+
+namespace Api.Points;
+
+/// <summary>
+/// iXFormulaire : modèles de formulaires (natures, associations, gestion, copie, import/export), saisies
+/// (listes à préparer et de suivi, copie, suppression, historique, téléchargement, aperçu, PDF agrégés)
+/// sur les données semées dans Donnees/formulaire.json ; pages V4 des formulaires (iframes) en simple remplaçant.
+/// </summary>
+public static class Formulaire
+{
+    public record RechercheFormulaire(string DateDebutRecherche, string DateFinRecherche, List<int> IdsModel, List<int> IdsNature, bool EstSuiviDossier);
+    public record IdentifiantsFormulaire(List<int> IdentifiantFormulaire);
+    public record SelectionFormulaire(List<int> IdsFormulaireSelectionne, int Etat);
+    public record FichierFormulaire(int IdentifiantFormulaire, string Json);
+    public record DroitSurNature(string Droit, List<int> IdsNature);
+    public record AgregationFormulaire(List<int> IdsFormulaire, int IdModele, int IdNature);
+
+    private static readonly JsonSerializerOptions web = new(JsonSerializerDefaults.Web);
+
+    private static object Ok(object payload) => new { error = false, message = "", payload };
+    private static object Erreur(string message) => new { error = true, message, payload = (object)null };
+
+    public static void MapFormulaire(this WebApplication app)
+    {
+        var d = DonneesFormulaire.Charger(app.Environment, app.Services.GetRequiredService<Magasin>());
+
+        // Natures (tous droits confondus dans le bouchon) et associations modèle <-> nature.
+        app.MapGet("api/formulaire/v1/natures", (string droit) => Ok(d.Natures));
+        app.MapGet("api/formulaire/v1/natures/associations", () => { lock (d) return Ok(d.Associations()); });
+        app.MapPost("api/formulaire/v1/natures/associations/save/{idFormulaire:int}", async (int idFormulaire, HttpRequest requete) =>
+        {
+            var corps = JsonNode.Parse(await new StreamReader(requete.Body).ReadToEndAsync());
+            var liste = (corps as JsonArray) ?? corps?["associations"]?.AsArray() ?? [];
+            lock (d)
+            {
+                var modele = d.Modele(idFormulaire);
+                if (modele == null) return Results.Ok(Erreur("Modèle de formulaire inconnu."));
+                modele.IdsNature = liste.Select(a => (int)a["identifiantNature"]).Distinct().ToList();
+            }
+            return Results.Ok(Ok(true));
+        });
+
+        // Modèles.
+        app.MapGet("Formulaire/RecupererModelesFormulaires", (bool isConsultation) => { lock (d) return Ok(d.Modeles.Select(d.Vue)); });
+        app.MapGet("Formulaire/RecupererModelesFormulairesGestion", () => { lock (d) return Ok(d.Modeles.Select(d.Vue)); });
+        app.MapGet("Formulaire/RecupererLeFormulaire", (int identifiantFormulaire) => { lock (d) return d.Modele(identifiantFormulaire) is { } m ? Ok(d.Vue(m)) : Erreur("Modèle de formulaire inconnu."); });
+        app.MapGet("Formulaire/RecupererModeleFormulaireGestion", (int idModeleFormulaire) => { lock (d) return d.Modele(idModeleFormulaire) is { } m ? Ok(d.Vue(m)) : Erreur("Modèle de formulaire inconnu."); });
+        app.MapPost("Formulaire/Enregistrer", (ModeleSeme modele) =>
+        {
+            if (string.IsNullOrWhiteSpace(modele.Libelle)) return Erreur("Le nom du formulaire est obligatoire.");
+            lock (d)
+            {
+                var existant = d.Modele(modele.Identifiant);
+                if (existant is { HasBeenLocked: true }) return Erreur("Le formulaire est verrouillé : il n'est plus modifiable.");
+                modele.UpdatedBy = d.NomUtilisateur;
+                modele.UpdatedAt = DateTime.Now;
+                if (existant == null)
+                {
+                    modele.Identifiant = d.Modeles.Select(m => m.Identifiant).DefaultIfEmpty(0).Max() + 1;
+                    modele.CreatedBy = d.NomUtilisateur;
+                    d.Modeles.Add(modele);
+                }
+                else
+                {
+                    modele.CreatedBy = existant.CreatedBy;
+                    modele.HasBeenLocked = modele.HasBeenLocked || modele.IsLock;
+                    d.Modeles[d.Modeles.IndexOf(existant)] = modele;
+                }
+                return Ok(modele.Identifiant);
+            }
+        });
+        app.MapGet("Formulaire/GenererToken", () => Ok(Guid.NewGuid().ToString("N")));
+        app.MapPost("Formulaire/DupliquerLesFormulaires", (IdentifiantsFormulaire ids) =>
+        {
+            lock (d)
+                return Ok(ids.IdentifiantFormulaire.Select(d.Modele).Where(m => m != null).Select(m =>
+                {
+                    var copie = JsonSerializer.Deserialize<ModeleSeme>(JsonSerializer.Serialize(m, web), web);
+                    copie.Identifiant = d.Modeles.Max(x => x.Identifiant) + 1;
+                    copie.Libelle = $"{m.Libelle} (copie)";
+                    copie.IsPublish = false; copie.HasBeenLocked = false; copie.Token = null;
+                    copie.CreatedBy = copie.UpdatedBy = d.NomUtilisateur; copie.UpdatedAt = DateTime.Now;
+                    copie.IdsNature = [];
+                    d.Modeles.Add(copie);
+                    return copie.Identifiant;
+                }).ToList());
+        });
+        app.MapDelete("Formulaire/SupprimerModeleFormulaire", (int identifiantFormulaire) =>
+        {
+            lock (d)
+            {
+                var modele = d.Modele(identifiantFormulaire);
+                if (modele == null) return Erreur("Modèle de formulaire inconnu.");
+                if (d.Saisies.Any(s => s.IdentifiantFormulaire == identifiantFormulaire))
+                    return Erreur($"Le modèle « {modele.Libelle} » a des saisies : il ne peut pas être supprimé.");
+                d.Modeles.Remove(modele);
+                return Ok(true);
+            }
+        });
+        app.MapPost("Formulaire/ExporterConfiguration", (int identifiantFormulaire) =>
+        {
+            lock (d)
+                return d.Modele(identifiantFormulaire) is { } m
+                    ? Results.File(Encoding.UTF8.GetBytes(JsonSerializer.Serialize(new { m.Libelle, m.Components, m.TemplateRenommage, m.IsOneShot, m.IsSessionRequired, m.IsMonoRemplissage, m.IsReferentIncluded, m.CustomCss }, web)), "application/json")
+                    : Results.NotFound();
+        });
+        app.MapPost("Formulaire/ImporterConfiguration", async (bool import, int idNatureFormulaire, HttpRequest requete) =>
+        {
+            var formulaire = await requete.ReadFormAsync();
+            var fichier = formulaire.Files.FirstOrDefault();
+            if (fichier == null) return Results.BadRequest();
+            var modele = await JsonSerializer.DeserializeAsync<ModeleSeme>(fichier.OpenReadStream(), web);
+            lock (d)
+            {
+                modele.Identifiant = d.Modeles.Select(m => m.Identifiant).DefaultIfEmpty(0).Max() + 1;
+                modele.Libelle ??= Path.GetFileNameWithoutExtension(fichier.FileName);
+                modele.IdsNature = idNatureFormulaire > 0 ? [idNatureFormulaire] : [];
+                modele.CreatedBy = modele.UpdatedBy = d.NomUtilisateur; modele.UpdatedAt = DateTime.Now;
+                d.Modeles.Add(modele);
+            }
+            return Results.Ok(Ok(modele.Identifiant));
+        });
+        app.MapGet("Formulaire/RecupererLesFormulairesTransformations", (int identifiantFormulaire) => { lock (d) return Ok(d.Transformations.Where(t => t.IdentifiantFormulaire == identifiantFormulaire)); });
+        app.MapPost("Formulaire/AjouterXslt", async (int identifiantFormulaire, string typeExport, HttpRequest requete) =>
+        {
+            var fichier = (await requete.ReadFormAsync()).Files.FirstOrDefault();
+            lock (d)
+            {
+                var t = new TransformationSemee { Identifiant = d.Transformations.Select(x => x.Identifiant).DefaultIfEmpty(0).Max() + 1, IdentifiantFormulaire = identifiantFormulaire, Libelle = fichier?.FileName, TypeExport = typeExport };
+                d.Transformations.Add(t);
+                return Ok(t.Identifiant);
+            }
+        });
+        app.MapDelete("Formulaire/SupprimerXslt", (int identifiantFormulaireTransformation) => { lock (d) return Ok(d.Transformations.RemoveAll(t => t.Identifiant == identifiantFormulaireTransformation) > 0); });
+        app.MapGet("Formulaire/UtilisateurPossedeDroitSurNatureParapheur", (long idUtilisateur, int idNature) => Ok(true));
+        app.MapPost("Formulaire/ObtenirUtilisateursParDroitSurNature", (DroitSurNature droit, Magasin magasin) =>
+            Ok(magasin.Utilisateurs.Where(u => u.Roles.Contains($"128-{droit.Droit}")).Select(u => new { u.Identifiant, u.Nom, u.Prenom, u.NomUtilisateur, u.Email })));
+
+        // Saisies.
+        app.MapPost("api/formulaire/v1/formulairesUtilisateurs", (RechercheFormulaire r) =>
+        {
+            var debut = DateTime.Parse(r.DateDebutRecherche);
+            var fin = DateTime.Parse(r.DateFinRecherche).Date;
+            lock (d)
+                return Ok(d.Saisies.Where(s => s.Etat == (r.EstSuiviDossier ? 2 : 1) && s.DateCreation.Date >= debut && s.DateCreation.Date <= fin
+                        && (r.IdsModel == null || r.IdsModel.Count == 0 || r.IdsModel.Contains(s.IdentifiantFormulaire))
+                        && (r.IdsNature == null || r.IdsNature.Count == 0 || d.Modele(s.IdentifiantFormulaire).IdsNature.Intersect(r.IdsNature).Any()))
+                    .Select(d.Vue).ToList());
+        });
+        app.MapPost("api/formulaire/v1/formulairesUtilisateursSelectionne", (SelectionFormulaire s) =>
+        {
+            lock (d)
+                return Ok(d.Saisies.Where(x => s.IdsFormulaireSelectionne.Contains(x.Identifiant)).Select(x => new
+                { identifiant = x.Identifiant, dateCreation = x.DateCreation, libelleModele = d.Modele(x.IdentifiantFormulaire)?.Libelle, valeurs = x.Valeurs }).ToList());
+        });
+        app.MapPost("FormulairePreparer/SupprimerLesFormulaires", (IdentifiantsFormulaire ids) =>
+        {
+            lock (d)
+            {
+                var saisies = d.Saisies.Where(s => ids.IdentifiantFormulaire.Contains(s.Identifiant)).ToList();
+                if (saisies.Count == 0) return Erreur("Aucune saisie à supprimer.");
+                if (saisies.FirstOrDefault(s => s.EstExporte) is { } exportee) return Erreur($"La saisie « {exportee.IdentifiantSpecifique} » est exportée : elle ne peut pas être supprimée.");
+                d.Saisies.RemoveAll(saisies.Contains);
+                return Ok(true);
+            }
+        });
+        app.MapPost("FormulairePreparer/DupliquerLesFormulaires", (IdentifiantsFormulaire ids) =>
+        {
+            lock (d)
+                return Ok(d.Saisies.Where(s => ids.IdentifiantFormulaire.Contains(s.Identifiant)).ToList().Select(s =>
+                {
+                    var copie = JsonSerializer.Deserialize<SaisieSemee>(JsonSerializer.Serialize(s, web), web);
+                    copie.Identifiant = d.Saisies.Max(x => x.Identifiant) + 1;
+                    copie.IdentifiantSpecifique = $"{s.IdentifiantSpecifique} (copie)";
+                    copie.Etat = 1; copie.EstExporte = false;
+                    copie.DateCreation = copie.DateModification = DateTime.Now;
+                    copie.Historique = [];
+                    d.Saisies.Add(copie);
+                    d.Tracer(copie, "Création (copie)");
+                    return copie.Identifiant;
+                }).ToList());
+        });
+        app.MapGet("FormulairePreparer/RecupererHistorique", (int identifiantFormulaireUtilisateur) =>
+        {
+            lock (d)
+                return d.Saisies.FirstOrDefault(s => s.Identifiant == identifiantFormulaireUtilisateur) is { } s ? Ok(s.Historique) : Erreur("Saisie inconnue.");
+        });
+        app.MapPost("FormulairePreparer/Telecharger", (FichierFormulaire f) =>
+        {
+            lock (d)
+                return d.Modele(f.IdentifiantFormulaire) is { } m
+                    ? Results.File(Pdf(m.Libelle, Champs(m, f.Json)), "application/pdf")
+                    : Results.File(Encoding.UTF8.GetBytes(f.Json ?? "{}"), "application/json");
+        });
+        app.MapPost("FormulairePreparer/GenererApercu", (FichierFormulaire f) =>
+        {
+            lock (d)
+                return d.Modele(f.IdentifiantFormulaire) is { } m ? Results.File(Pdf(m.Libelle, Champs(m, f.Json)), "application/pdf") : Results.NotFound();
+        });
+        app.MapPost("FormulaireConsultation/TelechargerParModele", (AgregationFormulaire a) => Agreger(d, a.IdsFormulaire, m => m.Identifiant == a.IdModele));
+        app.MapPost("FormulaireConsultation/TelechargerParNature", (AgregationFormulaire a) => Agreger(d, a.IdsFormulaire, m => m.IdsNature.Contains(a.IdNature)));
+
+        // Pages V4 des formulaires affichées en iframe (remplaçant) et enregistrement d'une saisie depuis l'iframe.
+        app.MapGet("Form/{*chemin}", (string chemin) => Results.Content(PageV4, "text/html"));
+        app.MapGet("api/formulaire/v4/modele", (string token, int? idMsg) =>
+        {
+            lock (d)
+            {
+                var saisie = d.Saisies.FirstOrDefault(s => s.Token == token);
+                var modele = saisie != null ? d.Modele(saisie.IdentifiantFormulaire) : d.Modeles.FirstOrDefault(m => m.Token == token) ?? d.Modele(idMsg ?? 0);
+                return modele == null ? Results.NotFound() : Results.Ok(new { modele.Libelle, modele.Components, valeurs = saisie?.Valeurs });
+            }
+        });
+        app.MapPost("api/formulaire/v4/saisie", (SaisieSemee recue) =>
+        {
+            lock (d)
+            {
+                var saisie = d.Saisies.FirstOrDefault(s => s.Identifiant == recue.Identifiant && recue.Identifiant > 0);
+                if (saisie?.EstExporte == true) return Results.Ok(Erreur("La saisie est exportée : elle n'est plus modifiable."));
+                if (saisie == null)
+                {
+                    saisie = new SaisieSemee { Identifiant = d.Saisies.Select(s => s.Identifiant).DefaultIfEmpty(100).Max() + 1, Etat = 1, DateCreation = DateTime.Now, IdentifiantFormulaire = recue.IdentifiantFormulaire, Token = Guid.NewGuid().ToString("N") };
+                    d.Saisies.Add(saisie);
+                    d.Tracer(saisie, "Création");
+                }
+                else
+                    d.Tracer(saisie, "Modification");
+                saisie.IdentifiantSpecifique = recue.IdentifiantSpecifique;
+                saisie.Valeurs = recue.Valeurs;
+                saisie.DateModification = DateTime.Now;
+                if (recue.IdentifiantReferent > 0)
+                    saisie.IdentifiantReferent = recue.IdentifiantReferent;
+                return Results.Ok(Ok(saisie.Identifiant));
+            }
+        });
+    }
+
+    private static IResult Agreger(DonneesFormulaire d, List<int> ids, Func<ModeleSeme, bool> filtre)
+    {
+        lock (d)
+        {
+            var saisies = d.Saisies.Where(s => ids.Contains(s.Identifiant) && filtre(d.Modele(s.IdentifiantFormulaire))).ToList();
+            if (saisies.Count == 0) return Results.Ok(Erreur("Aucune saisie à agréger."));
+            return Results.File(Pdf("Saisies agrégées", saisies.SelectMany(s => new[] { ("Saisie", s.IdentifiantSpecifique) }.Concat(Champs(d.Modele(s.IdentifiantFormulaire), s.Valeurs))).ToList()), "application/pdf");
+        }
+    }
+
+    private static byte[] Pdf(string titre, List<(string libelle, string valeur)> champs) =>
+        Actes.Pdf(new[] { titre, "" }.Concat(champs.Select(c => $"{c.libelle} : {c.valeur}")));
+
+    /// <summary>Libellé et valeur de chaque champ du modèle (JSON form.io) pour les valeurs saisies.</summary>
+    private static List<(string, string)> Champs(ModeleSeme modele, string json)
+    {
+        var valeurs = JsonNode.Parse(string.IsNullOrEmpty(json) ? "{}" : json);
+        valeurs = valeurs?["form"]?["data"] ?? valeurs;
+        var composants = JsonNode.Parse(string.IsNullOrEmpty(modele.Components) ? "[]" : modele.Components)?.AsArray() ?? [];
+        return composants.Select(c => ((string)c["label"] ?? (string)c["key"], valeurs?[(string)c["key"]]?.ToString() ?? "")).ToList();
+    }
+
+    /// <summary>Page V4 d'un formulaire (remplaçant) : dessine les champs du modèle, garde ses valeurs et répond à la page parente.</summary>
+    private const string PageV4 = """
+<!DOCTYPE html><html lang="fr"><head><meta charset="utf-8"><title>Formulaire</title>
+<style>body{font-family:sans-serif;margin:12px}label{display:block;margin-top:10px}input{width:100%;padding:4px}input[type=checkbox]{width:auto}</style></head>
+<body><form id="formulaire"></form><script>
+const p = new URLSearchParams(location.search);
+const morceaux = location.pathname.split('/').filter(x => x);
+const token = morceaux[1] === 'Edit' ? morceaux[2] : morceaux[1];
+const lecture = p.get('isConsultation') === 'True' || p.get('isConsultation') === 'true';
+let composants = [];
+fetch('/api/formulaire/v4/modele?token=' + encodeURIComponent(token) + '&idMsg=' + (p.get('idMsg') || 0)).then(r => r.json()).then(m => {
+  composants = JSON.parse(m.components || '[]');
+  const valeurs = JSON.parse(m.valeurs || '{}');
+  const f = document.getElementById('formulaire');
+  for (const c of composants) {
+    const l = document.createElement('label'); l.textContent = c.label + (c.validate && c.validate.required ? ' *' : '');
+    const i = document.createElement('input'); i.name = c.key; i.disabled = lecture;
+    i.type = c.type === 'checkbox' ? 'checkbox' : c.type === 'number' ? 'number' : c.type === 'datetime' ? 'date' : 'text';
+    if (i.type === 'checkbox') i.checked = !!valeurs[c.key]; else i.value = valeurs[c.key] ?? '';
+    i.required = !!(c.validate && c.validate.required);
+    l.appendChild(i); f.appendChild(l);
+  }
+});
+window.valeursFormulaire = () => Object.fromEntries(composants.map(c => { const i = document.getElementsByName(c.key)[0]; return [c.key, i.type === 'checkbox' ? i.checked : i.type === 'number' ? Number(i.value) : i.value]; }));
+window.champsObligatoiresValides = () => document.getElementById('formulaire').reportValidity();
+window.idModele = () => Number(p.get('idMsg') || 0);
+window.tokenSaisie = () => morceaux[1] === 'Edit' ? token : null;
+</script></body></html>
+""";
+}
