@@ -289,6 +289,14 @@ public partial class SfGrid<TValue> : ComponentBase, IGrille
                 builder.OpenElement(29, "td");
                 if (colonne.Template != null)
                     builder.AddContent(30, colonne.Template(element));
+                else if (colonne.Type == ColumnType.CheckBox)
+                {
+                    // Case de sélection de la ligne (le clic remonte à la ligne, qui la sélectionne ou la désélectionne)
+                    builder.OpenElement(33, "input");
+                    builder.AddAttribute(34, "type", "checkbox");
+                    builder.AddAttribute(35, "checked", SelectedRecords.Contains(element));
+                    builder.CloseElement();
+                }
                 else
                 {
                     var valeur = Valeur(element, colonne.Field);

@@ -17,7 +17,8 @@ public static class Formulaire
     public record SelectionFormulaire(List<int> IdsFormulaireSelectionne, int Etat);
     public record FichierFormulaire(int IdentifiantFormulaire, string Json);
     public record DroitSurNature(string Droit, List<int> IdsNature);
-    public record AgregationFormulaire(List<int> IdsFormulaire, int IdModele, int IdNature);
+    public record AgregationModele(int IdentifiantFormulaire, List<int> IdsFormulaireUtilisateur, bool IsConsultation);
+    public record AgregationNature(int IdNature, List<int> IdentifiantsFormulaireUtilisateur);
 
     private static readonly JsonSerializerOptions web = new(JsonSerializerDefaults.Web);
 
@@ -39,7 +40,7 @@ public static class Formulaire
             {
                 var modele = d.Modele(idFormulaire);
                 if (modele == null) return Results.Ok(Erreur("Modèle de formulaire inconnu."));
-                modele.IdsNature = liste.Select(a => (int)a["identifiantNature"]).Distinct().ToList();
+                modele.IdsNature = liste.Select(a => (int)(a["identifiantNature"] ?? a["IdentifiantNature"])).Distinct().ToList();
             }
             return Results.Ok(Ok(true));
         });
@@ -199,10 +200,10 @@ public static class Formulaire
         app.MapPost("FormulairePreparer/GenererApercu", (FichierFormulaire f) =>
         {
             lock (d)
-                return d.Modele(f.IdentifiantFormulaire) is { } m ? Results.File(Pdf(m.Libelle, Champs(m, f.Json)), "application/pdf") : Results.NotFound();
+                return d.Modele(f.IdentifiantFormulaire) is { } m ? Results.File(Pdf(m.Libelle, Champs(m, f.Json)), "application/octet-stream") : Results.NotFound();
         });
-        app.MapPost("FormulaireConsultation/TelechargerParModele", (AgregationFormulaire a) => Agreger(d, a.IdsFormulaire, m => m.Identifiant == a.IdModele));
-        app.MapPost("FormulaireConsultation/TelechargerParNature", (AgregationFormulaire a) => Agreger(d, a.IdsFormulaire, m => m.IdsNature.Contains(a.IdNature)));
+        app.MapPost("FormulaireConsultation/TelechargerParModele", (AgregationModele a) => Agreger(d, a.IdsFormulaireUtilisateur, m => m.Identifiant == a.IdentifiantFormulaire));
+        app.MapPost("FormulaireConsultation/TelechargerParNature", (AgregationNature a) => Agreger(d, a.IdentifiantsFormulaireUtilisateur, m => m.IdsNature.Contains(a.IdNature)));
 
         // Pages V4 des formulaires affichées en iframe (remplaçant) et enregistrement d'une saisie depuis l'iframe.
         app.MapGet("Form/{*chemin}", (string chemin) => Results.Content(PageV4, "text/html"));
@@ -243,7 +244,7 @@ public static class Formulaire
     {
         lock (d)
         {
-            var saisies = d.Saisies.Where(s => ids.Contains(s.Identifiant) && filtre(d.Modele(s.IdentifiantFormulaire))).ToList();
+            var saisies = d.Saisies.Where(s => ids?.Contains(s.Identifiant) == true && filtre(d.Modele(s.IdentifiantFormulaire))).ToList();
             if (saisies.Count == 0) return Results.Ok(Erreur("Aucune saisie à agréger."));
             return Results.File(Pdf("Saisies agrégées", saisies.SelectMany(s => new[] { ("Saisie", s.IdentifiantSpecifique) }.Concat(Champs(d.Modele(s.IdentifiantFormulaire), s.Valeurs))).ToList()), "application/pdf");
         }
