@@ -34,13 +34,14 @@ public static class Formulaire
         app.MapGet("api/formulaire/v1/natures/associations", () => { lock (d) return Ok(d.Associations()); });
         app.MapPost("api/formulaire/v1/natures/associations/save/{idFormulaire:int}", async (int idFormulaire, HttpRequest requete) =>
         {
-            var corps = JsonNode.Parse(await new StreamReader(requete.Body).ReadToEndAsync());
-            var liste = (corps as JsonArray) ?? corps?["associations"]?.AsArray() ?? [];
+            // Lecture tolérante comme celle du serveur d'origine (Newtonsoft) : le client envoie aussi des clés sans guillemets.
+            var corps = Newtonsoft.Json.Linq.JToken.Parse(await new StreamReader(requete.Body).ReadToEndAsync());
+            var liste = corps as Newtonsoft.Json.Linq.JArray ?? corps["associations"] as Newtonsoft.Json.Linq.JArray ?? [];
             lock (d)
             {
                 var modele = d.Modele(idFormulaire);
                 if (modele == null) return Results.Ok(Erreur("Modèle de formulaire inconnu."));
-                modele.IdsNature = liste.Select(a => (int)(a["identifiantNature"] ?? a["IdentifiantNature"])).Distinct().ToList();
+                modele.IdsNature = liste.Select(a => ((Newtonsoft.Json.Linq.JObject)a).GetValue("identifiantNature", StringComparison.OrdinalIgnoreCase).ToObject<int>()).Distinct().ToList();
             }
             return Results.Ok(Ok(true));
         });
@@ -106,7 +107,7 @@ public static class Formulaire
         {
             lock (d)
                 return d.Modele(identifiantFormulaire) is { } m
-                    ? Results.File(Encoding.UTF8.GetBytes(JsonSerializer.Serialize(new { m.Libelle, m.Components, m.TemplateRenommage, m.IsOneShot, m.IsSessionRequired, m.IsMonoRemplissage, m.IsReferentIncluded, m.CustomCss }, web)), "application/json")
+                    ? Results.File(Encoding.UTF8.GetBytes(JsonSerializer.Serialize(new { formulaire = new { m.Libelle, m.Components, m.TemplateRenommage, m.IsOneShot, m.IsSessionRequired, m.IsMonoRemplissage, m.IsReferentIncluded, m.CustomCss } }, web)), "application/json")
                     : Results.NotFound();
         });
         app.MapPost("Formulaire/ImporterConfiguration", async (bool import, int idNatureFormulaire, HttpRequest requete) =>
@@ -114,7 +115,8 @@ public static class Formulaire
             var formulaire = await requete.ReadFormAsync();
             var fichier = formulaire.Files.FirstOrDefault();
             if (fichier == null) return Results.BadRequest();
-            var modele = await JsonSerializer.DeserializeAsync<ModeleSeme>(fichier.OpenReadStream(), web);
+            var json = await JsonNode.ParseAsync(fichier.OpenReadStream());
+            var modele = (json?["formulaire"] ?? json).Deserialize<ModeleSeme>(web);
             lock (d)
             {
                 modele.Identifiant = d.Modeles.Select(m => m.Identifiant).DefaultIfEmpty(0).Max() + 1;

@@ -32,6 +32,8 @@ public class PageBase : Partage.Composants.PageBase<Dossier>
 
     private RechercheConfigurationDate rechercheDate = new();
 
+    private Task chargementReferentiels = Task.CompletedTask;
+
     private List<Nature> natures = [];
 
     // Liste complète des modèles de formulaire
@@ -102,6 +104,8 @@ public class PageBase : Partage.Composants.PageBase<Dossier>
 
     public override async Task ChargerDossiers()
     {
+        // Les natures et les modèles sont lus avant les saisies (libellés des natures, colonnes dynamiques)
+        await chargementReferentiels;
         _ = BarreOutilsBase.OnDebounceIntervalElapsed(null!);
         LocalStorage.SetItem(CleLocalStorageRechercheDate(), rechercheDate);
         
@@ -442,7 +446,8 @@ public class PageBase : Partage.Composants.PageBase<Dossier>
         this.ComposantBarreOutils = this.RenderBarreOutils();
         this.ComposantTableau = this.RenderTableau();
 
-        await Task.WhenAll(ChargementNatures(), ChargementModeles());
+        chargementReferentiels = Task.WhenAll(ChargementNatures(), ChargementModeles());
+        await chargementReferentiels;
 
         await base.OnInitializedAsync();
     }

@@ -1,0 +1,116 @@
+using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+using Module.Formulaire.Composants.GestionModeleFormulaire;
+using Module.Formulaire.GestionModeles;
+using Module.Formulaire.Preparer;
+using Module.Formulaire.Suivi;
+
+namespace Intranet.Tests;
+
+/// <summary>
+/// iXFormulaire : listes à préparer et de suivi, saisies (visualisation, historique, copie, suppression), exports et
+/// agrégations, gestion des modèles, contre les données semées de stubs/Api.
+/// </summary>
+public class FormulaireTests : Environnement
+{
+    public FormulaireTests() =>
+        Services.GetRequiredService<Authentification.Service.IAuthService>().Login("admin", "admin").GetAwaiter().GetResult();
+
+    private IRenderedComponent<T> OuvrirListe<T>() where T : Microsoft.AspNetCore.Components.IComponent
+    {
+        var page = Ouvrir<T>();
+        page.WaitForAssertion(() => Assert.NotEmpty(page.FindAll("tr.e-row")));
+        return page;
+    }
+
+    private static void Cocher<T>(IRenderedComponent<T> page, string libelle) where T : Microsoft.AspNetCore.Components.IComponent =>
+        page.WaitForAssertion(() => page.FindAll("tr.e-row").First(r => r.TextContent.Contains(libelle)).QuerySelector("input[type=checkbox]").Change(true));
+
+    private void Choisir(string texte) =>
+        Bulles.WaitForAssertion(() => Bulles.FindAll(".mud-menu-item, .mud-list-item").First(i => i.TextContent.Contains(texte)).Click());
+
+    private static void Cliquer<T>(IRenderedComponent<T> page, string texte) where T : Microsoft.AspNetCore.Components.IComponent =>
+        page.WaitForAssertion(() => page.FindAll("button").First(b => b.TextContent.Trim() == texte && !b.HasAttribute("disabled")).Click());
+
+    [Fact]
+    public void Listes_PreparerMontreLesSaisiesEnCours_SuiviAjouteUneColonneParChamp()
+    {
+        var preparer = OuvrirListe<PagePreparer>();
+        Assert.Contains(preparer.FindAll("tr.e-row"), r => r.TextContent.Contains("Commande papeterie"));
+        Assert.DoesNotContain(preparer.FindAll("tr.e-row"), r => r.TextContent.Contains("Congés de Durand"));
+
+        var suivi = OuvrirListe<PageSuivi>();
+        suivi.WaitForAssertion(() => Assert.Contains(suivi.FindAll("th"), t => t.TextContent.Trim() == "Fournisseur"));
+        var durand = suivi.FindAll("tr.e-row").Single(r => r.TextContent.Contains("Congés de Durand"));
+        Assert.Contains("2027-01-04", durand.TextContent);
+        Assert.Contains("Oui", durand.TextContent);
+    }
+
+    [Fact]
+    public void Saisie_OuverteAvecSonHistorique_PuisCopieeEtLaCopieSupprimee()
+    {
+        var page = OuvrirListe<PagePreparer>();
+        page.WaitForAssertion(() => page.FindAll("tr.e-row").First(r => r.TextContent.Contains("Commande papeterie")).QuerySelector(".row-openable").Click());
+        Dialogues.WaitForAssertion(() => Assert.Contains("Historique", Dialogues.Markup));
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll("button").First(b => b.TextContent.Contains("Historique")).Click());
+        Dialogues.WaitForAssertion(() => Assert.Contains("Création", Dialogues.Markup));
+
+        var liste = OuvrirListe<PagePreparer>();
+        Cocher(liste, "Commande papeterie");
+        Cliquer(liste, "Copier");
+        liste.WaitForAssertion(() => Assert.Contains(liste.FindAll("tr.e-row"), r => r.TextContent.Contains("Commande papeterie (copie)")));
+
+        Cocher(liste, "Commande papeterie (copie)");
+        Cliquer(liste, "Supprimer");
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-dialog button").First(b => b.TextContent.Trim() == "Valider").Click());
+        liste.WaitForAssertion(() => Assert.DoesNotContain(liste.FindAll("tr.e-row"), r => r.TextContent.Contains("(copie)")));
+    }
+
+    [Fact]
+    public void Exports_JsonEtPdfParModele_RefusDeModelesMelanges()
+    {
+        var page = OuvrirListe<PageSuivi>();
+        Cocher(page, "Congés de Durand");
+        Cliquer(page, "Exporter");
+        Choisir("Export Json");
+        Messages.WaitForAssertion(() => Assert.Contains("Export Json effectué avec succès", Messages.Markup));
+        Assert.Contains(JSInterop.Invocations, i => i.Identifier == "telechargerFichier" && ((string)i.Arguments[0]).StartsWith("export_json_"));
+
+        Cliquer(page, "Agréger");
+        Choisir("Par modèle");
+        Messages.WaitForAssertion(() => Assert.Contains("Le formulaire a été téléchargé avec succès.", Messages.Markup));
+        Assert.Contains(JSInterop.Invocations, i => i.Identifier == "telechargerFichier" && (string)i.Arguments[0] == $"Demande de congés-{DateTime.Today:dd-MM-yyyy}.pdf");
+
+        Cocher(page, "Commande mobilier");
+        Cliquer(page, "Agréger");
+        Choisir("Par modèle");
+        Messages.WaitForAssertion(() => Assert.Contains("doivent toute appartenir au même modèle", Messages.Markup));
+    }
+
+    [Fact]
+    public void GestionModeles_RefuseUnModeleSansNatureOuSansNom_PuisEnregistre()
+    {
+        var page = OuvrirListe<PageListeModeles>();
+        int avant = page.FindAll("tr.e-row").Count;
+        Cliquer(page, "Créer");
+        Dialogues.WaitForAssertion(() => Assert.Contains("Configuration du formulaire", Dialogues.Markup));
+        var enregistrer = () => Dialogues.FindAll(".mud-dialog button").First(b => b.TextContent.Trim() == "Enregistrer");
+        var gestion = Dialogues.FindComponent<GestionModeleFormulaire>();
+
+        void Modifier(Action<Module.Formulaire.Modeles.ModeleFormulaire> modification) =>
+            gestion.InvokeAsync(() => { modification(gestion.Instance.ModeleFormulaire); gestion.Instance.Actualiser(); });
+
+        Dialogues.Find("#libelle-formulaire").Input("Inscription cantine");
+        Modifier(_ => { });
+        Dialogues.WaitForAssertion(() => Assert.True(enregistrer().HasAttribute("disabled")));
+
+        Modifier(m => { m.IdsNature = [3]; m.Libelle = ""; });
+        Dialogues.WaitForAssertion(() => Assert.True(enregistrer().HasAttribute("disabled")));
+
+        Modifier(m => m.Libelle = "Inscription cantine");
+        Dialogues.WaitForAssertion(() => Assert.False(enregistrer().HasAttribute("disabled")));
+        enregistrer().Click();
+        Messages.WaitForAssertion(() => Assert.Contains("Modèle de formulaire enregistré", Messages.Markup));
+        page.WaitForAssertion(() => Assert.Equal(avant + 1, page.FindAll("tr.e-row").Count));
+    }
+}
