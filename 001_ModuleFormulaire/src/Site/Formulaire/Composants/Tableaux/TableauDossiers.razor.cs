@@ -504,7 +504,12 @@ namespace Module.Formulaire.Composants.Tableaux
                     element.AddAttribute(5, "ChildContent", (RenderFragment)(contenu =>
                     {
                         contenu.OpenComponent<MudAvatar>(6);
-                        contenu.AddAttribute(7, "Image", Avatar.ObtenirUrl(identifiant, true));
+                        contenu.AddAttribute(7, "ChildContent", (RenderFragment)(image =>
+                        {
+                            image.OpenComponent<MudImage>(0);
+                            image.AddAttribute(1, "Src", Avatar.ObtenirUrl(identifiant, true));
+                            image.CloseComponent();
+                        }));
                         contenu.AddAttribute(8, "Size", Size.Medium);
                         contenu.CloseComponent();
                     }));
