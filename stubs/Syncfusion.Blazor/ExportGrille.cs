@@ -31,7 +31,7 @@ public partial class SfGrid<TValue>
         var lignes = new List<string[]>();
         if (proprietes?.IncludeHeaderRow != false)
             lignes.Add(colonnes.Select(c => c.HeaderText ?? c.Field).ToArray());
-        lignes.AddRange(donnees.Select(d => colonnes.Select(c => Valeur(d, c.Field) switch
+        lignes.AddRange(donnees.Select(d => colonnes.Select(c => (Valeur(d, c.Field) ?? ValeurDynamique(d, c.Field)) switch
         {
             null => string.Empty,
             DateTime date => date.ToString(string.IsNullOrEmpty(c.Format) ? "dd/MM/yyyy HH:mm" : c.Format, CultureInfo.GetCultureInfo("fr-FR")),
@@ -39,6 +39,15 @@ public partial class SfGrid<TValue>
             var v => Convert.ToString(v, CultureInfo.GetCultureInfo("fr-FR")),
         }).ToArray()));
         return lignes;
+    }
+
+    /// <summary>Valeur d'un membre dynamique (colonnes ajoutées à l'exécution sur un DynamicObject).</summary>
+    private static object ValeurDynamique(TValue element, string champ) =>
+        element is System.Dynamic.DynamicObject dynamique && dynamique.TryGetMember(new LecteurMembre(champ), out var valeur) ? valeur : null;
+
+    private sealed class LecteurMembre(string nom) : System.Dynamic.GetMemberBinder(nom, true)
+    {
+        public override System.Dynamic.DynamicMetaObject FallbackGetMember(System.Dynamic.DynamicMetaObject cible, System.Dynamic.DynamicMetaObject erreur) => erreur;
     }
 
     private static byte[] Classeur(List<string[]> lignes)
