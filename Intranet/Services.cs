@@ -12,6 +12,7 @@ using Module.Template.Extensions;
 using Module.Actes.Extensions;
 using Module.Helios.Extensions;
 using Module.Facture.Extensions;
+using Module.Formulaire.Extensions;
 using Partage.Composants.Helpers;
 using Partage.Composants.RechercheAvancee;
 
@@ -59,6 +60,7 @@ public static class Services
         services.AjouterModuleActes();
         services.AjouterModuleHelios();
         services.AjouterModuleFacture();
+        services.AjouterModuleFormulaire();
         return services;
     }
 }

@@ -22,6 +22,7 @@ app.MapSae();
 app.MapActes();
 app.MapHelios();
 app.MapFacture();
+app.MapFormulaire();
 
 app.MapFallbackToFile("index.html");
 app.Run();

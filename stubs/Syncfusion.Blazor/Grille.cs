@@ -83,7 +83,7 @@ public class GridEvents<T> : ReglageGrille
 }
 
 /// <summary>Grille de données.</summary>
-public class SfGrid<TValue> : ComponentBase, IGrille
+public partial class SfGrid<TValue> : ComponentBase, IGrille
 {
     [Parameter] public string ID { get; set; }
     [Parameter] public IEnumerable<TValue> DataSource { get; set; }
@@ -172,18 +172,6 @@ public class SfGrid<TValue> : ComponentBase, IGrille
     }
 
     public Task<List<TValue>> GetSelectedRecordsAsync() => Task.FromResult(SelectedRecords.ToList());
-
-    [Inject] private IJSRuntime JsRuntime { get; set; }
-
-    /// <summary>Exporte les lignes données (sinon les lignes filtrées) dans Export.xlsx, par la fonction JS telechargerFichier.</summary>
-    public async Task ExportToExcelAsync(ExcelExportProperties proprietes)
-    {
-        var colonnes = Columns.Where(c => !string.IsNullOrEmpty(c.Field) && (c.Visible || proprietes.IncludeHiddenColumn)).ToList();
-        var lignes = ((proprietes.DataSource as IEnumerable<TValue>) ?? Filtrer())
-            .Select(d => (IList<string>)colonnes.Select(c => Convert.ToString(Valeur(d, c.Field), CultureInfo.CurrentCulture)).ToList());
-        var contenu = ClasseurExcel.Ecrire(colonnes.Select(c => c.HeaderText ?? c.Field).ToList(), lignes, proprietes.IncludeHeaderRow);
-        await JsRuntime.InvokeVoidAsync("telechargerFichier", "Export.xlsx", "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", contenu);
-    }
 
     /// <summary>Les enregistrements filtrés et triés, toutes pages confondues.</summary>
     public Task<List<TValue>> GetFilteredRecordsAsync() => Task.FromResult(Filtrer());
@@ -302,6 +290,14 @@ public class SfGrid<TValue> : ComponentBase, IGrille
                 builder.OpenElement(29, "td");
                 if (colonne.Template != null)
                     builder.AddContent(30, colonne.Template(element));
+                else if (colonne.Type == ColumnType.CheckBox)
+                {
+                    // Case de sélection de la ligne (le clic remonte à la ligne, qui la sélectionne ou la désélectionne)
+                    builder.OpenElement(33, "input");
+                    builder.AddAttribute(34, "type", "checkbox");
+                    builder.AddAttribute(35, "checked", SelectedRecords.Contains(element));
+                    builder.CloseElement();
+                }
                 else
                 {
                     var valeur = Valeur(element, colonne.Field);

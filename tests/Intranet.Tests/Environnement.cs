@@ -7,6 +7,9 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 using MudBlazor;
 
+// Les tests partagent le bouchon stubs/Api et son magasin en mémoire : ils passent l'un après l'autre.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Intranet.Tests;
 
 /// <summary>

@@ -51,7 +51,7 @@ public class FactureTests : Environnement
         page.WaitForAssertion(() => Assert.Contains("Réception", page.Markup));
         page.WaitForAssertion(() => Assert.Contains(page.FindAll("a"), a => a.GetAttribute("href")?.StartsWith("/facture/recues/etat/115/dateDebut/") == true));
         Assert.Contains("Envoi", page.Markup);
-        Assert.Contains(page.FindAll("a"), a => a.GetAttribute("href")?.StartsWith("/facture/envoyees/etat/9/dateDebut/") == true);
+        page.WaitForAssertion(() => Assert.Contains(page.FindAll("a"), a => a.GetAttribute("href")?.StartsWith("/facture/envoyees/etat/9/dateDebut/") == true));
     }
 
     [Fact]

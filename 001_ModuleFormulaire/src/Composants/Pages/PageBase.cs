@@ -6,7 +6,6 @@ using Module.Formulaire.Composants.Tableaux;
 using Module.Formulaire.Helpers;
 using Module.Formulaire.Modeles;
 using ModeleFormulaire = Module.Formulaire.Modeles.ModeleFormulaire;
-using AutorisationFormulaire = Module.Formulaire.Autorisations.Formulaire;
 using JsonConvert = Newtonsoft.Json.JsonConvert;
 using Microsoft.AspNetCore.Components;
 using MudBlazor;
@@ -30,9 +29,10 @@ public class PageBase : Partage.Composants.PageBase<Dossier>
     [Inject] private ClientApi.Nature ClientNature { get; set; } = null!;
     [Inject] private ClientApi.Recherche ClientRecherche { get; set; } = null!;
     [Inject] Partage.Composants.Helpers.ResourcesHelper ResourcesHelper { get; set; } = null!;
-    [Inject] public Parapheur.ClientApi.Recherche ClientParapheurRecherche { get; set; } = null!;
 
     private RechercheConfigurationDate rechercheDate = new();
+
+    private Task chargementReferentiels = Task.CompletedTask;
 
     private List<Nature> natures = [];
 
@@ -65,7 +65,7 @@ public class PageBase : Partage.Composants.PageBase<Dossier>
         if (dossier is null)
             return;
 
-        var options = new DialogOptions { MaxWidth = MaxWidth.Medium, DisableBackdropClick = true};
+        var options = new DialogOptions { MaxWidth = MaxWidth.Medium, BackdropClick = false};
         if (Ui.EstMobile())
                 options = new DialogOptions { FullScreen = true };
 
@@ -104,6 +104,8 @@ public class PageBase : Partage.Composants.PageBase<Dossier>
 
     public override async Task ChargerDossiers()
     {
+        // Les natures et les modèles sont lus avant les saisies (libellés des natures, colonnes dynamiques)
+        await chargementReferentiels;
         _ = BarreOutilsBase.OnDebounceIntervalElapsed(null!);
         LocalStorage.SetItem(CleLocalStorageRechercheDate(), rechercheDate);
         
@@ -444,14 +446,15 @@ public class PageBase : Partage.Composants.PageBase<Dossier>
         this.ComposantBarreOutils = this.RenderBarreOutils();
         this.ComposantTableau = this.RenderTableau();
 
-        await Task.WhenAll(ChargementNatures(), ChargementModeles());
+        chargementReferentiels = Task.WhenAll(ChargementNatures(), ChargementModeles());
+        await chargementReferentiels;
 
         await base.OnInitializedAsync();
     }
 
     async Task ChargementNatures()
     {
-        var droit = this.EtatEnum == EtatDossier.Suivi ? DroitEnum.Suivre : DroitEnum.Visualiser;
+        var droit = this.EtatEnum == EtatDossier.Suivi ? DroitEnum.visualisation : DroitEnum.create_saisie;
         var naturesCharges = await ClientNature.ChargerNature(droit);
         natures = naturesCharges;
         StateHasChanged();
