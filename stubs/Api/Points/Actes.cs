@@ -58,11 +58,17 @@ public static class Actes
             return Results.Ok(new { error = false, isSucces = true, payload = redacteurs });
         });
 
-        app.MapPost("ControleLegalite/Rechercher", (JsonObject corps, Api.Donnees.Magasin magasin) =>
+        app.MapPost("ControleLegalite/Rechercher", (JsonObject corps, Api.Donnees.Magasin magasin, HttpRequest requete) =>
         {
             int etatPage = corps["etatDossier"]?.GetValue<int>() ?? 0;
             JsonNode recherche = corps["recherche"];
+            // « Mes actes » : ceux dont l'utilisateur de la session (jeton Bearer) est le rédacteur.
+            string jeton = requete.Headers.Authorization.ToString().Replace("Bearer ", string.Empty);
+            var connecte = magasin.Sessions.TryGetValue(jeton, out string nom) ? magasin.Utilisateurs.FirstOrDefault(u => u.NomUtilisateur == nom) : null;
             var resultat = Actes_().Where(a => EstDeLaPage(a, etatPage)).Where(a => Correspond(a, recherche))
+                .Where(a => recherche?["AfficherUniquementMesActes"]?.GetValue<bool>() != true || a.Redacteur == connecte?.Identifiant)
+                .Where(a => recherche?["Services"] is not JsonArray services || services.Count == 0
+                    || services.Select(s => s.GetValue<long>()).Contains(magasin.Utilisateurs.FirstOrDefault(u => u.Identifiant == a.Redacteur)?.Service?.Identifiant ?? 0))
                 .Select(a => Dossier(a, magasin, etatPage)).ToList();
             return Results.Ok(new { error = false, isSucces = true, payload = resultat });
         });
@@ -96,8 +102,18 @@ public static class Actes
         app.MapGet("api/actes/{idMsg:int}/document/{index:int}", (int idMsg, int index) =>
         {
             ActeSeme acte = Actes_().FirstOrDefault(a => a.Identifiant == idMsg);
+            if (acte != null && index == 1 && acte.NatureCode == NatureBudgetaire)
+                return Results.File(System.Text.Encoding.UTF8.GetBytes(AnnexeXml(acte)), "application/xml");
             return acte == null ? Results.NotFound()
                 : Results.File(Pdf([$"Acte {acte.Numero}", acte.Objet, index == 0 ? "Document principal" : $"Annexe {index}"]), "application/pdf");
+        });
+
+        // Aperçu HTML d'une annexe XML (identifiant = acte × 10 + rang de l'annexe).
+        app.MapGet("ParapheurDossiers/ObtenirAnnexeXml", (int idAnnexe) =>
+        {
+            ActeSeme acte = Actes_().FirstOrDefault(a => a.Identifiant == idAnnexe / 10);
+            return acte == null || idAnnexe % 10 != 1 || acte.NatureCode != NatureBudgetaire ? Results.NotFound()
+                : Results.Content($"<pre class=\"apercu-xml\">{System.Net.WebUtility.HtmlEncode(AnnexeXml(acte))}</pre>", "text/html");
         });
 
         app.MapGet("api/actes/{idMsg:int}/accuseReception", (int idMsg) =>
@@ -122,6 +138,11 @@ public static class Actes
             return acte == null ? Results.NoContent() : Results.File(Pdf([$"Acte {acte.Numero}", acte.Objet]), "application/pdf");
         });
     }
+
+    private const string NatureBudgetaire = "5";
+
+    private static string AnnexeXml(ActeSeme acte) =>
+        $"<?xml version=\"1.0\" encoding=\"UTF-8\"?>\n<DocumentBudgetaire numero=\"{acte.Numero}\">\n  <Objet>{System.Security.SecurityElement.Escape(acte.Objet)}</Objet>\n  <DateDecision>{acte.DateDecision:yyyy-MM-dd}</DateDecision>\n</DocumentBudgetaire>";
 
     private static List<ActeSeme> Actes_()
     {
@@ -252,7 +273,7 @@ public static class Actes
             redacteur = $"{redacteur?.Prenom} {redacteur?.Nom}".ToUpperInvariant(),
             natureActeCourt = NatureCourte(acte),
             document = Fichier(0, $"{acte.Numero}.pdf"),
-            annexes = new[] { Fichier(1, $"{acte.Numero}_annexe.pdf") },
+            annexes = new[] { Fichier(1, acte.NatureCode == NatureBudgetaire ? $"{acte.Numero}_annexe.xml" : $"{acte.Numero}_annexe.pdf") },
             transaction = new { actDate = acte.DateDecision, actID = acte.Numero, actNature = acte.NatureCode, content = acte.Matiere, subject = acte.Objet,
                 classificationVersionDate = semis["classificationDate"]!.GetValue<string>() },
             transmission = transmis ? new { accepte = acte.Etat == 4 || acte.Etat == 6, date = acte.DateCreation.AddDays(1).ToString("dd/MM/yyyy"),
