@@ -99,6 +99,18 @@ public class ActesTests : Environnement
     }
 
     [Fact]
+    public void Visualisation_AnnexeXml_ApercuEnHtml()
+    {
+        var page = OuvrirHistorique();
+        page.FindAll("tr.e-row").First(l => l.TextContent.Contains("BF2025_002")).QuerySelector(".row-openable").Click();
+        Dialogues.WaitForAssertion(() => Assert.Contains("BF2025_002_annexe.xml", Dialogues.Markup));
+
+        Dialogues.FindAll(".mud-list-item").First(e => e.TextContent.Contains("BF2025_002_annexe.xml")).Click();
+
+        Dialogues.WaitForAssertion(() => Assert.Contains("DocumentBudgetaire", Dialogues.Find(".apercu-xml").TextContent));
+    }
+
+    [Fact]
     public void ElementsRecus_VisualisationMontreLeCourrierDeLaPrefectureSurLActeDOrigine()
     {
         var page = Ouvrir<PageSuivi>();
