@@ -238,7 +238,7 @@ public class Dossier : ClientApiBase
     /// </summary>
     /// <param name="idDossier"></param>
     /// <returns></returns>
-    public async Task<List<Historique>> ObtenirHistorique(int idDossier)
+    public async Task<List<Modeles.Historique>> ObtenirHistorique(int idDossier)
     {
         var message = await HttpClient.GetAsync($"ParapheurDetail/ObtenirHistorique?idDossier={idDossier}");
         if (!message.IsSuccessStatusCode)
