@@ -11,7 +11,7 @@ public class AvatarAutoComplete : ComponentBase
 	private Personne value;
 
 	[Inject]
-	private Avatar Avatar { get; set; }
+	private Partage.Helpers.Avatar Avatar { get; set; }
 
 	[Inject]
 	private Microsoft.Extensions.Configuration.IConfiguration Configuration { get; set; }

@@ -33,7 +33,7 @@ public class GridDocuments : ComponentBase
     [Parameter]
     public bool IsAnnexes { get; set; }
 
-    DialogOptions dialogOptions = new DialogOptions() { MaxWidth = MaxWidth.ExtraExtraLarge, FullWidth = true, DisableBackdropClick = true };
+    DialogOptions dialogOptions = new DialogOptions() { MaxWidth = MaxWidth.ExtraExtraLarge, FullWidth = true, BackdropClick = false };
     [Inject] private IDialogService DialogService { get; set; }
     [Inject] private HttpClient HttpClient { get; set; }
     [Inject] private IConfiguration Configuration { get; set; }

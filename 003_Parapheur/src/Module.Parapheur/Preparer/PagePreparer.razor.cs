@@ -34,7 +34,7 @@ public class PagePreparer : PageBase
         var options = new DialogOptions()
         {
             MaxWidth = Ui.EstMobileOuPortrait() ? MaxWidth.ExtraLarge : MaxWidth.Large,
-            DisableBackdropClick = true
+            BackdropClick = false
         };
 
         if (Ui.EstMobile())

@@ -97,7 +97,7 @@ public partial class DialogDelegation : ComponentBase, IAsyncDisposable, IBrowse
     {
         var auth = AuthentificationState.Value.Authentification;
         var request = UtilisateursClient.ObtenirUtilisateursDroitDelegation(auth.Organisation.Identifiant, auth.Utilisateur.Identifiant, Permanente);
-        var options = new DialogOptions() { MaxWidth = isMdAndDown ? MaxWidth.False : MaxWidth.Medium, DisableBackdropClick = true, FullWidth = true, FullScreen = isMdAndDown };
+        var options = new DialogOptions() { MaxWidth = isMdAndDown ? MaxWidth.False : MaxWidth.Medium, BackdropClick = false, FullWidth = true, FullScreen = isMdAndDown };
         var dialogParameters = new DialogParameters { { nameof(DialogListeUtilisateurs.TaskChargerUtilisateurs), request } };
         var dialog = DialogService.Show<DialogListeUtilisateurs>(Resources.SelectionDelegue, dialogParameters, options);
         var res = await dialog.Result;
@@ -164,7 +164,7 @@ public partial class DialogDelegation : ComponentBase, IAsyncDisposable, IBrowse
     [Inject]
     private IJSRuntime JsRuntime { get; set; }
     [Inject]
-    private Avatar Avatar { get; set; }
+    private Partage.Helpers.Avatar Avatar { get; set; }
     [Inject]
     private IConfiguration Configuration { get; set; }
     [Inject]

@@ -71,7 +71,7 @@ namespace Module.Parapheur.Preparer
         }
         async Task OuvrirDialogContact()
         {
-            MudBlazor.DialogOptions options = new MudBlazor.DialogOptions { MaxWidth = MudBlazor.MaxWidth.Medium, DisableBackdropClick = true };
+            MudBlazor.DialogOptions options = new MudBlazor.DialogOptions { MaxWidth = MudBlazor.MaxWidth.Medium, BackdropClick = false };
             var dialog = DialogService.Show<DialogContact>("Contactez-nous", options);
             await dialog.Result;
         }

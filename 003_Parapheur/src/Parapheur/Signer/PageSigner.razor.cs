@@ -29,7 +29,7 @@ namespace Module.Parapheur.Signer
 
         protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
         {
-            if (Parapheur.VersionAllegee)
+            if (global::Module.Parapheur.Parapheur.VersionAllegee)
             {
                 Navigation.NavigateTo("/parapheur/tableauDeBord", false, false);
             }

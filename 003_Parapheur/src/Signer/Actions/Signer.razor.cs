@@ -74,7 +74,7 @@ namespace Module.Parapheur.Composants.Actions
         dialogOptions = new DialogOptions()
         {
           MaxWidth = MaxWidth.ExtraExtraLarge,
-          DisableBackdropClick = true,
+          BackdropClick = false,
         };
       }
       else

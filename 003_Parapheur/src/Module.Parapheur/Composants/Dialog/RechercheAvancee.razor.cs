@@ -66,7 +66,7 @@ public partial class RechercheAvancee : Partage.Composants.RechercheAvancee.Rech
     private readonly Func<Service, string> serviceDisplayConverter = s => s?.Libelle;
     private IEnumerable<Service> services = new List<Service>();
     private IEnumerable<Nature> natures = new List<Nature>();
-    private bool estVersionAllegee = Parapheur.VersionAllegee;
+    private bool estVersionAllegee = global::Module.Parapheur.Parapheur.VersionAllegee;
 
     private List<IdLibelle> optionsEtats = new()
     {

@@ -14,7 +14,7 @@ namespace Module.Parapheur.Preparer;
 public partial class DialogActeurExterneFavorisListe
 {
     [Inject]
-    private Avatar Avatar { get; set; }
+    private Partage.Helpers.Avatar Avatar { get; set; }
 
     [Inject]
     private ISnackbar Snackbar { get; set; }

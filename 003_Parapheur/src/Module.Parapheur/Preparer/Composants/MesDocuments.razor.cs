@@ -51,7 +51,7 @@ public class MesDocuments : ComponentBase
     {
         MaxWidth = MaxWidth.ExtraLarge,
         FullWidth = true,
-        DisableBackdropClick = true
+        BackdropClick = false
     };
 
     public List<Fichier> FichiersDuZip = new ();

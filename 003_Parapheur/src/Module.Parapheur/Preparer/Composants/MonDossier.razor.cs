@@ -39,7 +39,7 @@ public class MonDossier : ComponentBase
 
     [Inject] private ClientApi.Preparer PreparerClient { get; set; }
 
-    [Inject] private Avatar Avatar { get; set; }
+    [Inject] private Partage.Helpers.Avatar Avatar { get; set; }
 
     [Inject] private Utilisateurs UtilisateursClient { get; set; }
 

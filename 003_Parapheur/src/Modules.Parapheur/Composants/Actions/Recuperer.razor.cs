@@ -32,11 +32,11 @@ namespace Module.Parapheur.Composants.Actions
         public override async Task<bool> Executer()
         {
             var parameters = new DialogParameters();
-            var options = new DialogOptions { MaxWidth = MaxWidth.ExtraExtraLarge, FullWidth = true, DisableBackdropClick = true };
+            var options = new DialogOptions { MaxWidth = MaxWidth.ExtraExtraLarge, FullWidth = true, BackdropClick = false };
 
             if (Partage.Helpers.Ui.EstMobile())
             {
-                options = new DialogOptions { FullScreen = true, FullWidth = true, DisableBackdropClick = true };
+                options = new DialogOptions { FullScreen = true, FullWidth = true, BackdropClick = false };
             }
 
             var dialog = DialogService.Show<DialogRecuperer>(Resources.TitreRecuperer, parameters, options);

@@ -32,7 +32,7 @@ namespace Module.Parapheur.Exports.Dossier
             {
                 MaxWidth = MaxWidth.Medium,
                 FullWidth = false,
-                DisableBackdropClick = true
+                BackdropClick = false
             };
 
             DialogParameters parametres = new();

@@ -14,7 +14,7 @@ namespace Module.Parapheur.Profil
     public partial class Delegations : ComponentBase, IBrowserViewportObserver
     {
         [Inject]
-        private Avatar Avatar { get; set; }
+        private Partage.Helpers.Avatar Avatar { get; set; }
         [Inject]
         private Module.Parapheur.ClientApi.Utilisateurs UtilisateursClient { get; set; }
         [Inject]
@@ -104,7 +104,7 @@ namespace Module.Parapheur.Profil
             var options = new DialogOptions()
             {
                 MaxWidth = isMdAndDown ? MaxWidth.False : MaxWidth.Medium,
-                DisableBackdropClick = true,
+                BackdropClick = false,
                 FullWidth = isMdAndDown,
                 FullScreen = isMdAndDown,
             };

@@ -96,8 +96,8 @@ namespace Module.Parapheur.Composants.Dossier
 
         private async Task EditerAnnotation(Parapheur.Modeles.Annotation annotation)
         {
-            DialogOptions options = new DialogOptions() { Position = DialogPosition.Center, MaxWidth = MaxWidth.Medium, DisableBackdropClick = true };
-            if (Partage.Helpers.Ui.EstMobile()) { options = new DialogOptions() { Position = DialogPosition.Center, FullWidth = true, MaxWidth = MaxWidth.False, DisableBackdropClick = true }; }
+            DialogOptions options = new DialogOptions() { Position = DialogPosition.Center, MaxWidth = MaxWidth.Medium, BackdropClick = false };
+            if (Partage.Helpers.Ui.EstMobile()) { options = new DialogOptions() { Position = DialogPosition.Center, FullWidth = true, MaxWidth = MaxWidth.False, BackdropClick = false }; }
             var parameters = new DialogParameters { { nameof(DialogAnnotations.Parapheur), this.Parapheur }, { nameof(DialogAnnotations.Annotation), annotation }, { nameof(DialogAnnotations.ActeursCircuit), ActeursCircuit } };
             var dialog = await DialogService.Show<DialogAnnotations>(Resources.ModifierMessageAnnotation, parameters, options).Result;
             if (dialog.Canceled) { return; }
@@ -125,8 +125,8 @@ namespace Module.Parapheur.Composants.Dossier
 
         private async Task OpenDialogAnnotation()
         {
-            DialogOptions options = new DialogOptions() { Position = DialogPosition.Center, MaxWidth = MaxWidth.Medium, DisableBackdropClick = true };
-            if (Partage.Helpers.Ui.EstMobile()) { options = new DialogOptions() { Position = DialogPosition.Center, FullWidth = true, MaxWidth = MaxWidth.False, DisableBackdropClick = true }; }
+            DialogOptions options = new DialogOptions() { Position = DialogPosition.Center, MaxWidth = MaxWidth.Medium, BackdropClick = false };
+            if (Partage.Helpers.Ui.EstMobile()) { options = new DialogOptions() { Position = DialogPosition.Center, FullWidth = true, MaxWidth = MaxWidth.False, BackdropClick = false }; }
             var parameters = new DialogParameters { { nameof(DialogAnnotations.Parapheur), this.Parapheur }, { nameof(DialogAnnotations.ActeursCircuit), ActeursCircuit } };
             var dialog = await DialogService.Show<DialogAnnotations>(Resources.NouveauMessageAnnotation, parameters, options).Result;
             if (dialog.Canceled) { return; }

@@ -238,7 +238,7 @@ public class DialogSigner : ComponentBase
     {
         // Current backdrop click functionality doesn't work as expected.
         // It closes all open modal instances - https://github.com/MudBlazor/MudBlazor/issues/5827
-        DialogOptions l_options = new DialogOptions {Position = DialogPosition.Center, DisableBackdropClick = true, MaxWidth = MaxWidth.Medium};
+        DialogOptions l_options = new DialogOptions {Position = DialogPosition.Center, BackdropClick = false, MaxWidth = MaxWidth.Medium};
 
         // Utilisation d'un dialogue plein écran pour mobile
         if (Partage.Helpers.Ui.EstMobile())
@@ -515,7 +515,7 @@ public class DialogSigner : ComponentBase
         DialogOptions dialogOptions = new()
         {
             Position = DialogPosition.Center,
-            DisableBackdropClick = true,
+            BackdropClick = false,
             MaxWidth = MaxWidth.ExtraLarge,
             CloseButton = false
         };

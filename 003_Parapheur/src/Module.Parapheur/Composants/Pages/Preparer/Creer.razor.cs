@@ -1367,7 +1367,7 @@ namespace Module.Parapheur.Preparer
 
         private async Task OuvrirDialogDetailsVersions()
         {
-            DialogOptions dialogOptions = new DialogOptions { MaxWidth = MaxWidth.Large, DisableBackdropClick = true };
+            DialogOptions dialogOptions = new DialogOptions { MaxWidth = MaxWidth.Large, BackdropClick = false };
             IDialogReference dialog = DialogService.Show<DialogDetailsVersions>("Détail versions et contact", dialogOptions);
             DialogResult result = await dialog.Result;
         }

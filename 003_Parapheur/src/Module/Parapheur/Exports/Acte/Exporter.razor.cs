@@ -40,7 +40,7 @@ public partial class Exporter : BoutonAction<Dossier>
 
     public override async Task<bool> Executer()
     {
-        DialogOptions dialogOptions = new() { MaxWidth = MaxWidth.Medium, FullWidth = false, DisableBackdropClick = true };
+        DialogOptions dialogOptions = new() { MaxWidth = MaxWidth.Medium, FullWidth = false, BackdropClick = false };
 
         DialogParameters dialogParameters = new();
 

@@ -23,7 +23,7 @@ namespace Module.Parapheur.Composants.Dossier
 
         [Parameter] public Module.Parapheur.Modeles.Annotation? Annotation { get; set; }
 
-        [Inject] private Avatar Avatar { get; set; }
+        [Inject] private Partage.Helpers.Avatar Avatar { get; set; }
 
         [Inject] private ClientApi.Circuit CircuitClient { get; set; }
 

@@ -74,7 +74,7 @@ public class ListeDossiers : Partage.Composants.Listes.ListeDossiers<Dossier>
             new() { Nom = triNature, Libelle = "Nature (ordre alphabétique croissant)", EstCroissant = true },
         };
 
-        if(!Parapheur.VersionAllegee)
+        if(!global::Module.Parapheur.Parapheur.VersionAllegee)
         {
             ElementsTris.Add(new() { Nom = triDateLimite, Libelle = "Date limite (du plus récent au plus ancien)", EstCroissant = false });
             ElementsTris.Add(new() { Nom = triDateLimite, Libelle = "Date limite (du plus ancien au plus récent)", EstCroissant = true });
@@ -272,7 +272,7 @@ public class ListeDossiers : Partage.Composants.Listes.ListeDossiers<Dossier>
         if (dossier.NombrePiece != 0)
             RenderTexte(builder, 69, Typo.body2, TextBordereauPiece(dossier));
 
-        if (!Parapheur.VersionAllegee && Options.DateLimite && dossier.PossedeDateLimite)
+        if (!global::Module.Parapheur.Parapheur.VersionAllegee && Options.DateLimite && dossier.PossedeDateLimite)
         {
             builder.OpenComponent<MudText>(75);
             builder.AddComponentParameter(76, "Color", GetColorDateLimite(dossier.DateLimiteDossierParse()));

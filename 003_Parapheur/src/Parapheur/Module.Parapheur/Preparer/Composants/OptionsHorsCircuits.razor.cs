@@ -15,10 +15,10 @@ using System.Net.Http;
 
 public partial class OptionsHorsCircuits : ComponentBase
 {
-    private readonly DialogOptions dialogOptions = new() { MaxWidth = MaxWidth.Medium , FullWidth = true, DisableBackdropClick = true };
+    private readonly DialogOptions dialogOptions = new() { MaxWidth = MaxWidth.Medium , FullWidth = true, BackdropClick = false };
 
 
-    [Inject] private Avatar Avatar              { get; set; }
+    [Inject] private Partage.Helpers.Avatar Avatar              { get; set; }
     [Inject] private Utilisateurs   ClientUtilisateurs   { get; set; }
     [Inject] private IConfiguration Configuration        { get; set; }
     [Inject] private IState<AuthentificationState>  AuthentificationState  { get; set; }

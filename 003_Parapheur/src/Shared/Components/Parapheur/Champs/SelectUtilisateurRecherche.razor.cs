@@ -40,7 +40,7 @@ public class SelectUtilisateurRecherche : ComponentBase
         
     
     [Inject] 
-    private Avatar Avatar { get; set; }
+    private Partage.Helpers.Avatar Avatar { get; set; }
     
     [Inject] 
     private IConfiguration Configuration { get; set; }

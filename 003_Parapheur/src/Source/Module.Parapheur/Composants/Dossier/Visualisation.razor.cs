@@ -77,7 +77,7 @@ public partial class Visualisation : ComponentBase
     private Modeles.Parapheur Parapheur { get; set; } = new ();
     private TransfertSae TransfertSae { get; set; }
     private string overlayChargementTexte;
-    private readonly DialogOptions dialogOptions = new() { MaxWidth = MaxWidth.ExtraExtraLarge, FullWidth = true, DisableBackdropClick = true };
+    private readonly DialogOptions dialogOptions = new() { MaxWidth = MaxWidth.ExtraExtraLarge, FullWidth = true, BackdropClick = false };
 
     public async Task ChargerParapheur(Modeles.Dossier dossier)
     {
@@ -594,7 +594,7 @@ public partial class Visualisation : ComponentBase
         {
             MaxWidth = MaxWidth.ExtraExtraLarge,
             FullWidth = true,
-            DisableBackdropClick = true
+            BackdropClick = false
         };
 
         List<Modeles.Circuit> circuits = ListExtensions.Clone(Parapheur.Circuits);

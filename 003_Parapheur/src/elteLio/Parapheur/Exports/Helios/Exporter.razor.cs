@@ -32,7 +32,7 @@ public partial class Exporter : BoutonAction<Dossier>
 
     public override async Task<bool> Executer()
     {
-        var dialogOptions = new DialogOptions() { MaxWidth = MaxWidth.ExtraLarge, FullWidth = false, DisableBackdropClick = true };
+        var dialogOptions = new DialogOptions() { MaxWidth = MaxWidth.ExtraLarge, FullWidth = false, BackdropClick = false };
 
         DialogParameters parameters = new() { { "DossiersSelectionnes", DossiersSelectionnes } };
         var result = await DialogService.Show<Dialog>(Libelle, parameters, dialogOptions).Result;

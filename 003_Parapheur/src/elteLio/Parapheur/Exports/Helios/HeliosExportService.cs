@@ -25,7 +25,7 @@ public class HeliosExportService(HttpClient httpClient, ISnackbar snackbar, ILog
         if (dossier == null)
             return;
 
-        DialogOptions dialogOptions = new() { MaxWidth = MaxWidth.Medium, DisableBackdropClick = true };
+        DialogOptions dialogOptions = new() { MaxWidth = MaxWidth.Medium, BackdropClick = false };
         if (Partage.Helpers.Ui.EstMobile())
             dialogOptions = new DialogOptions() { FullScreen = true };
 

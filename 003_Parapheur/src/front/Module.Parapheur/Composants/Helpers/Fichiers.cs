@@ -80,7 +80,7 @@ internal static class Fichiers
 	{
 		MaxWidth = MaxWidth.ExtraExtraLarge,
 		FullWidth = true,
-		DisableBackdropClick = true
+		BackdropClick = false
 	};
 
 	public static void OuvrirDialogInformations(int idDossier, Fichier fichier, IDialogService dialogService)

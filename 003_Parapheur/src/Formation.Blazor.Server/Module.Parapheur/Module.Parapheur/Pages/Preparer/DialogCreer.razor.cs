@@ -101,7 +101,7 @@ public class DialogCreer : ComponentBase
 
     private async Task OuvrirDialogDetailsVersions()
     {
-        var options = new DialogOptions { MaxWidth = MaxWidth.ExtraExtraLarge, DisableBackdropClick = true };
+        var options = new DialogOptions { MaxWidth = MaxWidth.ExtraExtraLarge, BackdropClick = false };
 
         var dialogRef = DialogService.Show<DialogDetailsVersions>("Détail versions et contact", options);
 

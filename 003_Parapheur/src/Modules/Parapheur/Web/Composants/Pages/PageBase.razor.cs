@@ -198,7 +198,7 @@ namespace Module.Parapheur.Composants.Pages
         }
         protected override void OnInitialized()
         {
-            IdModule = Parapheur.ObtenirIdentifiant();
+            IdModule = global::Module.Parapheur.Parapheur.ObtenirIdentifiant();
             ComposantBarreOutils = RenderBarreOutils();
             ComposantTableau = RenderTableau();
             ComposantListe = RenderListe();

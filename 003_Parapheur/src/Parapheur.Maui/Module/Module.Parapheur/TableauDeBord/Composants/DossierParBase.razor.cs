@@ -226,7 +226,7 @@ public class DossierParBase : ComponentBase
                     contenu.CloseComponent();
                 }
 
-                if (!Parapheur.VersionAllegee)
+                if (!global::Module.Parapheur.Parapheur.VersionAllegee)
                 {
                     contenu.OpenComponent<ChipNombreLigneBloc>(21);
                     contenu.AddAttribute(22, "NombreClass", "nombre-dossiers-signer");

@@ -245,14 +245,14 @@ namespace Module.Parapheur.Composants.Tableaux
                     date: true);
             }
 
-            if (Options.DateLimite && !Parapheur.VersionAllegee)
+            if (Options.DateLimite && !global::Module.Parapheur.Parapheur.VersionAllegee)
             {
                 AjouterColonne(builder, 4, "DateTimeLimite", Resources.DateLimite, "45",
                     PourDossier(dossier => CelluleDate(dossier, dossier.DateLimiteToolTip, dossier.DateLimiteFormatee)),
                     date: true);
             }
 
-            if (Options.LibelleServiceEmetteur && !Parapheur.VersionAllegee)
+            if (Options.LibelleServiceEmetteur && !global::Module.Parapheur.Parapheur.VersionAllegee)
             {
                 AjouterColonne(builder, 5, "LibelleServiceEmetteur", Resources.LibelleServiceEmetteur, "30",
                     PourDossier(dossier => TexteOuvrable(dossier, dossier.LibelleServiceEmetteur)));
@@ -268,7 +268,7 @@ namespace Module.Parapheur.Composants.Tableaux
                     visible: false);
             }
 
-            if (Options.Referent && !Parapheur.VersionAllegee)
+            if (Options.Referent && !global::Module.Parapheur.Parapheur.VersionAllegee)
             {
                 AjouterColonne(builder, 8, "IdReferent", Resources.ListeImgReferent, "40",
                     PourDossier(dossier => CelluleAvatarResponsable(dossier.Referent.Tooltip, dossier.Referent.IdentifiantResponsable, AltReferent(dossier))),
@@ -277,7 +277,7 @@ namespace Module.Parapheur.Composants.Tableaux
                     PourDossier(dossier => TexteOuvrable(dossier, dossier.Referent.Tooltip)));
             }
 
-            if (Options.Modele && !Parapheur.VersionAllegee)
+            if (Options.Modele && !global::Module.Parapheur.Parapheur.VersionAllegee)
             {
                 AjouterColonne(builder, 10, "LibelleModele", Resources.ModeleCircuit, "75",
                     PourDossier(dossier => TexteOuvrable(dossier, LibelleModele(dossier))),
@@ -317,14 +317,14 @@ namespace Module.Parapheur.Composants.Tableaux
                     visible: false);
             }
 
-            if (Options.Responsable && !Parapheur.VersionAllegee)
+            if (Options.Responsable && !global::Module.Parapheur.Parapheur.VersionAllegee)
             {
                 AjouterColonne(builder, 16, "Responsable", Resources.Responsable, "30",
                     PourDossier(dossier => TexteSimple(dossier.Responsable)),
                     visible: false, triable: false);
             }
 
-            if (Options.Pes && !Parapheur.VersionAllegee)
+            if (Options.Pes && !global::Module.Parapheur.Parapheur.VersionAllegee)
             {
                 AjouterColonne(builder, 17, "MontantHtBordereau", Resources.MontantHT, "50",
                     PourDossier(dossier => TexteSimple(dossier.MontantHtBordereau)),

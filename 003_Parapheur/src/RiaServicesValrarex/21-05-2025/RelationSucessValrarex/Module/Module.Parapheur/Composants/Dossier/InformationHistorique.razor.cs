@@ -37,7 +37,7 @@ namespace Module.Parapheur.Composants.Dossier
         [Inject]
         private IState<AuthentificationState> AuthentificationState { get; set; }
         [Inject]
-        private Avatar Avatar { get; set; }
+        private Partage.Helpers.Avatar Avatar { get; set; }
         [Inject]
         private IConfiguration Configuration { get; set; }
         [Inject]
