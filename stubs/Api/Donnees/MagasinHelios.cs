@@ -41,7 +41,7 @@ public class MagasinHelios
             };
             flux.LireEntete();
             foreach (var piece in f.Pieces)
-                flux.Pieces.Add(new PieceHelios(++dernierFichier, piece, Encoding.UTF8.GetBytes($"%PDF-1.4\n% Pièce jointe {piece} du flux {f.Libelle}\n")));
+                flux.Pieces.Add(new PieceHelios(++dernierFichier, piece, Api.Points.Actes.Pdf([$"Pièce jointe {piece}", $"Flux {f.Libelle}"])));
             flux.Historiser(1, "Importé", flux.DateReception);
             if (f.Etat != 15)
                 flux.Historiser(f.Etat, null, flux.DateReception.AddHours(1));
