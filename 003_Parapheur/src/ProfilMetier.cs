@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using MudBlazor;
 using Module.Core;
 using Module.Parapheur.Helpers;
-using Module.Parapheur.Parapheur.Delegations;
 using Partage.Composants.Helpers;
 
 namespace Module.Parapheur.Profil;

@@ -11,6 +11,7 @@ namespace Syncfusion.Blazor.Grids
     public enum FilterType { FilterBar, Menu, Excel, CheckBox }
     public enum SelectionType { Single, Multiple }
     public enum ExportType { AllPages, CurrentPage }
+    public enum RowDirection { Horizontal, Vertical }
 
     public class ExcelExportProperties
     {

@@ -76,10 +76,11 @@ public class GridTemplates : ReglageGrille
 {
     [Parameter] public RenderFragment<EmptyRecordTemplateContext> EmptyRecordTemplate { get; set; }
 }
-public class GridEvents<T> : ReglageGrille
+public class GridEvents<TValue> : ReglageGrille
 {
-    [Parameter] public EventCallback<RowSelectEventArgs<T>> RowSelected { get; set; }
-    [Parameter] public EventCallback<RowDeselectEventArgs<T>> RowDeselected { get; set; }
+    [Parameter] public EventCallback<RowSelectEventArgs<TValue>> RowSelected { get; set; }
+    [Parameter] public EventCallback<RowDeselectEventArgs<TValue>> RowDeselected { get; set; }
+    [Parameter] public EventCallback<object> DataBound { get; set; }
 }
 
 /// <summary>Grille de données.</summary>
@@ -222,6 +223,18 @@ public partial class SfGrid<TValue> : ComponentBase, IGrille
             SelectedRecords.Add(element);
             if (evenements != null)
                 await evenements.RowSelected.InvokeAsync(new RowSelectEventArgs<TValue> { Data = element, RowIndex = index });
+        }
+    }
+
+    /// <summary>DataBound est levé une fois par source de données affichée.</summary>
+    private object sourceAnnoncee;
+
+    protected override async Task OnAfterRenderAsync(bool firstRender)
+    {
+        if (evenements != null && DataSource != null && !ReferenceEquals(DataSource, sourceAnnoncee))
+        {
+            sourceAnnoncee = DataSource;
+            await evenements.DataBound.InvokeAsync(null);
         }
     }
 

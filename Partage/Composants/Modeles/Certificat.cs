@@ -10,4 +10,5 @@ public class Certificat
     public string Libelle { get; set; }
     public string MotdePasse { get; set; }
     public bool Local { get; set; }
+    public string ElementLabel { get; set; }
 }

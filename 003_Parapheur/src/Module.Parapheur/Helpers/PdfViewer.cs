@@ -1,4 +1,5 @@
 using System.Drawing;
+using Module.Parapheur.Extensions;
 using System.Text;
 using Microsoft.JSInterop;
 using Newtonsoft.Json;
@@ -141,7 +142,7 @@ public static class PdfViewer
     }
 
     public static async Task<bool> FusionnerAnnotation(string idAnnotation, ISnackbar snackbar,
-        AnnotationPdf clientAnnotationPdf, int identifiantFichier, int identifiantPdf, int? identifiantWebAnnotation)
+        ClientApi.AnnotationPdf clientAnnotationPdf, int identifiantFichier, int identifiantPdf, int? identifiantWebAnnotation)
     {
         if (!identifiantWebAnnotation.HasValue)
         {
@@ -153,7 +154,7 @@ public static class PdfViewer
             identifiantWebAnnotation.Value, idAnnotation);
     }
 
-    public static async Task<int?> MiseAJourDocumentPrincipal(AnnotationPdf clientAnnotationPdf, int identifiantFichier,int identifiantPdf)
+    public static async Task<int?> MiseAJourDocumentPrincipal(ClientApi.AnnotationPdf clientAnnotationPdf, int identifiantFichier,int identifiantPdf)
     => await clientAnnotationPdf.MiseAJourDocumentPrincipal(identifiantFichier, identifiantPdf);
     
     public static async Task<Base64Image?> GetImage(SignatairePdf signataire, IJSRuntime jsRuntime) => await GetImage(signataire.Etape.Destinataire, signataire.Libelle, jsRuntime);
@@ -282,7 +283,7 @@ public static class PdfViewer
         return (finalX, finalY);
     }
 
-    public static async Task<int?> ToutFusionner(SfPdfViewer pdfViewer, AnnotationPdf clientAnnotationPdf,int identifiantDocument, string nomFichier)
+    public static async Task<int?> ToutFusionner(SfPdfViewer pdfViewer, ClientApi.AnnotationPdf clientAnnotationPdf,int identifiantDocument, string nomFichier)
     {
         try
         {

@@ -21,7 +21,7 @@ public class DialogFichierZip : ComponentBase
     
     private readonly List<Fichier> retourFichiers = [];
     
-    private MudListItem selectedItem;
+    private string selectedItem;
     
     private void Cancel() => MudDialog.Cancel();
     
@@ -30,7 +30,7 @@ public class DialogFichierZip : ComponentBase
         List<Fichier> listeOrdonnee = [];
         foreach (Fichier fichier in FichiersDuZip)
         {
-            if (fichier.Libelle == selectedItem.Text)
+            if (fichier.Libelle == selectedItem)
             { 
                 fichier.EstPrincipal = true;
                 listeOrdonnee.Add(fichier); 
@@ -62,11 +62,10 @@ public class DialogFichierZip : ComponentBase
         }));
         builder.AddAttribute(5, "DialogContent", (RenderFragment)(contenu =>
         {
-            contenu.OpenComponent<MudList>(6);
+            contenu.OpenComponent<MudList<string>>(6);
             contenu.AddComponentParameter(7, "Dense", false);
-            contenu.AddComponentParameter(8, "Clickable", true);
-            contenu.AddComponentParameter(9, "SelectedItem", selectedItem);
-            contenu.AddComponentParameter(10, "SelectedItemChanged", EventCallback.Factory.Create<MudListItem>(this, valeur =>
+            contenu.AddComponentParameter(9, "SelectedValue", selectedItem);
+            contenu.AddComponentParameter(10, "SelectedValueChanged", EventCallback.Factory.Create<string>(this, valeur =>
             {
                 selectedItem = valeur;
             }));
@@ -74,8 +73,9 @@ public class DialogFichierZip : ComponentBase
             {
                 foreach (Fichier fichier in FichiersDuZip)
                 {
-                    liste.OpenComponent<MudListItem>(12);
+                    liste.OpenComponent<MudListItem<string>>(12);
                     liste.AddComponentParameter(13, "Text", fichier.Libelle);
+                    liste.AddComponentParameter(14, "Value", fichier.Libelle);
                     liste.CloseComponent();
                 }
             }));

@@ -1,4 +1,5 @@
 using Fluxor;
+using Compatibilite;
 using Authentification.Store;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;

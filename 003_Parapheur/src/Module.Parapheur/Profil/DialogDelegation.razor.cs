@@ -1,4 +1,5 @@
 #nullable enable
+using Delegation = Module.Parapheur.Modeles.Delegation;
 using System.Net.Http.Json;
 using System.Text;
 using System.Threading.Tasks;

@@ -10,6 +10,7 @@ using Module.Core.Modeles;
 using Module.Parapheur.Helpers;
 
 namespace Module.Parapheur.Composants.Tableaux;
+using Dossier = Module.Parapheur.Modeles.Dossier;
 
 public class AutreDocumentsDossier : ComponentBase
 {

@@ -3,6 +3,7 @@ using Module.Parapheur.Modeles;
 using Partage.Composants.Helpers;
 
 namespace Module.Parapheur.Preparer.Composants;
+using Modeles = Module.Parapheur.Modeles;
 
 public partial class MessageAnnotation : ComponentBase
 {

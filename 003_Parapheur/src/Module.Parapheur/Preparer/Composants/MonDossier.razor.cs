@@ -10,7 +10,7 @@ using Module.Parapheur.Modeles;
 using MudBlazor;
 using Partage.Helpers;
 using Partage.Helpers.Extensions;
-using Utilisateur = Partage.Helpers.Services.Utilisateur;
+using Utilisateur = Module.Parapheur.ClientApi.Utilisateurs;
 using ModeleUtilisateur = Partage.Helpers.Modeles.Utilisateur;
 using ComposantUtilisateur = Partage.Composants.Dialog.DialogListeUtilisateurs;
 using Module.Parapheur.Preparer.Composants;
@@ -19,6 +19,7 @@ using MudBlazor.Interfaces;
 using Partage.Composants.Helpers;
 
 namespace Module.Parapheur.Preparer.Composants;
+using Modeles = Module.Parapheur.Modeles;
 
 public class MonDossier : ComponentBase
 {

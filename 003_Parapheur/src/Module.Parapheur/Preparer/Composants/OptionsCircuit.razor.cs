@@ -2,6 +2,7 @@ using Microsoft.AspNetCore.Components;
 using Partage.Composants.Helpers;
 
 namespace Module.Parapheur.Preparer.Composants;
+using Modeles = Module.Parapheur.Modeles;
 
 public partial class OptionsCircuit : ComponentBase
 {

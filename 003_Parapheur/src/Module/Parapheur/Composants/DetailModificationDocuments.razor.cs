@@ -3,6 +3,7 @@ using Module.Parapheur.Modeles;
 using Partage.Composants.Helpers;
 using Partage.Helpers;
 namespace Module.Parapheur.Composants;
+using Historique = Module.Parapheur.Modeles.Historique;
 
 public partial class DetailModificationDocuments : ComponentBase
 {

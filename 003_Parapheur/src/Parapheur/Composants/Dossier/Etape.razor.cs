@@ -13,7 +13,7 @@ namespace Module.Parapheur.Composants.Dossier
     public partial class Etape
     {
         [Parameter]
-        public Circuit EtapeEnCours { get; set; }
+        public Modeles.Circuit EtapeEnCours { get; set; }
         
         [Parameter]
         public Modeles.Parapheur Parapheur { get; set; }
@@ -58,13 +58,13 @@ namespace Module.Parapheur.Composants.Dossier
 
         private string GetIcon()
         {
-            if (EtapeEnCours.Type == Circuit.TypeEtape.Visa)
+            if (EtapeEnCours.Type == Modeles.Circuit.TypeEtape.Visa)
             {
                 return
                     "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M9 16.2L4.8 12l-1.4 1.4L9 19 21 7l-1.4-1.4L9 16.2z\"/>";
             }
 
-            if (EtapeEnCours.Type == Circuit.TypeEtape.Signature)
+            if (EtapeEnCours.Type == Modeles.Circuit.TypeEtape.Signature)
             {
                 return
                     "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M3 17.25V21h3.75L17.81 9.94l-3.75-3.75L3 17.25zM20.71 7.04c.39-.39.39-1.02 0-1.41l-2.34-2.34c-.39-.39-1.02-.39-1.41 0l-1.83 1.83 3.75 3.75 1.83-1.83z\"/>";
@@ -79,10 +79,10 @@ namespace Module.Parapheur.Composants.Dossier
 
             var className = "icon-etape";
 
-            if (action is Circuit.TypeAction.Refuse or Circuit.TypeAction.Erreur or Circuit.TypeAction.Annule)
+            if (action is Modeles.Circuit.TypeAction.Refuse or Modeles.Circuit.TypeAction.Erreur or Modeles.Circuit.TypeAction.Annule)
                 className += "-error";
 
-            if (action == Circuit.TypeAction.Attente) className += "-warning";
+            if (action == Modeles.Circuit.TypeAction.Attente) className += "-warning";
 
             return className;
         }
@@ -114,7 +114,7 @@ namespace Module.Parapheur.Composants.Dossier
         private List<EtapeActeurExterne> GetActeursARelancer()
         {
             var idCircuitEnCours = this.EtapeEnCours.Code;
-            Circuit circuit = this.Parapheur.Circuits.FirstOrDefault(circuit =>
+            Modeles.Circuit circuit = this.Parapheur.Circuits.FirstOrDefault(circuit =>
                 circuit.Code == idCircuitEnCours);
 
             if (circuit != null)
@@ -139,23 +139,23 @@ namespace Module.Parapheur.Composants.Dossier
         private string LibelleTypeEtape()
         {
             String libelle = string.Empty;
-            if (EtapeEnCours.ObtenirActionEtape(Parapheur) == Circuit.TypeAction.Refuse)
+            if (EtapeEnCours.ObtenirActionEtape(Parapheur) == Modeles.Circuit.TypeAction.Refuse)
             {
                 libelle = "Refuser";
             }
-            else if (EtapeEnCours.ObtenirActionEtape(Parapheur) == Circuit.TypeAction.Erreur)
+            else if (EtapeEnCours.ObtenirActionEtape(Parapheur) == Modeles.Circuit.TypeAction.Erreur)
             {
                 libelle = "Erreur";
             }
-            else if (EtapeEnCours.ObtenirActionEtape(Parapheur) == Circuit.TypeAction.Annule)
+            else if (EtapeEnCours.ObtenirActionEtape(Parapheur) == Modeles.Circuit.TypeAction.Annule)
             {
                 libelle = "Annuler";
             }
-            else if (EtapeEnCours.Type == Circuit.TypeEtape.Visa)
+            else if (EtapeEnCours.Type == Modeles.Circuit.TypeEtape.Visa)
             {
                 libelle = "Visa";
             }
-            else if (EtapeEnCours.Type == Circuit.TypeEtape.Signature)
+            else if (EtapeEnCours.Type == Modeles.Circuit.TypeEtape.Signature)
             {
                 libelle = "Signature";
             }
@@ -221,12 +221,12 @@ namespace Module.Parapheur.Composants.Dossier
         private bool? IsEtapeEnAttente()
         {
             var action = EtapeEnCours.ObtenirActionEtape(Parapheur);
-            if (action == Circuit.TypeAction.Attente) return true;
+            if (action == Modeles.Circuit.TypeAction.Attente) return true;
             
-            if (action == Circuit.TypeAction.Realise ||
-                (action == Circuit.TypeAction.Refuse && !string.IsNullOrEmpty(EtapeEnCours.DateRealisation)) ||
-                (action == Circuit.TypeAction.Annule && !string.IsNullOrEmpty(EtapeEnCours.DateRealisation)) ||
-                (action == Circuit.TypeAction.Erreur && !string.IsNullOrEmpty(EtapeEnCours.DateRealisation)))
+            if (action == Modeles.Circuit.TypeAction.Realise ||
+                (action == Modeles.Circuit.TypeAction.Refuse && !string.IsNullOrEmpty(EtapeEnCours.DateRealisation)) ||
+                (action == Modeles.Circuit.TypeAction.Annule && !string.IsNullOrEmpty(EtapeEnCours.DateRealisation)) ||
+                (action == Modeles.Circuit.TypeAction.Erreur && !string.IsNullOrEmpty(EtapeEnCours.DateRealisation)))
             {
                 return false;
             }
@@ -237,13 +237,13 @@ namespace Module.Parapheur.Composants.Dossier
         private Severity GetSeverity()
         {
             var action = EtapeEnCours.ObtenirActionEtape(Parapheur);
-            if (action == Circuit.TypeAction.Realise)
+            if (action == Modeles.Circuit.TypeAction.Realise)
                 return Severity.Success;
             
-            if (action == Circuit.TypeAction.Attente)
+            if (action == Modeles.Circuit.TypeAction.Attente)
                 return Severity.Warning;
 
-            if (new List<Circuit.TypeAction>(){Circuit.TypeAction.Refuse, Circuit.TypeAction.Annule, Circuit.TypeAction.Erreur}.Contains(action) && !string.IsNullOrEmpty(EtapeEnCours.DateRealisation))
+            if (new List<Modeles.Circuit.TypeAction>(){Modeles.Circuit.TypeAction.Refuse, Modeles.Circuit.TypeAction.Annule, Modeles.Circuit.TypeAction.Erreur}.Contains(action) && !string.IsNullOrEmpty(EtapeEnCours.DateRealisation))
             {
                 return Severity.Error;
             }
@@ -259,8 +259,8 @@ namespace Module.Parapheur.Composants.Dossier
                 return false;
             }
             
-            var isEtapeExecute = this.EtapeEnCours.ObtenirActionEtape(Parapheur) == Circuit.TypeAction.Realise 
-                                 || this.EtapeEnCours.ObtenirActionEtape(Parapheur) == Circuit.TypeAction.Refuse;
+            var isEtapeExecute = this.EtapeEnCours.ObtenirActionEtape(Parapheur) == Modeles.Circuit.TypeAction.Realise 
+                                 || this.EtapeEnCours.ObtenirActionEtape(Parapheur) == Modeles.Circuit.TypeAction.Refuse;
             
             if (isEtapeExecute && this.EtapeEnCours.Utilisateur != this.EtapeEnCours.Identifiant)
             {
@@ -272,12 +272,12 @@ namespace Module.Parapheur.Composants.Dossier
 
         private string GetLibelleEtapeEnCous()
         {
-            if (this.EtapeEnCours.ObtenirActionEtape(Parapheur) == Circuit.TypeAction.Refuse && this.EtapeEnCours.Assistant && this.EtapeEnCours.Utilisateur != this.EtapeEnCours.Identifiant)
+            if (this.EtapeEnCours.ObtenirActionEtape(Parapheur) == Modeles.Circuit.TypeAction.Refuse && this.EtapeEnCours.Assistant && this.EtapeEnCours.Utilisateur != this.EtapeEnCours.Identifiant)
             {
                 return this.EtapeEnCours.UtilisateurLibelle + " (par assistant)";
             }
-            var isEtapeExecute = this.EtapeEnCours.ObtenirActionEtape(Parapheur) == Circuit.TypeAction.Realise 
-                                 || this.EtapeEnCours.ObtenirActionEtape(Parapheur) == Circuit.TypeAction.Refuse;
+            var isEtapeExecute = this.EtapeEnCours.ObtenirActionEtape(Parapheur) == Modeles.Circuit.TypeAction.Realise 
+                                 || this.EtapeEnCours.ObtenirActionEtape(Parapheur) == Modeles.Circuit.TypeAction.Refuse;
             if (isEtapeExecute && this.EtapeEnCours.Delegation && this.EtapeEnCours.Utilisateur != this.EtapeEnCours.Identifiant)
             {
                 return this.EtapeEnCours.UtilisateurLibelle + " (par délégation)";
@@ -295,15 +295,15 @@ namespace Module.Parapheur.Composants.Dossier
 
             switch (action)
             {
-                case Circuit.TypeAction.Realise:
+                case Modeles.Circuit.TypeAction.Realise:
                     return $"{libelleEtape} a été réalisée le {date}";
-                case Circuit.TypeAction.Refuse when !string.IsNullOrEmpty(date):
+                case Modeles.Circuit.TypeAction.Refuse when !string.IsNullOrEmpty(date):
                     return $"{libelleEtape} a été refusée le {date}";
-                case Circuit.TypeAction.Annule when !string.IsNullOrEmpty(date):
+                case Modeles.Circuit.TypeAction.Annule when !string.IsNullOrEmpty(date):
                     return $"{libelleEtape} a été annulée le {date}";
-                case Circuit.TypeAction.Erreur when !string.IsNullOrEmpty(date):
+                case Modeles.Circuit.TypeAction.Erreur when !string.IsNullOrEmpty(date):
                     return $"{libelleEtape} est en erreur {date}";
-                case Circuit.TypeAction.Attente:
+                case Modeles.Circuit.TypeAction.Attente:
                     return $"En attente de {typeLibelle.ToLower()} depuis le {EtapeEnCours.DateEnAttente}";
                 default:
                     return $"{typeLibelle} : {EtapeEnCours.Libelle}";
@@ -323,7 +323,7 @@ namespace Module.Parapheur.Composants.Dossier
                 return;
             }
 
-            if (Ui.EstTablette && this.EtapeEnCours.ObtenirActionEtape(this.Parapheur) != Circuit.TypeAction.Attente)
+            if (Ui.EstTablette && this.EtapeEnCours.ObtenirActionEtape(this.Parapheur) != Modeles.Circuit.TypeAction.Attente)
             {
                 return;
             }

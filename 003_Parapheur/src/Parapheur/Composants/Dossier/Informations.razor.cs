@@ -2,7 +2,7 @@ using Fluxor;
 using Microsoft.AspNetCore.Components.Web;
 using Partage.Helpers.Modeles;
 using Microsoft.AspNetCore.Components;
-using Resources = Module.Parapheur.Modeles.Resources;
+using Resources = Module.Parapheur.Resources;
 using Microsoft.Extensions.Configuration;
 using Authentification.Modeles;
 using Module.Parapheur.Modeles;

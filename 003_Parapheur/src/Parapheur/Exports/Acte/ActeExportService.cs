@@ -1,4 +1,5 @@
 using Microsoft.Extensions.Logging;
+using Compatibilite;
 using Module.Core;
 using Module.Parapheur.Modeles;
 using MudBlazor;

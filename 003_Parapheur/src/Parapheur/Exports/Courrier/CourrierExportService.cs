@@ -1,4 +1,5 @@
 using Authentification.Modeles;
+using Compatibilite;
 using Authentification.Store;
 using Fluxor;
 using Microsoft.AspNetCore.Components;

@@ -17,7 +17,6 @@ namespace Module.Parapheur.Exports.Courrier
 
         [Inject] private IJSRuntime JsRuntime { get; set; }
 
-        [Inject] private IResizeListenerService ResizeListener { get; set; }
         [Inject] private IDialogService DialogService { get; set; }
         [Inject] private HttpClient HttpClient { get; set; }
         [Inject] private Partage.Composants.Helpers.ResourcesHelper ResourcesHelper { get; set; }

@@ -16,7 +16,7 @@ namespace Module.Parapheur.Composants.Dossier
     public partial class Annotations : ComponentBase
     {
         [Parameter]
-        public List<Circuit> ActeursCircuit { get; set; }
+        public List<Modeles.Circuit> ActeursCircuit { get; set; }
 
         [Parameter]
         public bool IsModeAssistant { get; set; }
@@ -28,7 +28,7 @@ namespace Module.Parapheur.Composants.Dossier
         public EventCallback OnChange { get; set; }
 
         [Parameter]
-        public Parapheur.Modeles.Parapheur Parapheur { get; set; }
+        public Module.Parapheur.Modeles.Parapheur Parapheur { get; set; }
 
         [Inject]
         Partage.Composants.Helpers.ResourcesHelper ResourcesHelper { get; set; }
@@ -78,7 +78,7 @@ namespace Module.Parapheur.Composants.Dossier
             await base.OnParametersSetAsync();
         }
 
-        private static string ObtenirDate(Parapheur.Modeles.Annotation annotation)
+        private static string ObtenirDate(Module.Parapheur.Modeles.Annotation annotation)
         {
             return annotation.Identifiant <= 0 ? Convert.ToDateTime(annotation.Date).ToString("dd/MM/yyyy HH:mm") : annotation.Date;
         }
@@ -94,7 +94,7 @@ namespace Module.Parapheur.Composants.Dossier
             return display;
         }
 
-        private async Task EditerAnnotation(Parapheur.Modeles.Annotation annotation)
+        private async Task EditerAnnotation(Module.Parapheur.Modeles.Annotation annotation)
         {
             DialogOptions options = new DialogOptions() { Position = DialogPosition.Center, MaxWidth = MaxWidth.Medium, BackdropClick = false };
             if (Partage.Helpers.Ui.EstMobile()) { options = new DialogOptions() { Position = DialogPosition.Center, FullWidth = true, MaxWidth = MaxWidth.False, BackdropClick = false }; }
@@ -104,7 +104,7 @@ namespace Module.Parapheur.Composants.Dossier
             if (annotation == null) { return; }
 
             this.Parapheur.Annotations.Remove(annotation);
-            annotation = dialog.Data as Parapheur.Modeles.Annotation;
+            annotation = dialog.Data as Module.Parapheur.Modeles.Annotation;
             this.Parapheur.Annotations.Add(annotation);
 
             StateHasChanged();
@@ -130,7 +130,7 @@ namespace Module.Parapheur.Composants.Dossier
             var parameters = new DialogParameters { { nameof(DialogAnnotations.Parapheur), this.Parapheur }, { nameof(DialogAnnotations.ActeursCircuit), ActeursCircuit } };
             var dialog = await DialogService.Show<DialogAnnotations>(Resources.NouveauMessageAnnotation, parameters, options).Result;
             if (dialog.Canceled) { return; }
-            var annotation = dialog.Data as Parapheur.Modeles.Annotation;
+            var annotation = dialog.Data as Module.Parapheur.Modeles.Annotation;
             if (annotation == null) { return; }
 
             if (etatsTemporaires.Contains(this.Parapheur.Etat))

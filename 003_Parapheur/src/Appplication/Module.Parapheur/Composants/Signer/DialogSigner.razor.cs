@@ -12,7 +12,6 @@ using Module.Core.Modeles;
 using Module.Parapheur.ClientApi;
 using Module.Parapheur.Extensions;
 using Module.Parapheur.Modeles;
-using Module.Parapheur.Resources;
 using MudBlazor;
 using Newtonsoft.Json;
 using Partage.Composants;
@@ -23,6 +22,7 @@ using Partage.Helpers;
 using Partage.Helpers.Extensions;
 using Partage.Helpers.Services;
 using Dossier = Module.Parapheur.Modeles.Dossier;
+using Certificat = Partage.Composants.Modeles.Certificat;
 
 namespace Module.Parapheur.Signer.Composants;
 

@@ -4,6 +4,7 @@ using Partage.Composants.Helpers;
 
 namespace Module.Parapheur.Preparer.Composants
 {
+    using Modeles = Module.Parapheur.Modeles;
     public partial class OptionsMonDossier
     {
         [Parameter] 

@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Components;
+using Compatibilite;
 using MudBlazor;
 using Module.Parapheur.Modeles;
 using Module.Core;
@@ -7,6 +8,7 @@ using Partage.Composants.Helpers;
 using Partage.Helpers;
 
 namespace Module.Parapheur.Exports.Acte;
+using Dossier = Module.Parapheur.Modeles.Dossier;
 
 public partial class Exporter : BoutonAction<Dossier>
 {

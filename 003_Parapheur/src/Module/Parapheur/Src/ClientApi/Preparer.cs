@@ -148,10 +148,10 @@ public class Preparer : ClientApiBase
 	/// <param name="identifiantNature"></param>
 	/// <param name="identifiantOrganisation"></param>
 	/// <returns>Liste de Circuits</returns>
-	public async Task<List<Circuit>> ObtenirModeles(long identifiantService, int identifiantNature, long identifiantOrganisation)
+	public async Task<List<Modeles.Circuit>> ObtenirModeles(long identifiantService, int identifiantNature, long identifiantOrganisation)
 	{
 		var listeModele =
-			await HttpClient.GetJsonCacheAsync<List<Circuit>>($"{nameof(Parapheur)}{nameof(Preparer)}/ObtenirListeModeles?idService={identifiantService}&idNature={identifiantNature}&idOrg={identifiantOrganisation}", cacheSession) ?? new List<Circuit>();
+			await HttpClient.GetJsonCacheAsync<List<Modeles.Circuit>>($"{nameof(Parapheur)}{nameof(Preparer)}/ObtenirListeModeles?idService={identifiantService}&idNature={identifiantNature}&idOrg={identifiantOrganisation}", cacheSession) ?? new List<Modeles.Circuit>();
 		if (listeModele.Any())
 		{
 			listeModele.First(m => m.Identifiant == -1).Libelle = Resources.LibelleModelePersonalise;

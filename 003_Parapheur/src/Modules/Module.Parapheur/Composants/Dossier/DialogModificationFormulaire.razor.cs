@@ -1,4 +1,5 @@
 using Authentification.Store;
+using Compatibilite;
 using Fluxor;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Configuration;

@@ -19,7 +19,7 @@ namespace Module.Parapheur.Composants.Dossier
 {
     public partial class DialogAnnotations
     {
-        [Parameter] public List<Circuit> ActeursCircuit { get; set; } = new();
+        [Parameter] public List<Modeles.Circuit> ActeursCircuit { get; set; } = new();
 
         [Parameter] public Module.Parapheur.Modeles.Annotation? Annotation { get; set; }
 
@@ -32,7 +32,7 @@ namespace Module.Parapheur.Composants.Dossier
         [Inject] private IJSRuntime JsRuntime { get; set; }
 
         // Pour gérer l'avatar spécifique des délégations
-        private List<(Circuit circuit, string avatar)> AvatarParCircuit { get; } = new();
+        private List<(Modeles.Circuit circuit, string avatar)> AvatarParCircuit { get; } = new();
 
         [Inject] private Partage.Composants.Helpers.ResourcesHelper ResourcesHelper { get; set; }
 
@@ -56,11 +56,11 @@ namespace Module.Parapheur.Composants.Dossier
 
         private string message = string.Empty;
 
-        private List<Circuit> destinataires;
+        private List<Modeles.Circuit> destinataires;
 
         private bool emailAlert = false;
 
-        private IEnumerable<Circuit> selectedDestinataires;
+        private IEnumerable<Modeles.Circuit> selectedDestinataires;
 
         #endregion
 
@@ -114,12 +114,12 @@ namespace Module.Parapheur.Composants.Dossier
             return false;
         }
 
-        private async Task<List<Circuit>> GetAssistant()
+        private async Task<List<Modeles.Circuit>> GetAssistant()
         {
-            var result = new List<Circuit>();
+            var result = new List<Modeles.Circuit>();
             foreach (var d in await DelegationClient.ChargerDelegationsCircuit(AuthentificationState.Value.Authentification.Organisation.Identifiant, this.Parapheur.Natures.First().Libelle, AuthentificationState.Value.Authentification.Utilisateur.Identifiant, "true", this.Parapheur.Identifiant))
             {
-                Circuit circuit = new Circuit()
+                Modeles.Circuit circuit = new Modeles.Circuit()
                 {
                     Identifiant = d.Delegue,
                     Libelle = d.NomDelegue,
@@ -133,7 +133,7 @@ namespace Module.Parapheur.Composants.Dossier
             return result;
         }
 
-        private string ObtenirAvatar(Circuit circuit)
+        private string ObtenirAvatar(Modeles.Circuit circuit)
         {
             if (AvatarParCircuit.Any(a => circuit.Identifiant == a.circuit.Identifiant && circuit.Type == a.circuit.Type) == false)
             {
@@ -215,7 +215,7 @@ namespace Module.Parapheur.Composants.Dossier
         {
             var etatsAvecActeursExternes = new List<int>() { 0, 15, 97 };
 
-            destinataires = etatsAvecActeursExternes.Contains(Parapheur.Etat) ? new List<Circuit>(ActeursCircuit ?? new()) : new List<Circuit>(Parapheur.Circuits);
+            destinataires = etatsAvecActeursExternes.Contains(Parapheur.Etat) ? new List<Modeles.Circuit>(ActeursCircuit ?? new()) : new List<Modeles.Circuit>(Parapheur.Circuits);
 
             destinataires = destinataires.Where(d => !d.ActeursExterne.Any()).ToList();
 
@@ -223,7 +223,7 @@ namespace Module.Parapheur.Composants.Dossier
 
             if (Parapheur.Createur.Identifiant > 0 && destinataires.All(d => d.Identifiant != Parapheur.Createur.Identifiant))
             {
-                destinataires.Add(new Circuit
+                destinataires.Add(new Modeles.Circuit
                 {
                     Identifiant = Parapheur.Createur.Identifiant,
                     Libelle = Parapheur.Createur.Libelle,
@@ -233,7 +233,7 @@ namespace Module.Parapheur.Composants.Dossier
             else if (destinataires.All(d => d.Identifiant != AuthentificationState.Value.Authentification.Utilisateur.Identifiant))
             {
                 var utilisateur = AuthentificationState.Value.Authentification.Utilisateur;
-                destinataires.Add(new Circuit
+                destinataires.Add(new Modeles.Circuit
                 {
                     Identifiant = (int)utilisateur.Identifiant,
                     Libelle = utilisateur.Prenom + " " + utilisateur.Nom,

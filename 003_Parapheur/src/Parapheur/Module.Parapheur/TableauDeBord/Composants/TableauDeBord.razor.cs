@@ -31,7 +31,6 @@ public class TableauDeBord : Partage.Composants.TableauDeBord.TableauDeBord
     private const string nomOptionsParNature = "DossiersParNature";
     private const string nomOptionsParService = "DossiersParService";
     
-    [Inject] private BrowserDetectService BrowserDetectService { get; set; }
     [Inject] private ClientApi.TableauDeBord ClientTableauDeBord { get; set; }
     [Inject] private ResourcesHelper ResourcesHelper { get; set; }
 

@@ -9,6 +9,7 @@ using Partage.Composants.Helpers;
 using Syncfusion.Blazor.Grids;
 
 namespace Module.Parapheur.Preparer.Composants;
+using Modeles = Module.Parapheur.Modeles;
 
 public partial class ListeServices : ComponentBase
 {

@@ -2,6 +2,7 @@ using MudBlazor;
 using Partage.Composants.Helpers;
 using Partage.Composants.Modeles;
 using Partage.Helpers;
+using Partage.Helpers.Modeles;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;

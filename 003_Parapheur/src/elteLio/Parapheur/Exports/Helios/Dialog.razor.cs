@@ -6,6 +6,7 @@ using Module.Parapheur.Modeles;
 using Microsoft.Extensions.Logging;
 
 namespace Module.Parapheur.Exports.Helios;
+using Dossier = Module.Parapheur.Modeles.Dossier;
 
 public partial class Dialog
 {

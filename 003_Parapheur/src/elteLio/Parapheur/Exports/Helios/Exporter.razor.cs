@@ -1,4 +1,5 @@
 using Microsoft.AspNetCore.Components;
+using Compatibilite;
 using MudBlazor;
 using Partage.Composants;
 using Partage.Composants.Helpers;
@@ -7,6 +8,7 @@ using Module.Core;
 using Module.Parapheur.Modeles;
 
 namespace Module.Parapheur.Exports.Helios;
+using Dossier = Module.Parapheur.Modeles.Dossier;
 
 public partial class Exporter : BoutonAction<Dossier>
 {

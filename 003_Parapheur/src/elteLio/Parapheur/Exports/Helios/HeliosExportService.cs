@@ -61,7 +61,7 @@ public class HeliosExportService(HttpClient httpClient, ISnackbar snackbar, ILog
 
         return retourApi?.Payload ?? [];
     }
-    public async Task<bool> ExporterHelios(List<Parapheur.Modeles.Dossier> listeDossiers)
+    public async Task<bool> ExporterHelios(List<Module.Parapheur.Modeles.Dossier> listeDossiers)
     {
         var success = true;
         foreach (var dossier in listeDossiers)

@@ -11,6 +11,7 @@ using Syncfusion.Blazor.Grids;
 
 namespace Module.Parapheur.Preparer.Composants
 {
+    using Modeles = Module.Parapheur.Modeles;
     public partial class ListeFonctions : ComponentBase
     {
         [Inject]

@@ -10,7 +10,6 @@ using Partage.Helpers.Modeles;
 using Partage.Helpers.Services;
 using Module.Parapheur.Modeles;
 using Module.Parapheur.Preparer.Composants;
-using static MudBlazor.CategoryTypes;
 
 namespace Module.Parapheur.Preparer
 {

@@ -1,4 +1,3 @@
-using À_signer.Components;
 using Authentification.Service;
 using Authentification.Store;
 using Microsoft.AspNetCore.Components;
@@ -10,7 +9,6 @@ using Module.Parapheur.TableauDeBord.Modeles;
 using Partage.Composants;
 using Partage.Composants.Helpers;
 using Partage.Composants.TableauDeBord;
-using static Module.Parapheur.TableauDeBord.Modeles.OptionTableauDeBordHelper;
 namespace Module.Parapheur.TableauDeBord.Composants;
 public class DossierParBase : ComponentBase
 {

@@ -5,7 +5,7 @@ using Module.Parapheur.Modeles;
 using MudBlazor;
 using Partage.Composants;
 using Partage.Composants.Helpers;
-using Resources = Partage.Composants.Resources;
+using Resources = Module.Parapheur.Resources;
 
 namespace Module.Parapheur.Preparer
 {
