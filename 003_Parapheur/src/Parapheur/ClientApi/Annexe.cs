@@ -9,7 +9,7 @@ namespace Module.Parapheur.ClientApi;
 
 public class Annexe(HttpClient httpClient) : Core.ClientApiBase(httpClient)
 {
-  public async Task<bool> AjouterAnnexe(Modeles.Parapheur parapheur, Fichier fichier)
+  public async Task<bool> AjouterAnnexe(Modeles.Parapheur parapheur, Modeles.Fichier fichier)
   {
     try
     {
@@ -39,7 +39,7 @@ public class Annexe(HttpClient httpClient) : Core.ClientApiBase(httpClient)
     }
   }
 
-  public async Task<bool> AjouterAnnexes(Modeles.Parapheur parapheur, List<Fichier> fichiers)
+  public async Task<bool> AjouterAnnexes(Modeles.Parapheur parapheur, List<Modeles.Fichier> fichiers)
   {
     foreach (var fichier in fichiers)
       await AjouterAnnexe(parapheur, fichier);
@@ -53,7 +53,7 @@ public class Annexe(HttpClient httpClient) : Core.ClientApiBase(httpClient)
     return true;
   }
 
-  public async Task<List<Fichier>> GenererApercusAnnexes(int idDossier)
+  public async Task<List<Modeles.Fichier>> GenererApercusAnnexes(int idDossier)
   {
     var reponse = await HttpClient.PostAsync($"ParapheurAnnexes/GenererApercusAnnexes?idDossier={idDossier}", new StringContent(""));
     
@@ -63,7 +63,7 @@ public class Annexe(HttpClient httpClient) : Core.ClientApiBase(httpClient)
       return [];
     }
     
-    var reponseApi = JsonConvert.DeserializeObject<RetourApi<List<Fichier>>>(await reponse.Content.ReadAsStringAsync());
+    var reponseApi = JsonConvert.DeserializeObject<RetourApi<List<Modeles.Fichier>>>(await reponse.Content.ReadAsStringAsync());
     if (reponseApi is not null && reponseApi.Error)
     {
       Console.WriteLine(reponseApi.Message);
@@ -112,19 +112,19 @@ public class Annexe(HttpClient httpClient) : Core.ClientApiBase(httpClient)
     return await response.Content.ReadAsByteArrayAsync();
   }
 
-  public async Task<List<Fichier>?> ObtenirFichiers(int idDossier)
+  public async Task<List<Modeles.Fichier>?> ObtenirFichiers(int idDossier)
   {
     var response = await HttpClient.GetAsync($"ParapheurDetail/ObtenirFichiers?idDossier={idDossier}");
     if (response.StatusCode != System.Net.HttpStatusCode.OK)
       return null;
 
-    var jsonResult = JsonConvert.DeserializeObject<RetourApi<List<Fichier>>>(await response.Content.ReadAsStringAsync());
+    var jsonResult = JsonConvert.DeserializeObject<RetourApi<List<Modeles.Fichier>>>(await response.Content.ReadAsStringAsync());
     var payload = jsonResult?.Payload;
 
     return payload;
   }
 
-  public async Task<bool> RemplacerDocumentPrincipal(Modeles.Parapheur parapheur, Fichier fichier)
+  public async Task<bool> RemplacerDocumentPrincipal(Modeles.Parapheur parapheur, Modeles.Fichier fichier)
   {
     var reponseUpload = await HttpClient.UploadFile(fichier.Contenu!, $"api/Annexes/{parapheur.Identifiant}/i", fichier.Libelle,
       "files");
@@ -167,7 +167,7 @@ public class Annexe(HttpClient httpClient) : Core.ClientApiBase(httpClient)
     return response.StatusCode == System.Net.HttpStatusCode.OK;
   }
 
-  public async Task<RetourApi<string>> VerifierAnnexe(Fichier fichier)
+  public async Task<RetourApi<string>> VerifierAnnexe(Modeles.Fichier fichier)
   {
     if (fichier.Contenu is null)
       return new RetourApi<string>(false, Partage.Composants.PartageResources.ErreurFichierNull);
