@@ -13,6 +13,7 @@ using Module.Actes.Extensions;
 using Module.Helios.Extensions;
 using Module.Facture.Extensions;
 using Module.Formulaire.Extensions;
+using Module.Parapheur.Extensions;
 using Partage.Composants.Helpers;
 using Partage.Composants.RechercheAvancee;
 
@@ -61,6 +62,7 @@ public static class Services
         services.AjouterModuleHelios();
         services.AjouterModuleFacture();
         services.AjouterModuleFormulaire();
+        services.AjouterModuleParapheur();
         return services;
     }
 }
