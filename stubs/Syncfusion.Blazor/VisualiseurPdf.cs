@@ -6,6 +6,9 @@ using Microsoft.AspNetCore.Components.Rendering;
 
 namespace Syncfusion.Blazor.PdfViewer
 {
+    public enum AnnotationDataFormat { Json, Xfdf }
+    public enum AnnotationType { None, FreeText, Arrow, Circle, Stamp }
+
     public enum ToolbarItem { PageNavigationTool, MagnificationTool, PanTool, SelectionTool, PrintOption, DownloadOption }
 
     public class PdfViewerToolbarSettings
@@ -46,6 +49,7 @@ namespace Syncfusion.Blazor.PdfViewer
     /// </summary>
     public class PdfAnnotation
     {
+        public string Id { get; set; }
         public string Author { get; set; }
         public Bound Bound { get; set; } = new();
     }
@@ -71,8 +75,48 @@ namespace Syncfusion.Blazor.PdfViewer
 
         internal PdfViewerEvents Evenements { get; set; }
 
+        [Inject] private IServiceProvider Services { get; set; }
+
         private readonly List<PdfAnnotation> annotations = new();
         private string documentCharge;
+        private byte[] xfdf;
+
+        /// <summary>
+        /// Réglages du texte libre et mode d'annotation en cours (le lecteur du navigateur ne les dessine pas).
+        /// </summary>
+        public PdfViewerFreeTextSettings FreeTextSettings { get; set; } = new();
+        public AnnotationType ModeAnnotation { get; private set; }
+        public int CurrentPageNumber { get; private set; } = 1;
+
+        public Task SetAnnotationModeAsync(AnnotationType mode)
+        {
+            ModeAnnotation = mode;
+            return Task.CompletedTask;
+        }
+
+        public Task ImportAnnotationAsync(string json, AnnotationDataFormat format) => ImportAnnotationAsync(json);
+
+        /// <summary>
+        /// Import XFDF : gardé tel quel pour l'export suivant.
+        /// </summary>
+        public async Task ImportAnnotationAsync(Stream flux, AnnotationDataFormat format)
+        {
+            using var memoire = new MemoryStream();
+            await flux.CopyToAsync(memoire);
+            xfdf = memoire.ToArray();
+        }
+
+        public Task<Stream> ExportAnnotationAsStreamAsync(AnnotationDataFormat format) =>
+            Task.FromResult<Stream>(new MemoryStream(xfdf ?? System.Text.Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?><xfdf xmlns=\"http://ns.adobe.com/xfdf/\"><annots/></xfdf>")));
+
+        /// <summary>
+        /// Le document affiché, relu à son adresse.
+        /// </summary>
+        public async Task<byte[]> GetDocumentAsync()
+        {
+            var client = Services?.GetService(typeof(HttpClient)) as HttpClient ?? new HttpClient();
+            return await client.GetByteArrayAsync($"{ServiceUrl?.TrimEnd('/')}/{DocumentPath}");
+        }
 
         /// <summary>
         /// Nombre de pages connu du visualiseur : une page tant que le document n'en dit pas plus.
@@ -93,6 +137,7 @@ namespace Syncfusion.Blazor.PdfViewer
             {
                 annotations.Add(new PdfAnnotation
                 {
+                    Id = tampon["AnnotName"]?.GetValue<string>(),
                     Author = tampon["Author"]?.GetValue<string>(),
                     Bound = new Bound { X = tampon["Rect"]?["X"]?.GetValue<double>() ?? 0, Y = tampon["Rect"]?["Y"]?.GetValue<double>() ?? 0 }
                 });

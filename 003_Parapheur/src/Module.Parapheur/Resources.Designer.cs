@@ -161,6 +161,12 @@ namespace Module.Parapheur {
             }
         }
         
+        public static string AucunDossierRecuperable {
+            get {
+                return ResourceManager.GetString("AucunDossierRecuperable", resourceCulture);
+            }
+        }
+        
         public static string ActionImpossible {
             get {
                 return ResourceManager.GetString("ActionImpossible", resourceCulture);

@@ -31,6 +31,23 @@ public static class ExtensionsTexte
         }
     }
 
+    /// <summary>
+    /// Vrai si le texte est un JSON lisible comme T.
+    /// </summary>
+    public static bool EstJson<T>(this string texte)
+    {
+        if (string.IsNullOrWhiteSpace(texte) || !(texte.TrimStart().StartsWith('{') || texte.TrimStart().StartsWith('[')))
+            return false;
+        try
+        {
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(texte) != null;
+        }
+        catch (Newtonsoft.Json.JsonException)
+        {
+            return false;
+        }
+    }
+
     public static bool EstBool(this string texte) => bool.TryParse(texte?.Trim().Trim('"'), out _);
 
     /// <summary>

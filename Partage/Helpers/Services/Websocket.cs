@@ -36,6 +36,11 @@ public class Websocket : IDisposable
         }
     }
 
+    /// <summary>
+    /// Envoie des données JSON et rend la réponse suivante.
+    /// </summary>
+    public Task<byte[]> GetJson(string donnees) => Get(null, donnees);
+
     public async Task<byte[]> SendBytes(byte[] contenu)
     {
         await Ouvrir();

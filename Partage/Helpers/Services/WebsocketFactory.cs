@@ -22,4 +22,9 @@ public class WebsocketFactory
         adresse.Scheme = adresse.Scheme == "https" ? "wss" : "ws";
         return new Websocket(adresse.Uri);
     }
+
+    /// <summary>
+    /// Jeton de la session ouverte (celui que l'API reçoit), pour l'agent local.
+    /// </summary>
+    public string ObtenirSessionToken() => httpClient.DefaultRequestHeaders.Authorization?.Parameter;
 }

@@ -24,6 +24,9 @@ public class RetourApi<T>
     [DataMember(Name = "message")]
     public string Message { get; set; }
 
+    [DataMember(Name = "errorCode")]
+    public Resultats ErrorCode { get; set; }
+
     [DataMember(Name = "payload")]
     public T Payload { get; set; }
 

@@ -7,8 +7,8 @@ public class Rect
 {
     public Location Location { get; set; } = new();
     public string Size { get; set; }
-    public double Width { get; set; }
-    public double Height { get; set; }
+    public float Width { get; set; }
+    public float Height { get; set; }
     public float X { get; set; }
     public float Y { get; set; }
 }

@@ -15,6 +15,7 @@ public class Stampannotation
     public string AnnotName { get; set; }
     public int PageNumber { get; set; }
     public string AnnotType { get; set; }
+    public int Icon { get; set; }
     public bool IsPrint { get; set; }
     public Rect Rect { get; set; } = new();
     public AnnotationSettings AnnotationSettings { get; set; } = new();

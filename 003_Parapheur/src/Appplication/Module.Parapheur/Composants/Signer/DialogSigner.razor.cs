@@ -33,12 +33,12 @@ public class DialogSigner : ComponentBase
     [Inject] private IState<AuthentificationState> AuthentificationState { get; set; }
     [Inject] private IJSRuntime JsRuntime { get; set; } = null!;
     [Inject] private ISessionStorageService SessionStorage { get; set; } = null!;
-    [Inject] private Circuit ClientCircuit { get; set; } = null!;
+    [Inject] private ClientApi.Circuit ClientCircuit { get; set; } = null!;
     [Inject] private Signature SignatureClient { get; set; } = null!;
     [Inject] private AnnotationPdf ClientAnnotationPdf { get; set; } = null!;
     [Inject] private Annexe ClientAnnexe { get; set; } = null!;
     [Inject] private ClientApi.Dossier ClientDossier { get; set; } = null!;
-    [Inject] private Emplacement ClientEmplacement { get; set; } = null!;
+    [Inject] private ClientApi.Emplacement ClientEmplacement { get; set; } = null!;
     [Inject] private BrowserService BrowserService { get; set; }
     [Inject] private ISnackbar Snackbar { get; set; } = null!;
     [Inject] private IDialogService DialogService { get; set; } = null!;
@@ -174,7 +174,7 @@ public class DialogSigner : ComponentBase
             return false;
         }
 
-        return dossier.Etat == EtatCircuit.EnCoursCircuit;
+        return dossier.Etat == (int)EtatDossier.EnAttenteDeSignature;
     }
 
     private static string NettoyerChaine(string chaine)

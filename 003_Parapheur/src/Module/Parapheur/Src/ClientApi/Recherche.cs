@@ -96,7 +96,7 @@ namespace Module.Parapheur.ClientApi
 
 
 
-		public async Task<List<Dossier>> RechercheDossiersRemords()
+		public async Task<List<Modeles.Dossier>> RechercheDossiersRemords()
 		{
 			var response = await HttpClient.GetAsync($"{nameof(Parapheur)}{nameof(Recherche)}/RechercheDossiersRemords");
 			if (response.StatusCode != HttpStatusCode.OK)
@@ -104,7 +104,7 @@ namespace Module.Parapheur.ClientApi
 				throw new HttpRequestException(Resources.ErreurServeur);
 			}
 
-			var retourApi = SpanJson.JsonSerializer.Generic.Utf8.Deserialize<RetourApi<List<Dossier>>>(await response.Content.ReadAsByteArrayAsync());
+			var retourApi = SpanJson.JsonSerializer.Generic.Utf8.Deserialize<RetourApi<List<Modeles.Dossier>>>(await response.Content.ReadAsByteArrayAsync());
 
 			return retourApi.Payload;
 		}

@@ -98,7 +98,7 @@ namespace Module.Parapheur.Composants.Dossier
         /// </summary>
         private bool DisableValider()
         {
-            if (typeAnnotation == (int)Module.Parapheur.Modeles.Annotation.TypeAnnotation.Prive)
+            if (typeAnnotation == (int)Module.Parapheur.Modeles.Annotation.TypeAnnotation.Privée)
             {
                 if (selectedDestinataires == null || !selectedDestinataires.Any())
                 {
@@ -168,7 +168,7 @@ namespace Module.Parapheur.Composants.Dossier
             }
             else
             {
-                if (typeAnnotation == (int)Module.Parapheur.Modeles.Annotation.TypeAnnotation.Prive)
+                if (typeAnnotation == (int)Module.Parapheur.Modeles.Annotation.TypeAnnotation.Privée)
                 {
                     Snackbar.Add(Resources.ErreurDestinatairesVidesMessagePrive, Severity.Error);
                     return;
