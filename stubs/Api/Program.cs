@@ -23,6 +23,7 @@ app.MapActes();
 app.MapHelios();
 app.MapFacture();
 app.MapFormulaire();
+app.MapParapheurPartie3();
 
 app.MapFallbackToFile("index.html");
 app.Run();

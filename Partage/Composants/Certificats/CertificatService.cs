@@ -26,4 +26,24 @@ public class CertificatService
         var certificats = JsonConvert.DeserializeObject<List<Certificat>>(await reponse.Content.ReadAsStringAsync()) ?? new();
         return certificats.FirstOrDefault(c => !c.Local) ?? certificats.FirstOrDefault();
     }
+
+    /// <summary>
+    /// Certificats du poste, que présente l'agent local (aucun s'il ne répond pas).
+    /// </summary>
+    public async Task<List<Certificat>> ObtenirCertificatsLocaux()
+    {
+        try
+        {
+            var reponse = await httpClient.GetAsync("agent/Certificats");
+            if (!reponse.IsSuccessStatusCode)
+                return new();
+            var certificats = JsonConvert.DeserializeObject<List<Certificat>>(await reponse.Content.ReadAsStringAsync()) ?? new();
+            certificats.ForEach(c => c.Local = true);
+            return certificats;
+        }
+        catch (HttpRequestException)
+        {
+            return new();
+        }
+    }
 }
