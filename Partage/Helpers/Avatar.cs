@@ -8,6 +8,6 @@ public class Avatar(HttpClient httpClient)
     public string ObtenirUrl(long identifiant, bool miniature) =>
         ObtenirUrlViaParam($"idUsr={identifiant}") + (miniature ? "&taille=40" : string.Empty);
 
-    public string ObtenirUrlViaParam(string parametres) =>
-        new Uri(httpClient.BaseAddress ?? new Uri("http://localhost/"), $"api/avatar?{parametres}").ToString();
+    public string ObtenirUrlViaParam(string paramUrl) =>
+        new Uri(httpClient.BaseAddress ?? new Uri("http://localhost/"), $"api/avatar?{paramUrl}").ToString();
 }

@@ -11,6 +11,10 @@ window.partage = {
         const element = identifiant ? document.getElementById(identifiant) : null;
         const haut = element ? element.getBoundingClientRect().top : 0;
         document.documentElement.style.setProperty(variable, (window.innerHeight - haut - 150) + 'px');
+    },
+    hauteurCssSans: (variable, classes) => {
+        const prise = classes.reduce((total, classe) => total + (document.getElementsByClassName(classe)[0]?.getBoundingClientRect().height ?? 0), 0);
+        document.documentElement.style.setProperty(variable, (window.innerHeight - prise - 64) + 'px');
     }
 };
 

@@ -83,6 +83,9 @@ namespace Syncfusion.Blazor.PdfViewer
 
         public Task GoToLastPageAsync() => Task.CompletedTask;
 
+        /// <summary>Le document s'affiche déjà sur toute la largeur du visualiseur.</summary>
+        public Task FitToWidthAsync() => Task.CompletedTask;
+
         /// <summary>
         /// Importe les annotations (JSON des annotations de tampon par page) : chaque tampon devient une annotation.
         /// </summary>

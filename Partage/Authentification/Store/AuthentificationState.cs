@@ -18,6 +18,9 @@ public record AuthentificationState
     }
 
     public Modeles.Authentification Authentification { get; init; } = new();
+
+    /// <summary>L'utilisateur a-t-il un rôle du module iXFormulaire (identifiant 128) ?</summary>
+    public bool PossedeFormulaire() => Authentification.Roles?.Any(r => r == "128" || r.StartsWith("128-")) ?? false;
 }
 
 public record ConnexionAction(Modeles.Authentification Authentification);

@@ -18,4 +18,7 @@ public class BrowserService(IJSRuntime js)
     /// Donne à la variable CSS la hauteur restante de la fenêtre sous l'élément d'identifiant donné.
     /// </summary>
     public Task SetCssHeightVariable(string variable, string identifiant) => js.InvokeVoidAsync("partage.hauteurCss", variable, identifiant).AsTask();
+
+    /// <summary>Même variable, hauteur de la fenêtre moins celle des éléments des classes données (titre, actions d'un dialogue...).</summary>
+    public Task SetCssHeightVariable(string variable, List<string> classes) => js.InvokeVoidAsync("partage.hauteurCssSans", variable, classes).AsTask();
 }

@@ -102,7 +102,7 @@ public class ListeBase : ListeBase<Modeles.Dossier>
 
         await Page.ListeBase.ListeDossiers.Liste.SelectionnerPremierDossier();
 
-        if (!await Responsive.IsMdAndDown())
+        if (!Ui.IsMdAndDown())
         {
             var listeDossiers = Page.ListeBase.ListeDossiers.Liste.DossiersAffiches;
             await OuvrirVisualisation(listeDossiers?.FirstOrDefault());

@@ -10,7 +10,7 @@ using Module.Core.Modeles;
 using Module.Parapheur.Helpers;
 
 namespace Module.Parapheur.Composants.Tableaux;
-using Dossier = Module.Parapheur.Modeles.Dossier;
+using Dossier = Module.Parapheur.ClientApi.Dossier;
 
 public class AutreDocumentsDossier : ComponentBase
 {
@@ -102,7 +102,7 @@ public class AutreDocumentsDossier : ComponentBase
     private async Task Telecharger(string url, string nomFichier)
     {
         TelechargementEnCours = true;
-        var f = new Fichier(HttpClient, JsRuntime);
+        var f = new ClientApi.Fichier(HttpClient, JsRuntime);
         await f.Telecharger(url, nomFichier);
         TelechargementEnCours = false;
         StateHasChanged();
@@ -165,7 +165,7 @@ public class AutreDocumentsDossier : ComponentBase
             builder.AddComponentParameter(7, "xs", 12);
             builder.AddAttribute(8, "ChildContent", (RenderFragment)(item =>
             {
-                item.OpenComponent<MudList>(9);
+                item.OpenComponent<MudList<string>>(9);
                 item.AddComponentParameter(10, "Dense", true);
                 item.AddComponentParameter(11, "Style", "margin-right: 0px");
                 item.AddAttribute(12, "ChildContent", (RenderFragment)(liste =>

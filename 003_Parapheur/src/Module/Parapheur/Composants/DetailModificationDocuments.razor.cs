@@ -1,3 +1,4 @@
+using TypeHistorique = Module.Parapheur.Modeles.Historique.TypeHistorique;
 using Microsoft.AspNetCore.Components;
 using Module.Parapheur.Modeles;
 using Partage.Composants.Helpers;

@@ -35,7 +35,7 @@ namespace Module.Parapheur.Composants.Dossier
                 return;
             }
             
-            SaeActive = Parapheur.Etat == (int) global::Composants.Constantes.Etat.Finalise 
+            SaeActive = Parapheur.Etat == (int) EtatDossier.Traite 
                         && AuthentificationState.Value.Authentification.Options.Any(o => o.Cle == "SaeActive" && o.Valeur == "1");
             
             if (UtilisateurOrganisation.Count > 0)
@@ -67,7 +67,7 @@ namespace Module.Parapheur.Composants.Dossier
                 return string.Empty;
             }
 
-            if (Dossier.Etat != (int) TypeEtat.Refuse)
+            if (Dossier.Etat != (int) EtatDossier.Refuse)
             {
                 return message;
             }

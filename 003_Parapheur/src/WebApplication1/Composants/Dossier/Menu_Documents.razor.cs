@@ -93,7 +93,7 @@ public class MenuDocuments : ComponentBase
     [Inject]
     public ISnackbar Snackbar { get; set; } = default!;
 
-    public MudListItem<Fichier> SelectedItem { get; set; } = null!;
+    public MudListItem<object> SelectedItem { get; set; } = null!;
     public object SelectedValue = 0;
 
     private bool chargementFormulaire = true;
@@ -170,14 +170,11 @@ public class MenuDocuments : ComponentBase
     /// <param name="builder">Le constructeur du rendu.</param>
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
-        builder.OpenComponent<MudList>(0);
+        builder.OpenComponent<MudList<object>>(0);
         builder.AddAttribute(1, "id", listId);
         builder.AddAttribute(2, "Class", "doc-list");
         builder.AddAttribute(3, "Dense", true);
-        builder.AddAttribute(4, "Clickable", true);
         builder.AddAttribute(5, "role", "list");
-        builder.AddAttribute(6, "SelectedItem", SelectedItem);
-        builder.AddAttribute(7, "SelectedItemChanged", EventCallback.Factory.Create<MudListItem<Fichier>>(this, valeur => SelectedItem = valeur));
         builder.AddAttribute(8, "SelectedValue", SelectedValue);
         builder.AddAttribute(9, "SelectedValueChanged", EventCallback.Factory.Create<object>(this, valeur => SelectedValue = valeur));
         builder.AddAttribute(10, "ChildContent", (RenderFragment)(liste =>
@@ -197,7 +194,7 @@ public class MenuDocuments : ComponentBase
     /// <param name="item">Le document dans la liste.</param>
     private void AjouterElementListe(RenderTreeBuilder builder, ListItemModel<Fichier> item)
     {
-        builder.OpenComponent<MudListItem<Fichier>>(0);
+        builder.OpenComponent<MudListItem<object>>(0);
         builder.AddAttribute(1, "OnClick", EventCallback.Factory.Create<MouseEventArgs>(this, () => OnClick.InvokeAsync(item.Model)));
         builder.AddAttribute(2, "Value", (object)GetIndexFichier(item));
         builder.AddAttribute(3, "role", "listitem");
@@ -208,7 +205,7 @@ public class MenuDocuments : ComponentBase
             contenu.AddAttribute(2, "ChildContent", (RenderFragment)(ligne => AjouterContenuElement(ligne, item)));
             contenu.CloseComponent();
         }));
-        builder.AddComponentReferenceCapture(5, reference => item.Ref = (MudListItem)reference);
+        builder.AddComponentReferenceCapture(5, reference => item.Ref = (MudListItem<object>)reference);
         builder.CloseComponent();
     }
 
@@ -443,7 +440,7 @@ public class MenuDocuments : ComponentBase
 
     private async Task OnClickRemplacer(Fichier fichier)
     {
-        menuListDocuments?.CloseMenu();
+        menuListDocuments?.CloseMenuAsync();
 
         if (!FormulairesCompletes.Any())
         {
@@ -516,7 +513,7 @@ public class MenuDocuments : ComponentBase
     /// <returns>Le message d'information.</returns>
     private string TooltipEmplacement(Fichier fichier)
     {
-        return string.Format(Partage.Composants.Resources.EmplacementDefini,
+        return string.Format(Resources.EmplacementDefini,
             fichier.Emplacements.Count,
             NombreSignataires);
     }

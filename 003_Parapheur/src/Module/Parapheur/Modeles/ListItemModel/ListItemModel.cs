@@ -6,7 +6,7 @@ public class ListItemModel<T>
 {
 	public T Model { get; set; }
 
-	public MudListItem<T> Ref { get; set; }
+	public MudListItem<object> Ref { get; set; }
 
 	public ListItemModel(T model)
 	{

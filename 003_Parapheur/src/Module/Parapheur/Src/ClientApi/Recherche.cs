@@ -96,7 +96,7 @@ namespace Module.Parapheur.ClientApi
 
 
 
-		public async Task<List<Dossier>> RechercheDossiersRemords()
+		public async Task<List<Modeles.Dossier>> RechercheDossiersRemords()
 		{
 			var response = await HttpClient.GetAsync($"{nameof(Parapheur)}{nameof(Recherche)}/RechercheDossiersRemords");
 			if (response.StatusCode != HttpStatusCode.OK)
@@ -104,13 +104,13 @@ namespace Module.Parapheur.ClientApi
 				throw new HttpRequestException(Resources.ErreurServeur);
 			}
 
-			var retourApi = SpanJson.JsonSerializer.Generic.Utf8.Deserialize<RetourApi<List<Dossier>>>(await response.Content.ReadAsByteArrayAsync());
+			var retourApi = SpanJson.JsonSerializer.Generic.Utf8.Deserialize<RetourApi<List<Modeles.Dossier>>>(await response.Content.ReadAsByteArrayAsync());
 
 			return retourApi.Payload;
 		}
 		
 		
-		public async Task<List<Dossier>> RechercherDossiers(int etat, Modeles.Recherche? recherche = null)
+		public async Task<List<Modeles.Dossier>> RechercherDossiers(int etat, Modeles.Recherche? recherche = null)
 		{
 			recherche ??= new Modeles.Recherche();
 
@@ -123,7 +123,7 @@ namespace Module.Parapheur.ClientApi
 
 			var sw = new Stopwatch();
 			sw.Start();
-			var retourApi = SpanJson.JsonSerializer.Generic.Utf8.Deserialize<RetourApi<List<Dossier>>>(await response.Content.ReadAsByteArrayAsync());
+			var retourApi = SpanJson.JsonSerializer.Generic.Utf8.Deserialize<RetourApi<List<Modeles.Dossier>>>(await response.Content.ReadAsByteArrayAsync());
 			sw.Stop();
 			Console.WriteLine($"Deserialisation de {retourApi?.Payload?.Count ?? 0} dossiers en {sw.ElapsedMilliseconds} ms");
 			return retourApi.Payload;

@@ -432,7 +432,7 @@ public partial class Visualisation : ComponentBase
     {
         if (Ui.EstMobileOuTablette() && menuDocEtActionsMobile is not null)
         {
-            menuDocEtActionsMobile.CloseMenu();
+            menuDocEtActionsMobile.CloseMenuAsync();
         }
     }
 
@@ -763,7 +763,7 @@ public partial class Visualisation : ComponentBase
         // On ferme le menu en version mobile quand on change le composant OU le document pour voir direct le résultat
         if (Ui.EstMobileOuTablette() && menuDocEtActionsMobile is not null)
         {
-            menuDocEtActionsMobile.CloseMenu();
+            menuDocEtActionsMobile.CloseMenuAsync();
         }
         
         if (isDoc)
@@ -839,9 +839,9 @@ public partial class Visualisation : ComponentBase
             builder.AddComponentParameter(2, "IsFixed", true);
             builder.AddAttribute(3, "ChildContent", new RenderFragment(b =>
             {
-                b.OpenComponent<Documents>(4);
-                b.AddComponentParameter(5, nameof(Documents.Parapheur), Parapheur);
-                b.AddComponentParameter(6, nameof(Documents.OnChange), EventCallback.Factory.Create(this, async () => await OnChangeDocument(Parapheur.Identifiant)));
+                b.OpenComponent<MenuDocuments>(4);
+                b.AddComponentParameter(5, nameof(MenuDocuments.Parapheur), Parapheur);
+                b.AddComponentParameter(6, nameof(MenuDocuments.OnChange), EventCallback.Factory.Create(this, async () => await OnChangeDocument(Parapheur.Identifiant)));
                 b.CloseComponent();
             }));
             builder.CloseComponent();
@@ -916,7 +916,7 @@ public partial class Visualisation : ComponentBase
         return builder =>
         {
             builder.OpenComponent<MudHidden>(0);
-            builder.AddComponentParameter(1, nameof(MudHidden.IsHidden), Chargement);
+            builder.AddComponentParameter(1, nameof(MudHidden.Hidden), Chargement);
             builder.AddAttribute(2, nameof(MudHidden.ChildContent), new RenderFragment(build =>
             {
                 build.OpenComponent<MudItem>(3);

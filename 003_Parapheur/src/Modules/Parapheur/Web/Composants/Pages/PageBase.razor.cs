@@ -123,7 +123,7 @@ namespace Module.Parapheur.Composants.Pages
                 }
 
                 var listeDossiers = await RechercheClient.RechercherDossiers((int)EtatEnum, recherche);
-                Dossiers = listeDossiers ?? new List<Dossier>();
+                Dossiers = listeDossiers ?? new List<Modeles.Dossier>();
 
                 if (!ModeTableau)
                 {

@@ -1,3 +1,4 @@
+using TypeHistorique = Module.Parapheur.Modeles.Historique.TypeHistorique;
 using Authentification.Store;
 using Fluxor;
 using Microsoft.AspNetCore.Components;
