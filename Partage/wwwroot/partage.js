@@ -19,7 +19,9 @@ window.partage = {
 };
 
 // Enregistre un fichier reçu de .NET (octets) sous le nom donné.
-window.telechargerFichier = (nomFichier, typeContenu, contenu) => {
+// Avec une cible (« _blank »), le fichier s'ouvre dans un nouvel onglet au lieu d'être enregistré.
+window.telechargerFichier = (nomFichier, typeContenu, contenu, cible) => {
+    if (cible) { window.ouvrirFichier(typeContenu, contenu); return; }
     const url = URL.createObjectURL(new Blob([contenu], { type: typeContenu }));
     const lien = document.createElement('a');
     lien.href = url;
@@ -29,3 +31,31 @@ window.telechargerFichier = (nomFichier, typeContenu, contenu) => {
     lien.remove();
     URL.revokeObjectURL(url);
 };
+
+// Fonctions de page appelées par les modules (accessibilité, fichiers, presse-papiers, iframes des pages V4).
+window.setDialogAriaLabel = (id, libelle) => document.getElementById(id)?.setAttribute('aria-label', libelle);
+window.setAccessibilityTableau = (id, libelle) => {
+    const tableau = document.getElementById(id)?.querySelector('table');
+    if (tableau) { tableau.setAttribute('role', 'table'); tableau.setAttribute('aria-label', libelle); }
+};
+window.setAccessibilityTabs = () => document.querySelectorAll('.mud-tab').forEach(o => o.setAttribute('role', 'tab'));
+window.setAccessibilityRole = () => document.querySelectorAll('.mud-list').forEach(l => l.setAttribute('role', 'list'));
+window.setCheckboxRole = () => document.querySelectorAll('.mud-checkbox input').forEach(c => c.setAttribute('role', 'checkbox'));
+window.setRadioRole = () => document.querySelectorAll('.mud-radio input').forEach(r => r.setAttribute('role', 'radio'));
+window.setNumericFieldAriaLabel = () => document.querySelectorAll('.mud-input-numeric input').forEach(n => n.setAttribute('aria-label', n.closest('.mud-input-control')?.querySelector('label')?.textContent ?? ''));
+window.setAutocomplete = () => document.querySelectorAll('input').forEach(i => i.setAttribute('autocomplete', 'off'));
+window.hideTooltips = () => document.querySelectorAll('.mud-tooltip').forEach(t => t.classList.remove('mud-tooltip-visible'));
+window.clickOnElementById = (id) => document.getElementById(id)?.click();
+window.scrollTopListe = (classe) => document.querySelectorAll('.' + classe).forEach(e => e.scrollTop = 0);
+window.getClipBoardValue = () => navigator.clipboard.readText();
+window.afficherDocumentDansNouvelOnglet = (url) => window.open(url, '_blank');
+window.openPdfByByteArray = (contenu) => window.open(URL.createObjectURL(new Blob([contenu], { type: 'application/pdf' })), '_blank');
+window.ouvrirFichier = (typeContenu, contenu) => window.open(URL.createObjectURL(new Blob([contenu], { type: typeContenu })), '_blank');
+// Demande à la page V4 affichée en iframe d'enregistrer le formulaire ; rend la main à sa réponse (ou après 3 s).
+window.sauvegarderIframeFomulaire = (idUtilisateur, idMessage) => new Promise(fin => {
+    const reponse = e => { if (e.data?.action === 'formulaireEnregistre') { window.removeEventListener('message', reponse); fin(); } };
+    window.addEventListener('message', reponse);
+    document.querySelectorAll('iframe').forEach(f => f.contentWindow?.postMessage({ action: 'enregistrerFormulaire', idUtilisateur, idMessage }, '*'));
+    setTimeout(() => { window.removeEventListener('message', reponse); fin(); }, 3000);
+});
+window.sauvegarderIframeFomulaireEdition = window.sauvegarderIframeFomulaire;
