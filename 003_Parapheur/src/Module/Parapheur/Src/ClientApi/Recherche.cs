@@ -110,7 +110,7 @@ namespace Module.Parapheur.ClientApi
 		}
 		
 		
-		public async Task<List<Dossier>> RechercherDossiers(int etat, Modeles.Recherche? recherche = null)
+		public async Task<List<Modeles.Dossier>> RechercherDossiers(int etat, Modeles.Recherche? recherche = null)
 		{
 			recherche ??= new Modeles.Recherche();
 
@@ -123,7 +123,7 @@ namespace Module.Parapheur.ClientApi
 
 			var sw = new Stopwatch();
 			sw.Start();
-			var retourApi = SpanJson.JsonSerializer.Generic.Utf8.Deserialize<RetourApi<List<Dossier>>>(await response.Content.ReadAsByteArrayAsync());
+			var retourApi = SpanJson.JsonSerializer.Generic.Utf8.Deserialize<RetourApi<List<Modeles.Dossier>>>(await response.Content.ReadAsByteArrayAsync());
 			sw.Stop();
 			Console.WriteLine($"Deserialisation de {retourApi?.Payload?.Count ?? 0} dossiers en {sw.ElapsedMilliseconds} ms");
 			return retourApi.Payload;
