@@ -39,7 +39,7 @@ public static class JsonSerializer
                     case JsonValueKind.String:
                         return element.GetString();
                     case JsonValueKind.Number:
-                        return element.TryGetInt32(out int entier) ? entier : element.TryGetInt64(out long grand) ? grand : element.GetDouble();
+                        return element.TryGetInt32(out int entier) ? entier : element.TryGetInt64(out long grand) ? (object)grand : element.GetDouble();
                     case JsonValueKind.True:
                         return true;
                     case JsonValueKind.False:
