@@ -110,7 +110,6 @@ namespace Module.Formulaire.Composants.Actions
                 builder.CloseComponent();
             }
 
-#if IXPARAPHEUR // export vers iXParapheur : en attente des clients d'iXParapheur (voir le README)
             builder.OpenComponent<ExportParapheur>(14);
             builder.AddComponentParameter(15, "Affichage", ModeAffichage.Menu);
             builder.AddComponentParameter(16, "IdReferentConfiguration", IdReferentConfiguration);
@@ -121,7 +120,6 @@ namespace Module.Formulaire.Composants.Actions
             builder.AddComponentParameter(21, "Dossiers", Dossiers);
             builder.AddComponentParameter(22, "DossiersChanged", EventCallback.Factory.Create<List<Dossier>>(this, valeur => Dossiers = valeur));
             builder.CloseComponent();
-#endif
         }
 
         public bool DesactiverBoutons()

@@ -14,6 +14,8 @@ using Partage.Composants.Dialog;
 using Partage.Composants.Helpers;
 using Partage.Helpers;
 using Partage.Helpers.Modeles;
+using Nature = Module.Parapheur.Modeles.Nature;
+using Avatar = Partage.Helpers.Avatar;
 
 namespace Module.Formulaire.Composants.GestionModeleFormulaire;
 
@@ -340,7 +342,7 @@ public class ExportParapheur : ComponentBase
 
     private async Task<List<Partage.Helpers.Modeles.Utilisateur>> ObtenirUtilisateursParNature()
     {
-        return UtilisateurHelper.ConvertUtilisateurRecherche(await ClientParapheurRecherche.ChargerUtilisateursParNature(new List<int> { SelectedNature.Identifiant }, TypeUtilisateur.Preparateur));
+        return UtilisateurHelper.ConvertUtilisateurRecherche(await ClientParapheurRecherche.ChargerUtilisateursParNature(new List<int> { SelectedNature.Identifiant }, TypeUtilisateur.Redacteur));
     }
 
     private async Task SelectionReferent()

@@ -31,6 +31,7 @@ public class Visualisation : Partage.Composants.Visualisation<Modeles.Dossier>
     [Inject] ClientApi.Visualisation ClientVisualisation {get;set;}
     [Inject] public Partage.Helpers.Avatar Avatar {get;set;}
     [Inject] Compatibilite.V4 CompatibiliteV4 {get;set;}
+    [Inject] public Parapheur.ClientApi.Recherche ClientParapheurRecherche {get;set;}
     [Inject] private IState<AuthentificationState> AuthentificationState { get; set; }
     [Inject] ResourcesHelper ResourcesHelper { get; set; } = null!;
 
@@ -116,8 +117,7 @@ public class Visualisation : Partage.Composants.Visualisation<Modeles.Dossier>
 
     private async Task<Partage.Helpers.Modeles.Utilisateur> CreerReferent(int idReferent)
     {
-        // Nom du référent lu sur la saisie (le client Recherche d'iXParapheur n'est pas encore construit).
-        var prenomNom = await Task.FromResult(new Partage.Helpers.Modeles.PrenomNom { Nom = DossierCourant.LibelleReferent });
+        var prenomNom = await ClientParapheurRecherche.ObtenirPrenomNomUtilisateur(idReferent);
         return new Partage.Helpers.Modeles.Utilisateur
         {
             Identifiant = idReferent,
