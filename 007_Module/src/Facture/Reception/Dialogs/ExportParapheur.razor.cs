@@ -12,6 +12,9 @@ using System.Net.Http.Json;
 
 namespace Module.Facture.Reception.Dialogs
 {
+    using Recherche = Module.Parapheur.ClientApi.Recherche;
+    using Preparer = Module.Parapheur.ClientApi.Preparer;
+    using EtatDossier = Module.Facture.Modeles.EtatDossier;
     /// <summary>
     /// Informations retournées par la boîte de dialogue d'export vers le parapheur.
     /// </summary>

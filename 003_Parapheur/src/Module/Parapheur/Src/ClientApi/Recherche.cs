@@ -52,9 +52,9 @@ namespace Module.Parapheur.ClientApi
 		/// <param name="identifiantNature"></param>
 		/// <param name="identifiantOrganisation"></param>
 		/// <returns>Liste de circuits</returns>
-		public async Task<List<Circuit>> ObtenirModeles(int identifiantNature, long identifiantOrganisation)
+		public async Task<List<Modeles.Circuit>> ObtenirModeles(int identifiantNature, long identifiantOrganisation)
 		{
-			var modeles = new List<Circuit>();
+			var modeles = new List<Modeles.Circuit>();
 
 			var response = await HttpClient.GetAsync($"{nameof(Parapheur)}{nameof(Recherche)}/{nameof(ObtenirModeles)}?idNature={identifiantNature}&idOrg={identifiantOrganisation}");
 			
@@ -64,7 +64,7 @@ namespace Module.Parapheur.ClientApi
 
 			}
 
-			modeles = JsonConvert.DeserializeObject<List<Circuit>>(await response.Content.ReadAsStringAsync());
+			modeles = JsonConvert.DeserializeObject<List<Modeles.Circuit>>(await response.Content.ReadAsStringAsync());
 			return modeles;
 		}
 
