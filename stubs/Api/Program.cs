@@ -23,6 +23,7 @@ app.MapActes();
 app.MapHelios();
 app.MapFacture();
 app.MapFormulaire();
+app.MapParapheur();
 
 app.MapFallbackToFile("index.html");
 app.Run();

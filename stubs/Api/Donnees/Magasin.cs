@@ -26,6 +26,11 @@ public class Magasin
     public ConcurrentDictionary<string, string> Sessions { get; } = new();
 
     /// <summary>
+    /// Organisation de chaque session : celle de l'utilisateur, ou celle choisie par la clé d'API.
+    /// </summary>
+    public ConcurrentDictionary<string, int> OrganisationsSessions { get; } = new();
+
+    /// <summary>
     /// Profils de recherche par page : « module:état » -> profils.
     /// </summary>
     public ConcurrentDictionary<string, List<ProfilRecherche>> Profils { get; } = new();

@@ -16,8 +16,14 @@ public class MagasinHelios
     private int dernierIdentifiant;
     private int dernierFichier;
 
+    /// <summary>
+    /// Magasin du bouchon en service : les exports d'iXParapheur y déposent leurs flux.
+    /// </summary>
+    public static MagasinHelios Courant { get; private set; }
+
     public MagasinHelios(string dossier)
     {
+        Courant = this;
         var semis = JsonSerializer.Deserialize<SemisHelios>(File.ReadAllText(Path.Combine(dossier, "helios.json")), optionsJson);
         Certificats = semis.Certificats;
         Circuits = semis.Circuits;

@@ -41,6 +41,7 @@ public static class Authentification
     {
         string jeton = Convert.ToHexString(RandomNumberGenerator.GetBytes(24));
         magasin.Sessions[jeton] = utilisateur.NomUtilisateur;
+        magasin.OrganisationsSessions[jeton] = organisation.Identifiant;
         return new
         {
             utilisateur = new { utilisateur.Identifiant, utilisateur.NomUtilisateur, utilisateur.Prenom, utilisateur.Nom, utilisateur.Email },
