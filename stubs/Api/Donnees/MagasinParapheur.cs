@@ -208,7 +208,9 @@ public class MagasinParapheur
         p.Modele = new Element { Identifiant = modele.Identifiant, Libelle = modele.Libelle };
         p.Configuration = new Configuration { CircuitModifiable = true, DocumentModifiable = true, AutoriserModificationAnnexes = true, DateLimite = p.DateLimite != null };
         p.Circuits = EtapesDuModele(modele);
-        var principal = AjouterFichier(p.Identifiant, s.Libelle + ".pdf", null, [s.Libelle, nature.Libelle, $"Rédigé par {Nom(s.Redacteur)}", creation.ToString("dd/MM/yyyy")]);
+        var principal = s.Pes != null
+            ? AjouterFichier(p.Identifiant, s.Libelle + ".xml", System.Text.Encoding.UTF8.GetBytes(s.Pes))
+            : AjouterFichier(p.Identifiant, s.Libelle + ".pdf", null, [s.Libelle, nature.Libelle, $"Rédigé par {Nom(s.Redacteur)}", creation.ToString("dd/MM/yyyy")]);
         principal.EstPrincipal = true;
         p.DocumentPrincipal = principal;
         p.DocumentsPrincipaux = [principal];
@@ -494,6 +496,11 @@ public class DossierSeme
     public int? DateLimiteDans { get; set; }
     public long? VisaIntermediaire { get; set; }
     public string Commentaire { get; set; }
+
+    /// <summary>
+    /// Flux PES_Aller servant de document principal (dossier exportable vers iXHelios).
+    /// </summary>
+    public string Pes { get; set; }
     public List<string> Annexes { get; set; } = new();
     public List<MessageSeme> Messages { get; set; } = new();
     public Dictionary<int, string> MotsClefs { get; set; } = new();

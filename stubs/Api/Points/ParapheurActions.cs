@@ -344,12 +344,14 @@ public static class ParapheurActions
         app.MapGet("ParapheurDossier/TraitementImprimanteVirtuelle", (int idMsg) => magasin.Trouver(idMsg) is { Parapheur.Etat: 15 or 97 or 98 } d
             ? Results.Text(d.Parapheur.Identifiant.ToString()) : Results.NotFound());
 
+        // Transfert iXSae du dossier : par son identifiant, ou par son nom pour les transferts semés dans sae.json.
         app.MapGet("sae/parapheur/{id:int}", (int id, DonneesSae sae) =>
-            Retour(sae.Transferts.FirstOrDefault(t => t.IdentifiantMessage == id && t.IdentifiantPlugin == IdModule) is { } t
+            Retour(sae.Transferts.FirstOrDefault(t => t.IdentifiantPlugin == IdModule
+                    && (t.IdentifiantMessage == id || t.NomDossier == magasin.Trouver(id)?.Parapheur.Libelle)) is { } t
                 ? new { t.DateCreation, t.DateMiseAjour, t.DateEnvoie, t.DateDepot, Etat = Etats(t.Statut), t.IdentifiantExterne, t.Erreur, t.Taille } : null));
     }
 
-    private static int Etats(string statut) => statut switch { "closed" => 7, "erreur" => 1000, "validated" => 3, _ => 1 };
+    private static int Etats(string statut) => statut switch { "closed" => 7, "erreur" => 1000, "validated" => 3, "requested" => 1, _ => 99 };
 
     private static string Etat(DossierParapheurStocke d) => Module.Parapheur.Helpers.Etat.ObtenirLibelle(d.Parapheur.Etat);
 
