@@ -1,8 +1,6 @@
 using Authentification.Service;
 using Microsoft.Extensions.DependencyInjection;
-using Module.Core;
 using Module.Parapheur.ClientApi;
-using MudBlazor;
 using Certificat = Partage.Composants.Modeles.Certificat;
 
 namespace Intranet.Tests;
@@ -13,10 +11,9 @@ namespace Intranet.Tests;
 /// </summary>
 public class ParapheurApiTests : Environnement
 {
-    private HttpClient Http => Services.GetRequiredService<HttpClient>();
-    private Recherche ClientRecherche => new(Http, new CacheSession());
-    private Signature ClientSignature => new(Http, Services.GetRequiredService<ISnackbar>());
-    private Dossier ClientDossier => new(Http, Services.GetRequiredService<ISnackbar>());
+    private Recherche ClientRecherche => Services.GetRequiredService<Recherche>();
+    private Signature ClientSignature => Services.GetRequiredService<Signature>();
+    private Dossier ClientDossier => Services.GetRequiredService<Dossier>();
 
     private void Connecter(string utilisateur) =>
         Services.GetRequiredService<IAuthService>().Login(utilisateur, utilisateur).GetAwaiter().GetResult();
@@ -29,7 +26,7 @@ public class ParapheurApiTests : Environnement
     {
         const string libelle = "Courrier de réponse à M. Lefèvre";
         Connecter("admin");
-        Assert.Equal("true", await Http.GetStringAsync($"ParapheurDossiers/TraitementNouveauDossier?idMsg={(await DansLaPage(15, libelle)).Identifiant}"));
+        Assert.True(await Services.GetRequiredService<Preparer>().Transmettre((await DansLaPage(15, libelle)).Identifiant));
 
         Connecter("jdupont");
         var aViser = await DansLaPage(13, libelle);
@@ -98,7 +95,7 @@ public class ParapheurApiTests : Environnement
     {
         var auth = Services.GetRequiredService<IAuthService>();
         var connexion = await auth.Login("admin", "admin");
-        var organisations = await new TableauDeBord(Http).ObtenirDossiersParOrganisation();
+        var organisations = await Services.GetRequiredService<TableauDeBord>().ObtenirDossiersParOrganisation();
         Assert.Equal(2, organisations.Count);
 
         Assert.True(await auth.LoginAvecApiKey(connexion.Payload.ApiKey, "21000002"));

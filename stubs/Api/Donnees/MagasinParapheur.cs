@@ -275,6 +275,10 @@ public class DossierParapheurStocke
         Parapheur.DocumentsPrincipaux.Concat(Parapheur.Annexes).Append(Parapheur.DocumentPrincipal).Append(Parapheur.Apercu)
             .Where(f => f != null && f.Identifiant > 0);
 
+    /// <summary>
+    /// Ligne d'historique : les actions du circuit sont de type Modele, les modifications de documents et de circuit
+    /// gardent leur type (affichées comme telles dans les informations du dossier).
+    /// </summary>
     public void Historiser(MagasinParapheur magasin, long idUtilisateur, string action, TypeHistorique type, DateTime? date = null)
     {
         var quand = date ?? DateTime.Now;
@@ -318,8 +322,7 @@ public class DossierParapheurStocke
         etape.DateRealisation = quand.ToString(MagasinParapheur.FormatDate);
         etape.Utilisateur = (int)idUtilisateur;
         etape.UtilisateurLibelle = magasin.Nom(idUtilisateur);
-        Historiser(magasin, idUtilisateur, information ?? (etape.Type == Circuit.TypeEtape.Visa ? "Visa" : "Signature"),
-            etape.Type == Circuit.TypeEtape.Visa ? TypeHistorique.CircuitVisa : TypeHistorique.CircuitSignature, quand);
+        Historiser(magasin, idUtilisateur, information ?? (etape.Type == Circuit.TypeEtape.Visa ? "Visa" : "Signature"), TypeHistorique.Modele, quand);
         var suivante = Parapheur.Circuits.FirstOrDefault(c => !c.Etat);
         if (suivante == null)
         {

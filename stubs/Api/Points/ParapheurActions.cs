@@ -205,7 +205,7 @@ public static class ParapheurActions
             (reprise.Etat, reprise.DateRealisation) = (false, null);
             reprise.DateEnAttente = DateTime.Now.ToString(MagasinParapheur.FormatDate);
             d.Parapheur.Etat = reprise.Type == Circuit.TypeEtape.Visa ? 13 : 12;
-            d.Historiser(magasin, session.Id, "Droit de remords", reprise.Type == Circuit.TypeEtape.Visa ? TypeHistorique.CircuitVisa : TypeHistorique.CircuitSignature);
+            d.Historiser(magasin, session.Id, "Droit de remords", TypeHistorique.Modele);
             return Vrai(true);
         });
 
@@ -333,7 +333,7 @@ public static class ParapheurActions
             var etape = d?.Parapheur.Circuits.FirstOrDefault(c => c.Code == corps.Lire<long>("CodeEtape"));
             if (etape?.ActeursExterne.ElementAtOrDefault(corps.Lire<int>("Position")) is not { } acteur)
                 return Results.BadRequest();
-            d.Historiser(magasin, contexte.Session().Id, $"Relance de {acteur.Prenom} {acteur.Nom} ({acteur.Email})", TypeHistorique.CircuitSignature);
+            d.Historiser(magasin, contexte.Session().Id, $"Relance de {acteur.Prenom} {acteur.Nom} ({acteur.Email})", TypeHistorique.Modele);
             return Results.Ok();
         });
         // Synchronisation : le remplaçant de la signature web n'a pas de serveur distant, les acteurs signent par le lien de face à face.

@@ -209,7 +209,7 @@ public static class ParapheurReferentiel
             }
             else if (enCours != null)
                 p.Etat = 2;
-            d.Historiser(magasin, contexte.Session().Id, "Modification du circuit", TypeHistorique.Modele);
+            d.Historiser(magasin, contexte.Session().Id, "Modification du circuit", TypeHistorique.CircuitVisa);
             return Results.Ok();
         });
         // Étape hiérarchique : elle devient une étape par membre du service qui a le droit sur la nature, hors référent.
