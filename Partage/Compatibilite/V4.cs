@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Configuration;
 using Partage.Helpers.Extensions;
 
@@ -7,7 +8,7 @@ namespace Compatibilite;
 /// Passerelle vers les pages de l'ancienne version (V4) du socle, affichées en iframe :
 /// construit l'adresse complète d'une page à partir du socle web, avec le ticket de connexion de l'utilisateur.
 /// </summary>
-public class V4(IConfiguration configuration)
+public class V4(IConfiguration configuration, NavigationManager navigation)
 {
     /// <summary>
     /// Adresse complète de <paramref name="url"/> sur le socle web, munie du ticket de l'utilisateur.
@@ -18,5 +19,13 @@ public class V4(IConfiguration configuration)
         var adresse = socle.TrimEnd('/') + "/" + url.TrimStart('/');
         var separateur = adresse.Contains('?') ? "&" : "?";
         return Task.FromResult($"{adresse}{separateur}ticket={Uri.EscapeDataString(nomUtilisateur ?? string.Empty)}");
+    }
+
+    /// <summary>
+    /// Quitte le portail pour la page <paramref name="url"/> de l'ancienne version, munie du ticket de l'utilisateur.
+    /// </summary>
+    public void Redirection(string nomUtilisateur, string url)
+    {
+        navigation.NavigateTo(ConstruireUrlCompleteAvecTicket(nomUtilisateur, url).GetAwaiter().GetResult(), forceLoad: true);
     }
 }

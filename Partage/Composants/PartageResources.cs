@@ -23,6 +23,7 @@ public static class PartageResources
     public static string Creer => "Créer";
     public static string CsvFile => "<path d=\"\"/>";
     public static string DateCreation => "Date de création";
+    public static string DateInvalide => "Date invalide";
     public static string DiagrammeCirculaire => "Diagramme circulaire";
     public static string DossierCopie => "Le dossier a été copié";
     public static string DossierPrecedent => "Dossier précédent";

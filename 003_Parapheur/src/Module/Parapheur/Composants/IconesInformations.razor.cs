@@ -27,7 +27,7 @@ public partial class IconesInformations : ComponentBase
         }
     }
 
-    public string CouleurDesactivee => Colors.Grey.Lighten1;
+    public string CouleurDesactivee => Colors.Gray.Lighten1;
 
     private string TooltipNombreMessages()
     {

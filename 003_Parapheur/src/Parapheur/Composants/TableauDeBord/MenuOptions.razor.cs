@@ -23,8 +23,8 @@ namespace Module.Parapheur.TableauDeBord.Composants
                         __builder2.OpenComponent<MudSwitch<bool>>(3);
                         __builder2.AddAttribute(4, "Class", "pl-2");
                         __builder2.AddAttribute(5, "Color", Color.Primary);
-                        __builder2.AddAttribute(6, "CheckedChanged", EventCallback.Factory.Create<bool>(this, async b => await OnChangeDiagrammeCirculaire(b)));
-                        __builder2.AddAttribute(7, "Checked", CurrentOptions.DiagrammeCirculaire);
+                        __builder2.AddAttribute(6, "ValueChanged", EventCallback.Factory.Create<bool>(this, async b => await OnChangeDiagrammeCirculaire(b)));
+                        __builder2.AddAttribute(7, "Value", CurrentOptions.DiagrammeCirculaire);
                         __builder2.AddAttribute(8, "Label", PartageResources.DiagrammeCirculaire);
                         __builder2.AddAttribute(9, "title", PartageResources.DiagrammeCirculaire);
                         __builder2.CloseComponent();
@@ -41,8 +41,8 @@ namespace Module.Parapheur.TableauDeBord.Composants
                         __builder2.OpenComponent<MudSwitch<bool>>(13);
                         __builder2.AddAttribute(14, "Class", "pl-2");
                         __builder2.AddAttribute(15, "Color", Color.Primary);
-                        __builder2.AddAttribute(16, "CheckedChanged", EventCallback.Factory.Create<bool>(this, async b => await OnChangeDelegations(b)));
-                        __builder2.AddAttribute(17, "Checked", CurrentOptions.AfficherDelegations);
+                        __builder2.AddAttribute(16, "ValueChanged", EventCallback.Factory.Create<bool>(this, async b => await OnChangeDelegations(b)));
+                        __builder2.AddAttribute(17, "Value", CurrentOptions.AfficherDelegations);
                         __builder2.AddAttribute(18, "Label", Resources.DistinguerDelegations);
                         __builder2.AddAttribute(19, "title", Resources.DistinguerDelegations);
                         __builder2.CloseComponent();
@@ -65,14 +65,14 @@ namespace Module.Parapheur.TableauDeBord.Composants
         {
             CurrentOptions.AfficherDelegations = value;
             await OnChange();
-            ComposantMenuOptions.CloseMenu();
+            await ComposantMenuOptions.CloseMenuAsync();
         }
 
         public async Task OnChangeDiagrammeCirculaire(bool value)
         {
             CurrentOptions.DiagrammeCirculaire = value;
             await OnChange();
-            ComposantMenuOptions.CloseMenu();
+            await ComposantMenuOptions.CloseMenuAsync();
         }
 
         [Inject]

@@ -49,7 +49,7 @@ namespace Module.Parapheur.Exports.Dossier
                     AjouterCaseACocher(grille, 9, Resources.InclureAnnexesCheckboxLabel, InclureAnnexes, valeur => InclureAnnexes = valeur);
                     AjouterCaseACocher(grille, 18, Resources.InclureFicheCircuCheckboxLabel, InclureFicheCirculation, valeur => InclureFicheCirculation = valeur);
 
-                    if (DossiersSelectionnes.Any(d => d.EtapePrecedentes.Any(e => e.TypeEtape == Modeles.TypeEtape.Signature)))
+                    if (DossiersSelectionnes.Any(d => d.EtapePrecedentes.Any(e => e.TypeEtape == (int)Modeles.Circuit.TypeEtape.Signature)))
                     {
                         AjouterCaseACocher(grille, 26, Resources.InclureRapportSignatures, InclureRapportSignatures, valeur => InclureRapportSignatures = valeur);
                     }
@@ -97,8 +97,8 @@ namespace Module.Parapheur.Exports.Dossier
             {
                 item.OpenComponent<MudCheckBox<bool>>(sequence + 4);
                 item.AddAttribute(sequence + 5, "Label", libelle);
-                item.AddAttribute(sequence + 6, "Checked", valeur);
-                item.AddAttribute(sequence + 7, "CheckedChanged", EventCallback.Factory.Create<bool>(this, modifier));
+                item.AddAttribute(sequence + 6, "Value", valeur);
+                item.AddAttribute(sequence + 7, "ValueChanged", EventCallback.Factory.Create<bool>(this, modifier));
                 item.CloseComponent();
             }));
             builder.CloseComponent();

@@ -163,7 +163,7 @@ public class DossierParBase : ComponentBase
 
         if (CurrentOptions.AfficherDelegations)
         {
-            codeDelegation = isDelegation ? CodeDelegation.MesDossiersDelegues : CodeDelegation.MesDossiersPerso;
+            codeDelegation = isDelegation ? CodeDelegation.MesDelegations : CodeDelegation.MessDossiers;
         }
 
         lien += $"/delegations/{(int)codeDelegation}";
