@@ -30,6 +30,7 @@ public class Environnement : BunitContext, IAsyncLifetime
             ["UrlApi"] = "http://localhost/", ["UrlSocleWeb"] = "http://localhost/"
         }).Build());
         Services.AjouterIntranet();
+        HoteWebAssembly.Enregistrer(Services, new Module.Parapheur.Extensions.ModuleDependencies());
         Services.GetRequiredService<IStore>().InitializeAsync().GetAwaiter().GetResult();
     }
 

@@ -11,7 +11,7 @@ using System.Net.Http.Json;
 
 namespace Module.Parapheur.Profil
 {
-    public partial class Delegations : ComponentBase, IBrowserViewportObserver
+    public partial class Delegations : ComponentBase, IBrowserViewportObserver, IAsyncDisposable
     {
         [Inject]
         private Partage.Helpers.Avatar Avatar { get; set; }
@@ -37,7 +37,7 @@ namespace Module.Parapheur.Profil
         public bool Chargement { get; set; }
         public List<Modeles.Delegation> Liste { get; set; }
         [Parameter]
-        public bool Modification { get; set; }
+        public bool Modification { get; set; } = true;
         [Parameter]
         public bool Permanente { get; set; }
         public string ValeurRecherche { get; set; }
@@ -123,9 +123,9 @@ namespace Module.Parapheur.Profil
                 StateHasChanged();
                 var listeAjoutDelegation = new List<object>();
 
-                Modeles.Delegation delegation = resultat.delegation;
+                Modeles.Delegation delegation = resultat.Delegation;
 
-                foreach (Modeles.DelegationNature nature in resultat.Natures)
+                foreach (Modeles.DelegationNature nature in resultat.Droits)
                 {
                     var ajoutDelegation =
                        new
@@ -151,7 +151,7 @@ namespace Module.Parapheur.Profil
                     return;
                 }
 
-                foreach (Modeles.DelegationNature nature in resultat.Natures)
+                foreach (Modeles.DelegationNature nature in resultat.Droits)
                 {
                     var delegationAAjouter = delegation.Clone();
                     delegationAAjouter.LibelleNature = nature.LibelleNature;

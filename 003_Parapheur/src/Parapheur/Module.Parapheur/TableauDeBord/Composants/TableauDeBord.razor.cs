@@ -144,7 +144,7 @@ public class TableauDeBord : Partage.Composants.TableauDeBord.TableauDeBord
         __builder.OpenComponent<Bloc>(0);
         __builder.AddComponentParameter(1, "Titre", Resources.DossiersParOrganisationTitre);
         __builder.AddComponentParameter(2, "AfficherVide", dossiersParOrganisation.Count <= 0);
-        __builder.AddComponentParameter(3, "MenuOptions", MenuOptions(nomOption, dossiersEmis.Count));
+        __builder.AddComponentParameter(3, "MenuOptions", MenuOptions(nomOption, dossiersParOrganisation.Count));
         __builder.AddAttribute(4, "ChildContent", (RenderFragment)(contenu =>
         {
             contenu.OpenComponent<Composants.DossiersParOrganisation>(5);
@@ -179,7 +179,7 @@ public class TableauDeBord : Partage.Composants.TableauDeBord.TableauDeBord
         __builder.OpenComponent<Bloc>(19);
         __builder.AddComponentParameter(20, "Titre", Resources.DossiersParNatureTitre);
         __builder.AddComponentParameter(21, "AfficherVide", dossiersParNature.Count <= 0);
-        __builder.AddComponentParameter(22, "MenuOptions", MenuOptions(nomOption, dossiersEmis.Count));
+        __builder.AddComponentParameter(22, "MenuOptions", MenuOptions(nomOption, dossiersParNature.Count));
         __builder.AddAttribute(23, "ChildContent", (RenderFragment)(contenu =>
         {
             contenu.OpenComponent<Composants.DossiersParNature>(24);
@@ -197,7 +197,7 @@ public class TableauDeBord : Partage.Composants.TableauDeBord.TableauDeBord
         __builder.OpenComponent<Bloc>(29);
         __builder.AddComponentParameter(30, "Titre", Resources.DossiersParServiceTitre);
         __builder.AddComponentParameter(31, "AfficherVide", dossiersParService.Count <= 0);
-        __builder.AddComponentParameter(32, "MenuOptions", MenuOptions(nomOption, dossiersEmis.Count));
+        __builder.AddComponentParameter(32, "MenuOptions", MenuOptions(nomOption, dossiersParService.Count));
         __builder.AddAttribute(33, "ChildContent", (RenderFragment)(contenu =>
         {
             contenu.OpenComponent<Composants.DossiersParService>(34);
