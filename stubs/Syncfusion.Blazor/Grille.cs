@@ -147,6 +147,14 @@ public partial class SfGrid<TValue> : ComponentBase, IGrille
         return Task.CompletedTask;
     }
 
+    /// <summary>Décoche toutes les lignes.</summary>
+    public Task ClearSelectionAsync()
+    {
+        SelectedRecords.Clear();
+        StateHasChanged();
+        return Task.CompletedTask;
+    }
+
     public Task ClearFilteringAsync()
     {
         filtres.Clear();

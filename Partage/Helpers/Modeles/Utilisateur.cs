@@ -9,6 +9,8 @@ public class Utilisateur
     public string Email { get; set; }
     public string Avatar { get; set; }
     public List<int> IdServices { get; set; } = [];
+    /// <summary>Assistants et délégués de l'utilisateur, en texte (affichés sous son nom dans un circuit).</summary>
+    public string ChaineAssistantsDelegues { get; set; }
 
     public override string ToString() => $"{Prenom} {Nom}".Trim();
 }

@@ -109,7 +109,7 @@ public class DialogFormulaire : ComponentBase
         Personne? referent = null;
         if (ModeleFormulaireChoisi?.EstReferentInclu ?? false)
         {
-            var parapheur = await DossierApi.ChargerParapheur(IdMessage, ignorerTamponner: true);
+            var parapheur = await DossierApi.ChargerParapheur(IdMessage, pageVisualiser: false);
             if (parapheur != null)
             {
                 referent = parapheur.Emetteur;

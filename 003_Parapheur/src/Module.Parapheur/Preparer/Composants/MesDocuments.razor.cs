@@ -417,7 +417,7 @@ public class MesDocuments : ComponentBase
     {
         Authentification.Modeles.Authentification authentification = AuthentificationState.Value.Authentification;
 
-        (bool isSucces, int idParapheur, int etat) = await DossierClient.CreerDossier(authentification);
+        (bool isSucces, int idParapheur, int etat) = await DossierClient.CreerDossier(authentification, true);
 
         if (!isSucces)
         {
@@ -754,7 +754,7 @@ public class MesDocuments : ComponentBase
         }
 
         dynamic donnees = result.Data;
-        Personne personne = donnees.Referent as Personne;
+        Personne personne = donnees.ReferentDocument as Personne;
         List<Fichier> fichiers = donnees.Fichiers as List<Fichier>;
 
         if (!fichiers.Any())
@@ -1137,7 +1137,7 @@ public class MesDocuments : ComponentBase
         builder.AddComponentParameter(12, "xs", 12);
         builder.AddAttribute(13, "ChildContent", (RenderFragment)(liste =>
         {
-            liste.OpenComponent<MudList>(0);
+            liste.OpenComponent<MudList<Fichier>>(0);
             liste.AddComponentParameter(1, "Dense", true);
             liste.AddAttribute(2, "ChildContent", (RenderFragment)ConstruireTableau);
             liste.CloseComponent();

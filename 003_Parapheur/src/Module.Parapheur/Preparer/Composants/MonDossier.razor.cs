@@ -152,7 +152,7 @@ public class MonDossier : ComponentBase
 
     protected override void OnAfterRender(bool firstRender)
     {
-        if (firstRender && ModeAssistant && Parapheur.Etat != EnumEtatDossier.Asupprimer && LibelleDossier != null)
+        if (firstRender && ModeAssistant && Parapheur.Etat != (int)EtatDossier.Supprime && LibelleDossier != null)
             composantLibelleDossier?.SelectRangeAsync(0, LibelleDossier.Length);
 
         JsRuntime.InvokeVoidAsync("setAutocomplete");

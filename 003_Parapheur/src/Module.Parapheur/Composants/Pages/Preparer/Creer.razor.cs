@@ -35,7 +35,7 @@ namespace Module.Parapheur.Preparer
     {
         #region Properties
 
-        private readonly List<string> extensionsPourPlacementSignature = Helpers.Fichiers.ExtensionsConvertiblePdf;
+        private readonly List<string> extensionsPourPlacementSignature = Module.Parapheur.Helpers.Fichiers.ExtensionsConvertiblePdf;
 
         public List<Circuit> ActeursCircuit { get; set; } = new List<Circuit>();
 
@@ -227,7 +227,7 @@ namespace Module.Parapheur.Preparer
                     if (Parapheur.DocumentPrincipal != null)
                     {
                         List<Emplacement> emplacements = await ClientEmplacement.RecupererEmplacement(Parapheur.DocumentPrincipal.Identifiant);
-                        List<SignatairePdf> signatairesPdf = Helpers.Emplacement.ChargerSignatairesPdf(ClientCircuit, Parapheur.Circuits, emplacements);
+                        List<SignatairePdf> signatairesPdf = Module.Parapheur.Helpers.Emplacement.ChargerSignatairesPdf(ClientCircuit, Parapheur.Circuits, emplacements);
                         if (signatairesPdf != null)
                         {
                             Emplacements = signatairesPdf.Count(s => s.Emplacements.Any());

@@ -182,9 +182,9 @@ public class Preparer : ClientApiBase
 	/// </summary>
 	/// <param name="identifiantDossier"></param>
 	/// <returns>Liste de fichiers</returns>
-	public async Task<List<Fichier>> RecupererAnnexesFormulairesUtilisateur(int identifiantDossier)
+	public async Task<List<Modeles.Fichier>> RecupererAnnexesFormulairesUtilisateur(int identifiantDossier)
 	{
-		var listeFichiers = await HttpClient.GetJsonAsync<RetourApi<List<Fichier>>>($"{nameof(Parapheur)}{nameof(Preparer)}/ObtenirAnnexesFormulairesUtilisateur?identifiantMessage={identifiantDossier}");
+		var listeFichiers = await HttpClient.GetJsonAsync<RetourApi<List<Modeles.Fichier>>>($"{nameof(Parapheur)}{nameof(Preparer)}/ObtenirAnnexesFormulairesUtilisateur?identifiantMessage={identifiantDossier}");
 		return listeFichiers.Payload;
 	}
 	#endregion

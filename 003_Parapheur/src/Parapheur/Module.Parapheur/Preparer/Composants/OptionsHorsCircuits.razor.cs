@@ -156,6 +156,6 @@ public partial class OptionsHorsCircuits : ComponentBase
 
     private async Task<bool> PossedeDroitSuivi(int idOrg, int idUtilisateur)
     {
-        return await this.ClientUtilisateurs.ObtenirDroitsUtilisateur(idOrganisation: idOrg, idUtilisateur: idUtilisateur);
+        return await this.ClientUtilisateurs.ObtenirDroitsUtilisateur(idOrg: idOrg, idUtilisateur: idUtilisateur);
     }
 }

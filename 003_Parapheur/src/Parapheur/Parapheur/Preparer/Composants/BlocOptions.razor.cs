@@ -21,7 +21,7 @@ namespace Module.Parapheur.Preparer.Composants
                             __builder5.AddComponentParameter(12, "Typo", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::MudBlazor.Typo>(global::MudBlazor.Typo.h6));
                             __builder5.AddComponentParameter(13, "Color", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::MudBlazor.Color>(global::MudBlazor.Color.Primary));
                             __builder5.AddAttribute(14, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder6) => {
-                                __builder6.AddContent(15, global::Partage.Composants.Helpers.ResourcesHelper.Culture.Resources.Options);
+                                __builder6.AddContent(15, global::Module.Parapheur.Resources.Options);
                             }
                             ));
                             __builder5.CloseComponent();

@@ -55,7 +55,7 @@ namespace Module.Parapheur.Preparer.Composants
                 __builder2.AddComponentParameter(30, "Style", "text-align: right; align-self: center;");
                 __builder2.AddAttribute(31, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
                     __builder3.OpenComponent<global::MudBlazor.MudTooltip>(32);
-                    __builder3.AddComponentParameter(33, "Text", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::System.String>(global::Partage.Composants.Helpers.ResourcesHelper.Culture.Resources.PreparerLibelleBoutonSupprimer));
+                    __builder3.AddComponentParameter(33, "Text", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::System.String>(global::Module.Parapheur.Resources.PreparerLibelleBoutonSupprimer));
                     __builder3.AddAttribute(34, "ChildContent", (global::Microsoft.AspNetCore.Components.RenderFragment)((__builder4) => {
                         __builder4.OpenComponent<global::MudBlazor.MudIconButton>(35);
                         __builder4.AddComponentParameter(36, "Size", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::MudBlazor.Size>(global::MudBlazor.Size.Small));
