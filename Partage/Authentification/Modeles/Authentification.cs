@@ -15,6 +15,9 @@ public class Authentification
     public string ApiKey { get; set; }
 
     public bool EstValide() => Utilisateur != null && Organisation != null && !string.IsNullOrEmpty(Bearer);
+
+    /// <summary>L'utilisateur est-il assistant (il agit pour les acteurs d'un circuit) ?</summary>
+    public bool EstAssistant() => Roles?.Contains("Assistant") ?? false;
 }
 
 /// <summary>

@@ -127,7 +127,7 @@ namespace Module.Facture.Reception.Actions
             var options = new DialogOptions
             {
                 MaxWidth = MaxWidth.ExtraLarge,
-                DisableBackdropClick = true,
+                BackdropClick = false,
             };
 
             var parameters = new DialogParameters
