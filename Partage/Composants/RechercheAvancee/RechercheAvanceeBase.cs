@@ -35,7 +35,9 @@ public class RechercheAvanceeBase<TRecherche> : ComponentBase where TRecherche :
     protected override void OnInitialized()
     {
         Recherche ??= Activator.CreateInstance<TRecherche>();
-        ProfilSelectionne = Profils?.FirstOrDefault(p => Recherche.IdProfil == p.Identifiant || IsEqualsRecherche(p.Recherche, Recherche));
+        // Une recherche qui n'est celle d'aucun profil est gardée comme recherche temporaire (sans libellé).
+        ProfilSelectionne = Profils?.FirstOrDefault(p => Recherche.IdProfil == p.Identifiant || IsEqualsRecherche(p.Recherche, Recherche))
+            ?? new ProfilRecherche { Identifiant = Recherche.IdProfil, Recherche = Recherche };
         chargementCriteresRecherche = false;
         Etat = EtatRecherche.EnAttenteTermine;
     }

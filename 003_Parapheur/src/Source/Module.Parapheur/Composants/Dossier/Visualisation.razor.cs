@@ -39,6 +39,10 @@ public partial class Visualisation : ComponentBase
     [Parameter] public EventCallback OnChange { get; set; }
     [Parameter] public EventCallback OnStateHasChanged { get; set; }
     [Parameter] public EventCallback<(int, int)> UpdateEmplacement { get; set; }
+    /// <summary>Dossier de la route <c>/parapheur/dossier/{Identifiant}</c> (page seule, hors liste).</summary>
+    [Parameter] public int Identifiant { get; set; }
+    /// <summary>État de la route <c>/parapheur/dossier/{Identifiant}/etat/{EtatRoute}</c>.</summary>
+    [Parameter] public int? EtatRoute { get; set; }
 
     [CascadingParameter] public DialogVisualisation DialogVisualisation { get; set; }
     [CascadingParameter] private MudDialogInstance MudDialog { get; set; }
@@ -151,6 +155,18 @@ public partial class Visualisation : ComponentBase
         ChargementApercu = true;
         ChargementDossier = true;
         base.OnInitialized();
+    }
+
+    protected override async Task OnParametersSetAsync()
+    {
+        if (EtatRoute.HasValue)
+        {
+            Etat = (EtatDossier)EtatRoute.Value;
+        }
+        if (Identifiant > 0 && DossierCourant?.Identifiant != Identifiant)
+        {
+            await ChargerParapheur(await ClientDossier.ChargerDossier(Identifiant));
+        }
     }
 
     protected override async Task OnAfterRenderAsync(bool firstRender)
