@@ -1,0 +1,101 @@
+using Authentification.Service;
+using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+using Module.Parapheur.Composants.Dossier;
+using Module.Parapheur.Suivi;
+using Module.Parapheur.Viser;
+
+namespace Intranet.Tests;
+
+/// <summary>
+/// iXParapheur partie 1 : listes par état, recherche, visualisation d'un dossier (documents, informations, messages,
+/// circuit), contre stubs/Api.
+/// </summary>
+public class ParapheurTests : Environnement
+{
+    public ParapheurTests()
+    {
+        Services.GetRequiredService<IAuthService>().Login("admin", "admin").GetAwaiter().GetResult();
+        // Écran de bureau : MudHidden affiche la colonne de droite de la visualisation.
+        JSInterop.Setup<MudBlazor.Services.BrowserWindowSize>("mudResizeListener.getBrowserWindowSize")
+            .SetResult(new MudBlazor.Services.BrowserWindowSize { Width = 1920, Height = 1080 });
+    }
+
+    private IRenderedComponent<T> OuvrirListe<T>() where T : Module.Parapheur.Composants.Pages.PageBase
+    {
+        var page = Ouvrir<T>();
+        page.WaitForAssertion(() => Assert.NotEmpty(page.FindAll("tr.e-row")));
+        return page;
+    }
+
+    private IRenderedComponent<Visualisation> OuvrirDossier(string libelle)
+    {
+        var liste = OuvrirListe<PageViser>();
+        int identifiant = liste.Instance.Dossiers.First(d => d.Libelle == libelle).Identifiant;
+        var page = Render<Visualisation>(p => p.Add(v => v.Identifiant, identifiant).Add(v => v.EtatRoute, 13));
+        // La fin du chargement de l'aperçu n'est signalée qu'au prochain rendu (dans le navigateur, le suivant vient vite).
+        for (int i = 0; i < 40 && !page.Markup.Contains("Acteurs"); i++)
+        {
+            Thread.Sleep(250);
+            page.Render();
+        }
+        return page;
+    }
+
+    [Fact]
+    public void Listes_DossiersDeLEtatEtActionsDeLaBarre()
+    {
+        var viser = OuvrirListe<PageViser>();
+        Assert.All(viser.Instance.Dossiers, d => Assert.Equal(13, d.Etat));
+        var boutons = viser.FindAll(".barre-outils button").Select(b => b.TextContent.Trim()).ToList();
+        Assert.Contains("Viser", boutons);
+        Assert.Contains("Refuser", boutons);
+
+        var suivi = OuvrirListe<PageSuivi>();
+        Assert.DoesNotContain(suivi.Instance.Dossiers, d => d.Etat is 15 or 100);
+        Assert.Contains(suivi.FindAll(".barre-outils button"), b => b.TextContent.Contains("Clôturer"));
+    }
+
+    [Fact]
+    public void RechercheRapide_FiltreLesLignes()
+    {
+        var viser = OuvrirListe<PageViser>();
+        int avant = viser.FindAll("tr.e-row").Count;
+
+        viser.Find("input[placeholder=Recherche]").Input("Convocation");
+
+        viser.WaitForAssertion(() => Assert.Single(viser.FindAll("tr.e-row")));
+        Assert.True(avant > 1);
+    }
+
+    [Fact]
+    public void Visualisation_ParRoute_DocumentsCircuitEtMenuDesActions()
+    {
+        var page = OuvrirDossier("Convocation du conseil municipal");
+
+        Assert.Contains("Ordre du jour.pdf", page.Markup);
+        Assert.Contains("Préparé le", page.Markup);
+        Assert.Contains("Messages (1)", page.Markup);
+        Assert.Contains("Annoter", page.Markup);
+    }
+
+    [Fact]
+    public void Informations_AutresDocumentsEtConsultations()
+    {
+        var page = OuvrirDossier("Convocation du conseil municipal");
+
+        page.FindAll(".mud-menu-item, .mud-list-item").First(e => e.TextContent.Trim() == "Informations").Click();
+
+        page.WaitForAssertion(() => Assert.Contains("Dossier complet", page.Markup));
+    }
+
+    [Fact]
+    public void Messages_UnMessageSemeSAffiche()
+    {
+        var page = OuvrirDossier("Convocation du conseil municipal");
+
+        page.FindAll(".mud-menu-item, .mud-list-item").First(e => e.TextContent.Trim().StartsWith("Messages")).Click();
+
+        page.WaitForAssertion(() => Assert.Contains("À viser avant jeudi", page.Markup));
+    }
+}
