@@ -59,3 +59,6 @@ window.sauvegarderIframeFomulaire = (idUtilisateur, idMessage) => new Promise(fi
     setTimeout(() => { window.removeEventListener('message', reponse); fin(); }, 3000);
 });
 window.sauvegarderIframeFomulaireEdition = window.sauvegarderIframeFomulaire;
+
+// Outil de signature de macOS (remplaçant) : absent de ce poste, la signature locale passe par l'agent (websocket).
+window.EstMacOsEtOutilSignatureMacOsInstalle = () => false;

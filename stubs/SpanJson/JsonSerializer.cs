@@ -1,6 +1,7 @@
 // Remplacement de SpanJson (bibliothèque de sérialisation JSON), limité aux membres que le code appelle :
 // JsonSerializer.Generic.Utf8.Serialize / Deserialize. Le travail est fait par System.Text.Json ;
-// un résultat dynamic (object) est rendu en ExpandoObject, dont les membres portent les noms du JSON.
+// un résultat dynamic (object) est rendu en ExpandoObject, dont les membres portent les noms du JSON, ses listes en
+// tableaux (Length), ses nombres en int, long ou double.
 using System.Dynamic;
 using System.Text.Json;
 
@@ -35,7 +36,7 @@ public static class JsonSerializer
                             objet[propriete.Name] = Convertir(propriete.Value);
                         return objet;
                     case JsonValueKind.Array:
-                        return element.EnumerateArray().Select(Convertir).ToList();
+                        return element.EnumerateArray().Select(Convertir).ToArray();
                     case JsonValueKind.String:
                         return element.GetString();
                     case JsonValueKind.Number:
