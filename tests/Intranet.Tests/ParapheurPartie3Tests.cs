@@ -4,20 +4,31 @@ using Bunit;
 using Fluxor;
 using Microsoft.Extensions.DependencyInjection;
 using Module.Parapheur.ClientApi;
-using Module.Parapheur.Composants.Actions;
-using Partage.Composants;
-using Certificat = Partage.Composants.Modeles.Certificat;
-using Dossier = Module.Parapheur.Modeles.Dossier;
+using Module.Parapheur.Composants.Dossier;
+using Module.Parapheur.Composants.Pages;
+using Module.Parapheur.Signer;
+using Module.Parapheur.Suivi;
+using Module.Parapheur.Viser;
 
 namespace Intranet.Tests;
 
 /// <summary>
-/// Module.Parapheur, actions du circuit (visa, refus, signature, clôture, interruption...) sur les listes, contre
-/// stubs/Api. Chaque test travaille sur une copie neuve d'un dossier semé, que d'autres tests ne touchent pas.
+/// iXParapheur partie 3 : actions du circuit depuis les listes (visa, visa intermédiaire, récupération, refus,
+/// signature, clôture, interruption) et messages du dossier, contre stubs/Api. Chaque test travaille sur une copie
+/// neuve d'un dossier semé.
 /// </summary>
 public class ParapheurPartie3Tests : Environnement
 {
+    public ParapheurPartie3Tests()
+    {
+        // Écran de bureau : les actions masquées sur petit écran (Récupérer) et la colonne de la visualisation s'affichent.
+        JSInterop.Setup<MudBlazor.Services.BrowserWindowSize>("mudResizeListener.getBrowserWindowSize")
+            .SetResult(new MudBlazor.Services.BrowserWindowSize { Width = 1920, Height = 1080 });
+    }
+
     private HttpClient Http => Services.GetRequiredService<HttpClient>();
+
+    private Module.Parapheur.Modeles.Dossier Charger(int id) => Services.GetRequiredService<Dossier>().ChargerDossier(id).GetAwaiter().GetResult();
 
     /// <summary>
     /// Connexion, puis le menu que l'Intranet construit : le module y lit les options de l'organisation.
@@ -29,59 +40,84 @@ public class ParapheurPartie3Tests : Environnement
         new Module.Parapheur.Parapheur().ObtenirNavigation(Http, authentification).GetAwaiter().GetResult();
     }
 
-    private List<Dossier> Liste(int etat) => Services.GetRequiredService<Recherche>().RechercherDossiers(etat).GetAwaiter().GetResult();
-
-    private Dossier Charger(int id) => Services.GetRequiredService<Module.Parapheur.ClientApi.Dossier>().ChargerDossier(id).GetAwaiter().GetResult();
-
     /// <summary>
     /// Copie du dossier semé, transmise par l'utilisateur connecté : son circuit commence.
     /// </summary>
     private int CopieTransmise(string libelle)
     {
-        var source = new[] { 15, 200, 13, 12 }.SelectMany(Liste).First(d => d.Libelle == libelle);
+        var source = new[] { 15, 200, 13, 12 }.SelectMany(e => Services.GetRequiredService<Recherche>().RechercherDossiers(e).Result).First(d => d.Libelle == libelle);
         int id = int.Parse(Http.GetStringAsync($"ParapheurDossiers/CopierParapheur?idMsg={source.Identifiant}").Result);
         Assert.True(Services.GetRequiredService<Preparer>().Transmettre(id).Result);
         return id;
     }
 
-    private void Viser(int id) =>
-        Assert.True(Services.GetRequiredService<Signature>().ActionServeurSiPossibleViser(Charger(id)).Result);
-
     /// <summary>
-    /// L'action, placée comme la barre d'outils la place, sur la liste de l'état avec le dossier coché.
+    /// La liste routée, le dossier coché.
     /// </summary>
-    private (IRenderedComponent<TAction> action, List<Dossier> liste) Action<TAction>(int etat, int id) where TAction : BoutonAction<Dossier>
+    private IRenderedComponent<T> Cocher<T>(int id) where T : PageBase
     {
-        var liste = Liste(etat);
-        liste.Single(d => d.Identifiant == id).Selectionne = true;
-        return (Ouvrir<TAction>(p => p.Add(a => a.Dossiers, liste).Add(a => a.Etat, etat)), liste);
+        var page = Ouvrir<T>();
+        page.WaitForAssertion(() => Assert.Contains(page.Instance.Dossiers, d => d.Identifiant == id));
+        string libelle = page.Instance.Dossiers.First(d => d.Identifiant == id).Libelle;
+        page.WaitForAssertion(() => page.FindAll("tr.e-row").Single(r => r.TextContent.Contains(libelle)).QuerySelector("input[type=checkbox]").Change(true));
+        return page;
+    }
+
+    private static void Action<T>(IRenderedComponent<T> page, string libelle) where T : PageBase =>
+        page.WaitForAssertion(() => page.FindAll(".barre-outils button").First(b => b.TextContent.Trim() == libelle && !b.HasAttribute("disabled")).Click());
+
+    private static void Quitte<T>(IRenderedComponent<T> page, int id) where T : PageBase
+    {
+        page.WaitForAssertion(() => Assert.DoesNotContain(page.Instance.Dossiers, d => d.Identifiant == id));
     }
 
     private void Cliquer(string texte) =>
         Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-dialog button").Last(b => b.TextContent.Trim() == texte).Click());
 
+    /// <summary>
+    /// Frappe (champ immédiat) puis sortie du champ (champ validé à la sortie).
+    /// </summary>
     private void Saisir(string libelle, string texte) =>
-        Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-input-control").First(c => c.TextContent.Contains(libelle))
-            .QuerySelector("input, textarea").Input(texte));
+        Dialogues.WaitForAssertion(() =>
+        {
+            var champ = Dialogues.FindAll(".mud-input-control").First(c => c.TextContent.Contains(libelle)).QuerySelector("input, textarea");
+            champ.Input(texte);
+            champ.Change(texte);
+        });
 
     [Fact]
-    public void VisaIntermediaire_AjouteParLeViseurPuisAnnuleDepuisLeSuivi()
+    public void Viser_AvecUnVisaIntermediaire_PuisRecupererLeDossierVise()
     {
         Connecter("admin");
         int id = CopieTransmise("Convocation du conseil municipal");
 
-        var (visa, aViser) = Action<VisaIntermediaire>(13, id);
-        visa.Find("button").Click();
+        var viser = Cocher<PageViser>(id);
+        Action(viser, "Visa intermédiaire");
         Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-list-item").First(l => l.TextContent.Contains("Dupont")).Click());
         Cliquer("Valider");
-        visa.WaitForAssertion(() => Assert.DoesNotContain(aViser, d => d.Identifiant == id));
-        Assert.Equal(3, Charger(id).EtapeEnCours.IdentifiantResponsable);
+        Quitte(viser, id);
 
-        var (annuler, suivi) = Action<AnnulerVisaIntermediaire>(200, id);
-        annuler.Find("button").Click();
+        Connecter("jdupont");
+        viser = Cocher<PageViser>(id);
+        Action(viser, "Viser");
         Cliquer("Valider");
-        annuler.WaitForAssertion(() => Assert.Contains(Liste(13), d => d.Identifiant == id));
-        Assert.Contains(suivi, d => d.Identifiant == id);
+        Quitte(viser, id);
+
+        Connecter("admin");
+        viser = Cocher<PageViser>(id);
+        Action(viser, "Viser");
+        Cliquer("Valider");
+        Quitte(viser, id);
+        Assert.Equal(12, Charger(id).Etat);
+
+        Action(viser, "Récupérer");
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll("tr").First(r => r.TextContent.Contains("Convocation du conseil municipal (copie)")).Click());
+        Cliquer("Reprendre");
+        Cliquer("Valider");
+        Dialogues.WaitForAssertion(() => Assert.DoesNotContain(Dialogues.FindAll("tr"), r => r.TextContent.Contains("Convocation du conseil municipal (copie)")));
+        Cliquer("Fermer");
+        viser.WaitForAssertion(() => Assert.Contains(viser.Instance.Dossiers, d => d.Identifiant == id));
+        Assert.Equal(13, Charger(id).Etat);
     }
 
     [Fact]
@@ -90,20 +126,19 @@ public class ParapheurPartie3Tests : Environnement
         Connecter("admin");
         int id = CopieTransmise("Arrêté de voirie rue des Lilas");
 
-        var (refuser, aViser) = Action<Refuser>(13, id);
-        refuser.Find("button").Click();
+        var viser = Cocher<PageViser>(id);
+        Action(viser, "Refuser");
         Dialogues.WaitForAssertion(() => Dialogues.Find(".mud-select .mud-input-control").Click());
         Bulles.WaitForAssertion(() => Bulles.FindAll(".mud-list-item").Last(l => l.TextContent.Contains("Autre")).Click());
-
         Saisir("Motif de refus", "");
         Dialogues.WaitForAssertion(() => Assert.True(Dialogues.FindAll(".mud-dialog button").Last(b => b.TextContent.Trim() == "Valider").HasAttribute("disabled")));
         Saisir("Motif de refus", new string('x', 251));
         Cliquer("Valider");
-        Assert.Contains(aViser, d => d.Identifiant == id);
+        Assert.Equal(13, Charger(id).Etat);
         Saisir("Motif de refus", "Plan de voirie manquant");
         Cliquer("Valider");
 
-        refuser.WaitForAssertion(() => Assert.DoesNotContain(aViser, d => d.Identifiant == id));
+        Quitte(viser, id);
         var refuse = Charger(id);
         Assert.Equal(14, refuse.Etat);
         Assert.Contains("Plan de voirie manquant", refuse.ObtenirMotifRefus());
@@ -115,19 +150,19 @@ public class ParapheurPartie3Tests : Environnement
         Connecter("admin");
         int id = CopieTransmise("Courrier au préfet");
         Connecter("jdupont");
-        Viser(id);
+        Assert.True(Services.GetRequiredService<Signature>().ActionServeurSiPossibleViser(Charger(id)).Result);
         Connecter("admin");
 
-        var (signer, aSigner) = Action<Signer>(12, id);
-        signer.Find("button").Click();
+        var signer = Cocher<PageSigner>(id);
+        Action(signer, "Signer");
         Cliquer("Valider");
         Saisir("Certificat", "CERT-SERVEUR-FINANCES");
         Saisir("Mot de passe", "helios");
         Cliquer("Valider");
 
-        signer.WaitForAssertion(() => Assert.DoesNotContain(aSigner, d => d.Identifiant == id));
+        Quitte(signer, id);
         Assert.Equal(2, Charger(id).Etat);
-        var historique = Services.GetRequiredService<Module.Parapheur.ClientApi.Dossier>().ObtenirHistorique(id).Result;
+        var historique = Services.GetRequiredService<Dossier>().ObtenirHistorique(id).Result;
         Assert.Contains(historique, h => h.Utilisateur.ChaineUtilisateurs.StartsWith("Signature"));
     }
 
@@ -136,21 +171,40 @@ public class ParapheurPartie3Tests : Environnement
     {
         Connecter("admin");
         int traite = CopieTransmise("Arrêté portant nomination");
-        Viser(traite);
-        Assert.True(Services.GetRequiredService<Signature>().ActionServeurPossible(Charger(traite), new Certificat { Identifiant = "CERT-SERVEUR-FINANCES", MotdePasse = "helios" }).Result);
-        int enCours = CopieTransmise("Arrêté portant nomination");
+        Assert.True(Services.GetRequiredService<Signature>().ActionServeurSiPossibleViser(Charger(traite)).Result);
+        Assert.True(Services.GetRequiredService<Signature>().ActionServeurPossible(Charger(traite),
+            new Partage.Composants.Modeles.Certificat { Identifiant = "CERT-SERVEUR-FINANCES", MotdePasse = "helios" }).Result);
+        int enCours = CopieTransmise("Courrier de réclamation voirie");
 
-        var (cloturer, suivi) = Action<Cloturer>(200, traite);
-        cloturer.Find("button").Click();
+        var suivi = Cocher<PageSuivi>(traite);
+        Action(suivi, "Clôturer");
         Cliquer("Valider");
-        cloturer.WaitForAssertion(() => Assert.DoesNotContain(suivi, d => d.Identifiant == traite));
+        Quitte(suivi, traite);
         Assert.Equal(100, Charger(traite).Etat);
 
-        var (interrompre, _) = Action<Interrompre>(200, enCours);
-        interrompre.Find("button").Click();
+        suivi = Cocher<PageSuivi>(enCours);
+        Action(suivi, "Interrompre");
         Saisir("Motif", "Nomination reportée");
         Cliquer("Valider");
-        interrompre.WaitForAssertion(() => Assert.Equal(8, Charger(enCours).Etat));
+        Messages.WaitForAssertion(() => Assert.Contains("est interrompu", Messages.Markup));
+        Assert.Equal(8, Charger(enCours).Etat);
         Assert.Equal("Nomination reportée", Charger(enCours).Commentaire);
+    }
+
+    [Fact]
+    public void Messages_UnMessageAjouteDepuisLeMenuDuDossier()
+    {
+        Connecter("admin");
+        int id = CopieTransmise("Note budgétaire du troisième trimestre");
+        Ouvrir<PageViser>();
+        var page = Render<Visualisation>(p => p.Add(v => v.Identifiant, id).Add(v => v.EtatRoute, 13));
+        page.WaitForAssertion(() => page.FindAll(".mud-menu-item, .mud-list-item").First(e => e.TextContent.Trim().StartsWith("Messages")).Click());
+
+        page.WaitForAssertion(() => page.FindAll("button").First(b => b.TextContent.Contains("Ajouter un message")).Click());
+        Saisir("Texte", "Chiffres à vérifier avant signature");
+        Cliquer("Terminer");
+
+        page.WaitForAssertion(() => Assert.Contains("Chiffres à vérifier avant signature", page.Markup));
+        Assert.Contains(Services.GetRequiredService<Dossier>().ChargerParapheur(id).Result.Annotations, a => a.Texte == "Chiffres à vérifier avant signature");
     }
 }
