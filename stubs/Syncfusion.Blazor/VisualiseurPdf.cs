@@ -8,6 +8,7 @@ namespace Syncfusion.Blazor.PdfViewer
 {
     public enum AnnotationDataFormat { Json, Xfdf }
     public enum AnnotationType { None, FreeText, Arrow, Circle, Stamp }
+    public enum InteractionMode { TextSelection, Pan }
 
     public enum ToolbarItem { PageNavigationTool, MagnificationTool, PanTool, SelectionTool, PrintOption, DownloadOption }
 
@@ -70,6 +71,11 @@ namespace Syncfusion.Blazor.PdfViewer
         [Parameter] public PdfViewerToolbarSettings ToolbarSettings { get; set; }
         [Parameter] public string DocumentPath { get; set; }
         [Parameter] public string Height { get; set; }
+        [Parameter] public string CssClass { get; set; }
+        [Parameter] public string Width { get; set; }
+        [Parameter] public InteractionMode InteractionMode { get; set; }
+        [Parameter] public bool EnableNavigationToolbar { get; set; } = true;
+        [Parameter] public bool EnableThumbnailPanel { get; set; } = true;
         [Parameter] public string ServiceUrl { get; set; }
         [Parameter] public RenderFragment ChildContent { get; set; }
 
@@ -186,7 +192,7 @@ namespace Syncfusion.Blazor.PdfViewer
             builder.AddAttribute(3, "ChildContent", ChildContent);
             builder.CloseComponent();
             builder.OpenElement(4, "object");
-            builder.AddAttribute(5, "class", "sf-pdfviewer");
+            builder.AddAttribute(5, "class", ("sf-pdfviewer " + CssClass).Trim());
             builder.AddAttribute(6, "type", "application/pdf");
             builder.AddAttribute(7, "data", $"{ServiceUrl?.TrimEnd('/')}/{DocumentPath}");
             builder.AddAttribute(8, "style", $"width: 100%; height: {Height ?? "100%"}");

@@ -9,7 +9,10 @@ namespace Partage.Composants.Listes;
 /// </summary>
 public class ListeDossiers<TItem> : ComponentBase where TItem : class, IDossier
 {
-    [CascadingParameter] public PageBase<TItem> Page { get; set; }
+    [CascadingParameter] public PageBase<TItem> PageListe { get; set; }
+
+    /// <summary>Page parente (paramètre en cascade <see cref="PageListe"/> : un module peut redéclarer sa propre « Page »).</summary>
+    public PageBase<TItem> Page => PageListe;
 
     [Parameter] public EventCallback<TItem> MessageClick { get; set; }
     [Parameter] public EventCallback OnSelectAll { get; set; }

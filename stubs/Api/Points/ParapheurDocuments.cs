@@ -27,6 +27,9 @@ public static class ParapheurDocuments
         // de 500001, les autres restent servis par les modules qui les possèdent.
         hote.MapGet("api/annexe/{id:int:min(500001)}/contenu", (int id, string hash) => magasin.TrouverFichier(id) is { } f && f.Hash == hash
             ? Results.File(f.Contenu, TypeMime(f.Libelle)) : Results.NotFound()).WithOrder(-1);
+        // Visionneuse PDF du mobile : le remplaçant Syncfusion demande le document à {ServiceUrl}/{identifiant}.
+        hote.MapGet("api/PdfViewer/{id:int:min(500001)}", (int id) => magasin.TrouverFichier(id) is { } f
+            ? Results.File(f.Contenu, TypeMime(f.Libelle)) : Results.NotFound()).WithOrder(-1);
 
         app.MapPost("api/Annexes/{idDossier:int}/i", async (int idDossier, HttpRequest requete) =>
         {

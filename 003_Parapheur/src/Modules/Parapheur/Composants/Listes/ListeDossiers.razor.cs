@@ -192,7 +192,7 @@ public class ListeDossiers : Partage.Composants.Listes.ListeDossiers<Dossier>
         builder.OpenComponent<ListeDossiersBase<Dossier>>(0);
         builder.AddComponentParameter(1, "MessageClick", EventCallback.Factory.Create<Dossier>(this, MessageClick));
         builder.AddComponentParameter(2, "ElementsTris", ElementsTris);
-        builder.AddComponentParameter(3, "OnActualiser", EventCallback.Factory.Create(this, new Func<object, Task>(d => ActionTermine(d as List<Dossier>))));
+        builder.AddComponentParameter(3, "OnActualiser", EventCallback.Factory.Create<object>(this, new Func<object, Task>(d => ActionTermine(d as List<Dossier>))));
         builder.AddComponentParameter(4, "ListeDossiers", this);
         builder.AddComponentParameter(5, "OnSelectAll", EventCallback.Factory.Create(this, new Func<Task>(() => OnSelectAll.InvokeAsync())));
         builder.AddComponentParameter(6, "Recherche", Recherche);
