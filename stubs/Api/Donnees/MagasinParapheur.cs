@@ -399,6 +399,8 @@ public class DelegationParapheur
     public long Delegant { get; set; }
     public long Delegue { get; set; }
     public int Nature { get; set; }
+    /// <summary>Nature telle que l'écran « Mes délégations » l'envoie (idNature).</summary>
+    public int IdNature { set => Nature = value; }
     public bool Permanente { get; set; }
     public bool LectureSeule { get; set; }
     public DateTime? DateDebut { get; set; }

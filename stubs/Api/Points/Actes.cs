@@ -5,9 +5,10 @@ namespace Api.Points;
 
 /// <summary>
 /// iXActes (module 1) : actes transmis au contrôle de légalité, semés depuis Donnees/actes.json ; statistiques du
-/// tableau de bord, classification, recherche par page, visualisation (dossier, historique, résumé PDF).
+/// tableau de bord, classification, recherche par page, visualisation (dossier, historique, résumé PDF) ;
+/// les actions (préparer, transmettre, signer, viser, tamponner, annuler, suivi...) sont dans ActesActions.cs.
 /// </summary>
-public static class Actes
+public static partial class Actes
 {
     private static readonly JsonSerializerOptions optionsJson = new(JsonSerializerDefaults.Web);
     private static readonly object verrou = new();

@@ -353,7 +353,8 @@ public static class ParapheurDocuments
         });
 
         // Exports : iXActes (le dossier traité est marqué exporté), iXHelios (un flux PES à signer), archive, iXCourrier (page V4).
-        app.MapGet("ExportParapheurActe/Exporter", (int idMsg) => Vrai(magasin.Trouver(idMsg) is { Parapheur.Etat: 2 or 3 or 100 } d && Exporter(d)));
+        app.MapGet("ExportParapheurActe/Exporter", (int idMsg) => Vrai(magasin.Trouver(idMsg) is { Parapheur.Etat: 2 or 3 or 100 } d && Exporter(d)
+            && Actes.AjouterDepuisParapheur(idMsg, d.Parapheur.Libelle, d.Parapheur.Natures.FirstOrDefault()?.Libelle, d.Redacteur) > 0));
         app.MapGet("ExportParapheurHelios/Exporter", (int idMsg) =>
         {
             if (magasin.Trouver(idMsg) is not { Parapheur.Etat: 2 or 3 or 100 } d)
