@@ -122,11 +122,11 @@ namespace Module.Parapheur.Viser.Composants
         async Task Submit()
         {
             Motif ??= new();
-            Motif.Contenu = (Motif.Editable ? $"{Motif.Libelle}||||" : "") + motifRefus;
-            if (Motif.Contenu.Length > LongueurMax)
+            if (motifRefus?.Length > LongueurMax)
             {
                 return;
             }
+            Motif.Contenu = (Motif.Editable ? $"{Motif.Libelle}||||" : "") + motifRefus;
 
             List<Dossier> dossiersRefuses = await RefuserDossiers();
 
