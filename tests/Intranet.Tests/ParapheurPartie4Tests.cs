@@ -7,7 +7,7 @@ using Fluxor;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.DependencyInjection;
 using Module.Core;
-using Module.Parapheur.Composants.Actions;
+using Module.Parapheur.Suivi;
 using Module.Parapheur.Profil;
 using Module.Parapheur.TableauDeBord;
 using MudBlazor.Services;
@@ -29,22 +29,20 @@ public class ParapheurPartie4Tests : Environnement
     private string Adresse => Services.GetRequiredService<NavigationManager>().Uri;
 
     /// <summary>
-    /// Dossiers suivis de l'utilisateur, sélectionnés comme dans la barre d'outils.
+    /// Page des dossiers suivis, le dossier coché comme le fait l'utilisateur.
     /// </summary>
-    private List<Module.Parapheur.Modeles.Dossier> Suivis(string libelle)
+    private IRenderedComponent<PageSuivi> OuvrirSuivi(string libelle)
     {
-        var dossiers = Services.GetRequiredService<Module.Parapheur.ClientApi.Recherche>().RechercherDossiers(200).GetAwaiter().GetResult();
-        var dossier = dossiers.First(d => d.Libelle == libelle);
-        dossier.Selectionne = true;
-        return [dossier];
+        var page = Ouvrir<PageSuivi>();
+        Cocher(page, libelle);
+        return page;
     }
 
-    private IRenderedComponent<T> OuvrirAction<T>(List<Module.Parapheur.Modeles.Dossier> dossiers) where T : Partage.Composants.BoutonAction<Module.Parapheur.Modeles.Dossier>
-    {
-        var action = Ouvrir<T>(p => p.Add(a => a.Dossiers, dossiers));
-        action.Find("button").Click();
-        return action;
-    }
+    private static void Cocher(IRenderedComponent<PageSuivi> page, string libelle) =>
+        page.WaitForAssertion(() => page.FindAll("tr.e-row").First(r => r.TextContent.Contains(libelle)).QuerySelector("input[type=checkbox]")!.Change(true));
+
+    private static void Action(IRenderedComponent<PageSuivi> page, string libelle) =>
+        page.WaitForAssertion(() => page.FindAll(".barre-outils button").First(b => b.TextContent.Contains(libelle) && !b.HasAttribute("disabled")).Click());
 
     private void ChoisirExport(string libelle) =>
         Bulles.WaitForAssertion(() => Bulles.FindAll(".mud-popover-open button, .mud-popover-open .mud-list-item").First(b => b.TextContent.Contains(libelle)).Click());
@@ -126,17 +124,17 @@ public class ParapheurPartie4Tests : Environnement
     [Fact]
     public async Task Exporter_VersIXActes_CreeLActe_PuisArchiveDuDossierAvecSesOptions()
     {
-        var dossiers = Suivis("Courrier de remerciement");
-        var exporter = OuvrirAction<Exporter>(dossiers);
+        var page = OuvrirSuivi("Courrier de remerciement");
+        Action(page, "Exporter");
         ChoisirExport("iXActes");
         Valider();
 
         Messages.WaitForAssertion(() => Assert.Contains("Le dossier Courrier de remerciement a été exporté", Messages.Markup));
         var actes = await Services.GetRequiredService<HttpClient>().PostAsJsonAsync("ControleLegalite/Rechercher", new { etatDossier = 15 });
-        Assert.Contains($"PARA{dossiers[0].Identifiant}", await actes.Content.ReadAsStringAsync());
+        Assert.Contains("Courrier de remerciement", await actes.Content.ReadAsStringAsync());
 
-        if (Bulles.FindAll(".mud-popover-open").Count == 0)
-            exporter.Find("button").Click();
+        Cocher(page, "Courrier de remerciement");
+        Action(page, "Exporter");
         ChoisirExport("Dossier");
         Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-dialog input[type=checkbox]")[1].Change(true));
         Valider();
@@ -146,7 +144,7 @@ public class ParapheurPartie4Tests : Environnement
     [Fact]
     public void Exporter_VersIXHelios_OuvreLeFluxCreeDansIXHelios()
     {
-        OuvrirAction<Exporter>(Suivis("Mandats de décembre"));
+        Action(OuvrirSuivi("Mandats de décembre"), "Exporter");
         ChoisirExport("iXHelios");
         Valider();
 
@@ -157,7 +155,7 @@ public class ParapheurPartie4Tests : Environnement
     [Fact]
     public void Relancer_UnDossierEnAttenteDeSignature()
     {
-        OuvrirAction<Relancer>(Suivis("Courrier à l'association sportive"));
+        Action(OuvrirSuivi("Courrier à l'association sportive"), "Relancer");
         Valider();
 
         Messages.WaitForAssertion(() => Assert.Contains("Les acteurs du dossier Courrier à l'association sportive ont été relancés", Messages.Markup));

@@ -9,14 +9,22 @@ namespace Module.Parapheur.Composants.Actions
     /// Bouton « Exporter » de la barre d'outils (dossiers suivis et clôturés) : un menu qui réunit les exports des
     /// dossiers sélectionnés vers iXActes, iXCourrier, iXHelios et l'archive du dossier.
     /// </summary>
-    public class Exporter : BoutonAction<Modeles.Dossier>
+    public class Exporter : BoutonAction<Modeles.Dossier>, IDisposable
     {
+        private MudMenu menu;
+
         protected override void OnInitialized()
         {
             Libelle = PartageResources.Exporter;
             Icone = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 9h-4V3H9v6H5l7 7 7-7zM5 18v2h14v-2H5z\"/>";
+            // Le dialogue d'un export ferme le menu (les exports en bouton ne le ferment pas d'eux-mêmes)
+            DialogServiceAction.DialogInstanceAddedAsync += FermerMenu;
             base.OnInitialized();
         }
+
+        private Task FermerMenu(IDialogReference dialogue) => menu == null ? Task.CompletedTask : InvokeAsync(menu.CloseMenuAsync);
+
+        public void Dispose() => DialogServiceAction.DialogInstanceAddedAsync -= FermerMenu;
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
@@ -40,6 +48,7 @@ namespace Module.Parapheur.Composants.Actions
                 AjouterExport<Exports.Helios.Exporter>(menu, 10);
                 AjouterExport<Exports.Dossier.Exporter>(menu, 11);
             }));
+            builder.AddComponentReferenceCapture(12, reference => menu = (MudMenu)reference);
             builder.CloseComponent();
         }
 
