@@ -122,23 +122,22 @@ public class ParapheurPartie4Tests : Environnement
     }
 
     [Fact]
-    public async Task Exporter_VersIXActes_CreeLActe_PuisArchiveDuDossierAvecSesOptions()
+    public async Task Exporter_ArchiveDuDossierAvecSesOptions_PuisVersIXActesQuiCreeLActe()
     {
         var page = OuvrirSuivi("Courrier de remerciement");
-        Action(page, "Exporter");
-        ChoisirExport("iXActes");
-        Valider();
-
-        Messages.WaitForAssertion(() => Assert.Contains("Le dossier Courrier de remerciement a été exporté", Messages.Markup));
-        var actes = await Services.GetRequiredService<HttpClient>().PostAsJsonAsync("ControleLegalite/Rechercher", new { etatDossier = 15 });
-        Assert.Contains("Courrier de remerciement", await actes.Content.ReadAsStringAsync());
-
-        Cocher(page, "Courrier de remerciement");
         Action(page, "Exporter");
         ChoisirExport("Dossier");
         Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-dialog input[type=checkbox]")[1].Change(true));
         Valider();
         Dialogues.WaitForAssertion(() => Assert.Contains("ExportParapheurDossier/Telecharger?jeton=", Adresse));
+
+        // Le même dossier vers iXActes, où il devient un acte à préparer
+        Action(page, "Exporter");
+        ChoisirExport("iXActes");
+        Valider();
+        Messages.WaitForAssertion(() => Assert.Contains("Le dossier Courrier de remerciement a été exporté", Messages.Markup));
+        var actes = await Services.GetRequiredService<HttpClient>().PostAsJsonAsync("ControleLegalite/Rechercher", new { etatDossier = 15 });
+        Assert.Contains("Courrier de remerciement", await actes.Content.ReadAsStringAsync());
     }
 
     [Fact]
