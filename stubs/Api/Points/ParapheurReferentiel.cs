@@ -250,7 +250,13 @@ public static class ParapheurReferentiel
         app.MapPost("ParapheurDelegation/AjouterDelegation", async (bool permanente, int idOrg, HttpContext contexte) =>
         {
             var session = contexte.Session();
-            var demandes = JsonConvert.DeserializeObject<List<DelegationParapheur>>(await new StreamReader(contexte.Request.Body).ReadToEndAsync()) ?? [];
+            // Une demande par nature : {dateDebut, dateFin, delegant, delegue, lectureSeule, visibilite, idNature}.
+            var demandes = Newtonsoft.Json.Linq.JArray.Parse(await new StreamReader(contexte.Request.Body).ReadToEndAsync()).OfType<Newtonsoft.Json.Linq.JObject>()
+                .Select(j => new DelegationParapheur
+                {
+                    DateDebut = j.Lire<DateTime?>("dateDebut"), DateFin = j.Lire<DateTime?>("dateFin"), Delegant = j.Lire<long>("delegant"),
+                    Delegue = j.Lire<long>("delegue"), LectureSeule = j.Lire<bool>("lectureSeule"), Nature = j.Lire<int>("idNature")
+                }).ToList();
             bool valide = demandes.Count > 0 && demandes.All(x => x.Delegant == session.Id && x.Delegue != x.Delegant
                 && magasin.Utilisateurs.Any(u => u.Identifiant == x.Delegue)
                 && (permanente || (x.DateDebut != null && x.DateFin != null && x.DateFin >= x.DateDebut)));
