@@ -64,7 +64,7 @@ public class MagasinParapheur
     public long NouvelleEtape() => Interlocked.Increment(ref derniereEtape);
 
     public string Nom(long idUtilisateur) =>
-        Utilisateurs.FirstOrDefault(u => u.Identifiant == idUtilisateur) is { } u ? $"{u.Prenom} {u.Nom}" : $"Utilisateur {idUtilisateur}";
+        Utilisateurs.FirstOrDefault(u => u.Identifiant == idUtilisateur) is { } u ? $"{u.Prenom} {u.Nom}" : idUtilisateur == 0 ? "Acteur externe" : $"Utilisateur {idUtilisateur}";
 
     /// <summary>
     /// Nouveau dossier vide de l'organisation, rédigé par l'utilisateur (état 15, 97 ou 98).
@@ -233,6 +233,13 @@ public class MagasinParapheur
         {
             var etape = dossier.EtapeEnCours;
             long acteur = Acteurs(etape).FirstOrDefault();
+            // Signature semée : les fichiers à signer portent la mention, comme après une signature par le serveur.
+            if (etape.Type == Circuit.TypeEtape.Signature && etape.Destinataire != Circuit.CategorieDestinataire.ActeurExterne)
+                foreach (var f in Api.Points.ParapheurActions.ASigner(dossier).Select(f => TrouverFichier(f.Identifiant)))
+                {
+                    RemplacerContenu(f, Api.Points.ParapheurActions.Tamponner(f.Contenu, $"Signé par {Nom(acteur)} le {creation.AddHours(2 + i):dd/MM/yyyy HH:mm}"));
+                    f.Signatures.Add((Nom(acteur), creation.AddHours(2 + i), "CERT-SERVEUR-FINANCES"));
+                }
             dossier.Avancer(this, acteur, creation.AddHours(2 + i), null);
         }
         if (s.VisaIntermediaire is long intermediaire)

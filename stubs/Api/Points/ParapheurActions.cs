@@ -324,7 +324,7 @@ public static class ParapheurActions
             var acteur = magasin.Trouver(idMsg)?.EtapeEnCours?.ActeursExterne.ElementAtOrDefault(pos);
             return acteur == null
                 ? Erreur("Aucun acteur externe à cette position")
-                : Retour($"{requete.Scheme}://{requete.Host}/V4/Page?idPlugin=86&nom=signatureWeb&idMsg={idMsg}&email={Uri.EscapeDataString(acteur.Email)}");
+                : Retour($"{requete.Scheme}://{requete.Host}/Page?idPlugin=86&nom=signatureWeb&idMsg={idMsg}&email={Uri.EscapeDataString(acteur.Email)}");
         });
         app.MapPost("ParapheurDossiers/RelanceSignatureActeurExterne", async (HttpContext contexte) =>
         {
@@ -422,11 +422,13 @@ public static class ParapheurActions
     };
 
     /// <summary>
-    /// Ajoute une mention de signature au PDF : un PDF du générateur du bouchon est refait avec la mention en bas,
-    /// tout autre PDF la reçoit en commentaire après sa fin.
+    /// Ajoute une mention de signature : un PDF du générateur du bouchon est refait avec la mention en bas, tout autre PDF
+    /// la reçoit en commentaire après sa fin, un XML (flux PES) en commentaire XML.
     /// </summary>
     public static byte[] Tamponner(byte[] pdf, string mention)
     {
+        if (!pdf.AsSpan().StartsWith("%PDF"u8))
+            return pdf.AsSpan().TrimStart(" \r\n\t\uFEFF"u8).StartsWith("<"u8) ? [.. pdf, .. Encoding.UTF8.GetBytes($"<!-- {mention} -->")] : pdf;
         string texte = Encoding.Latin1.GetString(pdf);
         var lignes = Regex.Matches(texte, @"\(((?:\\.|[^\\)])*)\) Tj T\*").Select(m => Regex.Replace(m.Groups[1].Value, @"\\(.)", "$1")).ToList();
         if (lignes.Count > 0 && texte.Contains("/BaseFont /Helvetica"))

@@ -405,6 +405,11 @@ public static class ParapheurDocuments
                 || etape.WebSignataires.FirstOrDefault(a => a.Email == email && !a.IsSigne) is not { } acteur)
                 return Results.NotFound();
             (acteur.IsSigne, acteur.DateAction) = (true, DateTime.Now.ToString(MagasinParapheur.FormatDate));
+            foreach (var f in ParapheurActions.ASigner(d).Select(f => magasin.TrouverFichier(f.Identifiant)))
+            {
+                magasin.RemplacerContenu(f, ParapheurActions.Tamponner(f.Contenu, $"Signé en ligne par {acteur.Prenom} {acteur.Nom} ({acteur.Email})"));
+                f.Signatures.Add(($"{acteur.Prenom} {acteur.Nom}", DateTime.Now, "Signature web"));
+            }
             if (etape.WebSignataires.All(a => a.IsSigne))
                 d.Avancer(magasin, 0, null, $"Signature web de {acteur.Prenom} {acteur.Nom}");
             return Page("Signature web", "<p>Document signé. Merci.</p>");
