@@ -38,17 +38,23 @@ namespace Module.Parapheur.Composants.Actions
                 builder.AddComponentParameter(2, "StartIcon", Icone);
                 builder.AddComponentParameter(3, "Label", Libelle);
             }
-            builder.AddComponentParameter(4, "Color", Color);
-            builder.AddComponentParameter(5, "Disabled", EstDesactive());
-            builder.AddComponentParameter(6, "AriaLabel", Libelle);
-            builder.AddComponentParameter(7, "ChildContent", (RenderFragment)(menu =>
+            if (Affichage.HasFlag(ModeAffichage.Menu) || Affichage.HasFlag(ModeAffichage.MenuItem))
             {
-                AjouterExport<Exports.Acte.Exporter>(menu, 8);
-                AjouterExport<Exports.Courrier.Exporter>(menu, 9);
-                AjouterExport<Exports.Helios.Exporter>(menu, 10);
-                AjouterExport<Exports.Dossier.Exporter>(menu, 11);
+                // Parmi les entrées d'un menu d'actions : une ligne de même allure qu'elles
+                builder.AddComponentParameter(5, "Class", "justify-start");
+                builder.AddComponentParameter(6, "Style", "text-transform: none");
+            }
+            builder.AddComponentParameter(7, "Color", Color);
+            builder.AddComponentParameter(8, "Disabled", EstDesactive());
+            builder.AddComponentParameter(9, "AriaLabel", Libelle);
+            builder.AddComponentParameter(10, "ChildContent", (RenderFragment)(menu =>
+            {
+                AjouterExport<Exports.Acte.Exporter>(menu, 11);
+                AjouterExport<Exports.Courrier.Exporter>(menu, 12);
+                AjouterExport<Exports.Helios.Exporter>(menu, 13);
+                AjouterExport<Exports.Dossier.Exporter>(menu, 14);
             }));
-            builder.AddComponentReferenceCapture(12, reference => menu = (MudMenu)reference);
+            builder.AddComponentReferenceCapture(15, reference => menu = (MudMenu)reference);
             builder.CloseComponent();
         }
 
