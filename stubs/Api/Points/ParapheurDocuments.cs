@@ -356,7 +356,8 @@ public static class ParapheurDocuments
         });
 
         // Exports : iXActes (le dossier traité est marqué exporté), iXHelios (un flux PES à signer), archive, iXCourrier (page V4).
-        app.MapGet("ExportParapheurActe/Exporter", (int idMsg) => Vrai(magasin.Trouver(idMsg) is { Parapheur.Etat: 2 or 3 or 100 } d && Exporter(d)));
+        app.MapGet("ExportParapheurActe/Exporter", (int idMsg) => Vrai(magasin.Trouver(idMsg) is { Parapheur.Etat: 2 or 3 or 100 } d && Exporter(d)
+            && Actes.AjouterDepuisParapheur(idMsg, d.Parapheur.Libelle, d.Parapheur.Natures.FirstOrDefault()?.Libelle, d.Redacteur) > 0));
         app.MapGet("ExportParapheurHelios/Exporter", (int idMsg) =>
         {
             if (magasin.Trouver(idMsg) is not { Parapheur.Etat: 2 or 3 or 100 } d)
@@ -408,6 +409,11 @@ public static class ParapheurDocuments
                 || etape.WebSignataires.FirstOrDefault(a => a.Email == email && !a.IsSigne) is not { } acteur)
                 return Results.NotFound();
             (acteur.IsSigne, acteur.DateAction) = (true, DateTime.Now.ToString(MagasinParapheur.FormatDate));
+            foreach (var f in ParapheurActions.ASigner(d).Select(f => magasin.TrouverFichier(f.Identifiant)))
+            {
+                magasin.RemplacerContenu(f, ParapheurActions.Tamponner(f.Contenu, $"Signé en ligne par {acteur.Prenom} {acteur.Nom} ({acteur.Email})"));
+                f.Signatures.Add(($"{acteur.Prenom} {acteur.Nom}", DateTime.Now, "Signature web"));
+            }
             if (etape.WebSignataires.All(a => a.IsSigne))
                 d.Avancer(magasin, 0, null, $"Signature web de {acteur.Prenom} {acteur.Nom}");
             return Page("Signature web", "<p>Document signé. Merci.</p>");

@@ -9,14 +9,22 @@ namespace Module.Parapheur.Composants.Actions
     /// Bouton « Exporter » de la barre d'outils (dossiers suivis et clôturés) : un menu qui réunit les exports des
     /// dossiers sélectionnés vers iXActes, iXCourrier, iXHelios et l'archive du dossier.
     /// </summary>
-    public class Exporter : BoutonAction<Modeles.Dossier>
+    public class Exporter : BoutonAction<Modeles.Dossier>, IDisposable
     {
+        private MudMenu menu;
+
         protected override void OnInitialized()
         {
             Libelle = PartageResources.Exporter;
             Icone = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 9h-4V3H9v6H5l7 7 7-7zM5 18v2h14v-2H5z\"/>";
+            // Le dialogue d'un export ferme le menu (les exports en bouton ne le ferment pas d'eux-mêmes)
+            DialogServiceAction.DialogInstanceAddedAsync += FermerMenu;
             base.OnInitialized();
         }
+
+        private Task FermerMenu(IDialogReference dialogue) => menu == null ? Task.CompletedTask : InvokeAsync(menu.CloseMenuAsync);
+
+        public void Dispose() => DialogServiceAction.DialogInstanceAddedAsync -= FermerMenu;
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
@@ -30,16 +38,23 @@ namespace Module.Parapheur.Composants.Actions
                 builder.AddComponentParameter(2, "StartIcon", Icone);
                 builder.AddComponentParameter(3, "Label", Libelle);
             }
-            builder.AddComponentParameter(4, "Color", Color);
-            builder.AddComponentParameter(5, "Disabled", EstDesactive());
-            builder.AddComponentParameter(6, "AriaLabel", Libelle);
-            builder.AddComponentParameter(7, "ChildContent", (RenderFragment)(menu =>
+            if (Affichage.HasFlag(ModeAffichage.Menu) || Affichage.HasFlag(ModeAffichage.MenuItem))
             {
-                AjouterExport<Exports.Acte.Exporter>(menu, 8);
-                AjouterExport<Exports.Courrier.Exporter>(menu, 9);
-                AjouterExport<Exports.Helios.Exporter>(menu, 10);
-                AjouterExport<Exports.Dossier.Exporter>(menu, 11);
+                // Parmi les entrées d'un menu d'actions : une ligne de même allure qu'elles
+                builder.AddComponentParameter(5, "Class", "justify-start");
+                builder.AddComponentParameter(6, "Style", "text-transform: none");
+            }
+            builder.AddComponentParameter(7, "Color", Color);
+            builder.AddComponentParameter(8, "Disabled", EstDesactive());
+            builder.AddComponentParameter(9, "AriaLabel", Libelle);
+            builder.AddComponentParameter(10, "ChildContent", (RenderFragment)(menu =>
+            {
+                AjouterExport<Exports.Acte.Exporter>(menu, 11);
+                AjouterExport<Exports.Courrier.Exporter>(menu, 12);
+                AjouterExport<Exports.Helios.Exporter>(menu, 13);
+                AjouterExport<Exports.Dossier.Exporter>(menu, 14);
             }));
+            builder.AddComponentReferenceCapture(15, reference => menu = (MudMenu)reference);
             builder.CloseComponent();
         }
 
