@@ -49,7 +49,7 @@ public class ParapheurApiTests : Environnement
     public async Task Refuser_SansMotifQuandLOrganisationLExige_EstRefuse()
     {
         Connecter("admin");
-        var dossier = await DansLaPage(13, "Convocation du conseil municipal");
+        var dossier = await DansLaPage(13, "Arrêté d'occupation du domaine public");
 
         var sansMotif = await ClientDossier.RefuserDossier(dossier.Identifiant, "Autre||||");
         Assert.True(sansMotif.Error);
