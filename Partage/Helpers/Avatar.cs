@@ -11,6 +11,6 @@ public class Avatar(HttpClient httpClient)
     /// <summary>Avatar aux initiales d'un nom qui n'est pas celui d'un utilisateur connu (signataire externe...).</summary>
     public string ObtenirUrl(string nomComplet) => ObtenirUrlViaParam("texte=" + Uri.EscapeDataString(nomComplet ?? string.Empty));
 
-    public string ObtenirUrlViaParam(string parametres) =>
-        new Uri(httpClient.BaseAddress ?? new Uri("http://localhost/"), $"api/avatar?{parametres}").ToString();
+    public string ObtenirUrlViaParam(string paramUrl) =>
+        new Uri(httpClient.BaseAddress ?? new Uri("http://localhost/"), $"api/avatar?{paramUrl}").ToString();
 }

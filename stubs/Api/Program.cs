@@ -24,6 +24,7 @@ app.MapHelios();
 app.MapFacture();
 app.MapFormulaire();
 app.MapParapheur();
+app.MapParapheurPartie3();
 
 app.MapFallbackToFile("index.html");
 app.Run();
