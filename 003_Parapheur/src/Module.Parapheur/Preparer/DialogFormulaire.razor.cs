@@ -162,7 +162,7 @@ public class DialogFormulaire : ComponentBase
                     element.OpenComponent<MudAutocomplete<ModeleFormulaire>>(21);
                     element.AddComponentParameter(22, "MaxItems", (int?)null);
                     element.AddComponentParameter(23, "SelectValueOnTab", true);
-                    element.AddComponentParameter(24, "SearchFunc", new Func<string, Task<IEnumerable<ModeleFormulaire>>>(RechercheModelesFormulaire));
+                    element.AddComponentParameter(24, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<ModeleFormulaire>>>((valeur, _) => RechercheModelesFormulaire(valeur)));
                     element.AddComponentParameter(25, "OffsetY", true);
                     element.AddComponentParameter(26, "Variant", Variant.Text);
                     element.AddComponentParameter(27, "Value", ModeleFormulaireChoisi);

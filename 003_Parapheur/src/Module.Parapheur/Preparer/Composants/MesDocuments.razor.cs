@@ -280,6 +280,8 @@ public class MesDocuments : ComponentBase
     {
         try
         {
+            // Options de l'organisation (dépôt par URL...), que rien d'autre ne charge.
+            Module.Parapheur.Parapheur.Configuration = await OptionsClient.ObtenirOptions(AuthentificationState.Value.Authentification.Organisation.Identifiant) ?? Module.Parapheur.Parapheur.Configuration;
             depotUrl = Module.Parapheur.Parapheur.Configuration.DepotViaURL;
         }
         catch (Exception)
@@ -1515,8 +1517,8 @@ public class MesDocuments : ComponentBase
         builder.AddComponentParameter(sequence + 2, "Label", libelle);
         builder.AddComponentParameter(sequence + 3, "aria-label", libelle);
         builder.AddComponentParameter(sequence + 4, "Disabled", desactive);
-        builder.AddComponentParameter(sequence + 5, "Checked", valeur);
-        builder.AddComponentParameter(sequence + 6, "CheckedChanged", EventCallback.Factory.Create<bool>(this, changement));
+        builder.AddComponentParameter(sequence + 5, "Value", valeur);
+        builder.AddComponentParameter(sequence + 6, "ValueChanged", EventCallback.Factory.Create<bool>(this, changement));
         builder.CloseComponent();
     }
 
@@ -1524,9 +1526,9 @@ public class MesDocuments : ComponentBase
     {
         builder.OpenComponent<MudCheckBox<bool>>(0);
         builder.AddComponentParameter(1, "Disabled", desactivee);
-        builder.AddComponentParameter(2, "Checked", cochee);
+        builder.AddComponentParameter(2, "Value", cochee);
         builder.AddComponentParameter(3, "Color", Color.Primary);
-        builder.AddComponentParameter(4, "CheckedChanged", changement);
+        builder.AddComponentParameter(4, "ValueChanged", changement);
 
         if (ariaLabel != null)
         {

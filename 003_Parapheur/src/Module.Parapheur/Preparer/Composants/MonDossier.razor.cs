@@ -452,7 +452,7 @@ public class MonDossier : ComponentBase
                 item.AddAttribute(72, "id", "select-service");
                 item.AddAttribute(73, "PopoverClass", "items-service");
                 item.AddAttribute(74, "SelectValueOnTab", true);
-                item.AddAttribute(75, "SearchFunc", new Func<string, Task<IEnumerable<Service>>>(RechercheServices));
+                item.AddAttribute(75, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<Service>>>((valeur, _) => RechercheServices(valeur)));
                 item.AddAttribute(76, "AnchorOrigin", Origin.BottomCenter);
                 item.AddAttribute(77, "Variant", Variant.Text);
                 item.AddAttribute(78, "Label", Resources.PreparerService);
@@ -475,7 +475,7 @@ public class MonDossier : ComponentBase
             item.AddAttribute(88, "id", "select-nature");
             item.AddAttribute(89, "PopoverClass", "items-nature");
             item.AddAttribute(90, "SelectValueOnTab", true);
-            item.AddAttribute(91, "SearchFunc", new Func<string, Task<IEnumerable<Nature>>>(RechercheNatures));
+            item.AddAttribute(91, "SearchFunc", new Func<string, CancellationToken, Task<IEnumerable<Nature>>>((valeur, _) => RechercheNatures(valeur)));
             item.AddAttribute(92, "AnchorOrigin", Origin.BottomCenter);
             item.AddAttribute(93, "Variant", Variant.Text);
             item.AddAttribute(94, "Label", Resources.PreparerNature);

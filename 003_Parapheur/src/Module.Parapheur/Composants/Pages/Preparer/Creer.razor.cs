@@ -156,7 +156,7 @@ namespace Module.Parapheur.Preparer
                     texteChargement = $"{Resources.SuppressionFichiers}...";
                     Chargement = true;
                     await DossierClient.AnnulerCreationDossier(Parapheur.Identifiant);
-                    Chargement = true;
+                    Chargement = false;
                     texteChargement = string.Empty;
                 }
 
@@ -257,10 +257,9 @@ namespace Module.Parapheur.Preparer
                 finally // S'assure que Chargement devient false meme s'il y a une erreur
                 {
                     Chargement = false;
+                    lockChargementParapheur = false;
                     StateHasChanged();
                 }
-
-                lockChargementParapheur = false;
             }
         }
 
@@ -1505,19 +1504,19 @@ namespace Module.Parapheur.Preparer
                     page.AddAttribute(6, "ChildContent", (RenderFragment)(choixMode =>
                     {
                         choixMode.OpenComponent<MudRadioGroup<bool>>(7);
-                        choixMode.AddAttribute(8, "SelectedOption", ModeAssistant);
-                        choixMode.AddAttribute(9, "SelectedOptionChanged", EventCallback.Factory.Create<bool>(this, __value => ModeAssistant = __value));
+                        choixMode.AddAttribute(8, "Value", ModeAssistant);
+                        choixMode.AddAttribute(9, "ValueChanged", EventCallback.Factory.Create<bool>(this, __value => ModeAssistant = __value));
                         choixMode.AddAttribute(10, "ChildContent", (RenderFragment)(options =>
                         {
                             options.OpenComponent<MudRadio<bool>>(11);
-                            options.AddAttribute(12, "Option", true);
+                            options.AddAttribute(12, "Value", true);
                             options.AddAttribute(13, "Color", Color.Primary);
                             options.AddAttribute(14, "Dense", true);
                             options.AddAttribute(15, "ChildContent", (RenderFragment)(texte => texte.AddContent(16, "Mode assistant")));
                             options.CloseComponent();
 
                             options.OpenComponent<MudRadio<bool>>(18);
-                            options.AddAttribute(19, "Option", false);
+                            options.AddAttribute(19, "Value", false);
                             options.AddAttribute(20, "Color", Color.Primary);
                             options.AddAttribute(21, "Dense", true);
                             options.AddAttribute(22, "ChildContent", (RenderFragment)(texte => texte.AddContent(23, "Mode standard")));

@@ -80,7 +80,7 @@ public class DialogCreer : ComponentBase
 
     private List<ComposantPreparer> ComposantsVisible()
     {
-        return pageCreer.ListComposantPreparer.Where(c => Creer.EstComposantVisible(c.Libelle)).ToList();
+        return pageCreer.ListComposantPreparer.Where(c => Creer.EstComposantVisible(c.NomOption)).ToList();
     }
 
     private bool DisabledSuivant()
@@ -339,6 +339,9 @@ public class DialogCreer : ComponentBase
 
     private void RenderBoutonsAction(RenderTreeBuilder builder)
     {
+        // Au premier rendu, la référence de Creer n'est pas encore capturée.
+        if (pageCreer == null) return;
+
         if (pageCreer.ModeAssistant)
         {
             builder.OpenComponent<MudHidden>(0);
