@@ -208,7 +208,9 @@ public class MagasinParapheur
         p.Modele = new Element { Identifiant = modele.Identifiant, Libelle = modele.Libelle };
         p.Configuration = new Configuration { CircuitModifiable = true, DocumentModifiable = true, AutoriserModificationAnnexes = true, DateLimite = p.DateLimite != null };
         p.Circuits = EtapesDuModele(modele);
-        var principal = AjouterFichier(p.Identifiant, s.Libelle + ".pdf", null, [s.Libelle, nature.Libelle, $"Rédigé par {Nom(s.Redacteur)}", creation.ToString("dd/MM/yyyy")]);
+        var principal = s.Pes != null
+            ? AjouterFichier(p.Identifiant, s.Libelle + ".xml", System.Text.Encoding.UTF8.GetBytes(s.Pes))
+            : AjouterFichier(p.Identifiant, s.Libelle + ".pdf", null, [s.Libelle, nature.Libelle, $"Rédigé par {Nom(s.Redacteur)}", creation.ToString("dd/MM/yyyy")]);
         principal.EstPrincipal = true;
         p.DocumentPrincipal = principal;
         p.DocumentsPrincipaux = [principal];
@@ -273,6 +275,10 @@ public class DossierParapheurStocke
         Parapheur.DocumentsPrincipaux.Concat(Parapheur.Annexes).Append(Parapheur.DocumentPrincipal).Append(Parapheur.Apercu)
             .Where(f => f != null && f.Identifiant > 0);
 
+    /// <summary>
+    /// Ligne d'historique : les actions du circuit sont de type Modele, les modifications de documents et de circuit
+    /// gardent leur type (affichées comme telles dans les informations du dossier).
+    /// </summary>
     public void Historiser(MagasinParapheur magasin, long idUtilisateur, string action, TypeHistorique type, DateTime? date = null)
     {
         var quand = date ?? DateTime.Now;
@@ -316,8 +322,7 @@ public class DossierParapheurStocke
         etape.DateRealisation = quand.ToString(MagasinParapheur.FormatDate);
         etape.Utilisateur = (int)idUtilisateur;
         etape.UtilisateurLibelle = magasin.Nom(idUtilisateur);
-        Historiser(magasin, idUtilisateur, information ?? (etape.Type == Circuit.TypeEtape.Visa ? "Visa" : "Signature"),
-            etape.Type == Circuit.TypeEtape.Visa ? TypeHistorique.CircuitVisa : TypeHistorique.CircuitSignature, quand);
+        Historiser(magasin, idUtilisateur, information ?? (etape.Type == Circuit.TypeEtape.Visa ? "Visa" : "Signature"), TypeHistorique.Modele, quand);
         var suivante = Parapheur.Circuits.FirstOrDefault(c => !c.Etat);
         if (suivante == null)
         {
@@ -494,6 +499,11 @@ public class DossierSeme
     public int? DateLimiteDans { get; set; }
     public long? VisaIntermediaire { get; set; }
     public string Commentaire { get; set; }
+
+    /// <summary>
+    /// Flux PES_Aller servant de document principal (dossier exportable vers iXHelios).
+    /// </summary>
+    public string Pes { get; set; }
     public List<string> Annexes { get; set; } = new();
     public List<MessageSeme> Messages { get; set; } = new();
     public Dictionary<int, string> MotsClefs { get; set; } = new();

@@ -5,8 +5,8 @@ using System.Text.Json;
 namespace Api.Points;
 
 /// <summary>
-/// iXParapheur, actions du circuit : l'agent local du poste (remplaçant simple) pour la signature PAdES par un
-/// certificat local et la modification d'un document dans l'éditeur du poste.
+/// iXParapheur, actions du circuit : l'agent local du poste (remplaçant simple) qui répond, présente ses certificats
+/// et ouvre un document dans l'éditeur du poste (sa signature PAdES est dans ParapheurActions).
 /// </summary>
 public static class ParapheurPartie3
 {
@@ -19,15 +19,6 @@ public static class ParapheurPartie3
         app.MapGet("agent/Certificats", () => Results.Ok(new[]
         {
             new { Identifiant = "CERT-LOCAL-POSTE", Libelle = "Certificat local du poste (agent)", ElementLabel = "CERT-LOCAL-POSTE" }
-        }));
-
-        // Signature PAdES : le PDF, puis les options ; rend le PDF signé, ou {Details} si les options ne conviennent pas.
-        app.Map("agent/Pades/Signer", (HttpContext contexte) => Echanger(contexte, (document, options) =>
-        {
-            var certificat = options.TryGetProperty("IdentifiantCertificat", out var c) ? c.GetString() : null;
-            if (string.IsNullOrEmpty(certificat))
-                return Encoding.UTF8.GetBytes(JsonSerializer.Serialize(new { Details = "Aucun certificat local désigné" }));
-            return Ajouter(document, $"% Signature PAdES de l'agent local : certificat {certificat}, le {DateTime.Now:dd/MM/yyyy HH:mm:ss}");
         }));
 
         // Éditeur du poste : le document, puis son nom ; rend le document enregistré par l'éditeur.
