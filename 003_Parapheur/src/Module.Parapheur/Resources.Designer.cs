@@ -239,6 +239,12 @@ namespace Module.Parapheur {
             }
         }
         
+        public static string AjouterEtiquette {
+            get {
+                return ResourceManager.GetString("AjouterEtiquette", resourceCulture);
+            }
+        }
+        
         public static string AjouterViseur {
             get {
                 return ResourceManager.GetString("AjouterViseur", resourceCulture);

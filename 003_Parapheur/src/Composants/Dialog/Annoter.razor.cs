@@ -25,6 +25,8 @@ namespace Module.Parapheur.Composants.Dialog
         [Inject] private ISnackbar Snackbar { get; set; }
         [Inject] private ClientApi.Emplacement ClientEmplacement { get; set; }
         [Inject] private ClientApi.Circuit ClientCircuit { get; set; }
+        [Inject] private ClientApi.AnnotationPdf ClientAnnotationPdf { get; set; }
+        [Inject] private IDialogService DialogService { get; set; }
 
         private bool Chargement = true;
         private List<SignatairePdf> signataires = new();
@@ -50,12 +52,59 @@ namespace Module.Parapheur.Composants.Dialog
             signataires = Module.Parapheur.Helpers.Emplacement.ChargerSignatairesPdf(ClientCircuit, Parapheur?.Circuits ?? new(), emplacements);
             FichierSelectionne = FichiersPdf.FirstOrDefault(f => f.Identifiant == FichierSelectionne?.Identifiant)
                                  ?? FichiersPdf.FirstOrDefault(f => f.EstPrincipal) ?? FichiersPdf.FirstOrDefault();
+            await ChargerEtiquettes();
             Chargement = false;
         }
 
-        private void ChoisirFichier(Fichier fichier)
+        /// <summary>Étiquettes (annotations texte) du document choisi, lues dans son XFDF.</summary>
+        private List<string> etiquettes = new();
+
+        private async Task ChoisirFichier(Fichier fichier)
         {
             FichierSelectionne = fichier;
+            await ChargerEtiquettes();
+        }
+
+        private async Task ChargerEtiquettes()
+        {
+            etiquettes = new();
+            if (FichierSelectionne == null)
+            {
+                return;
+            }
+
+            byte[] xfdf = (await ClientAnnotationPdf.ChargerAnnotations(FichierSelectionne.Identifiant))?.FirstOrDefault()?.Contenu;
+            if (xfdf?.Length > 0)
+            {
+                etiquettes = System.Xml.Linq.XDocument.Parse(System.Text.Encoding.UTF8.GetString(xfdf)).Descendants()
+                    .Where(e => e.Name.LocalName == "contents").Select(e => e.Value).ToList();
+            }
+        }
+
+        /// <summary>Nouvelle étiquette (CreerEtiquette) sur la première page du document, enregistrée avec les autres en XFDF.</summary>
+        private async Task AjouterEtiquette()
+        {
+            DialogResult resultat = await DialogService.Show<CreerEtiquette>(Resources.TitreFenetreAnnoter, new DialogOptions { MaxWidth = MaxWidth.Medium }).Result;
+            if (resultat.Canceled || resultat.Data is not string texte || FichierSelectionne == null)
+            {
+                return;
+            }
+
+            etiquettes.Add(texte);
+            System.Xml.Linq.XNamespace ns = "http://ns.adobe.com/xfdf/";
+            var xfdf = new System.Xml.Linq.XDocument(new System.Xml.Linq.XElement(ns + "xfdf", new System.Xml.Linq.XElement(ns + "annots",
+                etiquettes.Select(e => new System.Xml.Linq.XElement(ns + "freetext", new System.Xml.Linq.XAttribute("page", 0), new System.Xml.Linq.XElement(ns + "contents", e))))));
+            using var flux = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(xfdf.ToString()));
+            if (await ClientAnnotationPdf.SauvegarderAnnotationsXfdf(flux, FichierSelectionne.Identifiant, FichierSelectionne.IdentifiantPdf ?? FichierSelectionne.Identifiant, 0) == null)
+            {
+                etiquettes.Remove(texte);
+                Snackbar.Add(Resources.ErreurEnregistrementAnnotation, Severity.Error);
+                return;
+            }
+
+            modificationAnnotation = true;
+            modificationAnnotationNonPdf |= !FichierSelectionne.EstExtension(".pdf");
+            Snackbar.Add(Resources.SuccesEnregistrementAnnotation, Severity.Success);
         }
 
         /// <summary>Nouvel emplacement du signataire, en bas à droite de la première page du document choisi.</summary>

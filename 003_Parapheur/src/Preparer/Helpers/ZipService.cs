@@ -18,6 +18,9 @@ public static class StreamExtension
 
 public static class ZipService
 {
+	// Les noms d'entrée d'un zip sont dans la page de code OEM, que .NET ne connaît qu'avec ce fournisseur.
+	static ZipService() => Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+
 	public static async Task<List<Fichier>> ExtractFiles(Stream fileData)
 	{
 		using MemoryStream ms = new();

@@ -575,6 +575,7 @@ public class MesDocuments : ComponentBase
             List<Fichier> fichiersDuZip = await ExtractionFichierZip(e);
             if (fichiersDuZip != null)
             {
+                fichiersDuZip = await ChoisirFichierPrincipalZip(fichiersDuZip);
                 await TraitementFichiersZip(fichiersDuZip);
                 LibelleDossier = Path.GetFileNameWithoutExtension(e.File.Name);
             }
@@ -887,6 +888,24 @@ public class MesDocuments : ComponentBase
         }
     }
 
+
+    /// <summary>
+    /// L'utilisateur choisit le document principal du zip (DialogFichierZip), placé en tête ; sans choix, aucun document n'est principal.
+    /// </summary>
+    private async Task<List<Fichier>> ChoisirFichierPrincipalZip(List<Fichier> fichiers)
+    {
+        FichiersDuZip = fichiers;
+        DialogParameters parametres = new() { { nameof(DialogFichierZip.FichiersDuZip), fichiers } };
+        DialogResult resultat = await DialogService.Show<DialogFichierZip>(Resources.PreprerLibellePopUpZip, parametres, DialogOptions).Result;
+        Fichier principal = (resultat.Canceled ? null : resultat.Data as List<Fichier>)?.FirstOrDefault(f => f.EstPrincipal);
+        if (principal == null)
+        {
+            return fichiers;
+        }
+
+        selectionZip = true;
+        return fichiers.OrderByDescending(f => f == principal).ToList();
+    }
 
     private async Task TraitementFichiersZip(List<Fichier> fichiers)
     {
