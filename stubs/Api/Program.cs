@@ -24,6 +24,7 @@ app.MapHelios();
 app.MapFacture();
 app.MapFormulaire();
 app.MapParapheur();
+app.MapParapheurPartie2();
 app.MapParapheurPartie3();
 
 app.MapFallbackToFile("index.html");

@@ -1,0 +1,91 @@
+using System.IO.Compression;
+using AngleSharp.Dom;
+using Authentification.Service;
+using Bunit;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.Extensions.DependencyInjection;
+using Module.Parapheur.Preparer;
+using MudBlazor;
+using ClientDossier = Module.Parapheur.ClientApi.Dossier;
+
+namespace Intranet.Tests;
+
+/// <summary>
+/// iXParapheur partie 2 : préparer un dossier (Creer, DialogCreer, documents, identité, circuit, annexes, barre d'outils),
+/// à travers les composants du module et ses ClientApi, contre stubs/Api.
+/// </summary>
+public class ParapheurPartie2Tests : Environnement
+{
+    private static readonly byte[] Pdf = "%PDF-1.4\n1 0 obj<</Type/Catalog>>endobj\ntrailer<</Root 1 0 R>>\n%%EOF\n"u8.ToArray();
+
+    public ParapheurPartie2Tests()
+    {
+        Services.GetRequiredService<IAuthService>().Login("admin", "admin").GetAwaiter().GetResult();
+    }
+
+    private static IElement Bouton<T>(IRenderedComponent<T> rendu, string texte) where T : IComponent =>
+        rendu.FindAll("button").First(b => b.TextContent.Trim().Equals(texte, StringComparison.OrdinalIgnoreCase));
+
+    private static void Deposer<T>(IRenderedComponent<T> rendu, params (string nom, byte[] contenu)[] fichiers) where T : IComponent =>
+        ((IRenderedComponent<IComponent>)rendu).FindComponent<InputFile>().UploadFiles(fichiers.Select(f => InputFileContent.CreateFromBinary(f.contenu, f.nom)).ToArray());
+
+    private static void Etape(IRenderedComponent<Creer> page, string libelle) =>
+        page.FindAll("nav.custom-breadcrumb a").First(a => a.TextContent.Contains(libelle)).Click();
+
+    private void AttendreMessage(string texte) => Messages.WaitForAssertion(() => Assert.Contains(texte, Messages.Markup));
+
+    /// <summary>Choisit la ligne d'un utilisateur dans DialogActeurCircuit ouvert par le bouton donné, et valide.</summary>
+    private void AjouterActeur<T>(IRenderedComponent<T> rendu, string bouton, string nom) where T : IComponent
+    {
+        rendu.WaitForElement(bouton).Click();
+        Dialogues.WaitForAssertion(() => Assert.Contains(nom, Dialogues.Find("#tableau-utilisateurs").TextContent));
+        Dialogues.FindAll("#tableau-utilisateurs tr.e-row").First(r => r.TextContent.Contains(nom)).Click();
+        Bouton(Dialogues, "Valider").Click();
+    }
+
+    /// <summary>Nouveau dossier complet (document, nature, un signataire) prêt à enregistrer.</summary>
+    private IRenderedComponent<Creer> NouveauDossier()
+    {
+        var page = Ouvrir<Creer>();
+        page.WaitForAssertion(() => page.Find("nav.custom-breadcrumb"));
+        Deposer(page, ("contrat.pdf", Pdf));
+        page.WaitForAssertion(() => Assert.Contains(page.Instance.Fichiers, f => f.EstPrincipal && !f.UploadEnCours && f.Identifiant > 0));
+        Etape(page, "Mon dossier");
+        page.WaitForAssertion(() => Assert.NotNull(page.Instance.NatureSelectionne));
+        Etape(page, "Acteurs");
+        AjouterActeur(page, "#ajouter-signataire", "Moreau");
+        page.WaitForAssertion(() => Assert.Single(page.Instance.ActeursCircuit));
+        return page;
+    }
+
+    private Task<Module.Parapheur.Modeles.Parapheur> Charger(int identifiant) =>
+        Services.GetRequiredService<ClientDossier>().ChargerParapheur(identifiant);
+
+    [Fact]
+    public async Task Creer_RefuseSansDocumentNiNature_PuisTransmetLeDossier()
+    {
+        var page = Ouvrir<Creer>();
+        page.WaitForAssertion(() => Bouton(page, "Sauvegarder"));
+
+        Bouton(page, "Sauvegarder").Click();
+        AttendreMessage("Un document principal est obligatoire");
+        Deposer(page, ("contrat.pdf", Pdf));
+        page.WaitForAssertion(() => Assert.Contains("contrat.pdf", page.Markup));
+        page.WaitForAssertion(() => Assert.DoesNotContain(page.Instance.Fichiers, f => f.UploadEnCours));
+        Bouton(page, "Sauvegarder").Click();
+        AttendreMessage("Aucune nature sélectionnée");
+
+        Etape(page, "Mon dossier");
+        page.WaitForAssertion(() => Assert.NotNull(page.Instance.NatureSelectionne));
+        Etape(page, "Acteurs");
+        AjouterActeur(page, "#ajouter-signataire", "Moreau");
+        page.WaitForAssertion(() => Assert.Single(page.Instance.ActeursCircuit));
+        Bouton(page, "Transmettre").Click();
+
+        AttendreMessage("Dossier « contrat » transmis");
+        var parapheur = await Charger(page.Instance.Parapheur.Identifiant);
+        Assert.Equal(12, parapheur.Etat);
+        Assert.Equal("contrat.pdf", parapheur.DocumentPrincipal.Libelle);
+    }
+}
