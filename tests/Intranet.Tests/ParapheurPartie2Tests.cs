@@ -59,6 +59,20 @@ public class ParapheurPartie2Tests : Environnement
         return page;
     }
 
+    private static byte[] Zip(params string[] noms)
+    {
+        using var flux = new MemoryStream();
+        using (var zip = new ZipArchive(flux, ZipArchiveMode.Create, true))
+            foreach (string nom in noms)
+            {
+                using var entree = zip.CreateEntry(nom).Open();
+                entree.Write(Pdf);
+            }
+        return flux.ToArray();
+    }
+
+    private static IElement Ligne(IRenderedComponent<Creer> page, string nom) => page.FindAll("tr").Last(r => r.TextContent.Contains(nom));
+
     private Task<Module.Parapheur.Modeles.Parapheur> Charger(int identifiant) =>
         Services.GetRequiredService<ClientDossier>().ChargerParapheur(identifiant);
 
@@ -87,5 +101,43 @@ public class ParapheurPartie2Tests : Environnement
         var parapheur = await Charger(page.Instance.Parapheur.Identifiant);
         Assert.Equal(12, parapheur.Etat);
         Assert.Equal("contrat.pdf", parapheur.DocumentPrincipal.Libelle);
+    }
+
+    [Fact]
+    public async Task Documents_ZipAvecPrincipalChoisi_AnnexeRenommeeDiffuseeEtAnnexeRetiree()
+    {
+        var page = Ouvrir<Creer>();
+        page.WaitForAssertion(() => Bouton(page, "Sauvegarder"));
+
+        // Le dépôt attend le choix du document principal : il se poursuit pendant que le test répond au dialogue.
+        var depot = Task.Run(() => Deposer(page, ("pieces.zip", Zip("a.pdf", "b.pdf", "c.pdf"))));
+        Dialogues.WaitForAssertion(() => Assert.Contains("b.pdf", Dialogues.Markup));
+        Dialogues.FindAll(".mud-list-item").First(i => i.TextContent.Contains("b.pdf")).Click();
+        Bouton(Dialogues, "Valider").Click();
+        await depot;
+        page.WaitForAssertion(() => Assert.Equal(3, page.Instance.Fichiers.Count(f => f.Identifiant > 0 && !f.UploadEnCours)));
+        Assert.Equal("b.pdf", page.Instance.Fichiers.Single(f => f.EstPrincipal).Libelle);
+
+        Ligne(page, "a.pdf").QuerySelector("[aria-label=editerNomDocument]").Click();
+        Dialogues.WaitForElement("input").Input("annexe-renommee");
+        Bouton(Dialogues, "Valider").Click();
+        page.WaitForAssertion(() => Assert.Contains("annexe-renommee.pdf", page.Markup));
+        Ligne(page, "annexe-renommee.pdf").QuerySelector("input[aria-label='checkbox diffuser'], [aria-label='checkbox diffuser'] input").Change(true);
+        Ligne(page, "c.pdf").QuerySelector("[aria-label=delete]").Click();
+        page.WaitForAssertion(() => Assert.DoesNotContain("c.pdf", page.Markup));
+
+        Etape(page, "Mon dossier");
+        page.WaitForAssertion(() => Assert.NotNull(page.Instance.NatureSelectionne));
+        Etape(page, "Acteurs");
+        AjouterActeur(page, "#ajouter-signataire", "Moreau");
+        page.WaitForAssertion(() => Assert.Single(page.Instance.ActeursCircuit));
+        Bouton(page, "Sauvegarder").Click();
+        AttendreMessage("Dossier enregistré");
+
+        var parapheur = await Charger(page.Instance.Parapheur.Identifiant);
+        Assert.Equal("b.pdf", parapheur.DocumentPrincipal.Libelle);
+        var annexe = Assert.Single(parapheur.Annexes);
+        Assert.Equal("annexe-renommee.pdf", annexe.Libelle);
+        Assert.True(annexe.EstPublique);
     }
 }
