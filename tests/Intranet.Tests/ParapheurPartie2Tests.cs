@@ -8,6 +8,9 @@ using Microsoft.Extensions.DependencyInjection;
 using Module.Parapheur.Preparer;
 using MudBlazor;
 using ClientDossier = Module.Parapheur.ClientApi.Dossier;
+using ClientPreparer = Module.Parapheur.ClientApi.Preparer;
+using ClientRecherche = Module.Parapheur.ClientApi.Recherche;
+using ClientEmplacement = Module.Parapheur.ClientApi.Emplacement;
 
 namespace Intranet.Tests;
 
@@ -32,6 +35,12 @@ public class ParapheurPartie2Tests : Environnement
 
     private static void Etape(IRenderedComponent<Creer> page, string libelle) =>
         page.FindAll("nav.custom-breadcrumb a").First(a => a.TextContent.Contains(libelle)).Click();
+
+    private void Confirmer()
+    {
+        Dialogues.WaitForAssertion(() => Assert.Contains(Dialogues.FindAll(".mud-dialog button"), b => b.TextContent.Trim() is "Oui" or "Valider" or "Confirmer"));
+        Dialogues.FindAll(".mud-dialog button").First(b => b.TextContent.Trim() is "Oui" or "Valider" or "Confirmer").Click();
+    }
 
     private void AttendreMessage(string texte) => Messages.WaitForAssertion(() => Assert.Contains(texte, Messages.Markup));
 
@@ -69,6 +78,16 @@ public class ParapheurPartie2Tests : Environnement
                 entree.Write(Pdf);
             }
         return flux.ToArray();
+    }
+
+    private static IElement Champ<T>(IRenderedComponent<T> rendu, string libelle) where T : IComponent =>
+        rendu.FindAll(".mud-input-control").First(c => c.QuerySelector("label")?.TextContent.Trim() == libelle).QuerySelector("input, textarea");
+
+    /// <summary>Copie (par le point CopierParapheur) d'un dossier semé en préparation ; rend l'identifiant de la copie.</summary>
+    private async Task<int> Copie(string libelle)
+    {
+        var source = (await Services.GetRequiredService<ClientRecherche>().RechercherDossiers(15)).First(d => d.Libelle == libelle);
+        return int.Parse(await Services.GetRequiredService<HttpClient>().GetStringAsync($"ParapheurDossiers/CopierParapheur?idMsg={source.Identifiant}"));
     }
 
     private static IElement Ligne(IRenderedComponent<Creer> page, string nom) => page.FindAll("tr").Last(r => r.TextContent.Contains(nom));
@@ -139,5 +158,92 @@ public class ParapheurPartie2Tests : Environnement
         var annexe = Assert.Single(parapheur.Annexes);
         Assert.Equal("annexe-renommee.pdf", annexe.Libelle);
         Assert.True(annexe.EstPublique);
+    }
+
+    [Fact]
+    public async Task MonDossier_LibelleConfidentielEtObservateur_SontEnregistres()
+    {
+        int identifiant = await Copie("Note de service congés d'été");
+        var page = Ouvrir<Creer>(p => p.Add(x => x.Identifiant, identifiant));
+        page.WaitForAssertion(() => Assert.Contains("Ajouter des observateurs", page.Markup), TimeSpan.FromSeconds(30));
+
+        Champ(page, "Nom du dossier").Change("Note de service modifiée");
+        page.FindAll("label").First(l => l.TextContent.Trim() == "Confidentiel").QuerySelector("input").Change(true);
+        Bouton(page, "Ajouter des observateurs").Click();
+        Dialogues.WaitForAssertion(() => Assert.Contains("Paul Moreau", Dialogues.Markup));
+        Dialogues.FindAll("label").First(l => l.TextContent.Contains("Paul Moreau")).QuerySelector("input").Change(true);
+        Bouton(Dialogues, "Valider").Click();
+        page.WaitForAssertion(() => Assert.Contains("Moreau", page.FindAll(".mud-table").Last(t => t.TextContent.Contains("Alerte au début du traitement")).TextContent));
+        Bouton(page, "Sauvegarder").Click();
+        AttendreMessage("Dossier enregistré");
+
+        var parapheur = await Charger(identifiant);
+        Assert.Equal("Note de service modifiée", parapheur.Libelle);
+        Assert.True(parapheur.Configuration.Confidentiel);
+        Assert.Single(parapheur.UtilisateursAInformer);
+    }
+
+    [Fact]
+    public async Task Circuit_SignataireExterneFavoriEtEmplacementDeSignature()
+    {
+        var page = NouveauDossier();
+
+        page.Find("#ajouter-signataire-externe").Click();
+        Dialogues.WaitForAssertion(() => Champ(Dialogues, "Nom"));
+        Champ(Dialogues, "Nom").Change("Durand");
+        Champ(Dialogues, "Prénom").Change("Léa");
+        Champ(Dialogues, "Adresse e-mail").Change("lea.durand@exemple.fr");
+        Dialogues.FindAll("label").First(l => l.TextContent.Contains("Ajouter aux favoris")).QuerySelector("input").Change(true);
+        Bouton(Dialogues, "Sauvegarder").Click();
+        page.WaitForAssertion(() => Assert.Contains("lea.durand@exemple.fr", page.Markup));
+        Assert.Contains(await Services.GetRequiredService<ClientPreparer>().ObtenirActeursExternesFavoris(), f => f.Email == "lea.durand@exemple.fr");
+
+        page.Find("#placer-signatures").Click();
+        Dialogues.WaitForAssertion(() => Assert.NotEmpty(Dialogues.FindAll(".signataire-pdf button")));
+        Dialogues.FindAll(".signataire-pdf").First(s => s.TextContent.Contains("Durand")).QuerySelector("button").Click();
+        Dialogues.WaitForAssertion(() => Assert.NotEmpty(Dialogues.FindAll(".emplacement")));
+        Bouton(Dialogues, "Valider").Click();
+        AttendreMessage("Emplacements de signature enregistrés");
+        page.WaitForAssertion(() => Assert.Equal(1, page.Instance.Emplacements));
+        Bouton(page, "Sauvegarder").Click();
+        AttendreMessage("Dossier enregistré");
+
+        var parapheur = await Charger(page.Instance.Parapheur.Identifiant);
+        Assert.Contains(parapheur.Circuits, c => c.ActeursExterne.Any(a => a.Email == "lea.durand@exemple.fr"));
+        Assert.Single(await Services.GetRequiredService<ClientEmplacement>().RecupererEmplacement(parapheur.DocumentPrincipal.Identifiant));
+    }
+
+    [Fact]
+    public async Task BarreOutils_CopierTransmettreSupprimer_EtDialogueDeCreationAnnule()
+    {
+        var page = Ouvrir<PagePreparer>();
+        page.WaitForAssertion(() => Assert.Contains("Note de service congés d'été", page.Markup));
+
+        Bouton(page, "Préparer").Click();
+        Dialogues.WaitForAssertion(() => Assert.Contains("Mode assistant", Dialogues.Markup));
+        Deposer(Dialogues, ("brouillon.pdf", Pdf));
+        var creer = Dialogues.FindComponent<Creer>();
+        Dialogues.WaitForAssertion(() => Assert.Contains(creer.Instance.Fichiers, f => f.Identifiant > 0 && !f.UploadEnCours));
+        int brouillon = creer.Instance.Parapheur.Identifiant;
+        Bouton(Dialogues, "Annuler").Click();
+        Dialogues.WaitForAssertion(() => Assert.DoesNotContain("Mode assistant", Dialogues.Markup));
+        Assert.Null((await Services.GetRequiredService<ClientRecherche>().RechercherDossiers(15)).FirstOrDefault(d => d.Identifiant == brouillon));
+
+        int Copies() => page.FindAll("tr.e-row").Count(r => r.TextContent.Contains("(copie)"));
+        foreach (string action in new[] { "Transmettre", "Supprimer" })
+        {
+            int avant = Copies();
+            page.FindAll("tr.e-row").First(r => r.TextContent.Contains("Note de service congés d'été") && !r.TextContent.Contains("copie")).QuerySelector("input[type=checkbox]").Change(true);
+            Bouton(page, "Copier").Click();
+            try { Confirmer(); } finally { File.WriteAllText("/tmp/para9/pp.html", action + page.Markup + "\n=====\n" + Dialogues.Markup + Messages.Markup); }
+            page.WaitForAssertion(() => Assert.Equal(avant + 1, Copies()));
+            while (page.FindAll("tr.e-row input[type=checkbox]").FirstOrDefault(c => c.IsChecked()) is { } cochee)
+                cochee.Change(false);
+            page.FindAll("tr.e-row").First(r => r.TextContent.Contains("(copie)")).QuerySelector("input[type=checkbox]").Change(true);
+            Bouton(page, action).Click();
+            Confirmer();
+            page.WaitForAssertion(() => Assert.Equal(avant, Copies()));
+        }
+        Assert.Contains(await Services.GetRequiredService<ClientRecherche>().RechercherDossiers(13), d => d.Libelle == "Note de service congés d'été (copie)");
     }
 }
