@@ -59,7 +59,9 @@ public class ParapheurPartie3Tests : Environnement
         var page = Ouvrir<T>();
         page.WaitForAssertion(() => Assert.Contains(page.Instance.Dossiers, d => d.Identifiant == id));
         string libelle = page.Instance.Dossiers.First(d => d.Identifiant == id).Libelle;
-        page.WaitForAssertion(() => page.FindAll("tr.e-row").Single(r => r.TextContent.Contains(libelle)).QuerySelector("input[type=checkbox]").Change(true));
+        // Plusieurs copies portent le même libellé : la ligne de même rang que le dossier dans la liste.
+        int rang = page.Instance.Dossiers.Where(d => d.Libelle == libelle).ToList().FindIndex(d => d.Identifiant == id);
+        page.WaitForAssertion(() => page.FindAll("tr.e-row").Where(r => r.TextContent.Contains(libelle)).ElementAt(rang).QuerySelector("input[type=checkbox]").Change(true));
         return page;
     }
 
@@ -89,7 +91,7 @@ public class ParapheurPartie3Tests : Environnement
     public void Viser_AvecUnVisaIntermediaire_PuisRecupererLeDossierVise()
     {
         Connecter("admin");
-        int id = CopieTransmise("Convocation du conseil municipal");
+        int id = CopieTransmise("Note budgétaire du troisième trimestre");
 
         var viser = Cocher<PageViser>(id);
         Action(viser, "Visa intermédiaire");
@@ -111,10 +113,10 @@ public class ParapheurPartie3Tests : Environnement
         Assert.Equal(12, Charger(id).Etat);
 
         Action(viser, "Récupérer");
-        Dialogues.WaitForAssertion(() => Dialogues.FindAll("tr").First(r => r.TextContent.Contains("Convocation du conseil municipal (copie)")).Click());
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll("tr").First(r => r.TextContent.Contains("Note budgétaire du troisième trimestre (copie)")).Click());
         Cliquer("Reprendre");
         Cliquer("Valider");
-        Dialogues.WaitForAssertion(() => Assert.DoesNotContain(Dialogues.FindAll("tr"), r => r.TextContent.Contains("Convocation du conseil municipal (copie)")));
+        Dialogues.WaitForAssertion(() => Assert.DoesNotContain(Dialogues.FindAll("tr"), r => r.TextContent.Contains("Note budgétaire du troisième trimestre (copie)")));
         Cliquer("Fermer");
         viser.WaitForAssertion(() => Assert.Contains(viser.Instance.Dossiers, d => d.Identifiant == id));
         Assert.Equal(13, Charger(id).Etat);
@@ -195,14 +197,20 @@ public class ParapheurPartie3Tests : Environnement
     public void Messages_UnMessageAjouteDepuisLeMenuDuDossier()
     {
         Connecter("admin");
-        int id = CopieTransmise("Note budgétaire du troisième trimestre");
+        int id = CopieTransmise("Courrier de réclamation voirie");
         Ouvrir<PageViser>();
         var page = Render<Visualisation>(p => p.Add(v => v.Identifiant, id).Add(v => v.EtatRoute, 13));
+        // La fin du chargement de l'aperçu n'est signalée qu'au rendu suivant.
+        for (int i = 0; i < 40 && !page.Markup.Contains("Acteurs"); i++)
+        {
+            Thread.Sleep(250);
+            page.Render();
+        }
         page.WaitForAssertion(() => page.FindAll(".mud-menu-item, .mud-list-item").First(e => e.TextContent.Trim().StartsWith("Messages")).Click());
 
-        page.WaitForAssertion(() => page.FindAll("button").First(b => b.TextContent.Contains("Ajouter un message")).Click());
+        page.WaitForAssertion(() => page.FindAll("button").First(b => b.TextContent.Trim().StartsWith("Ajouter") && b.TextContent.Contains("message")).Click());
         Saisir("Texte", "Chiffres à vérifier avant signature");
-        Cliquer("Terminer");
+        Cliquer("Valider");
 
         page.WaitForAssertion(() => Assert.Contains("Chiffres à vérifier avant signature", page.Markup));
         Assert.Contains(Services.GetRequiredService<Dossier>().ChargerParapheur(id).Result.Annotations, a => a.Texte == "Chiffres à vérifier avant signature");
