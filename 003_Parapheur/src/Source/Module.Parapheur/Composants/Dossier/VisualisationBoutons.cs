@@ -50,8 +50,9 @@ public class VisualisationBoutons : ComponentBase
         if (Etat is EtatDossier.EnAttenteVisa or EtatDossier.EnAttenteDeSignature)
         {
             AjouterAction<Actions.VisaIntermediaire>(builder, 12, OnClickVisaIntermediaire);
-            if (AfficherAnnulationVisaIndermediaire) AjouterAction<Actions.AnnulerVisaIntermediaire>(builder, 13);
         }
+        // L'émetteur d'un visa intermédiaire (ou son délégué) l'annule, même depuis le suivi.
+        if (AfficherAnnulationVisaIndermediaire) AjouterAction<Actions.AnnulerVisaIntermediaire>(builder, 13);
         if (Etat == EtatDossier.EnAttenteVisa) AjouterAction<Actions.Recuperer>(builder, 14);
         if (Etat is EtatDossier.Suivi or EtatDossier.Cloturer) AjouterAction<Actions.Exporter>(builder, 15);
         if (Etat == EtatDossier.Suivi)
