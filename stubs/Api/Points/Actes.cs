@@ -5,9 +5,10 @@ namespace Api.Points;
 
 /// <summary>
 /// iXActes (module 1) : actes transmis au contrôle de légalité, semés depuis Donnees/actes.json ; statistiques du
-/// tableau de bord, classification, recherche par page, visualisation (dossier, historique, résumé PDF).
+/// tableau de bord, classification, recherche par page, visualisation (dossier, historique, résumé PDF) ;
+/// les actions (préparer, transmettre, signer, viser, tamponner, annuler, suivi...) sont dans ActesActions.cs.
 /// </summary>
-public static class Actes
+public static partial class Actes
 {
     private static readonly JsonSerializerOptions optionsJson = new(JsonSerializerDefaults.Web);
     private static readonly object verrou = new();
@@ -101,19 +102,16 @@ public static class Actes
         // Documents de l'acte (principal, annexes) et accusé de réception, aux liens que donne Actes/Charger.
         app.MapGet("api/actes/{idMsg:int}/document/{index:int}", (int idMsg, int index) =>
         {
-            ActeSeme acte = Actes_().FirstOrDefault(a => a.Identifiant == idMsg);
-            if (acte != null && index == 1 && acte.NatureCode == NatureBudgetaire)
-                return Results.File(System.Text.Encoding.UTF8.GetBytes(AnnexeXml(acte)), "application/xml");
-            return acte == null ? Results.NotFound()
-                : Results.File(Pdf([$"Acte {acte.Numero}", acte.Objet, index == 0 ? "Document principal" : $"Annexe {index}"]), "application/pdf");
+            PieceActe piece = Actes_().FirstOrDefault(a => a.Identifiant == idMsg)?.Pieces.FirstOrDefault(p => p.Index == index);
+            return piece == null ? Results.NotFound() : Results.File(piece.Contenu, piece.TypeMime);
         });
 
         // Aperçu HTML d'une annexe XML (identifiant = acte × 10 + rang de l'annexe).
         app.MapGet("ParapheurDossiers/ObtenirAnnexeXml", (int idAnnexe) =>
         {
-            ActeSeme acte = Actes_().FirstOrDefault(a => a.Identifiant == idAnnexe / 10);
-            return acte == null || idAnnexe % 10 != 1 || acte.NatureCode != NatureBudgetaire ? Results.NotFound()
-                : Results.Content($"<pre class=\"apercu-xml\">{System.Net.WebUtility.HtmlEncode(AnnexeXml(acte))}</pre>", "text/html");
+            PieceActe piece = TrouverPiece(idAnnexe).piece;
+            return piece == null || !piece.Nom.EndsWith(".xml", StringComparison.OrdinalIgnoreCase) ? Results.NotFound()
+                : Results.Content($"<pre class=\"apercu-xml\">{System.Net.WebUtility.HtmlEncode(System.Text.Encoding.UTF8.GetString(piece.Contenu))}</pre>", "text/html");
         });
 
         app.MapGet("api/actes/{idMsg:int}/accuseReception", (int idMsg) =>
@@ -137,6 +135,8 @@ public static class Actes
             ActeSeme acte = Actes_().FirstOrDefault(a => a.Identifiant == id);
             return acte == null ? Results.NoContent() : Results.File(Pdf([$"Acte {acte.Numero}", acte.Objet]), "application/pdf");
         });
+
+        MapActesActions(app);
     }
 
     private const string NatureBudgetaire = "5";
@@ -160,15 +160,27 @@ public static class Actes
             semis = JsonNode.Parse(texte).AsObject();
             actes = semis["actes"].Deserialize<List<ActeSeme>>(optionsJson);
             foreach (ActeSeme acte in actes)
+            {
                 acte.DateCreation = DateTime.Today.AddDays(-acte.JoursCreation).AddHours(9);
+                acte.Pieces.Add(new PieceActe(acte.Identifiant * 10, 0, $"{acte.Numero}.pdf", "99_AU", Pdf([$"Acte {acte.Numero}", acte.Objet, "Document principal"])));
+                acte.Pieces.Add(acte.NatureCode == NatureBudgetaire
+                    ? new PieceActe(acte.Identifiant * 10 + 1, 1, $"{acte.Numero}_annexe.xml", "99_AU", System.Text.Encoding.UTF8.GetBytes(AnnexeXml(acte)))
+                    : new PieceActe(acte.Identifiant * 10 + 1, 1, $"{acte.Numero}_annexe.pdf", "99_AU", Pdf([$"Acte {acte.Numero}", acte.Objet, "Annexe 1"])));
+                acte.Evenements.AddRange(Etapes(acte).Select(e => new EvenementActe(e.date, e.idEtat, e.etat)));
+            }
         }
     }
 
     private static JsonArray Classifications()
     {
         var liste = new JsonArray { new JsonObject { ["code"] = "date", ["libelle"] = semis["classificationDate"]!.GetValue<string>(), ["nature"] = "date" } };
+        // Les types de pièces (code « <matières>_<type> ») sont les enfants de chaque nature.
         foreach (JsonNode nature in semis["natures"]!.AsArray())
-            liste.Add(nature.DeepClone());
+        {
+            JsonObject copie = nature.DeepClone().AsObject();
+            copie["enfants"] = semis["typesPieces"]!.DeepClone();
+            liste.Add(copie);
+        }
         foreach (JsonNode matiere in semis["matieres"]!.AsArray())
         {
             JsonObject copie = matiere.DeepClone().AsObject();
@@ -254,7 +266,7 @@ public static class Actes
             expediteur = $"{redacteur?.Prenom} {redacteur?.Nom}",
             codeUtilisateurExpediteur = acte.Redacteur,
             identifiantExpediteur = acte.Redacteur,
-            nombreAnnexes = 1,
+            nombreAnnexes = acte.Pieces.Count(p => p.Index > 0),
             possedeSuivi = acte.Suivi != null,
             demandeAcceptee = acte.Suivi?.DemandeAcceptee,
             actes = Document(acte, magasin)
@@ -264,7 +276,7 @@ public static class Actes
     private static object Document(ActeSeme acte, Api.Donnees.Magasin magasin)
     {
         var redacteur = magasin.Utilisateurs.FirstOrDefault(u => u.Identifiant == acte.Redacteur);
-        object Fichier(int index, string nom) => new { identifiant = acte.Identifiant * 10 + index, index, nom, lien = $"api/actes/{acte.Identifiant}/document/{index}", taille = 2048 };
+        object Fichier(PieceActe p) => new { identifiant = p.Identifiant, index = p.Index, nom = p.Nom, typePJ = p.TypePJ, lien = $"api/actes/{acte.Identifiant}/document/{p.Index}", taille = p.Contenu.Length };
         bool transmis = etatsTransmis.Contains(acte.Etat);
         return new
         {
@@ -272,15 +284,18 @@ public static class Actes
             nom = $"{acte.Numero}-{NatureCourte(acte)}", // le nom d'un acte finit par le code court de sa nature
             redacteur = $"{redacteur?.Prenom} {redacteur?.Nom}".ToUpperInvariant(),
             natureActeCourt = NatureCourte(acte),
-            document = Fichier(0, $"{acte.Numero}.pdf"),
-            annexes = new[] { Fichier(1, acte.NatureCode == NatureBudgetaire ? $"{acte.Numero}_annexe.xml" : $"{acte.Numero}_annexe.pdf") },
+            document = acte.Pieces.Where(p => p.Index == 0).Select(Fichier).FirstOrDefault(),
+            annexes = acte.Pieces.Where(p => p.Index > 0).OrderBy(p => p.Index).Select(Fichier).ToArray(),
+            commentaire = acte.Motif,
             transaction = new { actDate = acte.DateDecision, actID = acte.Numero, actNature = acte.NatureCode, content = acte.Matiere, subject = acte.Objet,
+                previousActID = acte.PreviousActID, documentPapier = acte.DocumentPapier,
                 classificationVersionDate = semis["classificationDate"]!.GetValue<string>() },
             transmission = transmis ? new { accepte = acte.Etat == 4 || acte.Etat == 6, date = acte.DateCreation.AddDays(1).ToString("dd/MM/yyyy"),
                 numeroInterne = $"{acte.Identifiant}-AR", fichier = new { identifiant = acte.Identifiant * 10 + 9, nom = $"AR_{acte.Numero}.xml", contenu = AccuseReception(acte),
                     lien = $"api/actes/{acte.Identifiant}/accuseReception" } } : null,
             suivi = acte.Suivi == null ? null : new { nature = acte.Suivi.Nature, libelleActeReponse = acte.Suivi.LibelleActeReponse, motif = acte.Suivi.Motif,
-                demandeAcceptee = acte.Suivi.DemandeAcceptee, documentsReponse = Array.Empty<object>(),
+                demandeAcceptee = acte.Suivi.DemandeAcceptee,
+                documentsReponse = acte.Suivi.DocumentsReponse.Select(p => new { identifiant = p.Identifiant, index = p.Index, nom = p.Nom, typePJ = p.TypePJ, taille = p.Contenu.Length }),
                 estCS = acte.Suivi.Nature == "Envoi de courrier simple", estDPC = acte.Suivi.Nature == "Demande de pièces complémentaires",
                 estLO = acte.Suivi.Nature == "Lettre d'observations", estDTA = acte.Suivi.Nature == "Déféré tribunal administratif",
                 documentRetour = new { identifiant = acte.Identifiant * 10 + 8, nom = $"{acte.Suivi.LibelleActeReponse}.pdf",
@@ -305,14 +320,15 @@ public static class Actes
         return etapes;
     }
 
-    private static List<(DateTime date, int idEtat, string etat, string utilisateur)> HistoriqueBrut(ActeSeme acte, Api.Donnees.Magasin magasin)
+    private static List<(DateTime date, int idEtat, string etat, string utilisateur, string commentaire)> HistoriqueBrut(ActeSeme acte, Api.Donnees.Magasin magasin)
     {
         var redacteur = magasin.Utilisateurs.FirstOrDefault(u => u.Identifiant == acte.Redacteur);
-        return Etapes(acte).Select(e => (e.date, e.idEtat, e.etat, $"{redacteur?.Prenom} {redacteur?.Nom}")).ToList();
+        lock (verrou)
+            return acte.Evenements.Select(e => (e.Date, e.IdEtat, e.Etat, e.Utilisateur ?? $"{redacteur?.Prenom} {redacteur?.Nom}", e.Commentaire ?? "")).ToList();
     }
 
     private static List<(DateTime date, string etat, object json)> Historique(ActeSeme acte, Api.Donnees.Magasin magasin) =>
-        HistoriqueBrut(acte, magasin).Select(h => (h.date, h.etat, (object)new { date = h.date, idEtat = h.idEtat, etat = h.etat, utilisateur = h.utilisateur, commentaire = "" })).ToList();
+        HistoriqueBrut(acte, magasin).Select(h => (h.date, h.etat, (object)new { date = h.date, idEtat = h.idEtat, etat = h.etat, utilisateur = h.utilisateur, commentaire = h.commentaire })).ToList();
 
     /// <summary>
     /// PDF d'une page dont chaque ligne est un texte (Helvetica).
@@ -362,7 +378,35 @@ public static class Actes
         public DateTime DateCreation { get; set; }
         public long Redacteur { get; set; }
         public SuiviSeme Suivi { get; set; }
+        public string PreviousActID { get; set; }
+        public string DocumentPapier { get; set; } = "N";
+        /// <summary>Motif du dernier refus ou de l'annulation.</summary>
+        public string Motif { get; set; }
+        /// <summary>Numéros de série des certificats exigés pour transmettre ou viser l'acte.</summary>
+        public List<string> CertificatsRequis { get; set; } = [];
+        public List<PieceActe> Pieces { get; set; } = [];
+        public List<EvenementActe> Evenements { get; set; } = [];
     }
+
+    /// <summary>
+    /// Document d'un acte : principal (rang 0) ou annexe (rang 1..n), ou document réponse du suivi.
+    /// </summary>
+    private class PieceActe(int identifiant, int index, string nom, string typePJ, byte[] contenu)
+    {
+        public int Identifiant { get; set; } = identifiant;
+        public int Index { get; set; } = index;
+        public string Nom { get; set; } = nom;
+        public string TypePJ { get; set; } = typePJ;
+        public byte[] Contenu { get; set; } = contenu;
+        public string Hash => Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(Contenu)).ToLowerInvariant();
+        public string TypeMime => Path.GetExtension(Nom).ToLowerInvariant() switch
+        {
+            ".pdf" => "application/pdf", ".xml" => "application/xml", ".png" => "image/png", ".jpg" or ".jpeg" => "image/jpeg",
+            ".txt" => "text/plain", _ => "application/octet-stream"
+        };
+    }
+
+    private record EvenementActe(DateTime Date, int IdEtat, string Etat, string Commentaire = null, string Utilisateur = null);
 
     private class SuiviSeme
     {
@@ -370,5 +414,6 @@ public static class Actes
         public string LibelleActeReponse { get; set; }
         public string Motif { get; set; }
         public bool? DemandeAcceptee { get; set; }
+        public List<PieceActe> DocumentsReponse { get; set; } = [];
     }
 }

@@ -37,7 +37,7 @@ namespace Module.Actes.Preparer.Actions
 
                     Dossiers.Insert(0, dossierCopie);
 
-                    Snackbar.Add(string.Format(Resources.SuccesCopie, dossier.Libelle), Severity.Success);
+                    Snackbar.Add(string.Format(Resources.CopieSucces, dossier.Libelle), Severity.Success);
                 }
             }
 

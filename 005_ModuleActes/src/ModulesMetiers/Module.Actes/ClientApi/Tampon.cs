@@ -38,6 +38,7 @@ public class Tampon(HttpClient httpClient, ISnackbar snackbar) : ClientApiBase(h
         MemoryStream stream = new MemoryStream();
 
         stream.Write(fichier, 0, fichier.Length);
+        stream.Position = 0;
 
         Image image = Image.FromStream(stream);
 
