@@ -96,16 +96,16 @@ namespace Module.Actes.ClientApi
         /// <param name="idOrganisation"></param>
         /// <param name="idService"></param>
         /// <returns></returns>
-        public async Task<List<Utilisateur>> ObtenirUtilisateurs(long idOrganisation,long idService)
+        public async Task<List<global::Module.Actes.Historique.Modeles.Utilisateur>> ObtenirUtilisateurs(long idOrganisation,long idService)
         {
             var response = await HttpClient.GetAsync($"api/utilisateurs/{idOrganisation}/service/{idService}");
             if (!response.IsSuccessStatusCode)
             {
-                return new List<Utilisateur>();
+                return new List<global::Module.Actes.Historique.Modeles.Utilisateur>();
             }
 
             string json = await response.Content.ReadAsStringAsync();
-            var retour = JsonConvert.DeserializeObject<List<Utilisateur>>(json);
+            var retour = JsonConvert.DeserializeObject<List<global::Module.Actes.Historique.Modeles.Utilisateur>>(json);
             return retour;
         }
         
@@ -145,16 +145,16 @@ namespace Module.Actes.ClientApi
         /// <param name="idOrganisation"></param>
         /// <param name="recherche"></param>
         /// <returns></returns>
-        public async Task<List<Utilisateur>> RechercheUtilisateurs(long idOrganisation, string recherche)
+        public async Task<List<global::Module.Actes.Historique.Modeles.Utilisateur>> RechercheUtilisateurs(long idOrganisation, string recherche)
         {
             var response = await HttpClient.GetAsync($"api/utilisateurs/{idOrganisation}/recherche/{Uri.EscapeDataString(recherche ?? string.Empty)}");
             if (!response.IsSuccessStatusCode)
             {
-                return new List<Utilisateur>();
+                return new List<global::Module.Actes.Historique.Modeles.Utilisateur>();
             }
 
             string json = await response.Content.ReadAsStringAsync();
-            var retour = JsonConvert.DeserializeObject<List<Utilisateur>>(json);
+            var retour = JsonConvert.DeserializeObject<List<global::Module.Actes.Historique.Modeles.Utilisateur>>(json);
             return retour;
         }
         

@@ -166,12 +166,10 @@ public static partial class Actes
         app.MapPost("ControleLegalite/AjouterSignatureWs", async (int idMsg, HttpRequest requete) =>
         {
             ActeSeme acte = Trouver(idMsg);
-            var formulaire = await requete.ReadFormAsync();
-            IFormFile fichier = formulaire.Files.FirstOrDefault();
-            if (acte is not { Etat: 12 } || fichier == null)
+            var (_, contenu) = await LirePremierePartie(requete);
+            if (acte is not { Etat: 12 } || contenu == null)
                 return Results.Text("false");
-            using var lecteur = new StreamReader(fichier.OpenReadStream());
-            string signature = await lecteur.ReadToEndAsync();
+            string signature = Encoding.UTF8.GetString(contenu);
             string empreinte = Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(TarGz(acte.Pieces.First(p => p.Index == 0)))).ToLowerInvariant();
             if (!signature.Contains(empreinte))
                 return Results.Text("false");
@@ -276,8 +274,6 @@ public static partial class Actes
                 .Select(u => new { identifiant = u.Identifiant, nom = u.Nom, prenom = u.Prenom, email = u.Email })));
 
         // ---------- Tampon ----------
-        app.MapGet("Images/Modules/1/tampon.png", () => Results.File(ImageTampon(["Tampon"]), "image/png"));
-
         app.MapGet("api/PdfViewer/{idPiece:int}", (int idPiece) =>
             TrouverPiece(idPiece).piece is { } piece ? Results.File(piece.Contenu, piece.TypeMime) : Results.NotFound());
 
@@ -360,13 +356,10 @@ public static partial class Actes
         app.MapPost("ControleLegalite/AjouterFichierReponse", async (int idMsg, HttpRequest requete) =>
         {
             ActeSeme acte = Trouver(idMsg);
-            var formulaire = await requete.ReadFormAsync();
-            IFormFile fichier = formulaire.Files.FirstOrDefault();
-            if (acte?.Suivi == null || fichier == null)
+            var (nom, contenu) = await LirePremierePartie(requete);
+            if (acte?.Suivi == null || contenu == null)
                 return Results.NotFound();
-            using var memoire = new MemoryStream();
-            await fichier.CopyToAsync(memoire);
-            var piece = new PieceActe(Interlocked.Increment(ref prochainePiece), acte.Suivi.DocumentsReponse.Count, fichier.FileName, null, memoire.ToArray());
+            var piece = new PieceActe(Interlocked.Increment(ref prochainePiece), acte.Suivi.DocumentsReponse.Count, nom, null, contenu);
             lock (verrou)
                 acte.Suivi.DocumentsReponse.Add(piece);
             return Results.Ok(new { identifiant = piece.Identifiant, nom = piece.Nom, taille = piece.Contenu.Length });
@@ -426,6 +419,10 @@ public static partial class Actes
             && TrouverPiece(int.Parse(m.Groups[1].Value)).piece is { } contenu && contenu.Hash == contexte.Request.Query["hash"])
             resultat = Results.File(contenu.Contenu, contenu.TypeMime, contenu.Nom);
 
+        // Image du tampon par défaut : l'appelant double la barre après l'adresse du socle.
+        else if (verbe == "GET" && Regex.IsMatch(chemin, "^/+Images/Modules/1/tampon.png$", RegexOptions.IgnoreCase))
+            resultat = Results.File(ImageTampon(["Tampon"]), "image/png");
+
         if (resultat == null)
             await suite();
         else
@@ -458,6 +455,22 @@ public static partial class Actes
             acte.Pieces.Add(piece);
         }
         return Results.Ok(new[] { new { identifiant = piece.Identifiant, libelle = piece.Nom, taille = (long)contenu.Length } });
+    }
+
+    /// <summary>
+    /// Première partie d'un envoi multipart, quelle que soit sa disposition (les clients envoient « attachment »).
+    /// </summary>
+    private static async Task<(string nom, byte[] contenu)> LirePremierePartie(HttpRequest requete)
+    {
+        string limite = Microsoft.Net.Http.Headers.HeaderUtilities.RemoveQuotes(
+            Microsoft.Net.Http.Headers.MediaTypeHeaderValue.Parse(requete.ContentType).Boundary).Value;
+        var partie = await new Microsoft.AspNetCore.WebUtilities.MultipartReader(limite, requete.Body).ReadNextSectionAsync();
+        if (partie == null)
+            return (null, null);
+        using var memoire = new MemoryStream();
+        await partie.Body.CopyToAsync(memoire);
+        var disposition = Microsoft.Net.Http.Headers.ContentDispositionHeaderValue.Parse(partie.ContentDisposition);
+        return (Microsoft.Net.Http.Headers.HeaderUtilities.RemoveQuotes(disposition.FileName).Value, memoire.ToArray());
     }
 
     private static ActeSeme NouvelActe(long redacteur)
@@ -530,7 +543,6 @@ public static partial class Actes
         if (acte?.Suivi == null || acte.Suivi.DemandeAcceptee != null)
             return Results.BadRequest();
         acte.Suivi.DemandeAcceptee = accepte;
-        Historiser(acte, acte.Etat, accepte ? "Réponse acceptée" : "Réponse refusée", acte.Suivi.Nature);
         return Results.Ok();
     }
 
@@ -555,8 +567,6 @@ public static partial class Actes
         var pieces = choisis.SelectMany(a => a.Pieces.Where(p => p.Index == 0 || annexes).Select(p => (tamponnes ? "Tamponné - " : "") + p.Nom)).ToList();
         lock (verrou)
             CourrielsActes.Add((destinataires, $"Actes {string.Join(", ", choisis.Select(a => a.Numero))}", pieces));
-        foreach (ActeSeme acte in choisis)
-            Historiser(acte, acte.Etat, "Transféré par e-mail", string.Join(", ", destinataires));
     }
 
     private static List<string> LignesTampon(ActeSeme acte, JsonNode donnees)
