@@ -6,18 +6,31 @@ using Module.Actes.Composants.Dialogs;
 using Module.Actes.Historique;
 using Module.Actes.Nomenclature;
 using Module.Actes.TableauDeBord;
+using Module.Actes.Preparer;
+using Module.Actes.Signer;
+using Module.Actes.Viser;
+using Microsoft.AspNetCore.Components.Forms;
 
 namespace Intranet.Tests;
 
 /// <summary>
-/// iXActes : tableau de bord, listes par état, recherche avancée, visualisation d'un acte et nomenclature,
-/// contre les données semées de stubs/Api.
+/// iXActes : tableau de bord, listes par état, recherche avancée, visualisation d'un acte et nomenclature, puis les
+/// actions (préparer, transmettre, copier, signer, viser, refuser, tamponner, relancer, annuler, exporter, transférer,
+/// répondre à la préfecture), contre les données semées de stubs/Api, remises dans leur état de départ à chaque test.
 /// Seuls (hors parallélisme) : la recherche rapide attend un minuteur, que des tests parallèles peuvent affamer.
 /// </summary>
 [CollectionDefinition(nameof(ActesTests), DisableParallelization = true)]
 [Collection(nameof(ActesTests))]
 public class ActesTests : Environnement
 {
+    public ActesTests()
+    {
+        Services.GetRequiredService<HttpClient>();
+        Api.Points.Actes.Reinitialiser();
+        // Ecran d'ordinateur : les parties cachées sur petit écran (MudHidden) s'affichent
+        JSInterop.Setup<MudBlazor.Services.BrowserWindowSize>("mudResizeListener.getBrowserWindowSize").SetResult(new() { Width = 1500, Height = 950 });
+    }
+
     private static IReadOnlyList<string> Lignes<T>(IRenderedComponent<T> page) where T : IComponent =>
         page.FindAll("tr.e-row").Select(l => l.TextContent).ToList();
 
@@ -130,5 +143,241 @@ public class ActesTests : Environnement
         page.WaitForAssertion(() => Assert.Equal(6, page.FindAll("tbody tr").Count));
         Assert.Contains("2024-01-15", page.Markup);
         Assert.Contains("7 - Finances locales", page.Markup);
+    }
+
+    private static void Cocher<T>(IRenderedComponent<T> page, string numero) where T : IComponent =>
+        page.WaitForAssertion(() => page.FindAll("tr.e-row").First(l => l.TextContent.Contains(numero)).QuerySelector("input[type=checkbox]").Change(true));
+
+    private static void Action<T>(IRenderedComponent<T> page, string libelle) where T : IComponent =>
+        page.WaitForAssertion(() => page.FindAll(".barre-outils button").First(b => b.TextContent.Contains(libelle)).Click());
+
+    private void Dialogue(string bouton) =>
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-dialog button").Last(b => b.TextContent.Trim() == bouton).Click());
+
+    private void Saisir(string libelle, string valeur)
+    {
+        AngleSharp.Dom.IElement Champ() => Dialogues.FindAll(".mud-input-control").Last(c => c.QuerySelector("label")?.TextContent.Trim().TrimEnd('*') == libelle)
+            .QuerySelector("input, textarea");
+        // champ immédiat (saisie) ou validé à la sortie (changement)
+        Dialogues.WaitForAssertion(() => Champ().Input(valeur));
+        Champ().Change(valeur);
+    }
+
+    private IRenderedComponent<T> OuvrirListe<T>(int lignes) where T : IComponent
+    {
+        var page = Ouvrir<T>();
+        page.WaitForAssertion(() => Assert.Equal(lignes, page.FindAll("tr.e-row").Count));
+        return page;
+    }
+
+    private string Telecharge(string nom) =>
+        System.Text.Encoding.Latin1.GetString((byte[])JSInterop.Invocations.Last(i => i.Identifier == "telechargerFichier" && (string)i.Arguments[0] == nom).Arguments[2]);
+
+    [Fact]
+    public void Preparer_CreerUnActe_RefuseSansObjet_PuisLeModifier()
+    {
+        Services.GetRequiredService<IAuthService>().Login("admin", "admin").GetAwaiter().GetResult();
+        var page = OuvrirListe<PagePreparer>(2);
+        Action(page, "Préparer");
+        Dialogues.WaitForAssertion(() => Assert.True(Dialogues.FindComponent<Creer>().Instance.DossierCourant.Identifiant > 0));
+        Saisir("Numéro", "DEL2026_100");
+        Dialogues.WaitForAssertion(() => Dialogues.FindComponent<InputFile>());
+        Dialogues.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromText("%PDF-1.4 délibération", "deliberation.pdf"));
+        Dialogues.WaitForAssertion(() => Assert.Contains("99_AU-deliberation.pdf", Dialogues.Markup));
+
+        // Objet obligatoire : l'enregistrement reste impossible sans lui
+        Assert.True(Dialogues.FindAll(".mud-dialog button").First(b => b.TextContent.Contains("Enregistrer")).HasAttribute("disabled"));
+        Saisir("Objet", "Création d'une aire de jeux");
+        Dialogue("Enregistrer");
+        page.WaitForAssertion(() => Assert.Contains(Lignes(page), l => l.Contains("DEL2026_100") && l.Contains("Création d'une aire de jeux")));
+
+        page.FindAll("tr.e-row").First(l => l.TextContent.Contains("DEL2026_100")).QuerySelector(".row-openable").Click();
+        Dialogues.WaitForAssertion(() => Assert.Contains("99_AU-deliberation.pdf", Dialogues.Markup));
+        Saisir("Objet", "Aire de jeux du parc");
+        Dialogue("Enregistrer");
+        var rechargee = Render<PagePreparer>();
+        rechargee.WaitForAssertion(() => Assert.Contains(Lignes(rechargee), l => l.Contains("DEL2026_100") && l.Contains("Aire de jeux du parc")));
+    }
+
+    [Fact]
+    public void Preparer_Transmettre_VaALaSignature_SaufSansLeCertificatExige()
+    {
+        var page = OuvrirListe<PagePreparer>(2);
+        Cocher(page, "ARR2025_014");
+        Action(page, "Transmettre");
+        Dialogue("Valider");
+        Messages.WaitForAssertion(() => Assert.Contains("authentification par certificat", Messages.Markup));
+
+        page.FindAll("tr.e-row").First(l => l.TextContent.Contains("ARR2025_014")).QuerySelector("input[type=checkbox]").Change(false);
+        Cocher(page, "DEL2025_001");
+        Action(page, "Transmettre");
+        Dialogue("Valider");
+        page.WaitForAssertion(() => Assert.DoesNotContain(Lignes(page), l => l.Contains("DEL2025_001")));
+        var signer = Render<PageSigner>();
+        signer.WaitForAssertion(() => Assert.Contains(Lignes(signer), l => l.Contains("DEL2025_001")));
+    }
+
+    [Fact]
+    public void Preparer_CopieSimple_CopieSpeciale_Suppression()
+    {
+        var page = OuvrirListe<PagePreparer>(2);
+        Cocher(page, "DEL2025_001");
+        Action(page, "Copier");
+        Bulles.WaitForAssertion(() => Bulles.FindAll(".mud-menu-item, .mud-list-item").First(e => e.TextContent.Contains("Copie simple")).Click());
+        Messages.WaitForAssertion(() => Assert.Contains("La copie de l'acte", Messages.Markup));
+
+        page = OuvrirListe<PagePreparer>(3);
+        Cocher(page, "ARR2025_014");
+        Action(page, "Copier");
+        Bulles.WaitForAssertion(() => Bulles.FindAll(".mud-menu-item, .mud-list-item").First(e => e.TextContent.Contains("Copie spéciale")).Click());
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll("label").First(l => l.TextContent.Trim() == "Objet").QuerySelector("input").Change(true));
+        Dialogue("Valider");
+        page = OuvrirListe<PagePreparer>(4);
+        // la copie spéciale ne reprend que le numéro (toujours coché) et l'objet
+        Assert.Contains(Lignes(page), l => l.Contains("ARR2025_014") && l.Contains("Règlement de voirie") && !l.Contains("Arrêtés réglementaires"));
+
+        Cocher(page, "DEL2025_001");
+        Action(page, "Supprimer");
+        Dialogue("Valider");
+        page.WaitForAssertion(() => Assert.Single(Lignes(page), l => l.Contains("DEL2025_001")));
+    }
+
+    [Fact]
+    public void Circuits_DuSigneur()
+    {
+        var page = OuvrirListe<PageSigner>(1);
+        Action(page, "Circuits");
+        Dialogues.WaitForAssertion(() => Assert.Contains("Maire : Visa", Dialogues.Markup));
+        Assert.Contains("Préfecture : Télétransmission", Dialogues.Markup);
+    }
+
+    [Fact]
+    public void Signer_AvecLeCertificatDuServeur()
+    {
+        void Signer(string motDePasse)
+        {
+            var page = OuvrirListe<PageSigner>(1);
+            Cocher(page, "DEL2025_002");
+            Action(page, "Signer");
+            Dialogue("Valider");
+            Saisir("Certificat", "CERT-SERVEUR-ACTES");
+            Saisir("Mot de passe", motDePasse);
+            Dialogue("Valider");
+        }
+        Signer("faux");
+        Messages.WaitForAssertion(() => Assert.Contains("Signature du dossier DEL2025_002 impossible", Messages.Markup));
+
+        Signer("actes");
+        Messages.WaitForAssertion(() => Assert.Contains("Signature du dossier DEL2025_002 réalisé avec succès", Messages.Markup));
+        var viser = Render<PageViser>();
+        viser.WaitForAssertion(() => Assert.Contains(Lignes(viser), l => l.Contains("DEL2025_002")));
+    }
+
+    [Fact]
+    public void Refuser_AvecMotif_PuisViser()
+    {
+        var signer = OuvrirListe<PageSigner>(1);
+        Cocher(signer, "DEL2025_002");
+        Action(signer, "Refuser");
+        Dialogues.WaitForAssertion(() => Assert.True(Dialogues.FindAll(".mud-dialog button").Last(b => b.TextContent.Trim() == "Valider").HasAttribute("disabled")));
+        Dialogues.Find(".mud-dialog textarea").Input("Montant erroné");
+        Dialogue("Valider");
+        signer.WaitForAssertion(() => Assert.Empty(signer.FindAll("tr.e-row")));
+
+        var viser = OuvrirListe<PageViser>(1);
+        Cocher(viser, "AI2025_031");
+        Action(viser, "Viser");
+        Dialogue("Valider");
+        Messages.WaitForAssertion(() => Assert.Contains("Visa AI2025_031 effectué avec succès", Messages.Markup));
+        var historique = OuvrirHistorique();
+        historique.WaitForAssertion(() => Assert.Contains(Lignes(historique), l => l.Contains("DEL2025_002") && l.Contains("Refusé")));
+        Assert.Contains(Lignes(historique), l => l.Contains("AI2025_031") && l.Contains("Envoyé"));
+    }
+
+    [Fact]
+    public void Tamponner_TelechargerEtEnvoyerLeDocumentTamponne()
+    {
+        Services.GetRequiredService<IAuthService>().Login("admin", "admin").GetAwaiter().GetResult();
+        var page = OuvrirHistorique();
+        Cocher(page, "DEL2025_003");
+        Action(page, "Tamponner");
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll("label").First(l => l.TextContent.Trim() == "Publication").QuerySelector("input").Change(true));
+        Dialogue("Tamponner");
+        Dialogues.WaitForAssertion(() => Assert.Contains("Tout télécharger (.zip)", Dialogues.Markup));
+
+        Dialogues.Find(".mud-dialog tbody button").Click();
+        Dialogues.WaitForAssertion(() => Assert.Contains("[Tampon page 1] Acte DEL2025_003 - Publication le", Telecharge("DEL2025_003.pdf")));
+
+        Dialogue("Envoyer les documents par mail");
+        Dialogue("Ajouter un destinataire");
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-dialog tbody input").Last().Change("redaction@journal.example"));
+        Dialogue("Valider");
+        Messages.WaitForAssertion(() => Assert.Contains(Api.Points.Actes.CourrielsActes, c => c.Destinataires.Contains("redaction@journal.example")
+            && c.PiecesJointes.Contains("Tamponné - DEL2025_003.pdf")));
+    }
+
+    [Fact]
+    public void Historique_RelancerPuisAnnulerAvecMotif()
+    {
+        // L'annulation demande le droit d'envoyer les actes de la nature (rôles de l'utilisateur connecté)
+        Services.GetRequiredService<IAuthService>().Login("admin", "admin").GetAwaiter().GetResult();
+        var page = OuvrirHistorique();
+        Cocher(page, "DEL2025_004");
+        Action(page, "Relancer");
+        Dialogue("Valider");
+        var preparer = Render<PagePreparer>();
+        preparer.WaitForAssertion(() => Assert.Contains(Lignes(preparer), l => l.Contains("DEL2025_004")));
+
+        page = OuvrirHistorique();
+        Cocher(page, "DEL2025_004");
+        Action(page, "Annuler");
+        Dialogue("Valider");
+        Dialogues.WaitForAssertion(() => Dialogues.Find(".mud-dialog textarea").Input("Erreur matérielle"));
+        Dialogue("Valider");
+        Messages.WaitForAssertion(() => Assert.Contains("annulation du acte &lt;DEL2025_004&gt; à reussie", Messages.Markup));
+        page = OuvrirHistorique();
+        Assert.Contains(Lignes(page), l => l.Contains("DEL2025_004") && l.Contains("Annulé"));
+    }
+
+    [Fact]
+    public void Historique_ExporterEnTexte_EtTransfererParMail()
+    {
+        var page = OuvrirHistorique();
+        Cocher(page, "DEL2025_003");
+        Action(page, "Exporter");
+        Bulles.WaitForAssertion(() => Bulles.FindAll(".mud-menu-item, .mud-list-item").First(e => e.TextContent.Contains("Exporter par texte")).Click());
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll("label").First(l => l.TextContent.Trim() == "Tous").QuerySelector("input").Change(false));
+        Dialogues.FindAll("label").First(l => l.TextContent.Trim() == "Objet").QuerySelector("input").Change(true);
+        Dialogue("Valider");
+        Dialogues.WaitForAssertion(() => Assert.Equal("Objet : Taux des taxes locales", Telecharge("Export.txt").Trim()));
+
+        Action(page, "Exporter");
+        Bulles.WaitForAssertion(() => Bulles.FindAll(".mud-menu-item, .mud-list-item").First(e => e.TextContent.Contains("Transférer un mail")).Click());
+        Dialogue("Ajouter un destinataire");
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-dialog tbody input").Last().Change("prefecture@example.org"));
+        Dialogue("Valider");
+        Messages.WaitForAssertion(() => Assert.Contains(Api.Points.Actes.CourrielsActes, c => c.Destinataires.Contains("prefecture@example.org")
+            && c.Objet == "Actes DEL2025_003"));
+    }
+
+    [Fact]
+    public void Suivi_DocumentsDeReponse_PuisAccepterLaReponse()
+    {
+        var page = OuvrirHistorique();
+        page.FindAll("tr.e-row").First(l => l.TextContent.Contains("DEL2025_004")).QuerySelector(".row-openable").Click();
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-dialog button").First(b => b.TextContent.Contains("Suivi")).Click());
+        Dialogues.WaitForAssertion(() => Dialogues.FindComponent<InputFile>());
+        Dialogues.FindComponent<InputFile>().UploadFiles(
+            InputFileContent.CreateFromText("réponse", "reponse.pdf"), InputFileContent.CreateFromText("brouillon", "brouillon.txt"));
+        Dialogues.WaitForAssertion(() => Assert.Equal(2, Dialogues.FindAll(".mud-dialog tbody tr").Count(l => l.TextContent.Contains("reponse.pdf") || l.TextContent.Contains("brouillon.txt"))));
+
+        Dialogues.FindAll(".mud-dialog tbody tr").First(l => l.TextContent.Contains("brouillon.txt")).QuerySelectorAll("button")[1].Click();
+        Dialogues.WaitForAssertion(() => Assert.DoesNotContain("brouillon.txt", Dialogues.Markup));
+        Dialogues.FindAll(".mud-dialog tbody tr").First(l => l.TextContent.Contains("reponse.pdf")).QuerySelector("button").Click();
+        Dialogues.WaitForAssertion(() => Assert.Equal("réponse", System.Text.Encoding.UTF8.GetString(System.Text.Encoding.Latin1.GetBytes(Telecharge("reponse.pdf")))));
+
+        Dialogue("Répondre");
+        Dialogue("Valider");
+        Dialogues.WaitForAssertion(() => Assert.Contains("Acceptée", Dialogues.Markup));
     }
 }

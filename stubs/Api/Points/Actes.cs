@@ -150,13 +150,29 @@ public static partial class Actes
             return actes.ToList();
     }
 
+    private static string dossierDonnees;
+
     private static void Semer(IWebHostEnvironment environnement)
     {
         lock (verrou)
         {
             if (actes != null)
                 return;
-            string texte = File.ReadAllText(Path.Combine(environnement.ContentRootPath, "Donnees", "actes.json"));
+            dossierDonnees = Path.Combine(environnement.ContentRootPath, "Donnees");
+            Reinitialiser();
+        }
+    }
+
+    /// <summary>
+    /// Remet les actes dans l'état semé (les tests d'iXActes partent chacun de ce même état).
+    /// </summary>
+    public static void Reinitialiser()
+    {
+        lock (verrou)
+        {
+            CourrielsActes.Clear();
+            dernierTampon = null;
+            string texte = File.ReadAllText(Path.Combine(dossierDonnees, "actes.json"));
             semis = JsonNode.Parse(texte).AsObject();
             actes = semis["actes"].Deserialize<List<ActeSeme>>(optionsJson);
             foreach (ActeSeme acte in actes)
