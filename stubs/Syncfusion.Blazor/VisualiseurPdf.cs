@@ -1,5 +1,6 @@
 // Remplaçant du visualiseur PDF de Syncfusion (SfPdfViewer) : il affiche le document dans le lecteur PDF du navigateur,
-// au chemin {ServiceUrl}/{DocumentPath}, et garde les annotations importées ; seuls les membres que le code appelle.
+// au chemin {ServiceUrl}/{DocumentPath}, et garde les annotations importées, affichées par-dessus le document et
+// déplaçables à la souris (AnnotationMoved) ; seuls les membres que le code appelle.
 using System.Drawing;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -48,6 +49,7 @@ namespace Syncfusion.Blazor.PdfViewer
     {
         public string Author { get; set; }
         public Bound Bound { get; set; } = new();
+        internal string Image { get; set; }
     }
 
     public class AnnotationMoveEventArgs { public Bound CurrentPosition { get; set; } }
@@ -94,7 +96,12 @@ namespace Syncfusion.Blazor.PdfViewer
                 annotations.Add(new PdfAnnotation
                 {
                     Author = tampon["Author"]?.GetValue<string>(),
-                    Bound = new Bound { X = tampon["Rect"]?["X"]?.GetValue<double>() ?? 0, Y = tampon["Rect"]?["Y"]?.GetValue<double>() ?? 0 }
+                    Bound = new Bound
+                    {
+                        X = tampon["Rect"]?["X"]?.GetValue<double>() ?? 0, Y = tampon["Rect"]?["Y"]?.GetValue<double>() ?? 0,
+                        Width = tampon["Rect"]?["Width"]?.GetValue<double>() ?? 0, Height = tampon["Rect"]?["Height"]?.GetValue<double>() ?? 0
+                    },
+                    Image = tampon["Appearance"]?[0]?["Imagedata"]?.GetValue<string>()
                 });
             }
             StateHasChanged();
@@ -130,6 +137,33 @@ namespace Syncfusion.Blazor.PdfViewer
             }
         }
 
+        private PdfAnnotation deplacee;
+        private double departSourisX, departSourisY, departX, departY;
+
+        private void Saisir(PdfAnnotation annotation, Microsoft.AspNetCore.Components.Web.MouseEventArgs e)
+        {
+            deplacee = annotation;
+            (departSourisX, departSourisY, departX, departY) = (e.ClientX, e.ClientY, annotation.Bound.X, annotation.Bound.Y);
+        }
+
+        private void Deplacer(Microsoft.AspNetCore.Components.Web.MouseEventArgs e)
+        {
+            if (deplacee == null)
+                return;
+            deplacee.Bound.X = deplacee.Bound.Left = Math.Max(0, departX + e.ClientX - departSourisX);
+            deplacee.Bound.Y = deplacee.Bound.Top = Math.Max(0, departY + e.ClientY - departSourisY);
+        }
+
+        private async Task Lacher()
+        {
+            if (deplacee == null)
+                return;
+            var bound = deplacee.Bound;
+            deplacee = null;
+            if (Evenements != null)
+                await Evenements.AnnotationMoved.InvokeAsync(new AnnotationMoveEventArgs { CurrentPosition = bound });
+        }
+
         protected override void BuildRenderTree(RenderTreeBuilder builder)
         {
             builder.OpenComponent<CascadingValue<SfPdfViewer>>(0);
@@ -137,11 +171,35 @@ namespace Syncfusion.Blazor.PdfViewer
             builder.AddAttribute(2, "IsFixed", true);
             builder.AddAttribute(3, "ChildContent", ChildContent);
             builder.CloseComponent();
+            builder.OpenElement(9, "div");
+            builder.AddAttribute(10, "style", $"position: relative; width: 100%; height: {Height ?? "100%"}; min-height: 70vh");
             builder.OpenElement(4, "object");
             builder.AddAttribute(5, "class", "sf-pdfviewer");
             builder.AddAttribute(6, "type", "application/pdf");
             builder.AddAttribute(7, "data", $"{ServiceUrl?.TrimEnd('/')}/{DocumentPath}");
-            builder.AddAttribute(8, "style", $"width: 100%; height: {Height ?? "100%"}");
+            builder.AddAttribute(8, "style", "width: 100%; height: 100%");
+            builder.CloseElement();
+            if (deplacee != null)
+            {
+                // Pendant le déplacement, un calque capte la souris au-dessus du lecteur PDF.
+                builder.OpenElement(11, "div");
+                builder.AddAttribute(12, "style", "position: absolute; inset: 0; cursor: move; z-index: 2");
+                builder.AddAttribute(13, "onmousemove", EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, Deplacer));
+                builder.AddAttribute(14, "onmouseup", EventCallback.Factory.Create(this, Lacher));
+                builder.CloseElement();
+            }
+            foreach (var annotation in annotations.Where(a => a.Image != null))
+            {
+                builder.OpenElement(15, "img");
+                builder.SetKey(annotation);
+                builder.AddAttribute(16, "class", "sf-annotation-tampon");
+                builder.AddAttribute(17, "src", annotation.Image);
+                builder.AddAttribute(18, "draggable", "false");
+                builder.AddAttribute(19, "style", $"position: absolute; left: {annotation.Bound.X.ToString(System.Globalization.CultureInfo.InvariantCulture)}px; " +
+                    $"top: {annotation.Bound.Y.ToString(System.Globalization.CultureInfo.InvariantCulture)}px; cursor: move; z-index: 1; border: 1px dashed #dce3ef");
+                builder.AddAttribute(20, "onmousedown", EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, e => Saisir(annotation, e)));
+                builder.CloseElement();
+            }
             builder.CloseElement();
         }
     }

@@ -351,6 +351,8 @@ public class ActesTests : Environnement
         Dialogue("Valider");
         Dialogues.WaitForAssertion(() => Assert.Equal("Objet : Taux des taxes locales", Telecharge("Export.txt").Trim()));
 
+        page = OuvrirHistorique();
+        Cocher(page, "DEL2025_003");
         Action(page, "Exporter");
         Bulles.WaitForAssertion(() => Bulles.FindAll(".mud-menu-item, .mud-list-item").First(e => e.TextContent.Contains("Transférer un mail")).Click());
         Dialogue("Ajouter un destinataire");

@@ -581,10 +581,11 @@ public static partial class Actes
     }
 
     /// <summary>
-    /// Document tamponné : le PDF du document avec, en tête, le texte du tampon et sa page.
+    /// Document tamponné : le PDF du document avec, en tête, le texte du tampon, sa page et la dernière position choisie.
     /// </summary>
     private static byte[] Tamponner(ActeSeme acte, PieceActe piece, JsonNode donnees) =>
-        Pdf(new[] { $"[Tampon page {donnees?["Page"] ?? "1"}] " + string.Join(" - ", LignesTampon(acte, donnees)), piece.Nom, acte.Objet });
+        Pdf(new[] { $"[Tampon page {donnees?["Page"] ?? "1"}{(dernierTampon is { } d ? $" en {d.x.Split('_')[0]}, {d.y.Split('_')[0]}" : "")}] "
+            + string.Join(" - ", LignesTampon(acte, donnees)), piece.Nom, acte.Objet });
 
     private static byte[] Zip(List<ActeSeme> choisis, JsonNode donnees, bool annexes)
     {
