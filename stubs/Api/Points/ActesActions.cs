@@ -12,12 +12,12 @@ namespace Api.Points;
 /// copies, suppression), circuit (transmission, signature par le serveur ou par l'agent local, visa, refus),
 /// historique (annulation, relance, export texte, transfert par e-mail enregistré), tampon (image, position,
 /// documents tamponnés, zip, envoi enregistré) et suivi de la préfecture (documents réponse, acceptation, refus).
-/// Les points communs du socle (api/Message, api/Annexes...) ne répondent ici que pour les messages d'iXActes.
+/// Les points communs du socle (api/Message, api/Annexes, api/PdfViewer...) ne répondent ici que pour les actes.
 /// </summary>
 public static partial class Actes
 {
     private const int TypeMessageActes = 98;
-    private static int prochainePiece = 600000;
+    private static int prochainePiece = 9000000;
 
     /// <summary>
     /// Courriels « envoyés » (transfert et envoi des documents tamponnés) : enregistrés, jamais expédiés.
@@ -274,9 +274,6 @@ public static partial class Actes
                 .Select(u => new { identifiant = u.Identifiant, nom = u.Nom, prenom = u.Prenom, email = u.Email })));
 
         // ---------- Tampon ----------
-        app.MapGet("api/PdfViewer/{idPiece:int}", (int idPiece) =>
-            TrouverPiece(idPiece).piece is { } piece ? Results.File(piece.Contenu, piece.TypeMime) : Results.NotFound());
-
         app.MapGet("ControleLegalite/ObtenirInformationsTamponnage", (int idMsg) =>
             Trouver(idMsg) is { } acte ? Results.Ok(new
             {
@@ -385,9 +382,11 @@ public static partial class Actes
             contexte.Request.EnableBuffering();
             string texte = await new StreamReader(contexte.Request.Body, leaveOpen: true).ReadToEndAsync();
             contexte.Request.Body.Position = 0;
-            var corps = JsonNode.Parse(string.IsNullOrEmpty(texte) ? "{}" : texte);
-            if (corps?["TypeMessage"]?.GetValue<int>() == TypeMessageActes)
-                resultat = Results.Ok(NouvelActe(corps["ExpediteurId"]?.GetValue<long>() ?? 0).Identifiant);
+            // Seul un message de type 98 (acte) est créé ici ; tout autre corps passe au point de son module.
+            JsonNode corps = null;
+            try { corps = JsonNode.Parse(string.IsNullOrEmpty(texte) ? "{}" : texte); } catch (System.Text.Json.JsonException) { }
+            if (corps is JsonObject && corps["TypeMessage"] is JsonValue type && type.TryGetValue(out int typeMessage) && typeMessage == TypeMessageActes)
+                resultat = Results.Ok(NouvelActe(corps["ExpediteurId"] is JsonValue expediteur && expediteur.TryGetValue(out long id) ? id : 0).Identifiant);
         }
         else if ((m = Regex.Match(chemin, @"^/api/message/(\d+)$", RegexOptions.IgnoreCase)).Success && verbe == "DELETE" && Trouver(int.Parse(m.Groups[1].Value)) is { } supprime)
         {
@@ -419,6 +418,10 @@ public static partial class Actes
             && TrouverPiece(int.Parse(m.Groups[1].Value)).piece is { } contenu && contenu.Hash == contexte.Request.Query["hash"])
             resultat = Results.File(contenu.Contenu, contenu.TypeMime, contenu.Nom);
 
+        // Document affiché par le visualiseur PDF (positionnement du tampon)
+        else if (verbe == "GET" && (m = Regex.Match(chemin, @"^/api/PdfViewer/(\d+)$", RegexOptions.IgnoreCase)).Success
+            && TrouverPiece(int.Parse(m.Groups[1].Value)).piece is { } affichee)
+            resultat = Results.File(affichee.Contenu, affichee.TypeMime);
         // Image du tampon par défaut : l'appelant double la barre après l'adresse du socle.
         else if (verbe == "GET" && Regex.IsMatch(chemin, "^/+Images/Modules/1/tampon.png$", RegexOptions.IgnoreCase))
             resultat = Results.File(ImageTampon(["Tampon"]), "image/png");
