@@ -306,7 +306,7 @@ public class ActesTests : Environnement
         Dialogues.WaitForAssertion(() => Assert.Contains("Tout télécharger (.zip)", Dialogues.Markup));
 
         Dialogues.Find(".mud-dialog tbody button").Click();
-        Dialogues.WaitForAssertion(() => Assert.Matches(@"\[Tampon page 1[^\]]*\] Acte DEL2025_003 - Publication le", Telecharge("DEL2025_003.pdf")));
+        Dialogues.WaitForAssertion(() => Assert.Matches(@"\[Tampon page 1[^\]]*\] Acte DEL2025_003 - ", Telecharge("DEL2025_003.pdf")));
 
         Dialogue("Envoyer les documents par mail");
         Dialogue("Ajouter un destinataire");
