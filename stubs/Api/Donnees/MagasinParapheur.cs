@@ -92,6 +92,34 @@ public class MagasinParapheur
         return dossier;
     }
 
+    /// <summary>
+    /// Dossier en préparation (15) créé par l'export d'un autre module (iXFacture, iXFormulaire) : nature, service émetteur,
+    /// étapes du modèle de circuit (aucune si le modèle n'est pas de la nature), rédacteur de la session (référent s'il est
+    /// donné) et document PDF principal. Rien n'est créé si la nature est inconnue.
+    /// </summary>
+    public DossierParapheurStocke CreerDepuisExport(string libelle, int idNature, int idService, int idModele, long idRedacteur,
+        string nomDocument, byte[] pdf, long idReferent = 0)
+    {
+        if (Semis.Natures.FirstOrDefault(n => n.Identifiant == idNature) is not { } nature)
+            return null;
+        var dossier = Creer(15, nature.Organisation, idRedacteur, libelle);
+        var p = dossier.Parapheur;
+        p.Emetteur = Personne(idReferent > 0 ? idReferent : idRedacteur, nature.Organisation, Semis.Services.FirstOrDefault(s => s.Identifiant == idService));
+        p.Natures = [Nature(nature)];
+        p.Configuration = new Configuration { CircuitModifiable = true, DocumentModifiable = true, AutoriserModificationAnnexes = true };
+        if (Semis.Modeles.FirstOrDefault(m => m.Identifiant == idModele && m.Nature == idNature) is { } modele)
+        {
+            p.Modele = new Element { Identifiant = modele.Identifiant, Libelle = modele.Libelle };
+            p.Circuits = EtapesDuModele(modele);
+        }
+        var principal = AjouterFichier(p.Identifiant, nomDocument, pdf);
+        principal.EstPrincipal = true;
+        p.DocumentPrincipal = principal;
+        p.DocumentsPrincipaux = [principal];
+        p.Apercu = principal;
+        return dossier;
+    }
+
     public bool Supprimer(DossierParapheurStocke dossier)
     {
         lock (verrou)

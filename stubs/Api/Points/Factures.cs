@@ -12,7 +12,7 @@ namespace Api.Points;
 /// Module iXFacture (identifiant 125), avec la plateforme d'échange de factures qui est derrière : recherche par page
 /// (préparées, envoyées, reçues, historique), visualisation et pièces, import, transmission, suppression, clôture,
 /// changements d'état d'une facture reçue (avec motif pour un rejet, une suspension ou un recyclage),
-/// téléchargement en zip et tableau de bord.
+/// téléchargement en zip, tableau de bord et export d'une facture reçue vers iXParapheur.
 /// </summary>
 public static class Factures
 {
@@ -161,6 +161,41 @@ public static class Factures
             return Results.Ok();
         });
 
+        // Export d'une facture reçue vers iXParapheur : un dossier du rédacteur de la session, la pièce principale en document,
+        // transmis si demandé (le circuit du modèle démarre) ; la facture passe à l'état demandé.
+        app.MapGet("ChorusParapheur/Exporter", (int idMsg, int idNature, int idService, int idModele, int etat, bool envoyer,
+            HttpRequest requete, Magasin portail, MagasinParapheur parapheur) =>
+        {
+            var facture = magasin.Trouver(idMsg);
+            if (facture == null || facture.Emise || facture.Cloturee || etat < 111 || etat > 128)
+                return Results.Ok(new RetourExport { Error = true, Message = "Seules les factures reçues non clôturées peuvent être exportées." });
+            if (portail.Connecte(requete) is not { } redacteur)
+                return Results.Unauthorized();
+            var dossier = parapheur.CreerDepuisExport(facture.Dossier.Nom, idNature, idService, idModele, redacteur.Identifiant,
+                facture.Principale.Libelle, facture.Principale.Contenu);
+            if (dossier == null)
+                return Results.Ok(new RetourExport { Error = true, Message = "Nature iXParapheur inconnue." });
+            if (envoyer && !dossier.Demarrer(parapheur, redacteur.Identifiant))
+            {
+                parapheur.Supprimer(dossier);
+                return Results.Ok(new RetourExport { Error = true, Message = "Le modèle de circuit ne convient pas à la nature : le dossier ne peut pas être transmis." });
+            }
+            facture.Dossier.Etat = etat;
+            facture.Historiser(etat, $"Exportée vers iXParapheur (dossier {dossier.Parapheur.Identifiant})");
+            return Results.Ok(new RetourExport { Payload = dossier.Parapheur.Identifiant });
+        });
+
+        // Etat d'une facture reçue, par exemple remise en attente de validation quand la création du dossier iXParapheur est annulée.
+        app.MapGet("ChorusParapheur/ChangerEtatFacture", (int idMsg, int etat) =>
+        {
+            var facture = magasin.Trouver(idMsg);
+            if (facture == null || facture.Emise || facture.Cloturee || etat < 111 || etat > 128)
+                return Results.Ok(new { error = true, message = "Changement d'état impossible pour cette facture.", payload = (int?)null });
+            facture.Dossier.Etat = etat;
+            facture.Historiser(etat, null);
+            return Results.Ok(new { error = false, message = "", payload = (int?)etat });
+        });
+
         app.MapGet("ChorusStatistiques/ObtenirStatistiques", (DateTime dateDebut, DateTime dateFin) =>
         {
             var factures = magasin.Factures.ToList().Where(f => !f.Cloturee && !EstPreparee(f)
@@ -177,6 +212,11 @@ public static class Factures
             }));
         });
     }
+
+    /// <summary>Utilisateur de la session (jeton Bearer), ou null.</summary>
+    public static UtilisateurSeme Connecte(this Magasin magasin, HttpRequest requete) =>
+        magasin.Sessions.TryGetValue(requete.Headers.Authorization.ToString().Replace("Bearer ", string.Empty), out string nom)
+            ? magasin.Utilisateurs.FirstOrDefault(u => u.NomUtilisateur == nom) : null;
 
     /// <summary>Etat d'une facture reçue décalé de 1000, d'une facture émise de 3000 (ce que le tableau de bord retire).</summary>
     private static Stats Statistique(string libelle, bool reception, IEnumerable<FactureStockee> factures) => new()

@@ -2,12 +2,13 @@ using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using Api.Donnees;
+using Module.Formulaire.Modeles;
 
 namespace Api.Points;
 
 /// <summary>
 /// iXFormulaire : modèles de formulaires (natures, associations, gestion, copie, import/export), saisies
-/// (listes à préparer et de suivi, copie, suppression, historique, téléchargement, aperçu, PDF agrégés)
+/// (listes à préparer et de suivi, copie, suppression, historique, téléchargement, aperçu, PDF agrégés, export vers iXParapheur)
 /// sur les données semées dans Donnees/formulaire.json ; pages V4 des formulaires (iframes) en simple remplaçant.
 /// </summary>
 public static class Formulaire
@@ -204,6 +205,25 @@ public static class Formulaire
             lock (d)
                 return d.Modele(f.IdentifiantFormulaire) is { } m ? Results.File(Pdf(m.Libelle, Champs(m, f.Json)), "application/octet-stream") : Results.NotFound();
         });
+        // Export de saisies vers iXParapheur, avec la configuration choisie (sinon celle du modèle) : voir ExporterVersParapheur.
+        app.MapPost("FormulairePreparer/ExporterVersParapheur", async (HttpRequest requete, Magasin portail, MagasinParapheur parapheur) =>
+        {
+            var corps = Newtonsoft.Json.Linq.JObject.Parse(await new StreamReader(requete.Body).ReadToEndAsync());
+            var ids = corps["identifiantFormulaire"]?.ToObject<List<int>>() ?? [];
+            var configuration = corps["exportVersParapheurConfiguration"]?.ToObject<ExportVersParapheurConfiguration>();
+            if (portail.Connecte(requete) is not { } redacteur)
+                return Results.Unauthorized();
+            lock (d)
+            {
+                var saisies = d.Saisies.Where(x => ids.Contains(x.Identifiant)).ToList();
+                if (saisies.Count == 0) return Results.Ok(Erreur("Aucune saisie à exporter."));
+                if (saisies.FirstOrDefault(x => x.EstExporte) is { } exportee) return Results.Ok(Erreur($"La saisie « {exportee.IdentifiantSpecifique} » est déjà exportée."));
+                foreach (var saisie in saisies)
+                    if (ExporterVersParapheur(d, parapheur, saisie, configuration, redacteur.Identifiant) is { } erreur)
+                        return Results.Ok(Erreur(erreur));
+                return Results.Ok(Ok(true));
+            }
+        });
         app.MapPost("FormulaireConsultation/TelechargerParModele", (AgregationModele a) => Agreger(d, a.IdsFormulaireUtilisateur, m => m.Identifiant == a.IdentifiantFormulaire));
         app.MapPost("FormulaireConsultation/TelechargerParNature", (AgregationNature a) => Agreger(d, a.IdentifiantsFormulaireUtilisateur, m => m.IdsNature.Contains(a.IdNature)));
 
@@ -218,7 +238,7 @@ public static class Formulaire
                 return modele == null ? Results.NotFound() : Results.Ok(new { modele.Libelle, modele.Components, valeurs = saisie?.Valeurs });
             }
         });
-        app.MapPost("api/formulaire/v4/saisie", (SaisieSemee recue) =>
+        app.MapPost("api/formulaire/v4/saisie", (SaisieSemee recue, Magasin portail, MagasinParapheur parapheur) =>
         {
             lock (d)
             {
@@ -237,9 +257,44 @@ public static class Formulaire
                 saisie.DateModification = DateTime.Now;
                 if (recue.IdentifiantReferent > 0)
                     saisie.IdentifiantReferent = recue.IdentifiantReferent;
+                // Modèle à export iXParapheur : la saisie enregistrée est exportée (la page V4 n'a pas de session : auteur du bouchon).
+                if (d.Modele(saisie.IdentifiantFormulaire)?.TypeExport == "ExportParapheur"
+                    && ExporterVersParapheur(d, parapheur, saisie, null, portail.Utilisateurs[0].Identifiant) is { } erreur)
+                    return Results.Ok(Erreur(erreur));
                 return Results.Ok(Ok(saisie.Identifiant));
             }
         });
+    }
+
+    /// <summary>
+    /// Un dossier iXParapheur par saisie : le PDF de la saisie en document principal, ses valeurs en annexe JSON si demandé,
+    /// transmis si « Transférer automatiquement » ; la saisie passe au suivi, exportée. Rend le message d'erreur, ou null.
+    /// </summary>
+    private static string ExporterVersParapheur(DonneesFormulaire d, MagasinParapheur parapheur, SaisieSemee saisie,
+        ExportVersParapheurConfiguration configuration, long idRedacteur)
+    {
+        var modele = d.Modele(saisie.IdentifiantFormulaire);
+        configuration ??= string.IsNullOrEmpty(modele?.TypeExportConfiguration) ? null
+            : Newtonsoft.Json.JsonConvert.DeserializeObject<ExportVersParapheurConfiguration>(modele.TypeExportConfiguration);
+        if (modele == null || configuration is not { Nature: > 0 })
+            return "La configuration de l'export vers iXParapheur est incomplète.";
+        string libelle = string.IsNullOrWhiteSpace(saisie.IdentifiantSpecifique) ? modele.Libelle : saisie.IdentifiantSpecifique;
+        var dossier = parapheur.CreerDepuisExport(libelle, configuration.Nature, configuration.Service, configuration.Modele, idRedacteur,
+            libelle + ".pdf", Pdf(modele.Libelle, Champs(modele, saisie.Valeurs)), configuration.Referent);
+        if (dossier == null)
+            return "Nature iXParapheur inconnue.";
+        if (configuration.AnnexeJsonParapheur)
+            dossier.Parapheur.Annexes.Add(parapheur.AjouterFichier(dossier.Parapheur.Identifiant, libelle + ".json", Encoding.UTF8.GetBytes(saisie.Valeurs ?? "{}")));
+        if (configuration.Transfert && !dossier.Demarrer(parapheur, idRedacteur))
+        {
+            parapheur.Supprimer(dossier);
+            return "Sans modèle de circuit de la nature, le dossier ne peut pas être transmis.";
+        }
+        saisie.Etat = 2;
+        saisie.EstExporte = true;
+        saisie.DateModification = DateTime.Now;
+        d.Tracer(saisie, $"Export vers iXParapheur (dossier {dossier.Parapheur.Identifiant})");
+        return null;
     }
 
     private static IResult Agreger(DonneesFormulaire d, List<int> ids, Func<ModeleSeme, bool> filtre)

@@ -22,7 +22,7 @@ public static class ParapheurPoints
     public static void MapParapheur(this WebApplication app)
     {
         var magasin = app.Services.GetRequiredService<Magasin>();
-        var parapheur = new MagasinParapheur(Path.Combine(app.Environment.ContentRootPath, "Donnees"), magasin.Utilisateurs);
+        var parapheur = app.Services.GetRequiredService<MagasinParapheur>();
         // Tout le module demande une session ouverte (jeton Bearer), sauf le contenu des fichiers, ouvert par adresse.
         var groupe = app.MapGroup(string.Empty).AddEndpointFilter(async (contexte, suivant) =>
         {
