@@ -41,7 +41,8 @@ namespace Module.Facture.Reception.Actions
                 return await ExporterVersPreparerParapheur();
             }
             
-            var parameters = new DialogParameters { {"IdentifiantReferent", IdentifiantReferent}};
+            // Le dialogue n'a pas de paramètre IdentifiantReferent (il prend la nature, le service et le modèle de l'utilisateur).
+            var parameters = new DialogParameters();
     
             var dialog = await DialogService.Show<ExportParapheur>(Resources.ExporterParapheurTitre, parameters).Result;
     
@@ -134,8 +135,7 @@ namespace Module.Facture.Reception.Actions
             {
                 { "FullScreen", false },
                 { "Dossiers", new List<Parapheur.Modeles.Dossier> {dossier} },
-                { "DossierCourant", dossier },
-                { "DialogClassName", "dialog-creer" }
+                { "DossierCourant", dossier }
             };
         
             var dialog = await DialogService.Show<Parapheur.Preparer.DialogCreer>(dossier.Libelle, parameters, options).Result;
