@@ -12,7 +12,7 @@ namespace Intranet.Tests;
 
 /// <summary>
 /// Module.Facture : tableau de bord, pages par état, recherche avancée, visualisation, téléchargements, export Excel,
-/// import, transmission, suppression, clôture, validation et refus d'une facture reçue, contre stubs/Api.
+/// import, transmission, suppression, clôture, validation, refus et export vers iXParapheur d'une facture reçue, contre stubs/Api.
 /// Chaque test travaille sur sa propre facture : le magasin en mémoire est partagé.
 /// </summary>
 public class FactureTests : Environnement
@@ -192,6 +192,28 @@ public class FactureTests : Environnement
         Dialogues.FindAll(".mud-dialog button").First(b => b.TextContent.Contains("Valider")).Click();
 
         page.WaitForAssertion(() => Assert.Contains(Lignes(page), l => l.Contains("F2026-7784") && l.Contains("Rejetée")));
+    }
+
+    [Fact]
+    public async Task ExporterParapheur_UneFacture_DossierEnPreparation_AnnulerLeDefaitEtRemetLaFactureEnAttente()
+    {
+        Services.GetRequiredService<Authentification.Service.IAuthService>().Login("admin", "admin").GetAwaiter().GetResult();
+        var parapheur = Services.GetRequiredService<Module.Parapheur.ClientApi.Recherche>();
+        var page = OuvrirPage<PageReception>();
+        Cocher(page, "F2026-7785");
+
+        Cliquer(page, "Exporter Parapheur");
+        Dialogues.WaitForAssertion(() => Assert.Contains("F2026-7785.pdf", Dialogues.Markup));
+        Assert.Single(await parapheur.RechercherDossiers(15), d => d.Libelle == "Facture F2026-7785");
+
+        Dialogues.FindAll(".mud-dialog button").First(b => b.TextContent.Trim() == "Annuler").Click();
+        // Création défaite, puis la facture est remise en attente de validation (112).
+        var factures = Services.GetRequiredService<Module.Facture.ClientApi.Recherche>();
+        for (int i = 0; i < 100 && (await factures.ObtenirListeFacture([], (int)Module.Facture.Modeles.EtatDossier.Recu)).Single(f => f.Reference == "F2026-7785").Etat != 112; i++)
+            await Task.Delay(100);
+        Assert.DoesNotContain(await parapheur.RechercherDossiers(15), d => d.Libelle == "Facture F2026-7785");
+        var recues = OuvrirPage<PageReception>();
+        recues.WaitForAssertion(() => Assert.Contains(Lignes(recues), l => l.Contains("F2026-7785") && l.Contains("En attente de validation")));
     }
 
     [Fact]

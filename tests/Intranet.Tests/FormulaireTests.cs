@@ -9,7 +9,7 @@ namespace Intranet.Tests;
 
 /// <summary>
 /// iXFormulaire : listes à préparer et de suivi, saisies (visualisation, historique, copie, suppression), exports et
-/// agrégations, gestion des modèles, contre les données semées de stubs/Api.
+/// agrégations, export vers iXParapheur, gestion des modèles, contre les données semées de stubs/Api.
 /// </summary>
 public class FormulaireTests : Environnement
 {
@@ -85,6 +85,21 @@ public class FormulaireTests : Environnement
         Cliquer(page, "Agréger");
         Choisir("Par modèle");
         Messages.WaitForAssertion(() => Assert.Contains("doivent toute appartenir au même modèle", Messages.Markup));
+    }
+
+    [Fact]
+    public async Task ExporterVersParapheur_UneSaisieDuSuivi_DossierTransmisDansIXParapheur()
+    {
+        var page = OuvrirListe<PageSuivi>();
+        Cocher(page, "Congés de Durand");
+        Cliquer(page, "Exporter");
+        Choisir("Export vers Parapheur");
+        Dialogues.WaitForAssertion(() => Assert.Contains("Visa RH puis signature DGS", Dialogues.Markup));
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-dialog button").First(b => b.TextContent.Trim() == "Valider" && !b.HasAttribute("disabled")).Click());
+
+        Messages.WaitForAssertion(() => Assert.Contains("Export du formulaire réalisé avec succès.", Messages.Markup));
+        var dossier = Assert.Single(await Services.GetRequiredService<Module.Parapheur.ClientApi.Recherche>().RechercherDossiers(200), d => d.Libelle == "Congés de Durand");
+        Assert.Equal(13, dossier.Etat);
     }
 
     [Fact]
