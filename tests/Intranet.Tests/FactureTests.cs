@@ -200,20 +200,20 @@ public class FactureTests : Environnement
         Services.GetRequiredService<Authentification.Service.IAuthService>().Login("admin", "admin").GetAwaiter().GetResult();
         var parapheur = Services.GetRequiredService<Module.Parapheur.ClientApi.Recherche>();
         var page = OuvrirPage<PageReception>();
-        Cocher(page, "F2026-7785");
+        Cocher(page, "F2026-7783");
 
         Cliquer(page, "Exporter Parapheur");
-        Dialogues.WaitForAssertion(() => Assert.Contains("F2026-7785.pdf", Dialogues.Markup));
-        Assert.Single(await parapheur.RechercherDossiers(15), d => d.Libelle == "Facture F2026-7785");
+        Dialogues.WaitForAssertion(() => Assert.Contains("F2026-7783.pdf", Dialogues.Markup));
+        Assert.Single(await parapheur.RechercherDossiers(15), d => d.Libelle == "Facture F2026-7783");
 
         Dialogues.FindAll(".mud-dialog button").First(b => b.TextContent.Trim() == "Annuler").Click();
         // Création défaite, puis la facture est remise en attente de validation (112).
         var factures = Services.GetRequiredService<Module.Facture.ClientApi.Recherche>();
-        for (int i = 0; i < 100 && (await factures.ObtenirListeFacture([], (int)Module.Facture.Modeles.EtatDossier.Recu)).Single(f => f.Reference == "F2026-7785").Etat != 112; i++)
+        for (int i = 0; i < 100 && (await factures.ObtenirListeFacture([], (int)Module.Facture.Modeles.EtatDossier.Recu)).Single(f => f.Reference == "F2026-7783").Etat != 112; i++)
             await Task.Delay(100);
-        Assert.DoesNotContain(await parapheur.RechercherDossiers(15), d => d.Libelle == "Facture F2026-7785");
+        Assert.DoesNotContain(await parapheur.RechercherDossiers(15), d => d.Libelle == "Facture F2026-7783");
         var recues = OuvrirPage<PageReception>();
-        recues.WaitForAssertion(() => Assert.Contains(Lignes(recues), l => l.Contains("F2026-7785") && l.Contains("En attente de validation")));
+        recues.WaitForAssertion(() => Assert.Contains(Lignes(recues), l => l.Contains("F2026-7783") && l.Contains("En attente de validation")));
     }
 
     [Fact]
