@@ -280,6 +280,8 @@ public class MesDocuments : ComponentBase
     {
         try
         {
+            // Options de l'organisation (dépôt par URL...), que rien d'autre ne charge.
+            Module.Parapheur.Parapheur.Configuration = await OptionsClient.ObtenirOptions(AuthentificationState.Value.Authentification.Organisation.Identifiant) ?? Module.Parapheur.Parapheur.Configuration;
             depotUrl = Module.Parapheur.Parapheur.Configuration.DepotViaURL;
         }
         catch (Exception)
@@ -573,6 +575,7 @@ public class MesDocuments : ComponentBase
             List<Fichier> fichiersDuZip = await ExtractionFichierZip(e);
             if (fichiersDuZip != null)
             {
+                fichiersDuZip = await ChoisirFichierPrincipalZip(fichiersDuZip);
                 await TraitementFichiersZip(fichiersDuZip);
                 LibelleDossier = Path.GetFileNameWithoutExtension(e.File.Name);
             }
@@ -885,6 +888,24 @@ public class MesDocuments : ComponentBase
         }
     }
 
+
+    /// <summary>
+    /// L'utilisateur choisit le document principal du zip (DialogFichierZip), placé en tête ; sans choix, aucun document n'est principal.
+    /// </summary>
+    private async Task<List<Fichier>> ChoisirFichierPrincipalZip(List<Fichier> fichiers)
+    {
+        FichiersDuZip = fichiers;
+        DialogParameters parametres = new() { { nameof(DialogFichierZip.FichiersDuZip), fichiers } };
+        DialogResult resultat = await DialogService.Show<DialogFichierZip>(Resources.PreprerLibellePopUpZip, parametres, DialogOptions).Result;
+        Fichier principal = (resultat.Canceled ? null : resultat.Data as List<Fichier>)?.FirstOrDefault(f => f.EstPrincipal);
+        if (principal == null)
+        {
+            return fichiers;
+        }
+
+        selectionZip = true;
+        return fichiers.OrderByDescending(f => f == principal).ToList();
+    }
 
     private async Task TraitementFichiersZip(List<Fichier> fichiers)
     {
@@ -1515,8 +1536,8 @@ public class MesDocuments : ComponentBase
         builder.AddComponentParameter(sequence + 2, "Label", libelle);
         builder.AddComponentParameter(sequence + 3, "aria-label", libelle);
         builder.AddComponentParameter(sequence + 4, "Disabled", desactive);
-        builder.AddComponentParameter(sequence + 5, "Checked", valeur);
-        builder.AddComponentParameter(sequence + 6, "CheckedChanged", EventCallback.Factory.Create<bool>(this, changement));
+        builder.AddComponentParameter(sequence + 5, "Value", valeur);
+        builder.AddComponentParameter(sequence + 6, "ValueChanged", EventCallback.Factory.Create<bool>(this, changement));
         builder.CloseComponent();
     }
 
@@ -1524,9 +1545,9 @@ public class MesDocuments : ComponentBase
     {
         builder.OpenComponent<MudCheckBox<bool>>(0);
         builder.AddComponentParameter(1, "Disabled", desactivee);
-        builder.AddComponentParameter(2, "Checked", cochee);
+        builder.AddComponentParameter(2, "Value", cochee);
         builder.AddComponentParameter(3, "Color", Color.Primary);
-        builder.AddComponentParameter(4, "CheckedChanged", changement);
+        builder.AddComponentParameter(4, "ValueChanged", changement);
 
         if (ariaLabel != null)
         {

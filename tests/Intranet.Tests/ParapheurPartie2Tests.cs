@@ -1,0 +1,249 @@
+using System.IO.Compression;
+using AngleSharp.Dom;
+using Authentification.Service;
+using Bunit;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.Extensions.DependencyInjection;
+using Module.Parapheur.Preparer;
+using MudBlazor;
+using ClientDossier = Module.Parapheur.ClientApi.Dossier;
+using ClientPreparer = Module.Parapheur.ClientApi.Preparer;
+using ClientRecherche = Module.Parapheur.ClientApi.Recherche;
+using ClientEmplacement = Module.Parapheur.ClientApi.Emplacement;
+
+namespace Intranet.Tests;
+
+/// <summary>
+/// iXParapheur partie 2 : préparer un dossier (Creer, DialogCreer, documents, identité, circuit, annexes, barre d'outils),
+/// à travers les composants du module et ses ClientApi, contre stubs/Api.
+/// </summary>
+public class ParapheurPartie2Tests : Environnement
+{
+    private static readonly byte[] Pdf = "%PDF-1.4\n1 0 obj<</Type/Catalog>>endobj\ntrailer<</Root 1 0 R>>\n%%EOF\n"u8.ToArray();
+
+    public ParapheurPartie2Tests()
+    {
+        Services.GetRequiredService<IAuthService>().Login("admin", "admin").GetAwaiter().GetResult();
+    }
+
+    private static IElement Bouton<T>(IRenderedComponent<T> rendu, string texte) where T : IComponent =>
+        rendu.FindAll("button").First(b => b.TextContent.Trim().Equals(texte, StringComparison.OrdinalIgnoreCase));
+
+    private static void Deposer<T>(IRenderedComponent<T> rendu, params (string nom, byte[] contenu)[] fichiers) where T : IComponent =>
+        ((IRenderedComponent<IComponent>)rendu).FindComponent<InputFile>().UploadFiles(fichiers.Select(f => InputFileContent.CreateFromBinary(f.contenu, f.nom)).ToArray());
+
+    private static void Etape(IRenderedComponent<Creer> page, string libelle) =>
+        page.FindAll("nav.custom-breadcrumb a").First(a => a.TextContent.Contains(libelle)).Click();
+
+    private void Confirmer()
+    {
+        Dialogues.WaitForAssertion(() => Assert.Contains(Dialogues.FindAll(".mud-dialog button"), b => b.TextContent.Trim() is "Oui" or "Valider" or "Confirmer"));
+        Dialogues.FindAll(".mud-dialog button").First(b => b.TextContent.Trim() is "Oui" or "Valider" or "Confirmer").Click();
+    }
+
+    private void AttendreMessage(string texte) => Messages.WaitForAssertion(() => Assert.Contains(texte, Messages.Markup));
+
+    /// <summary>Choisit la ligne d'un utilisateur dans DialogActeurCircuit ouvert par le bouton donné, et valide.</summary>
+    private void AjouterActeur<T>(IRenderedComponent<T> rendu, string bouton, string nom) where T : IComponent
+    {
+        rendu.WaitForElement(bouton).Click();
+        Dialogues.WaitForAssertion(() => Assert.Contains(nom, Dialogues.Find("#tableau-utilisateurs").TextContent));
+        Dialogues.FindAll("#tableau-utilisateurs tr.e-row").First(r => r.TextContent.Contains(nom)).Click();
+        Bouton(Dialogues, "Valider").Click();
+    }
+
+    /// <summary>Nouveau dossier complet (document, nature, un signataire) prêt à enregistrer.</summary>
+    private IRenderedComponent<Creer> NouveauDossier()
+    {
+        var page = Ouvrir<Creer>();
+        page.WaitForAssertion(() => page.Find("nav.custom-breadcrumb"));
+        Deposer(page, ("contrat.pdf", Pdf));
+        page.WaitForAssertion(() => Assert.Contains(page.Instance.Fichiers, f => f.EstPrincipal && !f.UploadEnCours && f.Identifiant > 0));
+        Etape(page, "Mon dossier");
+        page.WaitForAssertion(() => Assert.NotNull(page.Instance.NatureSelectionne));
+        Etape(page, "Acteurs");
+        AjouterActeur(page, "#ajouter-signataire", "Moreau");
+        page.WaitForAssertion(() => Assert.Single(page.Instance.ActeursCircuit));
+        return page;
+    }
+
+    private static byte[] Zip(params string[] noms)
+    {
+        using var flux = new MemoryStream();
+        using (var zip = new ZipArchive(flux, ZipArchiveMode.Create, true))
+            foreach (string nom in noms)
+            {
+                using var entree = zip.CreateEntry(nom).Open();
+                entree.Write(Pdf);
+            }
+        return flux.ToArray();
+    }
+
+    private static IElement Champ<T>(IRenderedComponent<T> rendu, string libelle) where T : IComponent =>
+        rendu.FindAll(".mud-input-control").First(c => c.QuerySelector("label")?.TextContent.Trim() == libelle).QuerySelector("input, textarea");
+
+    /// <summary>Copie (par le point CopierParapheur) d'un dossier semé en préparation ; rend l'identifiant de la copie.</summary>
+    private async Task<int> Copie(string libelle)
+    {
+        var source = (await Services.GetRequiredService<ClientRecherche>().RechercherDossiers(15)).First(d => d.Libelle == libelle);
+        return int.Parse(await Services.GetRequiredService<HttpClient>().GetStringAsync($"ParapheurDossiers/CopierParapheur?idMsg={source.Identifiant}"));
+    }
+
+    private static IElement Ligne(IRenderedComponent<Creer> page, string nom) => page.FindAll("tr").Last(r => r.TextContent.Contains(nom));
+
+    private Task<Module.Parapheur.Modeles.Parapheur> Charger(int identifiant) =>
+        Services.GetRequiredService<ClientDossier>().ChargerParapheur(identifiant);
+
+    [Fact]
+    public async Task Creer_RefuseSansDocumentNiNature_PuisTransmetLeDossier()
+    {
+        var page = Ouvrir<Creer>();
+        page.WaitForAssertion(() => Bouton(page, "Sauvegarder"));
+
+        Bouton(page, "Sauvegarder").Click();
+        AttendreMessage("Un document principal est obligatoire");
+        Deposer(page, ("contrat.pdf", Pdf));
+        page.WaitForAssertion(() => Assert.Contains("contrat.pdf", page.Markup));
+        page.WaitForAssertion(() => Assert.DoesNotContain(page.Instance.Fichiers, f => f.UploadEnCours));
+        Bouton(page, "Sauvegarder").Click();
+        AttendreMessage("Aucune nature sélectionnée");
+
+        Etape(page, "Mon dossier");
+        page.WaitForAssertion(() => Assert.NotNull(page.Instance.NatureSelectionne));
+        Etape(page, "Acteurs");
+        AjouterActeur(page, "#ajouter-signataire", "Moreau");
+        page.WaitForAssertion(() => Assert.Single(page.Instance.ActeursCircuit));
+        Bouton(page, "Transmettre").Click();
+
+        AttendreMessage("Dossier « contrat » transmis");
+        var parapheur = await Charger(page.Instance.Parapheur.Identifiant);
+        Assert.Equal(12, parapheur.Etat);
+        Assert.Equal("contrat.pdf", parapheur.DocumentPrincipal.Libelle);
+    }
+
+    [Fact]
+    public async Task Documents_ZipAvecPrincipalChoisi_AnnexeRenommeeDiffuseeEtAnnexeRetiree()
+    {
+        var page = Ouvrir<Creer>();
+        page.WaitForAssertion(() => Bouton(page, "Sauvegarder"));
+
+        // Le dépôt attend le choix du document principal : il se poursuit pendant que le test répond au dialogue.
+        var depot = Task.Run(() => Deposer(page, ("pieces.zip", Zip("a.pdf", "b.pdf", "c.pdf"))));
+        Dialogues.WaitForAssertion(() => Assert.Contains("b.pdf", Dialogues.Markup));
+        Dialogues.FindAll(".mud-list-item").First(i => i.TextContent.Contains("b.pdf")).Click();
+        Bouton(Dialogues, "Valider").Click();
+        await depot;
+        page.WaitForAssertion(() => Assert.Equal(3, page.Instance.Fichiers.Count(f => f.Identifiant > 0 && !f.UploadEnCours)));
+        Assert.Equal("b.pdf", page.Instance.Fichiers.Single(f => f.EstPrincipal).Libelle);
+
+        Ligne(page, "a.pdf").QuerySelector("[aria-label=editerNomDocument]").Click();
+        Dialogues.WaitForElement("input").Input("annexe-renommee");
+        Bouton(Dialogues, "Valider").Click();
+        page.WaitForAssertion(() => Assert.Contains("annexe-renommee.pdf", page.Markup));
+        Ligne(page, "annexe-renommee.pdf").QuerySelector("input[aria-label='checkbox diffuser'], [aria-label='checkbox diffuser'] input").Change(true);
+        Ligne(page, "c.pdf").QuerySelector("[aria-label=delete]").Click();
+        page.WaitForAssertion(() => Assert.DoesNotContain("c.pdf", page.Markup));
+
+        Etape(page, "Mon dossier");
+        page.WaitForAssertion(() => Assert.NotNull(page.Instance.NatureSelectionne));
+        Etape(page, "Acteurs");
+        AjouterActeur(page, "#ajouter-signataire", "Moreau");
+        page.WaitForAssertion(() => Assert.Single(page.Instance.ActeursCircuit));
+        Bouton(page, "Sauvegarder").Click();
+        AttendreMessage("Dossier enregistré");
+
+        var parapheur = await Charger(page.Instance.Parapheur.Identifiant);
+        Assert.Equal("b.pdf", parapheur.DocumentPrincipal.Libelle);
+        var annexe = Assert.Single(parapheur.Annexes);
+        Assert.Equal("annexe-renommee.pdf", annexe.Libelle);
+        Assert.True(annexe.EstPublique);
+    }
+
+    [Fact]
+    public async Task MonDossier_LibelleConfidentielEtObservateur_SontEnregistres()
+    {
+        int identifiant = await Copie("Note de service congés d'été");
+        var page = Ouvrir<Creer>(p => p.Add(x => x.Identifiant, identifiant));
+        page.WaitForAssertion(() => Assert.Contains("Ajouter des observateurs", page.Markup), TimeSpan.FromSeconds(30));
+
+        Champ(page, "Nom du dossier").Change("Note de service modifiée");
+        page.FindAll("label").First(l => l.TextContent.Trim() == "Confidentiel").QuerySelector("input").Change(true);
+        Bouton(page, "Ajouter des observateurs").Click();
+        Dialogues.WaitForAssertion(() => Assert.Contains("Paul Moreau", Dialogues.Markup));
+        Dialogues.FindAll("label").First(l => l.TextContent.Contains("Paul Moreau")).QuerySelector("input").Change(true);
+        Bouton(Dialogues, "Valider").Click();
+        page.WaitForAssertion(() => Assert.Contains("Moreau", page.FindAll(".mud-table").Last(t => t.TextContent.Contains("Alerte au début du traitement")).TextContent));
+        Bouton(page, "Sauvegarder").Click();
+        AttendreMessage("Dossier enregistré");
+
+        var parapheur = await Charger(identifiant);
+        Assert.Equal("Note de service modifiée", parapheur.Libelle);
+        Assert.True(parapheur.Configuration.Confidentiel);
+        Assert.Single(parapheur.UtilisateursAInformer);
+    }
+
+    [Fact]
+    public async Task Circuit_SignataireExterneFavoriEtEmplacementDeSignature()
+    {
+        var page = NouveauDossier();
+
+        page.Find("#ajouter-signataire-externe").Click();
+        Dialogues.WaitForAssertion(() => Champ(Dialogues, "Nom"));
+        Champ(Dialogues, "Nom").Change("Durand");
+        Champ(Dialogues, "Prénom").Change("Léa");
+        Champ(Dialogues, "Adresse e-mail").Change("lea.durand@exemple.fr");
+        Dialogues.FindAll("label").First(l => l.TextContent.Contains("Ajouter aux favoris")).QuerySelector("input").Change(true);
+        Bouton(Dialogues, "Sauvegarder").Click();
+        page.WaitForAssertion(() => Assert.Contains("lea.durand@exemple.fr", page.Markup));
+        Assert.Contains(await Services.GetRequiredService<ClientPreparer>().ObtenirActeursExternesFavoris(), f => f.Email == "lea.durand@exemple.fr");
+
+        page.Find("#placer-signatures").Click();
+        Dialogues.WaitForAssertion(() => Assert.NotEmpty(Dialogues.FindAll(".signataire-pdf button")));
+        Dialogues.FindAll(".signataire-pdf").First(s => s.TextContent.Contains("Durand")).QuerySelector("button").Click();
+        Dialogues.WaitForAssertion(() => Assert.NotEmpty(Dialogues.FindAll(".emplacement")));
+        Bouton(Dialogues, "Valider").Click();
+        AttendreMessage("Emplacements de signature enregistrés");
+        page.WaitForAssertion(() => Assert.Equal(1, page.Instance.Emplacements));
+        Bouton(page, "Sauvegarder").Click();
+        AttendreMessage("Dossier enregistré");
+
+        var parapheur = await Charger(page.Instance.Parapheur.Identifiant);
+        Assert.Contains(parapheur.Circuits, c => c.ActeursExterne.Any(a => a.Email == "lea.durand@exemple.fr"));
+        Assert.Single(await Services.GetRequiredService<ClientEmplacement>().RecupererEmplacement(parapheur.DocumentPrincipal.Identifiant));
+    }
+
+    [Fact]
+    public async Task BarreOutils_CopierTransmettreSupprimer_EtDialogueDeCreationAnnule()
+    {
+        var page = Ouvrir<PagePreparer>();
+        page.WaitForAssertion(() => Assert.Contains("Note de service congés d'été", page.Markup));
+
+        Bouton(page, "Préparer").Click();
+        Dialogues.WaitForAssertion(() => Assert.Contains("Mode assistant", Dialogues.Markup));
+        Deposer(Dialogues, ("brouillon.pdf", Pdf));
+        var creer = Dialogues.FindComponent<Creer>();
+        Dialogues.WaitForAssertion(() => Assert.Contains(creer.Instance.Fichiers, f => f.Identifiant > 0 && !f.UploadEnCours));
+        int brouillon = creer.Instance.Parapheur.Identifiant;
+        Bouton(Dialogues, "Annuler").Click();
+        Dialogues.WaitForAssertion(() => Assert.DoesNotContain("Mode assistant", Dialogues.Markup));
+        Assert.Null((await Services.GetRequiredService<ClientRecherche>().RechercherDossiers(15)).FirstOrDefault(d => d.Identifiant == brouillon));
+
+        int Copies() => page.FindAll("tr.e-row").Count(r => r.TextContent.Contains("(copie)"));
+        foreach (string action in new[] { "Transmettre", "Supprimer" })
+        {
+            int avant = Copies();
+            page.FindAll("tr.e-row").First(r => r.TextContent.Contains("Note de service congés d'été") && !r.TextContent.Contains("copie")).QuerySelector("input[type=checkbox]").Change(true);
+            Bouton(page, "Copier").Click();
+            try { Confirmer(); } finally { File.WriteAllText("/tmp/para9/pp.html", action + page.Markup + "\n=====\n" + Dialogues.Markup + Messages.Markup); }
+            page.WaitForAssertion(() => Assert.Equal(avant + 1, Copies()));
+            while (page.FindAll("tr.e-row input[type=checkbox]").FirstOrDefault(c => c.IsChecked()) is { } cochee)
+                cochee.Change(false);
+            page.FindAll("tr.e-row").First(r => r.TextContent.Contains("(copie)")).QuerySelector("input[type=checkbox]").Change(true);
+            Bouton(page, action).Click();
+            Confirmer();
+            page.WaitForAssertion(() => Assert.Equal(avant, Copies()));
+        }
+        Assert.Contains(await Services.GetRequiredService<ClientRecherche>().RechercherDossiers(13), d => d.Libelle == "Note de service congés d'été (copie)");
+    }
+}
