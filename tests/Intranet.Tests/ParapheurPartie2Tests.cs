@@ -117,6 +117,7 @@ public class ParapheurPartie2Tests : Environnement
         Bouton(page, "Transmettre").Click();
 
         AttendreMessage("Dossier « contrat » transmis");
+        page.WaitForAssertion(() => Assert.EndsWith("/parapheur/preparer", Services.GetRequiredService<NavigationManager>().Uri));
         var parapheur = await Charger(page.Instance.Parapheur.Identifiant);
         Assert.Equal(12, parapheur.Etat);
         Assert.Equal("contrat.pdf", parapheur.DocumentPrincipal.Libelle);
@@ -235,7 +236,7 @@ public class ParapheurPartie2Tests : Environnement
             int avant = Copies();
             page.FindAll("tr.e-row").First(r => r.TextContent.Contains("Note de service congés d'été") && !r.TextContent.Contains("copie")).QuerySelector("input[type=checkbox]").Change(true);
             Bouton(page, "Copier").Click();
-            try { Confirmer(); } finally { File.WriteAllText("/tmp/para9/pp.html", action + page.Markup + "\n=====\n" + Dialogues.Markup + Messages.Markup); }
+            Confirmer();
             page.WaitForAssertion(() => Assert.Equal(avant + 1, Copies()));
             while (page.FindAll("tr.e-row input[type=checkbox]").FirstOrDefault(c => c.IsChecked()) is { } cochee)
                 cochee.Change(false);

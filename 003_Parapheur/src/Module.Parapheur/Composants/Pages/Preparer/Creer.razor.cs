@@ -911,7 +911,7 @@ namespace Module.Parapheur.Preparer
             }
             else
             {
-                if (Dossiers.Any() && DossierCourant != null)
+                if (Dossiers?.Any() == true && DossierCourant != null)
                 {
                     Dossiers.Remove(DossierCourant);
                     await DossiersChanged.InvokeAsync(Dossiers);
