@@ -247,4 +247,49 @@ public class ParapheurPartie2Tests : Environnement
         }
         Assert.Contains(await Services.GetRequiredService<ClientRecherche>().RechercherDossiers(13), d => d.Libelle == "Note de service congés d'été (copie)");
     }
+
+    [Fact]
+    public async Task AnnexesDeFormulaire_VersionsEtContact_EtEtiquetteDansAnnoter()
+    {
+        var page = Ouvrir<Creer>();
+        page.WaitForAssertion(() => Bouton(page, "Annexes depuis un formulaire"));
+        Bouton(page, "Annexes depuis un formulaire").Click();
+        Dialogues.WaitForAssertion(() => Dialogues.FindComponent<DialogFormulaire>());
+        var formulaire = Dialogues.FindComponent<DialogFormulaire>();
+        formulaire.WaitForAssertion(() => Assert.Contains(formulaire.Instance.ModelesFormulaire, m => m.Libelle == "Demande de congés"));
+        var choix = Dialogues.FindComponent<MudAutocomplete<Module.Parapheur.Modeles.ModeleFormulaire>>();
+        await choix.InvokeAsync(() => choix.Instance.SelectOptionAsync(formulaire.Instance.ModelesFormulaire.First(m => m.Libelle == "Demande de congés")));
+        Dialogues.WaitForAssertion(() => Assert.Contains($"Form/conges-2026?mode=iframe&idMsg={page.Instance.Parapheur.Identifiant}", Dialogues.Find("iframe").GetAttribute("src")));
+        Bouton(Dialogues, "Retour").Click();
+
+        Module.Parapheur.Parapheur.VersionAllegee = true;
+        try
+        {
+            var allegee = Ouvrir<Creer>();
+            allegee.WaitForElement("#detail-version").Click();
+            Dialogues.WaitForAssertion(() => Bouton(Dialogues, "Contactez-nous"));
+            Bouton(Dialogues, "Contactez-nous").Click();
+            Dialogues.WaitForAssertion(() => Champ(Dialogues, "Votre adresse email"));
+            Champ(Dialogues, "Votre adresse email").Input("mairie@exemple.fr");
+            Champ(Dialogues, "Sujet de votre demande").Input("Offre iXParapheur");
+            Champ(Dialogues, "Votre message").Input("Merci de me rappeler.");
+            Dialogues.FindAll("button").Last(b => b.TextContent.Trim() == "Valider").Click();
+            AttendreMessage("Votre demande a bien été enregistrée");
+        }
+        finally
+        {
+            Module.Parapheur.Parapheur.VersionAllegee = false;
+        }
+
+        var dossier = NouveauDossier();
+        await dossier.InvokeAsync(() => Services.GetRequiredService<IDialogService>().ShowAsync<Module.Parapheur.Composants.Dialog.Annoter>(string.Empty,
+            new DialogParameters { { "Parapheur", dossier.Instance.Parapheur }, { "Fichiers", dossier.Instance.Fichiers }, { "AfficherSigner", false } }));
+        Dialogues.WaitForElement("#ajouter-etiquette").Click();
+        Dialogues.WaitForElement("textarea").Input("À relire avant signature");
+        Dialogues.FindAll("button").Last(b => b.TextContent.Trim() == "Valider").Click();
+        AttendreMessage("Étiquette enregistrée");
+        Assert.Contains("À relire avant signature", Dialogues.Find(".etiquettes").TextContent);
+        var annotations = await Services.GetRequiredService<Module.Parapheur.ClientApi.AnnotationPdf>().ChargerAnnotations(dossier.Instance.Fichiers.First().Identifiant);
+        Assert.Contains("Alice Martin, le ", System.Text.Encoding.UTF8.GetString(Assert.Single(annotations).Contenu));
+    }
 }
