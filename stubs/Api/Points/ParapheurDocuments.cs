@@ -27,6 +27,9 @@ public static class ParapheurDocuments
         // de 500001, les autres restent servis par les modules qui les possèdent.
         hote.MapGet("api/annexe/{id:int:min(500001)}/contenu", (int id, string hash) => magasin.TrouverFichier(id) is { } f && f.Hash == hash
             ? Results.File(f.Contenu, TypeMime(f.Libelle)) : Results.NotFound()).WithOrder(-1);
+        // Visionneuse PDF du mobile : le remplaçant Syncfusion demande le document à {ServiceUrl}/{identifiant}.
+        hote.MapGet("api/PdfViewer/{id:int:min(500001)}", (int id) => magasin.TrouverFichier(id) is { } f
+            ? Results.File(f.Contenu, TypeMime(f.Libelle)) : Results.NotFound()).WithOrder(-1);
 
         app.MapPost("api/Annexes/{idDossier:int}/i", async (int idDossier, HttpRequest requete) =>
         {
@@ -353,7 +356,8 @@ public static class ParapheurDocuments
         });
 
         // Exports : iXActes (le dossier traité est marqué exporté), iXHelios (un flux PES à signer), archive, iXCourrier (page V4).
-        app.MapGet("ExportParapheurActe/Exporter", (int idMsg) => Vrai(magasin.Trouver(idMsg) is { Parapheur.Etat: 2 or 3 or 100 } d && Exporter(d)));
+        app.MapGet("ExportParapheurActe/Exporter", (int idMsg) => Vrai(magasin.Trouver(idMsg) is { Parapheur.Etat: 2 or 3 or 100 } d && Exporter(d)
+            && Actes.AjouterDepuisParapheur(idMsg, d.Parapheur.Libelle, d.Parapheur.Natures.FirstOrDefault()?.Libelle, d.Redacteur) > 0));
         app.MapGet("ExportParapheurHelios/Exporter", (int idMsg) =>
         {
             if (magasin.Trouver(idMsg) is not { Parapheur.Etat: 2 or 3 or 100 } d)
@@ -405,6 +409,11 @@ public static class ParapheurDocuments
                 || etape.WebSignataires.FirstOrDefault(a => a.Email == email && !a.IsSigne) is not { } acteur)
                 return Results.NotFound();
             (acteur.IsSigne, acteur.DateAction) = (true, DateTime.Now.ToString(MagasinParapheur.FormatDate));
+            foreach (var f in ParapheurActions.ASigner(d).Select(f => magasin.TrouverFichier(f.Identifiant)))
+            {
+                magasin.RemplacerContenu(f, ParapheurActions.Tamponner(f.Contenu, $"Signé en ligne par {acteur.Prenom} {acteur.Nom} ({acteur.Email})"));
+                f.Signatures.Add(($"{acteur.Prenom} {acteur.Nom}", DateTime.Now, "Signature web"));
+            }
             if (etape.WebSignataires.All(a => a.IsSigne))
                 d.Avancer(magasin, 0, null, $"Signature web de {acteur.Prenom} {acteur.Nom}");
             return Page("Signature web", "<p>Document signé. Merci.</p>");
