@@ -288,7 +288,7 @@ public class ParapheurPartie2Tests : Environnement
         Dialogues.WaitForElement("textarea").Input("À relire avant signature");
         Dialogues.FindAll("button").Last(b => b.TextContent.Trim() == "Valider").Click();
         AttendreMessage("Étiquette enregistrée");
-        Assert.Contains("À relire avant signature", Dialogues.Find(".etiquettes").TextContent);
+        Dialogues.WaitForAssertion(() => Assert.Contains("À relire avant signature", Dialogues.Find(".etiquettes").TextContent));
         var annotations = await Services.GetRequiredService<Module.Parapheur.ClientApi.AnnotationPdf>().ChargerAnnotations(dossier.Instance.Fichiers.First().Identifiant);
         Assert.Contains("Alice Martin, le ", System.Text.Encoding.UTF8.GetString(Assert.Single(annotations).Contenu));
     }
