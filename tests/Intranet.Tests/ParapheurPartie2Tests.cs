@@ -117,6 +117,7 @@ public class ParapheurPartie2Tests : Environnement
         Bouton(page, "Transmettre").Click();
 
         AttendreMessage("Dossier « contrat » transmis");
+        page.WaitForAssertion(() => Assert.EndsWith("/parapheur/preparer", Services.GetRequiredService<NavigationManager>().Uri));
         var parapheur = await Charger(page.Instance.Parapheur.Identifiant);
         Assert.Equal(12, parapheur.Etat);
         Assert.Equal("contrat.pdf", parapheur.DocumentPrincipal.Libelle);
@@ -235,7 +236,7 @@ public class ParapheurPartie2Tests : Environnement
             int avant = Copies();
             page.FindAll("tr.e-row").First(r => r.TextContent.Contains("Note de service congés d'été") && !r.TextContent.Contains("copie")).QuerySelector("input[type=checkbox]").Change(true);
             Bouton(page, "Copier").Click();
-            try { Confirmer(); } finally { File.WriteAllText("/tmp/para9/pp.html", action + page.Markup + "\n=====\n" + Dialogues.Markup + Messages.Markup); }
+            Confirmer();
             page.WaitForAssertion(() => Assert.Equal(avant + 1, Copies()));
             while (page.FindAll("tr.e-row input[type=checkbox]").FirstOrDefault(c => c.IsChecked()) is { } cochee)
                 cochee.Change(false);
@@ -245,5 +246,50 @@ public class ParapheurPartie2Tests : Environnement
             page.WaitForAssertion(() => Assert.Equal(avant, Copies()));
         }
         Assert.Contains(await Services.GetRequiredService<ClientRecherche>().RechercherDossiers(13), d => d.Libelle == "Note de service congés d'été (copie)");
+    }
+
+    [Fact]
+    public async Task AnnexesDeFormulaire_VersionsEtContact_EtEtiquetteDansAnnoter()
+    {
+        var page = Ouvrir<Creer>();
+        page.WaitForAssertion(() => Bouton(page, "Annexes depuis un formulaire"));
+        Bouton(page, "Annexes depuis un formulaire").Click();
+        Dialogues.WaitForAssertion(() => Dialogues.FindComponent<DialogFormulaire>());
+        var formulaire = Dialogues.FindComponent<DialogFormulaire>();
+        formulaire.WaitForAssertion(() => Assert.Contains(formulaire.Instance.ModelesFormulaire, m => m.Libelle == "Demande de congés"));
+        var choix = Dialogues.FindComponent<MudAutocomplete<Module.Parapheur.Modeles.ModeleFormulaire>>();
+        await choix.InvokeAsync(() => choix.Instance.SelectOptionAsync(formulaire.Instance.ModelesFormulaire.First(m => m.Libelle == "Demande de congés")));
+        Dialogues.WaitForAssertion(() => Assert.Contains($"Form/conges-2026?mode=iframe&idMsg={page.Instance.Parapheur.Identifiant}", Dialogues.Find("iframe").GetAttribute("src")));
+        Bouton(Dialogues, "Retour").Click();
+
+        Module.Parapheur.Parapheur.VersionAllegee = true;
+        try
+        {
+            var allegee = Ouvrir<Creer>();
+            allegee.WaitForElement("#detail-version").Click();
+            Dialogues.WaitForAssertion(() => Bouton(Dialogues, "Contactez-nous"));
+            Bouton(Dialogues, "Contactez-nous").Click();
+            Dialogues.WaitForAssertion(() => Champ(Dialogues, "Votre adresse email"));
+            Champ(Dialogues, "Votre adresse email").Input("mairie@exemple.fr");
+            Champ(Dialogues, "Sujet de votre demande").Input("Offre iXParapheur");
+            Champ(Dialogues, "Votre message").Input("Merci de me rappeler.");
+            Dialogues.FindAll("button").Last(b => b.TextContent.Trim() == "Valider").Click();
+            AttendreMessage("Votre demande a bien été enregistrée");
+        }
+        finally
+        {
+            Module.Parapheur.Parapheur.VersionAllegee = false;
+        }
+
+        var dossier = NouveauDossier();
+        await dossier.InvokeAsync(() => Services.GetRequiredService<IDialogService>().ShowAsync<Module.Parapheur.Composants.Dialog.Annoter>(string.Empty,
+            new DialogParameters { { "Parapheur", dossier.Instance.Parapheur }, { "Fichiers", dossier.Instance.Fichiers }, { "AfficherSigner", false } }));
+        Dialogues.WaitForElement("#ajouter-etiquette").Click();
+        Dialogues.WaitForElement("textarea").Input("À relire avant signature");
+        Dialogues.FindAll("button").Last(b => b.TextContent.Trim() == "Valider").Click();
+        AttendreMessage("Étiquette enregistrée");
+        Dialogues.WaitForAssertion(() => Assert.Contains("À relire avant signature", Dialogues.Find(".etiquettes").TextContent));
+        var annotations = await Services.GetRequiredService<Module.Parapheur.ClientApi.AnnotationPdf>().ChargerAnnotations(dossier.Instance.Fichiers.First().Identifiant);
+        Assert.Contains("Alice Martin, le ", System.Text.Encoding.UTF8.GetString(Assert.Single(annotations).Contenu));
     }
 }
