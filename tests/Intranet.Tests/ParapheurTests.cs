@@ -31,7 +31,7 @@ public class ParapheurTests : Environnement
     private IRenderedComponent<Visualisation> OuvrirDossier(string libelle)
     {
         var liste = OuvrirListe<PageViser>();
-        int identifiant = liste.Instance.Dossiers.First(d => d.Libelle == libelle).Identifiant;
+        int identifiant = liste.Instance.Dossiers.Where(d => d.Libelle == libelle).Min(d => d.Identifiant);
         var page = Render<Visualisation>(p => p.Add(v => v.Identifiant, identifiant).Add(v => v.EtatRoute, 13));
         // La fin du chargement de l'aperçu n'est signalée qu'au prochain rendu (dans le navigateur, le suivant vient vite).
         for (int i = 0; i < 40 && !page.Markup.Contains("Acteurs"); i++)
