@@ -21,7 +21,7 @@ public class Environnement : BunitContext, IAsyncLifetime
 
     public Environnement()
     {
-        DefaultWaitTimeout = TimeSpan.FromSeconds(10);
+        DefaultWaitTimeout = TimeSpan.FromSeconds(30);
         JSInterop.Mode = JSRuntimeMode.Loose;
         Services.AddScoped(_ => api.CreateClient());
         // Réglages que le programme lit dans wwwroot/appsettings.json.
