@@ -51,8 +51,12 @@ public class ParapheurPartie2Tests : Environnement
         Dialogues.WaitForAssertion(() => Assert.Contains(nom, Dialogues.Find("#tableau-utilisateurs").TextContent));
         Dialogues.FindAll("#tableau-utilisateurs tr.e-row").First(r => r.TextContent.Contains(nom)).Click();
         // Valider ne s'active qu'une fois la sélection rendue
-        Dialogues.WaitForAssertion(() => Assert.False(Bouton(Dialogues, "Valider").HasAttribute("disabled")));
-        Bouton(Dialogues, "Valider").Click();
+        Dialogues.WaitForAssertion(() =>
+        {
+            var valider = Bouton(Dialogues, "Valider");
+            Assert.False(valider.HasAttribute("disabled"));
+            valider.Click();
+        });
     }
 
     /// <summary>Nouveau dossier complet (document, nature, un signataire) prêt à enregistrer.</summary>
