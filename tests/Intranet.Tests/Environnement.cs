@@ -49,6 +49,21 @@ public class Environnement : BunitContext, IAsyncLifetime
         return Render(parametres);
     }
 
+    /// <summary>
+    /// Visualisation d'un dossier d'iXParapheur par sa route ; la fin du chargement de l'aperçu n'est signalée qu'au
+    /// rendu suivant (dans le navigateur, il vient vite) : on redessine jusqu'à voir la colonne des acteurs.
+    /// </summary>
+    protected IRenderedComponent<Module.Parapheur.Composants.Dossier.Visualisation> OuvrirVisualisationParapheur(int identifiant, int etat)
+    {
+        var page = Render<Module.Parapheur.Composants.Dossier.Visualisation>(p => p.Add(v => v.Identifiant, identifiant).Add(v => v.EtatRoute, etat));
+        for (int i = 0; i < 40 && !page.Markup.Contains("Acteurs"); i++)
+        {
+            Thread.Sleep(250);
+            page.Render();
+        }
+        return page;
+    }
+
     public Task InitializeAsync() => Task.CompletedTask;
 
     Task IAsyncLifetime.DisposeAsync() => base.DisposeAsync().AsTask();

@@ -199,13 +199,7 @@ public class ParapheurPartie3Tests : Environnement
         Connecter("admin");
         int id = CopieTransmise("Courrier de réclamation voirie");
         Ouvrir<PageViser>();
-        var page = Render<Visualisation>(p => p.Add(v => v.Identifiant, id).Add(v => v.EtatRoute, 13));
-        // La fin du chargement de l'aperçu n'est signalée qu'au rendu suivant.
-        for (int i = 0; i < 40 && !page.Markup.Contains("Acteurs"); i++)
-        {
-            Thread.Sleep(250);
-            page.Render();
-        }
+        var page = OuvrirVisualisationParapheur(id, 13);
         page.WaitForAssertion(() => page.FindAll(".mud-menu-item, .mud-list-item").First(e => e.TextContent.Trim().StartsWith("Messages")).Click());
 
         page.WaitForAssertion(() => page.FindAll("button").First(b => b.TextContent.Trim().StartsWith("Ajouter") && b.TextContent.Contains("message")).Click());

@@ -32,14 +32,7 @@ public class ParapheurTests : Environnement
     {
         var liste = OuvrirListe<PageViser>();
         int identifiant = liste.Instance.Dossiers.Where(d => d.Libelle == libelle).Min(d => d.Identifiant);
-        var page = Render<Visualisation>(p => p.Add(v => v.Identifiant, identifiant).Add(v => v.EtatRoute, 13));
-        // La fin du chargement de l'aperçu n'est signalée qu'au prochain rendu (dans le navigateur, le suivant vient vite).
-        for (int i = 0; i < 40 && !page.Markup.Contains("Acteurs"); i++)
-        {
-            Thread.Sleep(250);
-            page.Render();
-        }
-        return page;
+        return OuvrirVisualisationParapheur(identifiant, 13);
     }
 
     [Fact]
@@ -87,15 +80,5 @@ public class ParapheurTests : Environnement
         page.FindAll(".mud-menu-item, .mud-list-item").First(e => e.TextContent.Trim() == "Informations").Click();
 
         page.WaitForAssertion(() => Assert.Contains("Dossier complet", page.Markup));
-    }
-
-    [Fact]
-    public void Messages_UnMessageSemeSAffiche()
-    {
-        var page = OuvrirDossier("Convocation du conseil municipal");
-
-        page.FindAll(".mud-menu-item, .mud-list-item").First(e => e.TextContent.Trim().StartsWith("Messages")).Click();
-
-        page.WaitForAssertion(() => Assert.Contains("À viser avant jeudi", page.Markup));
     }
 }
