@@ -333,14 +333,14 @@ public static class ParapheurReferentiel
         app.MapGet("ParapheurTableauDeBord/ObtenirDossiersParNature", (HttpContext contexte) =>
         {
             var session = contexte.Session();
-            return Retour(DeLOrganisation(session.Organisation).GroupBy(d => d.Nature)
+            return Retour(DeLOrganisation(session.Organisation).Where(d => d.Parapheur.Etat is not (97 or 98)).GroupBy(d => d.Nature)
                 .Select(g => Compter(g, session, new DossierTableauDeBord { IdentifiantNature = g.Key, LibelleCategorie = g.First().Parapheur.Natures[0].Libelle }))
                 .Where(l => l.Total > 0).ToList());
         });
         app.MapGet("ParapheurTableauDeBord/ObtenirDossiersParService", (HttpContext contexte) =>
         {
             var session = contexte.Session();
-            return Retour(DeLOrganisation(session.Organisation).GroupBy(d => d.Service)
+            return Retour(DeLOrganisation(session.Organisation).Where(d => d.Parapheur.Etat is not (97 or 98)).GroupBy(d => d.Service)
                 .Select(g => Compter(g, session, new DossierTableauDeBord { IdentifiantService = g.Key, LibelleCategorie = g.First().Parapheur.Emetteur.ServiceSelectionne.Libelle }))
                 .Where(l => l.Total > 0).ToList());
         });
