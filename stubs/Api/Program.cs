@@ -8,6 +8,7 @@ builder.WebHost.UseUrls(builder.Configuration["urls"] ?? "http://localhost:5000"
 builder.WebHost.UseStaticWebAssets();
 builder.Services.AddSingleton<Magasin>();
 builder.Services.AddSingleton(s => DonneesSae.Charger(s.GetRequiredService<IWebHostEnvironment>()));
+builder.Services.AddSingleton(s => DonneesFormulaire.Charger(s.GetRequiredService<IWebHostEnvironment>(), s.GetRequiredService<Magasin>()));
 // Dossiers d'iXParapheur, partagés avec les modules qui y exportent (iXFacture, iXFormulaire).
 builder.Services.AddSingleton(s => new MagasinParapheur(Path.Combine(s.GetRequiredService<IWebHostEnvironment>().ContentRootPath, "Donnees"), s.GetRequiredService<Magasin>().Utilisateurs));
 builder.Services.AddCors(o => o.AddDefaultPolicy(p => p.AllowAnyOrigin().AllowAnyHeader().AllowAnyMethod()));

@@ -1,4 +1,5 @@
 using System.IO.Compression;
+using System.Net.Http.Json;
 using AngleSharp.Dom;
 using Authentification.Service;
 using Bunit;
@@ -266,7 +267,12 @@ public class ParapheurPartie2Tests : Environnement
         var choix = Dialogues.FindComponent<MudAutocomplete<Module.Parapheur.Modeles.ModeleFormulaire>>();
         await choix.InvokeAsync(() => choix.Instance.SelectOptionAsync(formulaire.Instance.ModelesFormulaire.First(m => m.Libelle == "Demande de congés")));
         Dialogues.WaitForAssertion(() => Assert.Contains($"Form/conges-2026?mode=iframe&idMsg={page.Instance.Parapheur.Identifiant}", Dialogues.Find("iframe").GetAttribute("src")));
-        Bouton(Dialogues, "Retour").Click();
+        // La page V4 de l'iframe enregistre la saisie ; Valider reprend son PDF, qui devient le document principal.
+        var enregistrement = await Services.GetRequiredService<HttpClient>().PostAsJsonAsync("api/formulaire/v4/annexe",
+            new { token = "conges-2026", idMessage = page.Instance.Parapheur.Identifiant, valeurs = "{\"nom\":\"Lefèvre\"}" });
+        enregistrement.EnsureSuccessStatusCode();
+        Bouton(Dialogues, "Valider").Click();
+        page.WaitForAssertion(() => Assert.Contains(page.Instance.Fichiers, f => f.Libelle == "Demande de congés.pdf" && f.EstPrincipal && f.IsFormulaire));
 
         Module.Parapheur.Parapheur.VersionAllegee = true;
         try

@@ -35,23 +35,26 @@
 
     window.writeToClipboard = (texte) => navigator.clipboard?.writeText(texte);
 
-    // Concepteur de formulaire : remplaçant de form.io (le JSON des composants, modifiable dans une zone de texte).
+    // Concepteur de formulaire form.io (formiojs) : ses composants sont relus en JSON à l'enregistrement du modèle.
+    // Bibliothèques que form.io charge à la demande (calendrier...) : servies avec lui, pas par son CDN.
+    Formio.cdn.setBaseUrl('_content/Module.Formulaire/lib/formio');
+    Formio.cdn.setVersion('flatpickr-formio', '');
+    let concepteur = null, composantsInitiaux = '[]';
     window.afficherFormioBuilder = (json) => {
         const zone = document.getElementById('builder');
         if (!zone) return;
-        zone.innerHTML = '';
-        const texte = document.createElement('textarea');
-        texte.id = 'builder-json';
-        texte.style.width = '100%';
-        texte.rows = 14;
-        texte.value = JSON.stringify(JSON.parse(json || '[]'), null, 2);
-        zone.appendChild(texte);
+        composantsInitiaux = json || '[]';
+        return Formio.builder(zone, { display: 'form', components: JSON.parse(composantsInitiaux) }, { noDefaultSubmitButton: true })
+            .then(b => concepteur = b);
     };
-    window.getBuilderComponents = () => {
-        const texte = document.getElementById('builder-json');
-        return texte ? JSON.stringify(JSON.parse(texte.value || '[]')) : '[]';
+    window.getBuilderComponents = () => concepteur ? JSON.stringify(concepteur.schema.components) : composantsInitiaux;
+    window.destroyBuilder = () => {
+        concepteur?.destroy();
+        concepteur = null;
+        composantsInitiaux = '[]';
+        const zone = document.getElementById('builder');
+        if (zone) zone.innerHTML = '';
     };
-    window.destroyBuilder = () => { const zone = document.getElementById('builder'); if (zone) zone.innerHTML = ''; };
 
     // Feuille de style personnalisée (onglet Publication).
     window.updatePublicationCss = (css) => { const e = document.getElementById('publication-css'); if (e) e.value = css ?? ''; };

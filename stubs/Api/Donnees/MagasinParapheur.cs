@@ -300,6 +300,12 @@ public class DossierParapheurStocke
     public string Commentaire { get; set; }
     public List<DateTime> Exports { get; } = new();
 
+    /// <summary>
+    /// Saisies iXFormulaire jointes au dossier, et annexes qu'elles viennent de produire (rendues une fois).
+    /// </summary>
+    public List<FormulaireComplete> Formulaires { get; } = new();
+    public List<Fichier> AnnexesFormulaires { get; } = new();
+
     public int Nature => Parapheur.Natures.FirstOrDefault()?.Identifiant ?? 0;
     public int Service => Parapheur.Emetteur?.ServiceSelectionne?.Identifiant ?? 0;
     public long Redacteur => Parapheur.Createur.Identifiant;

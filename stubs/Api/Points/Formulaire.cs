@@ -20,6 +20,7 @@ public static class Formulaire
     public record DroitSurNature(string Droit, List<int> IdsNature);
     public record AgregationModele(int IdentifiantFormulaire, List<int> IdsFormulaireUtilisateur, bool IsConsultation);
     public record AgregationNature(int IdNature, List<int> IdentifiantsFormulaireUtilisateur);
+    public record AnnexeFormulaire(string Token, int IdMessage, string Valeurs);
 
     private static readonly JsonSerializerOptions web = new(JsonSerializerDefaults.Web);
 
@@ -28,7 +29,7 @@ public static class Formulaire
 
     public static void MapFormulaire(this WebApplication app)
     {
-        var d = DonneesFormulaire.Charger(app.Environment, app.Services.GetRequiredService<Magasin>());
+        var d = app.Services.GetRequiredService<DonneesFormulaire>();
 
         // Natures (tous droits confondus dans le bouchon) et associations modèle <-> nature.
         app.MapGet("api/formulaire/v1/natures", (string droit) => Ok(d.Natures));
@@ -235,7 +236,7 @@ public static class Formulaire
             {
                 var saisie = d.Saisies.FirstOrDefault(s => s.Token == token);
                 var modele = saisie != null ? d.Modele(saisie.IdentifiantFormulaire) : d.Modeles.FirstOrDefault(m => m.Token == token) ?? d.Modele(idMsg ?? 0);
-                return modele == null ? Results.NotFound() : Results.Ok(new { modele.Libelle, modele.Components, valeurs = saisie?.Valeurs });
+                return modele == null ? Results.NotFound() : Results.Ok(new { modele.Identifiant, modele.Libelle, modele.Components, valeurs = saisie?.Valeurs });
             }
         });
         app.MapPost("api/formulaire/v4/saisie", (SaisieSemee recue, Magasin portail, MagasinParapheur parapheur) =>
@@ -244,17 +245,8 @@ public static class Formulaire
             {
                 var saisie = d.Saisies.FirstOrDefault(s => s.Identifiant == recue.Identifiant && recue.Identifiant > 0);
                 if (saisie?.EstExporte == true) return Results.Ok(Erreur("La saisie est exportée : elle n'est plus modifiable."));
-                if (saisie == null)
-                {
-                    saisie = new SaisieSemee { Identifiant = d.Saisies.Select(s => s.Identifiant).DefaultIfEmpty(100).Max() + 1, Etat = 1, DateCreation = DateTime.Now, IdentifiantFormulaire = recue.IdentifiantFormulaire, Token = Guid.NewGuid().ToString("N") };
-                    d.Saisies.Add(saisie);
-                    d.Tracer(saisie, "Création");
-                }
-                else
-                    d.Tracer(saisie, "Modification");
+                saisie = Enregistrer(d, saisie, recue.IdentifiantFormulaire, recue.Valeurs);
                 saisie.IdentifiantSpecifique = recue.IdentifiantSpecifique;
-                saisie.Valeurs = recue.Valeurs;
-                saisie.DateModification = DateTime.Now;
                 if (recue.IdentifiantReferent > 0)
                     saisie.IdentifiantReferent = recue.IdentifiantReferent;
                 // Modèle à export iXParapheur : la saisie enregistrée est exportée (la page V4 n'a pas de session : auteur du bouchon).
@@ -264,6 +256,41 @@ public static class Formulaire
                 return Results.Ok(Ok(saisie.Identifiant));
             }
         });
+        // Formulaire rempli depuis iXParapheur (nouvelle saisie d'un modèle, ou saisie modifiée) : son PDF devient une annexe
+        // du dossier, rendue ensuite par ParapheurPreparer/ObtenirAnnexesFormulairesUtilisateur.
+        app.MapPost("api/formulaire/v4/annexe", (AnnexeFormulaire a, MagasinParapheur parapheur) =>
+        {
+            lock (d)
+            {
+                var saisie = d.Saisies.FirstOrDefault(s => s.Token == a.Token);
+                var modele = saisie != null ? d.Modele(saisie.IdentifiantFormulaire) : d.Modeles.FirstOrDefault(m => m.Token == a.Token);
+                if (parapheur.Trouver(a.IdMessage) is not { } dossier || modele == null) return Results.NotFound();
+                saisie = Enregistrer(d, saisie, modele.Identifiant, a.Valeurs);
+                saisie.IdentifiantSpecifique ??= modele.Libelle;
+                var fichier = parapheur.AjouterFichier(a.IdMessage, modele.Libelle + ".pdf", Pdf(modele.Libelle, Champs(modele, a.Valeurs)));
+                fichier.IsFormulaire = true;
+                dossier.Formulaires.RemoveAll(f => f.TokenFormulaireUtilisateur == saisie.Token);
+                dossier.Formulaires.Add(new Module.Parapheur.Modeles.FormulaireComplete { IdentifiantAnnexe = fichier.Identifiant, TokenFormulaireUtilisateur = saisie.Token, IdentifiantAnnexes = [fichier.Identifiant] });
+                dossier.AnnexesFormulaires.Add(fichier);
+                return Results.Ok(Ok(fichier.Identifiant));
+            }
+        });
+    }
+
+    /// <summary>Crée la saisie du modèle si elle n'existe pas, range ses valeurs et trace le changement.</summary>
+    private static SaisieSemee Enregistrer(DonneesFormulaire d, SaisieSemee saisie, int idModele, string valeurs)
+    {
+        if (saisie == null)
+        {
+            saisie = new SaisieSemee { Identifiant = d.Saisies.Select(s => s.Identifiant).DefaultIfEmpty(100).Max() + 1, Etat = 1, DateCreation = DateTime.Now, IdentifiantFormulaire = idModele, Token = Guid.NewGuid().ToString("N") };
+            d.Saisies.Add(saisie);
+            d.Tracer(saisie, "Création");
+        }
+        else
+            d.Tracer(saisie, "Modification");
+        saisie.Valeurs = valeurs;
+        saisie.DateModification = DateTime.Now;
+        return saisie;
     }
 
     /// <summary>
@@ -319,33 +346,39 @@ public static class Formulaire
         return composants.Select(c => ((string)c["label"] ?? (string)c["key"], valeurs?[(string)c["key"]]?.ToString() ?? "")).ToList();
     }
 
-    /// <summary>Page V4 d'un formulaire (remplaçant) : dessine les champs du modèle, garde ses valeurs et répond à la page parente.</summary>
+    /// <summary>
+    /// Page V4 d'un formulaire (remplaçant) : le modèle rendu par form.io (formiojs, servi par iXFormulaire), ses valeurs
+    /// lues par la page parente ; sur le message « enregistrerFormulaire » d'iXParapheur, la saisie devient une annexe du dossier.
+    /// </summary>
     private const string PageV4 = """
 <!DOCTYPE html><html lang="fr"><head><meta charset="utf-8"><title>Formulaire</title>
-<style>body{font-family:sans-serif;margin:12px}label{display:block;margin-top:10px}input{width:100%;padding:4px}input[type=checkbox]{width:auto}</style></head>
-<body><form id="formulaire"></form><script>
+<link rel="stylesheet" href="/_content/Module.Formulaire/lib/formio/formio.full.min.css">
+<script src="/_content/Module.Formulaire/lib/formio/formio.full.min.js"></script>
+<style>body{font-family:sans-serif;margin:12px}</style></head>
+<body><div id="formulaire"></div><script>
 const p = new URLSearchParams(location.search);
 const morceaux = location.pathname.split('/').filter(x => x);
 const token = morceaux[1] === 'Edit' ? morceaux[2] : morceaux[1];
-const lecture = p.get('isConsultation') === 'True' || p.get('isConsultation') === 'true';
-let composants = [];
-fetch('/api/formulaire/v4/modele?token=' + encodeURIComponent(token) + '&idMsg=' + (p.get('idMsg') || 0)).then(r => r.json()).then(m => {
-  composants = JSON.parse(m.components || '[]');
-  const valeurs = JSON.parse(m.valeurs || '{}');
-  const f = document.getElementById('formulaire');
-  for (const c of composants) {
-    const l = document.createElement('label'); l.textContent = c.label + (c.validate && c.validate.required ? ' *' : '');
-    const i = document.createElement('input'); i.name = c.key; i.disabled = lecture;
-    i.type = c.type === 'checkbox' ? 'checkbox' : c.type === 'number' ? 'number' : c.type === 'datetime' ? 'date' : 'text';
-    if (i.type === 'checkbox') i.checked = !!valeurs[c.key]; else i.value = valeurs[c.key] ?? '';
-    i.required = !!(c.validate && c.validate.required);
-    l.appendChild(i); f.appendChild(l);
-  }
-});
-window.valeursFormulaire = () => Object.fromEntries(composants.map(c => { const i = document.getElementsByName(c.key)[0]; return [c.key, i.type === 'checkbox' ? i.checked : i.type === 'number' ? Number(i.value) : i.value]; }));
-window.champsObligatoiresValides = () => document.getElementById('formulaire').reportValidity();
-window.idModele = () => Number(p.get('idMsg') || 0);
-window.tokenSaisie = () => morceaux[1] === 'Edit' ? token : null;
+const lecture = /^true$/i.test(p.get('isConsultation') || '');
+Formio.cdn.setBaseUrl('/_content/Module.Formulaire/lib/formio');
+Formio.cdn.setVersion('flatpickr-formio', '');
+// Pré-visualisation (Form/{jeton|preview}/true) : le formulaire tel qu'il est dans le concepteur de la page parente.
+const apercu = morceaux[2] === 'true' && parent.getBuilderComponents;
+(apercu ? Promise.resolve({ components: parent.getBuilderComponents() })
+  : fetch('/api/formulaire/v4/modele?token=' + encodeURIComponent(token) + '&idMsg=' + (p.get('idMsg') || 0)).then(r => r.json())).then(m =>
+  Formio.createForm(document.getElementById('formulaire'), { components: JSON.parse(m.components || '[]') }, { readOnly: lecture, noAlerts: true }).then(f => {
+    f.submission = { data: JSON.parse(m.valeurs || '{}') };
+    window.valeursFormulaire = () => f.submission.data;
+    window.champsObligatoiresValides = () => f.checkValidity(f.submission.data, true);
+    window.idModele = () => m.identifiant;
+    window.tokenSaisie = () => morceaux[1] === 'Edit' ? token : null;
+    window.addEventListener('message', async e => {
+      if (e.data?.action !== 'enregistrerFormulaire' || !f.checkValidity(f.submission.data, true)) return;
+      await fetch('/api/formulaire/v4/annexe', { method: 'POST', headers: { 'Content-Type': 'application/json' },
+        body: JSON.stringify({ token, idMessage: e.data.idMessage, valeurs: JSON.stringify(f.submission.data) }) });
+      e.source.postMessage({ action: 'formulaireEnregistre' }, '*');
+    });
+  }));
 </script></body></html>
 """;
 }

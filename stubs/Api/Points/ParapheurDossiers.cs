@@ -63,7 +63,7 @@ public static class ParapheurDossiers
             p.MotifRefus = p.Etat == 14 ? d.Commentaire : p.MotifRefus;
             if (!p.Consultations.Any(c => c.IdentifiantUtilisateur == session.Id))
                 p.Consultations.Add(new ConsultationDossier { IdentifiantUtilisateur = (int)session.Id, LibelleUtilisateur = magasin.Nom(session.Id), DateConsultation = DateTime.Now });
-            return Json(new DossierParapheur { Parapheur = p, FormulaireUtilisateurs = [] });
+            return Json(new DossierParapheur { Parapheur = p, FormulaireUtilisateurs = d.Formulaires });
         });
 
         // Création d'un message vide (client Dossier en PascalCase, page Créer en camelCase) : l'émetteur est l'utilisateur de la session.

@@ -10,7 +10,7 @@ public static class ParapheurPartie2
 {
     public static void MapParapheurPartie2(this WebApplication app)
     {
-        var formulaires = DonneesFormulaire.Charger(app.Environment, app.Services.GetRequiredService<Magasin>());
+        var formulaires = app.Services.GetRequiredService<DonneesFormulaire>();
 
         // Modèles publiés d'iXFormulaire, ouverts ensuite dans la page V4 par leur jeton.
         app.MapGet("Formulaire/RecupererLesFormulaires", () => Results.Ok(new

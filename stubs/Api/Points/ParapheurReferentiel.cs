@@ -305,8 +305,16 @@ public static class ParapheurReferentiel
         });
         app.MapGet("ParapheurPreparer/PossedeiXFormulaire", (HttpContext contexte) =>
             contexte.Session().Utilisateur.Roles.Any(r => r.StartsWith("128")) ? Retour(true) : Erreur("iXFormulaire n'est pas disponible"));
-        app.MapGet("ParapheurPreparer/ObtenirListeFormulairesUtilisateur", (int identifiantMessage) => Retour(new List<FormulaireComplete>()));
-        app.MapGet("ParapheurPreparer/ObtenirAnnexesFormulairesUtilisateur", (int identifiantMessage) => Retour(new List<Fichier>()));
+        app.MapGet("ParapheurPreparer/ObtenirListeFormulairesUtilisateur", (int identifiantMessage) =>
+            Retour(magasin.Trouver(identifiantMessage)?.Formulaires ?? []));
+        // Annexes produites par la page du formulaire depuis la dernière demande.
+        app.MapGet("ParapheurPreparer/ObtenirAnnexesFormulairesUtilisateur", (int identifiantMessage) =>
+        {
+            var annexes = magasin.Trouver(identifiantMessage)?.AnnexesFormulaires ?? [];
+            var rendues = annexes.ToList();
+            annexes.Clear();
+            return Retour(rendues);
+        });
 
         // Tableau de bord de l'utilisateur : dossiers émis par état, dossiers à viser et à signer par nature, service et organisation.
         DossierTableauDeBord Compter(IEnumerable<DossierParapheurStocke> dossiers, SessionParapheur session, DossierTableauDeBord ligne)
