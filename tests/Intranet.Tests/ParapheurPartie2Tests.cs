@@ -50,7 +50,8 @@ public class ParapheurPartie2Tests : Environnement
     {
         rendu.WaitForElement(bouton).Click();
         Dialogues.WaitForAssertion(() => Assert.Contains(nom, Dialogues.Find("#tableau-utilisateurs").TextContent));
-        Dialogues.FindAll("#tableau-utilisateurs tr.e-row").First(r => r.TextContent.Contains(nom)).Click();
+        // clic repris si la grille vient de se redessiner
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll("#tableau-utilisateurs tr.e-row").First(r => r.TextContent.Contains(nom)).Click());
         // Valider ne s'active qu'une fois la sélection rendue
         Dialogues.WaitForAssertion(() =>
         {
