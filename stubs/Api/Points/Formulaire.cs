@@ -267,6 +267,9 @@ public static class Formulaire
                 if (parapheur.Trouver(a.IdMessage) is not { } dossier || modele == null) return Results.NotFound();
                 saisie = Enregistrer(d, saisie, modele.Identifiant, a.Valeurs);
                 saisie.IdentifiantSpecifique ??= modele.Libelle;
+                // La saisie part avec le dossier : suivie et exportée dans iXFormulaire.
+                saisie.Etat = 2;
+                saisie.EstExporte = true;
                 var fichier = parapheur.AjouterFichier(a.IdMessage, modele.Libelle + ".pdf", Pdf(modele.Libelle, Champs(modele, a.Valeurs)));
                 fichier.IsFormulaire = true;
                 dossier.Formulaires.RemoveAll(f => f.TokenFormulaireUtilisateur == saisie.Token);
