@@ -296,7 +296,7 @@ public static class ParapheurActions
                 ? Results.Ok() : Results.BadRequest();
         });
 
-        // Message privé aux assistants : le texte et la signature réglés dans les options de l'organisation.
+        // Message privé aux assistants : le texte et le type de signature réglés dans les options de l'organisation.
         app.MapPost("ParapheurDossier/EnvoyerAnnotationPriveeAssistants", async (HttpContext contexte) =>
         {
             var corps = await Corps(contexte.Request);
@@ -312,6 +312,8 @@ public static class ParapheurActions
             annotation.Texte = string.IsNullOrWhiteSpace(annotation.Texte)
                 ? magasin.Semis.Organisations.First(o => o.Identifiant == d.Organisation).Options?.TexteAnnotationsPriveesAssistants : annotation.Texte;
             d.Parapheur.Annotations.Add(annotation);
+            // Le dossier passe au type de signature réglé pour la demande (le client l'applique aussi de son côté).
+            d.Parapheur.Configuration.Signature = corps.Lire<TypeSignature>("TypeSignature");
             return Retour(d.Parapheur.Annotations.Where(a => a.Type == Annotation.TypeAnnotation.Privée).ToList());
         });
 
