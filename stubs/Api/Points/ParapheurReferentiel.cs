@@ -209,7 +209,7 @@ public static class ParapheurReferentiel
             }
             else if (enCours != null)
                 p.Etat = 2;
-            d.Historiser(magasin, contexte.Session().Id, "Modification du circuit", TypeHistorique.CircuitVisa);
+            // L'historique de la modification est enregistré par l'appelant (ParapheurHistorique/Enregistrer).
             return Results.Ok();
         });
         // Étape hiérarchique : elle devient une étape par membre du service qui a le droit sur la nature, hors référent.
