@@ -306,6 +306,16 @@ public class DossierParapheurStocke
     public List<FormulaireComplete> Formulaires { get; } = new();
     public List<Fichier> AnnexesFormulaires { get; } = new();
 
+    /// <summary>
+    /// Note la saisie iXFormulaire dont le fichier du dossier est le PDF (la saisie modifiée remplace la précédente).
+    /// </summary>
+    public void JoindreFormulaire(string tokenSaisie, Fichier fichier)
+    {
+        fichier.IsFormulaire = true;
+        Formulaires.RemoveAll(f => f.TokenFormulaireUtilisateur == tokenSaisie);
+        Formulaires.Add(new FormulaireComplete { IdentifiantAnnexe = fichier.Identifiant, TokenFormulaireUtilisateur = tokenSaisie, IdentifiantAnnexes = [fichier.Identifiant] });
+    }
+
     public int Nature => Parapheur.Natures.FirstOrDefault()?.Identifiant ?? 0;
     public int Service => Parapheur.Emetteur?.ServiceSelectionne?.Identifiant ?? 0;
     public long Redacteur => Parapheur.Createur.Identifiant;

@@ -271,9 +271,7 @@ public static class Formulaire
                 saisie.Etat = 2;
                 saisie.EstExporte = true;
                 var fichier = parapheur.AjouterFichier(a.IdMessage, modele.Libelle + ".pdf", Pdf(modele.Libelle, Champs(modele, a.Valeurs)));
-                fichier.IsFormulaire = true;
-                dossier.Formulaires.RemoveAll(f => f.TokenFormulaireUtilisateur == saisie.Token);
-                dossier.Formulaires.Add(new Module.Parapheur.Modeles.FormulaireComplete { IdentifiantAnnexe = fichier.Identifiant, TokenFormulaireUtilisateur = saisie.Token, IdentifiantAnnexes = [fichier.Identifiant] });
+                dossier.JoindreFormulaire(saisie.Token, fichier);
                 dossier.AnnexesFormulaires.Add(fichier);
                 return Results.Ok(Ok(fichier.Identifiant));
             }
@@ -313,6 +311,7 @@ public static class Formulaire
             libelle + ".pdf", Pdf(modele.Libelle, Champs(modele, saisie.Valeurs)), configuration.Referent);
         if (dossier == null)
             return "Nature iXParapheur inconnue.";
+        dossier.JoindreFormulaire(saisie.Token, dossier.Parapheur.DocumentPrincipal);
         if (configuration.AnnexeJsonParapheur)
             dossier.Parapheur.Annexes.Add(parapheur.AjouterFichier(dossier.Parapheur.Identifiant, libelle + ".json", Encoding.UTF8.GetBytes(saisie.Valeurs ?? "{}")));
         if (configuration.Transfert && !dossier.Demarrer(parapheur, idRedacteur))
