@@ -1,3 +1,4 @@
+using System.Net.Http.Json;
 using Authentification.Service;
 using Authentification.Store;
 using Bunit;
@@ -208,5 +209,29 @@ public class ParapheurPartie3Tests : Environnement
 
         page.WaitForAssertion(() => Assert.Contains("Chiffres à vérifier avant signature", page.Markup));
         Assert.Contains(Services.GetRequiredService<Dossier>().ChargerParapheur(id).Result.Annotations, a => a.Texte == "Chiffres à vérifier avant signature");
+    }
+
+    [Fact]
+    public async Task ModificationFormulaire_LaSaisieModifieeRendUnNouveauPdf()
+    {
+        Connecter("admin");
+        int id = CopieTransmise("Courrier de réclamation voirie");
+        // Formulaire joint par la page V4 (comme depuis la préparation) : le dossier en garde la saisie.
+        (await Http.PostAsJsonAsync("api/formulaire/v4/annexe", new { token = "conges-2026", idMessage = id, valeurs = "{\"nom\":\"Avant\"}" })).EnsureSuccessStatusCode();
+        await Services.GetRequiredService<Preparer>().RecupererAnnexesFormulairesUtilisateur(id);
+        var parapheur = await Services.GetRequiredService<Dossier>().ChargerParapheur(id);
+        string jeton = Assert.Single(parapheur.FormulaireCompletes).TokenFormulaireUtilisateur;
+        Ouvrir<PageViser>();
+
+        // Ce qu'ouvre « Éditer le formulaire » du menu des documents (Helpers.Fichiers.OuvrirDialogModificationFormulaire).
+        var dialogue = await Dialogues.InvokeAsync(() => Services.GetRequiredService<MudBlazor.IDialogService>().ShowAsync<DialogModificationFormulaire>(
+            string.Empty, new MudBlazor.DialogParameters { { "IdMessage", id }, { "TokenFormulaire", jeton } }));
+        Dialogues.WaitForAssertion(() => Assert.Contains($"Form/Edit/{jeton}?mode=iframe&idMsg={id}", Dialogues.Find("iframe").GetAttribute("src")));
+        (await Http.PostAsJsonAsync("api/formulaire/v4/annexe", new { token = jeton, idMessage = id, valeurs = "{\"nom\":\"Durand\"}" })).EnsureSuccessStatusCode();
+        Cliquer("Valider");
+
+        var nouveau = Assert.Single((List<Module.Parapheur.Modeles.Fichier>)(await dialogue.Result).Data);
+        var contenu = await Services.GetRequiredService<Annexe>().ObtenirAnnexe(nouveau.Identifiant);
+        Assert.Contains("Nom : Durand", System.Text.Encoding.Latin1.GetString(contenu));
     }
 }
