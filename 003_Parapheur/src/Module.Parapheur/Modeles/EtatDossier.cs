@@ -28,8 +28,10 @@ namespace Module.Parapheur.Modeles
         EnAttenteDeSignatureOuVisaServeurLiberatoire = 102,
         DepotDossierTraitement = 103,
         EnAttenteDeTransmission = 104,
-        EnCoursValidation = 105,
-        EnCoursValidationPapier = 106,
+        // Dossier dans son circuit (MenuDocuments : les acteurs du circuit peuvent remplacer le document principal si
+        // l'option le permet) : les états des étapes de visa et de signature.
+        EnCoursValidation = EnAttenteVisa,
+        EnCoursValidationPapier = EnAttenteDeSignature,
         Suivi = 200
     }
 
