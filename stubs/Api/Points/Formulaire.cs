@@ -229,13 +229,19 @@ public static class Formulaire
         app.MapPost("FormulaireConsultation/TelechargerParNature", (AgregationNature a) => Agreger(d, a.IdentifiantsFormulaireUtilisateur, m => m.IdsNature.Contains(a.IdNature)));
 
         // Pages V4 des formulaires affichées en iframe (remplaçant) et enregistrement d'une saisie depuis l'iframe.
+        // Le jeton de leur adresse est celui d'une saisie (Form/Edit/{jeton}) ou d'un modèle (Form/{jeton}).
+        (SaisieSemee, ModeleSeme) ParJeton(string token)
+        {
+            var saisie = d.Saisies.FirstOrDefault(s => s.Token == token);
+            return (saisie, saisie != null ? d.Modele(saisie.IdentifiantFormulaire) : d.Modeles.FirstOrDefault(m => m.Token == token));
+        }
         app.MapGet("Form/{*chemin}", (string chemin) => Results.Content(PageV4, "text/html"));
         app.MapGet("api/formulaire/v4/modele", (string token, int? idMsg) =>
         {
             lock (d)
             {
-                var saisie = d.Saisies.FirstOrDefault(s => s.Token == token);
-                var modele = saisie != null ? d.Modele(saisie.IdentifiantFormulaire) : d.Modeles.FirstOrDefault(m => m.Token == token) ?? d.Modele(idMsg ?? 0);
+                var (saisie, modele) = ParJeton(token);
+                modele ??= saisie == null ? d.Modele(idMsg ?? 0) : null;
                 return modele == null ? Results.NotFound() : Results.Ok(new { modele.Identifiant, modele.Libelle, modele.Components, valeurs = saisie?.Valeurs });
             }
         });
@@ -262,8 +268,7 @@ public static class Formulaire
         {
             lock (d)
             {
-                var saisie = d.Saisies.FirstOrDefault(s => s.Token == a.Token);
-                var modele = saisie != null ? d.Modele(saisie.IdentifiantFormulaire) : d.Modeles.FirstOrDefault(m => m.Token == a.Token);
+                var (saisie, modele) = ParJeton(a.Token);
                 if (parapheur.Trouver(a.IdMessage) is not { } dossier || modele == null) return Results.NotFound();
                 saisie = Enregistrer(d, saisie, modele.Identifiant, a.Valeurs);
                 saisie.IdentifiantSpecifique ??= modele.Libelle;
@@ -375,7 +380,7 @@ const apercu = morceaux[2] === 'true' && parent.getBuilderComponents;
     window.idModele = () => m.identifiant;
     window.tokenSaisie = () => morceaux[1] === 'Edit' ? token : null;
     window.addEventListener('message', async e => {
-      if (e.data?.action !== 'enregistrerFormulaire' || !f.checkValidity(f.submission.data, true)) return;
+      if (e.data?.action !== 'enregistrerFormulaire' || !champsObligatoiresValides()) return;
       await fetch('/api/formulaire/v4/annexe', { method: 'POST', headers: { 'Content-Type': 'application/json' },
         body: JSON.stringify({ token, idMessage: e.data.idMessage, valeurs: JSON.stringify(f.submission.data) }) });
       e.source.postMessage({ action: 'formulaireEnregistre' }, '*');
