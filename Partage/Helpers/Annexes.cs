@@ -5,6 +5,6 @@ namespace Partage.Helpers;
 /// </summary>
 public class Annexes(HttpClient httpClient)
 {
-    public Task<string> GetUrlAnnexe(int identifiantAnnexe, string hashFichier, int index) =>
+    public Task<string> GetUrlAnnexe(int identifiantAnnexe, string hashFichier, int index = 0) =>
         Task.FromResult(new Uri(httpClient.BaseAddress ?? new Uri("http://localhost/"), $"api/annexe/{identifiantAnnexe}/contenu?hash={Uri.EscapeDataString(hashFichier ?? string.Empty)}&index={index}").ToString());
 }

@@ -1,4 +1,5 @@
 using Bunit;
+using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.Extensions.DependencyInjection;
 using Module.Formulaire.Composants.GestionModeleFormulaire;
 using Module.Formulaire.GestionModeles;
@@ -100,6 +101,17 @@ public class FormulaireTests : Environnement
         Messages.WaitForAssertion(() => Assert.Contains("Export du formulaire réalisé avec succès.", Messages.Markup));
         var dossier = Assert.Single(await Services.GetRequiredService<Module.Parapheur.ClientApi.Recherche>().RechercherDossiers(200), d => d.Libelle == "Congés de Durand");
         Assert.Equal(13, dossier.Etat);
+    }
+
+    [Fact]
+    public void GestionModeles_ImporterUnModeleJson_LaListeLeMontre()
+    {
+        var page = OuvrirListe<PageListeModeles>();
+        Cliquer(page, "Importer");
+        Dialogues.WaitForAssertion(() => Dialogues.FindComponent<InputFile>());
+        Dialogues.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromText("{\"formulaire\":{\"libelle\":\"Modèle importé\"}}", "modele.json"));
+        Messages.WaitForAssertion(() => Assert.Contains("Import du modele de formulaire réalisé avec succès.", Messages.Markup));
+        page.WaitForAssertion(() => Assert.Contains(page.FindAll("tr.e-row"), r => r.TextContent.Contains("Modèle importé")));
     }
 
     [Fact]

@@ -170,6 +170,22 @@ public class ParapheurPartie3Tests : Environnement
     }
 
     [Fact]
+    public async Task SignatureLocale_FinaliseeSeulementApresLeDepotDuPdfSigne()
+    {
+        // Ce que DialogSigner fait pour un certificat local : dépôt du PDF signé par l'agent, puis finalisation.
+        Connecter("admin");
+        var dossier = (await Services.GetRequiredService<Recherche>().RechercherDossiers(12)).First(d => d.Libelle == "Arrêté portant nomination");
+        var signature = Services.GetRequiredService<Signature>();
+        var principal = (await Services.GetRequiredService<Dossier>().ChargerParapheur(dossier.Identifiant)).DocumentPrincipal;
+
+        Assert.False(await signature.FinaliserSignature(dossier.Identifiant));
+        Assert.False(await signature.DefinirFichier("pas un pdf"u8.ToArray(), principal.Identifiant));
+        Assert.True(await signature.DefinirFichier(await signature.ObtenirFichier(principal.Identifiant), principal.Identifiant));
+        Assert.True(await signature.FinaliserSignature(dossier.Identifiant));
+        Assert.Equal(2, Charger(dossier.Identifiant).Etat);
+    }
+
+    [Fact]
     public void Suivi_CloturerUnDossierTraite_EtInterrompreUnCircuitAvecSonMotif()
     {
         Connecter("admin");

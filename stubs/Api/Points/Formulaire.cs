@@ -2,6 +2,8 @@ using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using Api.Donnees;
+using Microsoft.AspNetCore.WebUtilities;
+using Microsoft.Net.Http.Headers;
 using Module.Formulaire.Modeles;
 
 namespace Api.Points;
@@ -114,15 +116,16 @@ public static class Formulaire
         });
         app.MapPost("Formulaire/ImporterConfiguration", async (bool import, int idNatureFormulaire, HttpRequest requete) =>
         {
-            var formulaire = await requete.ReadFormAsync();
-            var fichier = formulaire.Files.FirstOrDefault();
-            if (fichier == null) return Results.BadRequest();
-            var json = await JsonNode.ParseAsync(fichier.OpenReadStream());
+            // Le client envoie le fichier en « attachment », que ReadFormAsync ne range pas parmi les fichiers : la section est lue telle quelle.
+            var limite = HeaderUtilities.RemoveQuotes(MediaTypeHeaderValue.Parse(requete.ContentType).Boundary).Value;
+            var section = await new MultipartReader(limite, requete.Body).ReadNextSectionAsync();
+            if (section == null) return Results.BadRequest();
+            var json = await JsonNode.ParseAsync(section.Body);
             var modele = (json?["formulaire"] ?? json).Deserialize<ModeleSeme>(web);
             lock (d)
             {
                 modele.Identifiant = d.Modeles.Select(m => m.Identifiant).DefaultIfEmpty(0).Max() + 1;
-                modele.Libelle ??= Path.GetFileNameWithoutExtension(fichier.FileName);
+                modele.Libelle ??= Path.GetFileNameWithoutExtension(section.GetContentDispositionHeader()?.FileName.Value);
                 modele.IdsNature = idNatureFormulaire > 0 ? [idNatureFormulaire] : [];
                 modele.CreatedBy = modele.UpdatedBy = d.NomUtilisateur; modele.UpdatedAt = DateTime.Now;
                 d.Modeles.Add(modele);

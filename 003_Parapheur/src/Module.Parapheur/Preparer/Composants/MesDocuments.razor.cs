@@ -280,8 +280,6 @@ public class MesDocuments : ComponentBase
     {
         try
         {
-            // Options de l'organisation (dépôt par URL...), que rien d'autre ne charge.
-            Module.Parapheur.Parapheur.Configuration = await OptionsClient.ObtenirOptions(AuthentificationState.Value.Authentification.Organisation.Identifiant) ?? Module.Parapheur.Parapheur.Configuration;
             depotUrl = Module.Parapheur.Parapheur.Configuration.DepotViaURL;
         }
         catch (Exception)

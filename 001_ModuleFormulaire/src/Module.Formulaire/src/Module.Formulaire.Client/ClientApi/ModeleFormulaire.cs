@@ -215,7 +215,7 @@ namespace Module.Formulaire.ClientApi
         {
             var content = new MultipartFormDataContent();
             var fileContent = new ByteArrayContent(contenu);
-            fileContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("form-data")
+            fileContent.Headers.ContentDisposition = new ContentDispositionHeaderValue("attachment")
             {
                 Name = "fichier",
                 FileName = nom

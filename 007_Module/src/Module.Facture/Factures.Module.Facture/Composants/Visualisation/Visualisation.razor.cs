@@ -102,7 +102,7 @@ public class Visualisation : Partage.Composants.Visualisation<Dossier>
             return null;
 
         var annexesHelper = new Partage.Helpers.Annexes(HttpClient);
-        var url = await annexesHelper.GetUrlAnnexe(identifiantAnnexe, hash, 0);
+        var url = await annexesHelper.GetUrlAnnexe(identifiantAnnexe, hash);
         if (string.IsNullOrWhiteSpace(url) || url == "\"\"")
             return null;
 
