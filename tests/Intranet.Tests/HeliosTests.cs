@@ -191,6 +191,19 @@ public class HeliosTests : Environnement
     }
 
     [Fact]
+    public void Acquittement_TelechargerLeFichierDAcquittement()
+    {
+        var page = OuvrirCorbeille<PageEnvoi>();
+
+        page.FindAll("tr.e-row").First(r => r.TextContent.Contains("Mandats_009")).QuerySelector(".row-openable").Click();
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-dialog button").First(b => b.TextContent.Contains("Acquittement")).Click());
+        Dialogues.WaitForAssertion(() => Assert.NotNull(Dialogues.Find(".panel-detail.mud-panel-expanded")));
+        Dialogues.Find(".libelle-fichier-acquittement p").Click();
+
+        Dialogues.WaitForAssertion(() => Assert.Equal("ACK_PESV2_2026_Mandats_009.xml", JSInterop.VerifyInvoke("telechargerFichier").Arguments[0]));
+    }
+
+    [Fact]
     public void TelechargerSortie_DUnFluxEnvoye()
     {
         var page = OuvrirCorbeille<PageEnvoi>();

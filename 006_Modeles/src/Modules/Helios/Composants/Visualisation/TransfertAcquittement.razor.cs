@@ -66,8 +66,8 @@ namespace Module.Helios.Composants.Visualisation
                         panneaux.OpenComponent<MudExpansionPanel>(4);
                         panneaux.AddComponentParameter(5, "Class", "panel-detail");
                         panneaux.AddComponentParameter(6, "Text", "Détail acquittement");
-                        panneaux.AddComponentParameter(7, "IsExpanded", detailsExpanded);
-                        panneaux.AddComponentParameter(8, "IsExpandedChanged", EventCallback.Factory.Create<bool>(this, valeur => detailsExpanded = valeur));
+                        panneaux.AddComponentParameter(7, "Expanded", detailsExpanded);
+                        panneaux.AddComponentParameter(8, "ExpandedChanged", EventCallback.Factory.Create<bool>(this, valeur => detailsExpanded = valeur));
                         panneaux.AddAttribute(9, "ChildContent", (RenderFragment)(contenu =>
                         {
                             contenu.OpenComponent<ElementsAcquittement>(0);
