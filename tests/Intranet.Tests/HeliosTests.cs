@@ -204,6 +204,17 @@ public class HeliosTests : Environnement
     }
 
     [Fact]
+    public void Acquittement_NegatifMontreSesAnomalies()
+    {
+        var page = OuvrirCorbeille<PageEnvoi>();
+
+        page.FindAll("tr.e-row").First(r => r.TextContent.Contains("Titres_010")).QuerySelector(".row-openable").Click();
+
+        Dialogues.WaitForAssertion(() => Assert.Contains("Imputation budgétaire inconnue", Dialogues.Markup));
+        Assert.Contains("Erreur acquittement", Dialogues.Markup);
+    }
+
+    [Fact]
     public void TelechargerSortie_DUnFluxEnvoye()
     {
         var page = OuvrirCorbeille<PageEnvoi>();

@@ -263,7 +263,7 @@ public static class Helios
             if (f.Acquittement == "NACK")
                 document.Acquittement.Details.Elements = f.Bordereaux.Select(b => new ElementAcquittement
                 {
-                    Domaine = "Recette", NumeroBordereau = b.Numero, Etat = "Rejeté", NumeroAnoAck = "1401", LibelleAnoAck = "Imputation budgétaire inconnue", ExerciceBordereau = f.DateReception.Year.ToString()
+                    Domaine = "Recette", NumeroBordereau = b.Numero, Etat = "0", NumeroAnoAck = "1401", LibelleAnoAck = "Imputation budgétaire inconnue", ExerciceBordereau = f.DateReception.Year.ToString()
                 }).ToList();
         }
         return document;
