@@ -1,6 +1,10 @@
 using System.Text;
+using Api.Points;
 using Bunit;
+using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
 using Module.Helios.Composants.Pages;
 using Module.Helios.Envoi;
 using Module.Helios.Preparer;
@@ -32,6 +36,21 @@ public class HeliosTests : Environnement
 
     private static string[] Libelles<T>(IRenderedComponent<T> page) where T : PageBase =>
         page.FindAll("tr.e-row").Select(r => r.TextContent).ToArray();
+
+    /// <summary>
+    /// Coche le flux dans la corbeille de départ, lance l'action de la barre et la confirme : le flux passe dans la corbeille d'arrivée.
+    /// </summary>
+    private void Passer<TDepart, TArrivee>(string libelle, string action) where TDepart : PageBase where TArrivee : PageBase
+    {
+        var page = OuvrirCorbeille<TDepart>();
+        Cocher(page, libelle);
+
+        page.FindAll(".barre-outils button").First(b => b.TextContent.Contains(action)).Click();
+        Confirmer();
+
+        page.WaitForAssertion(() => Assert.DoesNotContain(Libelles(page), l => l.Contains(libelle)));
+        Assert.Contains(Libelles(OuvrirCorbeille<TArrivee>()), l => l.Contains(libelle));
+    }
 
     [Fact]
     public void TableauDeBord_QuatreBlocs_EtLiensVersLesCorbeillesFiltrees()
@@ -100,17 +119,7 @@ public class HeliosTests : Environnement
     }
 
     [Fact]
-    public void Viser_UnFlux_LEnvoie()
-    {
-        var page = OuvrirCorbeille<PageViser>();
-        Cocher(page, "Mandats_006");
-
-        page.FindAll(".barre-outils button").First(b => b.TextContent.Contains("Viser")).Click();
-        Confirmer();
-
-        page.WaitForAssertion(() => Assert.DoesNotContain(Libelles(page), l => l.Contains("Mandats_006")));
-        Assert.Contains(Libelles(OuvrirCorbeille<PageEnvoi>()), l => l.Contains("Mandats_006"));
-    }
+    public void Viser_UnFlux_LEnvoie() => Passer<PageViser, PageEnvoi>("Mandats_006", "Viser");
 
     [Fact]
     public void Reception_FiltreeSurTraiteDepuisLeTableauDeBord_NeMontreQueLesFluxTraites()
@@ -146,16 +155,21 @@ public class HeliosTests : Environnement
     }
 
     [Fact]
-    public void Signer_ParLeCertificatDuServeur_LeFluxPasseAuVisa()
+    public void Signer_ParLeCertificatDuServeur_LeFluxPasseAuVisa() => Passer<PageSigner, PageViser>("Mandats_004", "Signer");
+
+    [Fact]
+    public async Task Signer_ParLeCertificatLocalDeLaSession_LAgentSigneEtLeFluxPasseAuVisa()
     {
-        var page = OuvrirCorbeille<PageSigner>();
-        Cocher(page, "Mandats_004");
+        // L'agent local du poste (remplaçant de stubs/Api) écoute sur sa propre adresse.
+        await using var agent = WebApplication.Create();
+        agent.Urls.Add("http://127.0.0.1:0");
+        agent.UseWebSockets();
+        agent.MapAgentXades();
+        await agent.StartAsync();
+        Services.GetRequiredService<IConfiguration>()["UrlAgent"] = agent.Urls.First() + "/";
+        JSInterop.Setup<string>("sessionStorage.getItem", "CertificatSelectionne").SetResult("{\"identifiant\":\"CERT-LOCAL-POSTE\",\"local\":true}");
 
-        page.FindAll(".barre-outils button").First(b => b.TextContent.Contains("Signer")).Click();
-        Confirmer();
-
-        page.WaitForAssertion(() => Assert.DoesNotContain(Libelles(page), l => l.Contains("Mandats_004")));
-        Assert.Contains(Libelles(OuvrirCorbeille<PageViser>()), l => l.Contains("Mandats_004"));
+        Passer<PageSigner, PageViser>("Titres_005", "Signer");
     }
 
     [Fact]

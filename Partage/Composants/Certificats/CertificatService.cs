@@ -19,6 +19,9 @@ public class CertificatService
 
     public async Task<Certificat> ChoisirCertificat()
     {
+        if (CertificatSelectionne != null)
+            return CertificatSelectionne;
+
         var reponse = await httpClient.GetAsync("api/certificats");
         if (!reponse.IsSuccessStatusCode)
             return null;

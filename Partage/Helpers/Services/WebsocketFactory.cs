@@ -3,7 +3,7 @@ using Microsoft.Extensions.Configuration;
 namespace Partage.Helpers.Services;
 
 /// <summary>
-/// Crée les connexions à l'agent local de signature : ws(s)://{adresse de l'API}agent/{route}.
+/// Crée les connexions à l'agent local de signature : ws(s)://{adresse de l'agent (UrlAgent), sinon de l'API}agent/{route}.
 /// </summary>
 public class WebsocketFactory
 {
@@ -18,7 +18,8 @@ public class WebsocketFactory
 
     public Websocket CreerWebsocket(string route)
     {
-        var adresse = new UriBuilder(new Uri(httpClient.BaseAddress ?? new Uri(configuration["UrlApi"]), $"agent/{route}"));
+        var agent = configuration["UrlAgent"] is { } url ? new Uri(url) : httpClient.BaseAddress ?? new Uri(configuration["UrlApi"]);
+        var adresse = new UriBuilder(new Uri(agent, $"agent/{route}"));
         adresse.Scheme = adresse.Scheme == "https" ? "wss" : "ws";
         return new Websocket(adresse.Uri);
     }

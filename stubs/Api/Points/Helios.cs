@@ -133,8 +133,9 @@ public static class Helios
         });
 
         // Signature par l'agent local : empreinte et options, puis dépôt de la signature XAdES qu'il a rendue.
+        // Le client lit la réponse en dynamique avec Newtonsoft : les noms gardent leur casse (optionsSignature.Role).
         app.MapGet("Helios/ObtenirOptionsSignature", (int idMsg) => flux.Trouver(idMsg) is { Etat: 12 } f
-            ? Results.Ok(new { hash = f.Empreinte(), optionsSignature = new { Role = "Ordonnateur", Format = "XAdES" }, motif = (string)null })
+            ? Results.Text(JsonConvert.SerializeObject(new { hash = f.Empreinte(), optionsSignature = new { Role = "Ordonnateur", Format = "XAdES" }, motif = (string)null }), "application/json")
             : Results.NotFound());
         app.MapPost("Helios/AjouterSignature", (int idMsg, [Microsoft.AspNetCore.Mvc.FromBody] string signature) =>
         {
@@ -145,7 +146,14 @@ public static class Helios
             return Vrai(Changer(f, 12, _ => 13));
         });
 
-        // Agent local de signature (remplaçant simple) : rend une signature XAdES de l'empreinte reçue.
+        app.MapAgentXades();
+    }
+
+    /// <summary>
+    /// Agent local de signature (remplaçant simple) : rend une signature XAdES de l'empreinte reçue.
+    /// </summary>
+    public static void MapAgentXades(this IEndpointRouteBuilder app)
+    {
         app.Map("agent/Xades/Signer", async (HttpContext contexte) =>
         {
             if (!contexte.WebSockets.IsWebSocketRequest)
