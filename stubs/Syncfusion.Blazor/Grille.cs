@@ -201,7 +201,7 @@ public partial class SfGrid<TValue> : ComponentBase, IGrille
         if (!string.IsNullOrEmpty(recherche))
         {
             var champs = Columns.Where(c => !string.IsNullOrEmpty(c.Field)).Select(c => c.Field).ToList();
-            donnees = donnees.Where(d => champs.Any(c => (Convert.ToString(Valeur(d, c)) ?? string.Empty)
+            donnees = donnees.Where(d => champs.Any(c => (Convert.ToString(Valeur(d, c) ?? ValeurDynamique(d, c)) ?? string.Empty)
                 .Contains(recherche, reglageRecherche?.IgnoreCase == false ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase)));
         }
         if (champTri != null)
@@ -233,6 +233,9 @@ public partial class SfGrid<TValue> : ComponentBase, IGrille
                 await evenements.RowSelected.InvokeAsync(new RowSelectEventArgs<TValue> { Data = element, RowIndex = index });
         }
     }
+
+    /// <summary>Comme la vraie grille : après un changement de données, la sélection ne garde que les lignes présentes.</summary>
+    protected override void OnParametersSet() => SelectedRecords.RemoveAll(l => DataSource?.Contains(l) != true);
 
     /// <summary>DataBound est levé une fois par source de données affichée.</summary>
     private object sourceAnnoncee;

@@ -96,6 +96,18 @@ public class FactureTests : Environnement
         Dialogues.WaitForAssertion(() => Assert.Equal("Tarifs_2026.xlsx", Telecharge("Tarifs_2026.xlsx")));
     }
 
+    private void Visualiser<T>(IRenderedComponent<T> page, string reference) where T : PageBase =>
+        page.FindAll("tr.e-row").First(r => r.TextContent.Contains(reference)).QuerySelector(".row-openable").Click();
+
+    [Fact]
+    public void Visualiser_Telecharger_LaFactureAffichee()
+    {
+        Visualiser(OuvrirPage<PageReception>(), "F2026-7783");
+
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll(".taille-menu-action .mud-list-item").First(i => i.TextContent.Contains("Télécharger")).Click());
+        Dialogues.WaitForAssertion(() => Assert.Equal("Dossiers.zip", Telecharge("Dossiers.zip")));
+    }
+
     [Fact]
     public void Telecharger_EtExporterEnExcel_LesFacturesCochees()
     {

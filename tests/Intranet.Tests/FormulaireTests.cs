@@ -98,8 +98,38 @@ public class FormulaireTests : Environnement
         Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-dialog button").First(b => b.TextContent.Trim() == "Valider" && !b.HasAttribute("disabled")).Click());
 
         Messages.WaitForAssertion(() => Assert.Contains("Export du formulaire réalisé avec succès.", Messages.Markup));
+        int exporte = page.FindAll("th").ToList().FindIndex(t => t.TextContent.Trim() == "Est exporté");
+        page.WaitForAssertion(() => Assert.Equal("Oui", page.FindAll("tr.e-row").Single(r => r.TextContent.Contains("Congés de Durand")).Children[exporte].TextContent.Trim()));
         var dossier = Assert.Single(await Services.GetRequiredService<Module.Parapheur.ClientApi.Recherche>().RechercherDossiers(200), d => d.Libelle == "Congés de Durand");
         Assert.Equal(13, dossier.Etat);
+    }
+
+    [Fact]
+    public void Suivi_RechercheDansLesColonnesParChamp()
+    {
+        var page = OuvrirListe<PageSuivi>();
+
+        page.Find(".barre-outils-recherche input").Input("Bureaux");
+
+        page.WaitForAssertion(() => Assert.Contains("Commande mobilier", Assert.Single(page.FindAll("tr.e-row")).TextContent));
+    }
+
+    [Fact]
+    public void GestionModeles_CopieSeuleCochee_SeuleSupprimee()
+    {
+        var page = OuvrirListe<PageListeModeles>();
+        void Cocher(string modele) => page.WaitForAssertion(() => page.FindAll("tr.e-row").First(r => r.TextContent.Contains(modele)).Click());
+        Cocher("Bon de commande");
+        Cliquer(page, "Copier");
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-dialog button").First(b => b.TextContent.Trim() == "Valider").Click());
+        page.WaitForAssertion(() => Assert.Contains(page.FindAll("tr.e-row"), r => r.TextContent.Contains("Bon de commande (copie)")));
+
+        Cocher("Bon de commande (copie)");
+        Cliquer(page, "Supprimer");
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-dialog button").First(b => b.TextContent.Trim() == "Valider").Click());
+
+        page.WaitForAssertion(() => Assert.DoesNotContain(page.FindAll("tr.e-row"), r => r.TextContent.Contains("(copie)")));
+        Assert.DoesNotContain("a des saisies", Messages.Markup);
     }
 
     [Fact]

@@ -104,6 +104,18 @@ public class SaeTests : Environnement
         }
     }
 
+    [Fact]
+    public void TableauDeBord_ToutesLesDates_CompteLesHuitTransferts()
+    {
+        var tableau = Ouvrir<PageTableauDeBord>();
+        tableau.WaitForAssertion(() => Assert.Equal(3, tableau.FindAll(".ligne-bloc").Count));
+
+        tableau.Find(".mud-select .mud-input-control").Click();
+        Bulles.WaitForAssertion(() => Bulles.FindAll(".mud-list-item").First(l => l.TextContent.Contains("Toutes les dates")).Click());
+
+        tableau.WaitForAssertion(() => Assert.Equal(8, tableau.FindAll(".ligne-bloc").Sum(l => int.Parse(l.TextContent.Split('\n').Last().Trim()))));
+    }
+
     private void Choisir(string plan) =>
         Dialogues.InvokeAsync(() => Dialogues.FindAll(".plan-class-liste-ligne").Single(l => l.TextContent.Contains(plan)).Click()).Wait();
 

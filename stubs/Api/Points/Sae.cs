@@ -51,12 +51,11 @@ public static class Sae
 
         app.MapGet("sae/admin/statistiques", (DateTime dateDebut, DateTime dateFin, DonneesSae sae) =>
         {
-            DateTime fin = dateFin.Date.AddDays(1).AddSeconds(-1);
             lock (sae)
                 return Results.Ok(new[] { 0, 1, 2 }.Select(etat => new
                 {
                     etat,
-                    nombre = sae.Transferts.Count(t => t.DateCreation >= dateDebut && t.DateCreation <= fin && Correspond(t, etat))
+                    nombre = sae.Transferts.Count(t => t.DateCreation >= dateDebut && t.DateCreation.Date <= dateFin.Date && Correspond(t, etat))
                 }));
         });
 

@@ -119,6 +119,7 @@ namespace Module.Formulaire.Composants.Actions
             builder.AddComponentParameter(20, "DossierCourant", DossierCourant);
             builder.AddComponentParameter(21, "Dossiers", Dossiers);
             builder.AddComponentParameter(22, "DossiersChanged", EventCallback.Factory.Create<List<Dossier>>(this, valeur => Dossiers = valeur));
+            builder.AddComponentParameter(23, "OnActionTermine", OnActionTermine);
             builder.CloseComponent();
         }
 

@@ -47,6 +47,7 @@ public partial class VisualisationBoutons : ComponentBase
                 __builder3.AddAttribute(10, "OnActualiserDossier", EventCallback.Factory.Create(this, OnActualiserDossier));
                 __builder3.AddAttribute(11, "Dossiers", Dossiers);
                 __builder3.AddAttribute(12, "DossiersChanged", EventCallback.Factory.Create<List<Dossier>>(this, (__value) => { Dossiers = __value; }));
+                __builder3.AddAttribute(33, "Etat", (int)Etat);
                 __builder3.CloseComponent();
             }
             ));
