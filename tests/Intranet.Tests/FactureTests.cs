@@ -109,6 +109,17 @@ public class FactureTests : Environnement
     }
 
     [Fact]
+    public void Visualiser_Suivant_LeTitreResteLeNomDonneParLeModule()
+    {
+        Visualiser(OuvrirPage<PageReception>(), "F2026-7783");
+        Dialogues.WaitForAssertion(() => Assert.Equal("Facture F2026-7783", Dialogues.Find(".mud-dialog h6").TextContent.Trim()));
+
+        Dialogues.Find("button[aria-label='Dossier suivant']").Click();
+
+        Dialogues.WaitForAssertion(() => Assert.Matches(@"^Facture F2026-(?!7783)\d+$", Dialogues.Find(".mud-dialog h6").TextContent.Trim()));
+    }
+
+    [Fact]
     public void Telecharger_EtExporterEnExcel_LesFacturesCochees()
     {
         var page = OuvrirPage<PageHistorique>();

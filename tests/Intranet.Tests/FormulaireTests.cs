@@ -1,3 +1,4 @@
+using System.Net.Http.Json;
 using Bunit;
 using Microsoft.Extensions.DependencyInjection;
 using Module.Formulaire.Composants.GestionModeleFormulaire;
@@ -130,6 +131,28 @@ public class FormulaireTests : Environnement
 
         page.WaitForAssertion(() => Assert.DoesNotContain(page.FindAll("tr.e-row"), r => r.TextContent.Contains("(copie)")));
         Assert.DoesNotContain("a des saisies", Messages.Markup);
+    }
+
+    [Fact]
+    public async Task GestionModeles_ExportVersIXParapheur_ReglagesEnregistres_LaSaisieEnregistreeEstExportee()
+    {
+        // Le concepteur form.io (JavaScript) rend les composants du modèle à l'enregistrement.
+        var modeles = Services.GetRequiredService<Module.Formulaire.ClientApi.ModeleFormulaire>();
+        JSInterop.Setup<string>("getBuilderComponents").SetResult((await modeles.ChargerModeleGestion(2)).Components);
+        var page = OuvrirListe<PageListeModeles>();
+        page.WaitForAssertion(() => page.FindAll("tr.e-row").First(r => r.TextContent.Contains("Bon de commande")).QuerySelector(".row-openable").Click());
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-tab").First(o => o.TextContent.Contains("Export")).Click());
+        Dialogues.WaitForAssertion(() => Dialogues.Find(".mud-select .mud-input-control").Click());
+        Choisir("Export vers iXParapheur");
+        Dialogues.WaitForAssertion(() => Assert.Contains("Visa RH puis signature DGS", Dialogues.Markup));
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-dialog button").First(b => b.TextContent.Trim() == "Enregistrer" && !b.HasAttribute("disabled")).Click());
+        Messages.WaitForAssertion(() => Assert.Contains("Modèle de formulaire enregistré", Messages.Markup));
+
+        // La page V4 du formulaire (JavaScript) enregistre une saisie de ce modèle, comme depuis Préparer.
+        await Services.GetRequiredService<HttpClient>().PostAsJsonAsync("api/formulaire/v4/saisie",
+            new { identifiant = -1, identifiantSpecifique = "Commande chaises", identifiantFormulaire = 2, valeurs = """{"fournisseur":"Mobilier Lyonnais","montant":2400}""" });
+        var dossier = Assert.Single(await Services.GetRequiredService<Module.Parapheur.ClientApi.Recherche>().RechercherDossiers(200), d => d.Libelle == "Commande chaises");
+        Assert.Equal("Visa RH puis signature DGS", dossier.LibelleModele);
     }
 
     [Fact]
