@@ -1,3 +1,4 @@
+using System.Net.Http.Json;
 using Bunit;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.Extensions.DependencyInjection;
@@ -99,6 +100,8 @@ public class FormulaireTests : Environnement
         Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-dialog button").First(b => b.TextContent.Trim() == "Valider" && !b.HasAttribute("disabled")).Click());
 
         Messages.WaitForAssertion(() => Assert.Contains("Export du formulaire réalisé avec succès.", Messages.Markup));
+        int exporte = page.FindAll("th").ToList().FindIndex(t => t.TextContent.Trim() == "Est exporté");
+        page.WaitForAssertion(() => Assert.Equal("Oui", page.FindAll("tr.e-row").Single(r => r.TextContent.Contains("Congés de Durand")).Children[exporte].TextContent.Trim()));
         var dossier = Assert.Single(await Services.GetRequiredService<Module.Parapheur.ClientApi.Recherche>().RechercherDossiers(200), d => d.Libelle == "Congés de Durand");
         Assert.Equal(13, dossier.Etat);
     }
@@ -112,6 +115,56 @@ public class FormulaireTests : Environnement
         Dialogues.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromText("{\"formulaire\":{\"libelle\":\"Modèle importé\"}}", "modele.json"));
         Messages.WaitForAssertion(() => Assert.Contains("Import du modele de formulaire réalisé avec succès.", Messages.Markup));
         page.WaitForAssertion(() => Assert.Contains(page.FindAll("tr.e-row"), r => r.TextContent.Contains("Modèle importé")));
+    }
+
+    [Fact]
+    public void Suivi_RechercheDansLesColonnesParChamp()
+    {
+        var page = OuvrirListe<PageSuivi>();
+
+        page.Find(".barre-outils-recherche input").Input("Bureaux");
+
+        page.WaitForAssertion(() => Assert.Contains("Commande mobilier", Assert.Single(page.FindAll("tr.e-row")).TextContent));
+    }
+
+    [Fact]
+    public void GestionModeles_CopieSeuleCochee_SeuleSupprimee()
+    {
+        var page = OuvrirListe<PageListeModeles>();
+        void Cocher(string modele) => page.WaitForAssertion(() => page.FindAll("tr.e-row").First(r => r.TextContent.Contains(modele)).Click());
+        Cocher("Bon de commande");
+        Cliquer(page, "Copier");
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-dialog button").First(b => b.TextContent.Trim() == "Valider").Click());
+        page.WaitForAssertion(() => Assert.Contains(page.FindAll("tr.e-row"), r => r.TextContent.Contains("Bon de commande (copie)")));
+
+        Cocher("Bon de commande (copie)");
+        Cliquer(page, "Supprimer");
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-dialog button").First(b => b.TextContent.Trim() == "Valider").Click());
+
+        page.WaitForAssertion(() => Assert.DoesNotContain(page.FindAll("tr.e-row"), r => r.TextContent.Contains("(copie)")));
+        Assert.DoesNotContain("a des saisies", Messages.Markup);
+    }
+
+    [Fact]
+    public async Task GestionModeles_ExportVersIXParapheur_ReglagesEnregistres_LaSaisieEnregistreeEstExportee()
+    {
+        // Le concepteur form.io (JavaScript) rend les composants du modèle à l'enregistrement.
+        var modeles = Services.GetRequiredService<Module.Formulaire.ClientApi.ModeleFormulaire>();
+        JSInterop.Setup<string>("getBuilderComponents").SetResult((await modeles.ChargerModeleGestion(2)).Components);
+        var page = OuvrirListe<PageListeModeles>();
+        page.WaitForAssertion(() => page.FindAll("tr.e-row").First(r => r.TextContent.Contains("Bon de commande")).QuerySelector(".row-openable").Click());
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-tab").First(o => o.TextContent.Contains("Export")).Click());
+        Dialogues.WaitForAssertion(() => Dialogues.Find(".mud-select .mud-input-control").Click());
+        Choisir("Export vers iXParapheur");
+        Dialogues.WaitForAssertion(() => Assert.Contains("Visa RH puis signature DGS", Dialogues.Markup));
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-dialog button").First(b => b.TextContent.Trim() == "Enregistrer" && !b.HasAttribute("disabled")).Click());
+        Messages.WaitForAssertion(() => Assert.Contains("Modèle de formulaire enregistré", Messages.Markup));
+
+        // La page V4 du formulaire (JavaScript) enregistre une saisie de ce modèle, comme depuis Préparer.
+        await Services.GetRequiredService<HttpClient>().PostAsJsonAsync("api/formulaire/v4/saisie",
+            new { identifiant = -1, identifiantSpecifique = "Commande chaises", identifiantFormulaire = 2, valeurs = """{"fournisseur":"Mobilier Lyonnais","montant":2400}""" });
+        var dossier = Assert.Single(await Services.GetRequiredService<Module.Parapheur.ClientApi.Recherche>().RechercherDossiers(200), d => d.Libelle == "Commande chaises");
+        Assert.Equal("Visa RH puis signature DGS", dossier.LibelleModele);
     }
 
     [Fact]
