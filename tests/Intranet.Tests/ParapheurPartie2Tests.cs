@@ -170,6 +170,21 @@ public class ParapheurPartie2Tests : Environnement
     }
 
     [Fact]
+    public async Task Documents_ZipDansUnDossierQuiASonPrincipal_NApporteQueDesAnnexes()
+    {
+        var page = Ouvrir<Creer>();
+        page.WaitForAssertion(() => Bouton(page, "Sauvegarder"));
+        Deposer(page, ("contrat.pdf", Pdf));
+        page.WaitForAssertion(() => Assert.Contains(page.Instance.Fichiers, f => f.EstPrincipal && f.Identifiant > 0 && !f.UploadEnCours));
+
+        // Aucun choix du principal n'est demandé (un dépôt qui l'attendrait resterait en suspens).
+        var depot = Task.Run(() => Deposer(page, ("pieces.zip", Zip("a.pdf", "b.pdf"))));
+        page.WaitForAssertion(() => Assert.Equal(3, page.Instance.Fichiers.Count(f => f.Identifiant > 0 && !f.UploadEnCours)));
+        await depot;
+        Assert.Equal("contrat.pdf", page.Instance.Fichiers.Single(f => f.EstPrincipal).Libelle);
+    }
+
+    [Fact]
     public async Task MonDossier_LibelleConfidentielEtObservateur_SontEnregistres()
     {
         int identifiant = await Copie("Note de service congés d'été");

@@ -891,9 +891,16 @@ public class MesDocuments : ComponentBase
 
     /// <summary>
     /// L'utilisateur choisit le document principal du zip (DialogFichierZip), placé en tête ; sans choix, aucun document n'est principal.
+    /// Un dossier qui a déjà son document principal le garde : les fichiers du zip y sont des annexes, sans choix à faire.
     /// </summary>
     private async Task<List<Fichier>> ChoisirFichierPrincipalZip(List<Fichier> fichiers)
     {
+        if (Fichiers.Any(f => f.EstPrincipal))
+        {
+            selectionZip = true;
+            return fichiers;
+        }
+
         FichiersDuZip = fichiers;
         DialogParameters parametres = new() { { nameof(DialogFichierZip.FichiersDuZip), fichiers } };
         DialogResult resultat = await DialogService.Show<DialogFichierZip>(Resources.PreprerLibellePopUpZip, parametres, DialogOptions).Result;
