@@ -208,6 +208,23 @@ public class ParapheurPartie2Tests : Environnement
     }
 
     [Fact]
+    public async Task Messages_EcritsPendantLaPreparation_SontEnregistres()
+    {
+        var page = NouveauDossier();
+        Etape(page, "Messages");
+        page.WaitForAssertion(() => Bouton(page, "Ajouter un message"));
+        Bouton(page, "Ajouter un message").Click();
+        Dialogues.WaitForElement("textarea").Input("Merci de signer avant vendredi.");
+        Bouton(Dialogues, "Valider").Click();
+        page.WaitForAssertion(() => Assert.Contains("Merci de signer avant vendredi.", page.Markup));
+        Bouton(page, "Sauvegarder").Click();
+        AttendreMessage("Dossier enregistré");
+
+        var message = Assert.Single((await Charger(page.Instance.Parapheur.Identifiant)).Annotations);
+        Assert.Equal(("Merci de signer avant vendredi.", "Alice Martin"), (message.Texte, message.RedacteurLibelle));
+    }
+
+    [Fact]
     public async Task Circuit_SignataireExterneFavoriEtEmplacementDeSignature()
     {
         var page = NouveauDossier();

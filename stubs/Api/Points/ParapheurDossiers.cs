@@ -214,6 +214,14 @@ public static class ParapheurDossiers
             if (recu.Annexes != null)
                 p.Annexes = recu.Annexes.Where(f => magasin.TrouverFichier(f.Identifiant)?.Dossier == p.Identifiant).ToList();
             p.Annexes.ForEach(f => f.Contenu = null);
+            // Messages écrits pendant la préparation, que la page n'envoie qu'ici : un message nouveau ou modifié est numéroté et daté comme par EnregistrerAnnotation.
+            p.Annotations = recu.Annotations ?? p.Annotations;
+            foreach (var a in p.Annotations.Where(a => a.Identifiant <= 0))
+            {
+                a.Code = a.Identifiant = a.Code > 0 ? a.Code : magasin.NouveauCode();
+                a.Date = DateTime.Now.ToString(MagasinParapheur.FormatDate);
+                (a.RedacteurIdentifiant, a.RedacteurLibelle) = ((int)session.Id, magasin.Nom(session.Id));
+            }
         }
         d.Historiser(magasin, session.Id, "Enregistrement du dossier", TypeHistorique.Document);
     }
