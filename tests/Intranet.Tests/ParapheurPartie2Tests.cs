@@ -185,6 +185,26 @@ public class ParapheurPartie2Tests : Environnement
     }
 
     [Fact]
+    public void DepuisUneUrl_PremierDocumentDUnNouveauDossier()
+    {
+        // Le bouchon télécharge le document à son adresse : une adresse de cette machine qui sert le PDF.
+        var port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        port.Start();
+        string adresse = $"http://localhost:{((System.Net.IPEndPoint)port.LocalEndpoint).Port}/";
+        port.Stop();
+        using var serveur = new System.Net.HttpListener { Prefixes = { adresse } };
+        serveur.Start();
+        serveur.GetContextAsync().ContinueWith(t => t.Result.Response.Close(Pdf, false));
+
+        var page = Ouvrir<Creer>();
+        page.WaitForAssertion(() => Bouton(page, "Depuis une URL"));
+        Bouton(page, "Depuis une URL").Click();
+        Dialogues.WaitForElement("input").Change(adresse + "courrier.pdf");
+        Bouton(Dialogues, "Valider").Click();
+        page.WaitForAssertion(() => Assert.Contains(page.Instance.Fichiers, f => f.Libelle == "courrier.pdf" && f.EstPrincipal && f.Identifiant > 0));
+    }
+
+    [Fact]
     public async Task MonDossier_LibelleConfidentielEtObservateur_SontEnregistres()
     {
         int identifiant = await Copie("Note de service congés d'été");

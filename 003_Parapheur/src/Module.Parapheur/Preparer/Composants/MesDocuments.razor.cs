@@ -714,6 +714,12 @@ public class MesDocuments : ComponentBase
             return;
         }
 
+        // Le document est déposé dans le dossier : un nouveau dossier est d'abord créé, comme pour un fichier ou un formulaire.
+        if (this.Parapheur.Identifiant <= 0 && !await CreerDossier())
+        {
+            return;
+        }
+
         if (Fichiers.Count < 1)
         {
             if (string.IsNullOrEmpty(LibelleDossier))
