@@ -2,7 +2,9 @@ using System.IO.Compression;
 using System.Net.Http.Json;
 using AngleSharp.Dom;
 using Authentification.Service;
+using Authentification.Store;
 using Bunit;
+using Fluxor;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.Extensions.DependencyInjection;
@@ -333,6 +335,7 @@ public class ParapheurPartie2Tests : Environnement
             var allegee = Ouvrir<Creer>();
             allegee.WaitForElement("#detail-version").Click();
             Dialogues.WaitForAssertion(() => Bouton(Dialogues, "Contactez-nous"));
+            Assert.Contains("Placer l’image de signature sur le document", Dialogues.Find("table").TextContent);
             Bouton(Dialogues, "Contactez-nous").Click();
             Dialogues.WaitForAssertion(() => Champ(Dialogues, "Votre adresse email"));
             Champ(Dialogues, "Votre adresse email").Input("mairie@exemple.fr");
@@ -340,6 +343,10 @@ public class ParapheurPartie2Tests : Environnement
             Champ(Dialogues, "Votre message").Input("Merci de me rappeler.");
             Dialogues.FindAll("button").Last(b => b.TextContent.Trim() == "Valider").Click();
             AttendreMessage("Votre demande a bien été enregistrée");
+
+            // La version allégée suit l'option ModeLight de l'organisation, que le menu relit (désactivée dans les données semées).
+            await new Module.Parapheur.Parapheur().ObtenirNavigation(Services.GetRequiredService<HttpClient>(), Services.GetRequiredService<IState<AuthentificationState>>().Value.Authentification);
+            Assert.False(Module.Parapheur.Parapheur.VersionAllegee);
         }
         finally
         {

@@ -23,7 +23,7 @@ public class Parapheur : IModule
     public static OptionsParametres Configuration { get; set; } = new();
 
     /// <summary>
-    /// Version allégée du parapheur (sans mots clés, services ni modèles de circuit).
+    /// Version allégée du parapheur (sans mots clés, services ni modèles de circuit), d'après les options de l'organisation.
     /// </summary>
     public static bool VersionAllegee { get; set; }
 
@@ -60,9 +60,13 @@ public class Parapheur : IModule
                 resultat.Add(new ElementMenu { Libelle = libelle, Url = $"parapheur/administration/{page}", Menu = Menu.Administration, ImageUrl = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19.14 12.94c.04-.3.06-.61.06-.94 0-.32-.02-.64-.07-.94l2.03-1.58a.49.49 0 0 0 .12-.61l-1.92-3.32a.488.488 0 0 0-.59-.22l-2.39.96c-.5-.38-1.03-.7-1.62-.94l-.36-2.54a.484.484 0 0 0-.48-.41h-3.84c-.24 0-.43.17-.47.41l-.36 2.54c-.59.24-1.13.57-1.62.94l-2.39-.96c-.22-.08-.47 0-.59.22L2.74 8.87c-.12.21-.08.47.12.61l2.03 1.58c-.05.3-.09.63-.09.94s.02.64.07.94l-2.03 1.58a.49.49 0 0 0-.12.61l1.92 3.32c.12.22.37.29.59.22l2.39-.96c.5.38 1.03.7 1.62.94l.36 2.54c.05.24.24.41.48.41h3.84c.24 0 .44-.17.47-.41l.36-2.54c.59-.24 1.13-.56 1.62-.94l2.39.96c.22.08.47 0 .59-.22l1.92-3.32c.12-.22.07-.47-.12-.61l-2.01-1.58zM12 15.6c-1.98 0-3.6-1.62-3.6-3.6s1.62-3.6 3.6-3.6 3.6 1.62 3.6 3.6-1.62 3.6-3.6 3.6z\"/>" });
         }
 
-        // Options de l'organisation (motif de refus, intervention sur les dossiers...) lues par les actions du module.
+        // Options de l'organisation (motif de refus, intervention sur les dossiers...) lues par les actions du module ;
+        // la version allégée est celle de l'organisation (option ModeLight, désactivée par défaut).
         if (module)
+        {
             Configuration = await new ClientApi.Options(httpClient).ObtenirOptions(authentification.Organisation.Identifiant) ?? new();
+            VersionAllegee = Configuration.ModeLight;
+        }
         return resultat;
     }
 }

@@ -1354,7 +1354,8 @@ namespace Module.Parapheur.Preparer
 
         private string CssBoutonInfosiXSign()
         {
-            return ModeTableau ? "flex: 0; text-align: right; margin-top: -36px !important" : "flex: 0; text-align: right; margin-top: 4px !important";
+            // Remonté à hauteur du choix du mode, qui n'existe que dans le dialogue : sur la page, il passerait sous la barre de l'Intranet.
+            return ModeTableau && MudDialog != null ? "flex: 0; text-align: right; margin-top: -36px !important" : "flex: 0; text-align: right; margin-top: 4px !important";
         }
 
         protected override Task OnAfterRenderAsync(bool firstRender)
