@@ -2,7 +2,9 @@ using System.IO.Compression;
 using System.Net.Http.Json;
 using AngleSharp.Dom;
 using Authentification.Service;
+using Authentification.Store;
 using Bunit;
+using Fluxor;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.Extensions.DependencyInjection;
@@ -170,6 +172,41 @@ public class ParapheurPartie2Tests : Environnement
     }
 
     [Fact]
+    public async Task Documents_ZipDansUnDossierQuiASonPrincipal_NApporteQueDesAnnexes()
+    {
+        var page = Ouvrir<Creer>();
+        page.WaitForAssertion(() => Bouton(page, "Sauvegarder"));
+        Deposer(page, ("contrat.pdf", Pdf));
+        page.WaitForAssertion(() => Assert.Contains(page.Instance.Fichiers, f => f.EstPrincipal && f.Identifiant > 0 && !f.UploadEnCours));
+
+        // Aucun choix du principal n'est demandé (un dépôt qui l'attendrait resterait en suspens).
+        var depot = Task.Run(() => Deposer(page, ("pieces.zip", Zip("a.pdf", "b.pdf"))));
+        page.WaitForAssertion(() => Assert.Equal(3, page.Instance.Fichiers.Count(f => f.Identifiant > 0 && !f.UploadEnCours)));
+        await depot;
+        Assert.Equal("contrat.pdf", page.Instance.Fichiers.Single(f => f.EstPrincipal).Libelle);
+    }
+
+    [Fact]
+    public void DepuisUneUrl_PremierDocumentDUnNouveauDossier()
+    {
+        // Le bouchon télécharge le document à son adresse : une adresse de cette machine qui sert le PDF.
+        var port = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        port.Start();
+        string adresse = $"http://localhost:{((System.Net.IPEndPoint)port.LocalEndpoint).Port}/";
+        port.Stop();
+        using var serveur = new System.Net.HttpListener { Prefixes = { adresse } };
+        serveur.Start();
+        serveur.GetContextAsync().ContinueWith(t => t.Result.Response.Close(Pdf, false));
+
+        var page = Ouvrir<Creer>();
+        page.WaitForAssertion(() => Bouton(page, "Depuis une URL"));
+        Bouton(page, "Depuis une URL").Click();
+        Dialogues.WaitForElement("input").Change(adresse + "courrier.pdf");
+        Bouton(Dialogues, "Valider").Click();
+        page.WaitForAssertion(() => Assert.Contains(page.Instance.Fichiers, f => f.Libelle == "courrier.pdf" && f.EstPrincipal && f.Identifiant > 0));
+    }
+
+    [Fact]
     public async Task MonDossier_LibelleConfidentielEtObservateur_SontEnregistres()
     {
         int identifiant = await Copie("Note de service congés d'été");
@@ -190,6 +227,23 @@ public class ParapheurPartie2Tests : Environnement
         Assert.Equal("Note de service modifiée", parapheur.Libelle);
         Assert.True(parapheur.Configuration.Confidentiel);
         Assert.Single(parapheur.UtilisateursAInformer);
+    }
+
+    [Fact]
+    public async Task Messages_EcritsPendantLaPreparation_SontEnregistres()
+    {
+        var page = NouveauDossier();
+        Etape(page, "Messages");
+        page.WaitForAssertion(() => Bouton(page, "Ajouter un message"));
+        Bouton(page, "Ajouter un message").Click();
+        Dialogues.WaitForElement("textarea").Input("Merci de signer avant vendredi.");
+        Bouton(Dialogues, "Valider").Click();
+        page.WaitForAssertion(() => Assert.Contains("Merci de signer avant vendredi.", page.Markup));
+        Bouton(page, "Sauvegarder").Click();
+        AttendreMessage("Dossier enregistré");
+
+        var message = Assert.Single((await Charger(page.Instance.Parapheur.Identifiant)).Annotations);
+        Assert.Equal(("Merci de signer avant vendredi.", "Alice Martin"), (message.Texte, message.RedacteurLibelle));
     }
 
     [Fact]
@@ -281,6 +335,7 @@ public class ParapheurPartie2Tests : Environnement
             var allegee = Ouvrir<Creer>();
             allegee.WaitForElement("#detail-version").Click();
             Dialogues.WaitForAssertion(() => Bouton(Dialogues, "Contactez-nous"));
+            Assert.Contains("Placer l’image de signature sur le document", Dialogues.Find("table").TextContent);
             Bouton(Dialogues, "Contactez-nous").Click();
             Dialogues.WaitForAssertion(() => Champ(Dialogues, "Votre adresse email"));
             Champ(Dialogues, "Votre adresse email").Input("mairie@exemple.fr");
@@ -288,6 +343,10 @@ public class ParapheurPartie2Tests : Environnement
             Champ(Dialogues, "Votre message").Input("Merci de me rappeler.");
             Dialogues.FindAll("button").Last(b => b.TextContent.Trim() == "Valider").Click();
             AttendreMessage("Votre demande a bien été enregistrée");
+
+            // La version allégée suit l'option ModeLight de l'organisation, que le menu relit (désactivée dans les données semées).
+            await new Module.Parapheur.Parapheur().ObtenirNavigation(Services.GetRequiredService<HttpClient>(), Services.GetRequiredService<IState<AuthentificationState>>().Value.Authentification);
+            Assert.False(Module.Parapheur.Parapheur.VersionAllegee);
         }
         finally
         {

@@ -712,6 +712,12 @@ public class MesDocuments : ComponentBase
             return;
         }
 
+        // Le document est déposé dans le dossier : un nouveau dossier est d'abord créé, comme pour un fichier ou un formulaire.
+        if (this.Parapheur.Identifiant <= 0 && !await CreerDossier())
+        {
+            return;
+        }
+
         if (Fichiers.Count < 1)
         {
             if (string.IsNullOrEmpty(LibelleDossier))
@@ -889,9 +895,16 @@ public class MesDocuments : ComponentBase
 
     /// <summary>
     /// L'utilisateur choisit le document principal du zip (DialogFichierZip), placé en tête ; sans choix, aucun document n'est principal.
+    /// Un dossier qui a déjà son document principal le garde : les fichiers du zip y sont des annexes, sans choix à faire.
     /// </summary>
     private async Task<List<Fichier>> ChoisirFichierPrincipalZip(List<Fichier> fichiers)
     {
+        if (Fichiers.Any(f => f.EstPrincipal))
+        {
+            selectionZip = true;
+            return fichiers;
+        }
+
         FichiersDuZip = fichiers;
         DialogParameters parametres = new() { { nameof(DialogFichierZip.FichiersDuZip), fichiers } };
         DialogResult resultat = await DialogService.Show<DialogFichierZip>(Resources.PreprerLibellePopUpZip, parametres, DialogOptions).Result;
