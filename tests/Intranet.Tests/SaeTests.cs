@@ -114,6 +114,11 @@ public class SaeTests : Environnement
         Bulles.WaitForAssertion(() => Bulles.FindAll(".mud-list-item").First(l => l.TextContent.Contains("Toutes les dates")).Click());
 
         tableau.WaitForAssertion(() => Assert.Equal(8, tableau.FindAll(".ligne-bloc").Sum(l => int.Parse(l.TextContent.Split('\n').Last().Trim()))));
+
+        // Le lien d'une ligne ouvre le suivi sur toute la période : la liste avance la date de fin d'un jour.
+        string[] segments = tableau.FindAll(".ligne-bloc").First().GetAttribute("href").Split('/');
+        var suivi = Render<Suivi>(p => p.Add(x => x.Etats, segments[4]).Add(x => x.DateDebut, segments[6]).Add(x => x.DateFin, segments[8]));
+        suivi.WaitForAssertion(() => Assert.NotEmpty(suivi.FindAll("tr.e-row")));
     }
 
     private void Choisir(string plan) =>

@@ -37,14 +37,16 @@ public class RechercheConfigurationDate
     public (DateTime, DateTime) ObtenirDates()
     {
         DateTime finJournee = DateTime.Today.AddDays(1).AddSeconds(-1);
+        // Sans fin : la veille de la dernière date possible, car les listes ouvertes par un lien avancent la fin d'un jour.
+        DateTime sansFin = DateTime.MaxValue.Date.AddDays(-1);
         return Code switch
         {
             CodeDate.Aujourdhui => (DateTime.Today, finJournee),
             CodeDate.SeptDerniersJours => (DateTime.Today.AddDays(-6), finJournee),
             CodeDate.TrenteDerniersJours => (DateTime.Today.AddDays(-29), finJournee),
             CodeDate.AnneeEnCours => (new DateTime(DateTime.Today.Year, 1, 1), finJournee),
-            CodeDate.Personnalisee => (DateDebut ?? DateTime.MinValue, DateFin ?? DateTime.MaxValue),
-            _ => (DateTime.MinValue, DateTime.MaxValue)
+            CodeDate.Personnalisee => (DateDebut ?? DateTime.MinValue, DateFin ?? sansFin),
+            _ => (DateTime.MinValue, sansFin)
         };
     }
 
