@@ -59,6 +59,27 @@ public class ActesTests : Environnement
     }
 
     [Fact]
+    public void TableauDeBord_DiagrammeCirculaireDuBlocTraitement_SeMetPuisSeRetire()
+    {
+        var tableau = Ouvrir<PageTableauDeBord>();
+        AngleSharp.Dom.IElement Bloc() => tableau.FindAll(".bloc-tableau-de-bord").Single(b => b.TextContent.Contains("Traitement"));
+        AngleSharp.Dom.IElement Interrupteur()
+        {
+            Bloc().QuerySelector(".mud-menu button")!.Click();
+            return Bulles.WaitForElement(".mud-popover-open .mud-switch input");
+        }
+        tableau.WaitForAssertion(() => Assert.NotNull(Bloc().QuerySelector(".ligne-bloc")));
+
+        Interrupteur().Change(true);
+        tableau.WaitForAssertion(() => Assert.NotNull(Bloc().QuerySelector(".mud-chart")));
+        var interrupteur = Interrupteur();
+        Assert.True(interrupteur.HasAttribute("checked"));
+        interrupteur.Change(false);
+        tableau.WaitForAssertion(() => Assert.Null(Bloc().QuerySelector(".mud-chart")));
+        Assert.NotNull(Bloc().QuerySelector(".ligne-bloc"));
+    }
+
+    [Fact]
     public void Historique_FiltreParEtat_TrieEtSurligneLaRecherche()
     {
         var envoyes = OuvrirHistorique(p => p.Add(x => x.Etats, "Envoyé").Add(x => x.DateDebut, "2000-01-01").Add(x => x.DateFin, "2100-01-01"));

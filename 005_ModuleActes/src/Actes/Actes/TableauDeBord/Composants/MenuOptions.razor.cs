@@ -28,7 +28,7 @@ public class MenuOptions : Partage.Composants.TableauDeBord.MenuOptions<Modeles.
                     contenu.AddAttribute(4, "class", "pl-2");
                     contenu.AddComponentParameter(5, "Color", Color.Primary);
                     contenu.AddComponentParameter(6, "ValueChanged", EventCallback.Factory.Create<bool>(this, async (bool b) => await OnChangeDiagrammeCirculaire(b)));
-                    contenu.AddComponentParameter(7, "Checked", CurrentOptions.DiagrammeCirculaire);
+                    contenu.AddComponentParameter(7, "Value", CurrentOptions.DiagrammeCirculaire);
                     contenu.AddComponentParameter(8, "Label", PartageResources.DiagrammeCirculaire);
                     contenu.CloseComponent();
                 }));
