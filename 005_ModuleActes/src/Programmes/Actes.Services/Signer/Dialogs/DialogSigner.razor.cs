@@ -105,8 +105,7 @@ public class DialogSigner: ComponentBase
             {
                 if (annulerSignatures)
                 {
-                    MudDialog.Close(DialogResult.Ok(dossiersSignes));
-                    break;
+                    return;
                 }
 
                 if (!AutoriseAction(dossier))
@@ -141,6 +140,7 @@ public class DialogSigner: ComponentBase
                 {
                     progressionDossier.Etat = Severity.Warning;
                     MudDialog.Cancel();
+                    return;
                 }
                 catch (Exception exception)
                 {
@@ -148,6 +148,7 @@ public class DialogSigner: ComponentBase
                     Console.WriteLine(exception.ToString());
                     Snackbar.Add($"Signature du dossier {dossier.Libelle} impossible. {exception.Message}.", Severity.Error);
                     MudDialog.Cancel();
+                    return;
                 }
             }
         }
