@@ -139,7 +139,8 @@ namespace Syncfusion.Blazor.PdfViewer
         public Task FitToWidthAsync() => Task.CompletedTask;
 
         /// <summary>
-        /// Importe les annotations (JSON des annotations de tampon par page) : chaque tampon devient une annotation.
+        /// Importe les annotations (JSON des annotations de tampon par page) : chaque tampon devient une annotation, son
+        /// rectangle (en points) passe en pixels de la page, l'unité des positions que rendent les événements.
         /// </summary>
         public Task ImportAnnotationAsync(string json)
         {
@@ -152,8 +153,8 @@ namespace Syncfusion.Blazor.PdfViewer
                     Author = tampon["Author"]?.GetValue<string>(),
                     Bound = new Bound
                     {
-                        X = tampon["Rect"]?["X"]?.GetValue<double>() ?? 0, Y = tampon["Rect"]?["Y"]?.GetValue<double>() ?? 0,
-                        Width = tampon["Rect"]?["Width"]?.GetValue<double>() ?? 0, Height = tampon["Rect"]?["Height"]?.GetValue<double>() ?? 0
+                        X = (tampon["Rect"]?["X"]?.GetValue<double>() ?? 0) / 0.75, Y = (tampon["Rect"]?["Y"]?.GetValue<double>() ?? 0) / 0.75,
+                        Width = (tampon["Rect"]?["Width"]?.GetValue<double>() ?? 0) / 0.75, Height = (tampon["Rect"]?["Height"]?.GetValue<double>() ?? 0) / 0.75
                     },
                     Image = tampon["Appearance"]?[0]?["Imagedata"]?.GetValue<string>()
                 });
@@ -225,19 +226,24 @@ namespace Syncfusion.Blazor.PdfViewer
             builder.AddAttribute(2, "IsFixed", true);
             builder.AddAttribute(3, "ChildContent", ChildContent);
             builder.CloseComponent();
+            // Pendant le placement d'un tampon, la page s'affiche à 100 % sans barre ni vignettes, et en entier (le cadre défile) :
+            // le lecteur PDF de Chromium la pose alors à 5 px du bord gauche et 3 px du haut d'un cadre de 803 × 1128 px.
+            bool placement = annotations.Any(a => a.Image != null);
             builder.OpenElement(9, "div");
-            builder.AddAttribute(10, "style", $"position: relative; width: 100%; height: {Height ?? "100%"}; min-height: 70vh");
+            builder.AddAttribute(10, "style", placement ? "position: relative; width: 100%; height: 70vh; overflow: auto"
+                : $"position: relative; width: 100%; height: {Height ?? "100%"}; min-height: 70vh");
             builder.OpenElement(4, "object");
+            builder.SetKey(placement);
             builder.AddAttribute(5, "class", ("sf-pdfviewer " + CssClass).Trim());
             builder.AddAttribute(6, "type", "application/pdf");
-            builder.AddAttribute(7, "data", $"{ServiceUrl?.TrimEnd('/')}/{DocumentPath}");
-            builder.AddAttribute(8, "style", "width: 100%; height: 100%");
+            builder.AddAttribute(7, "data", $"{ServiceUrl?.TrimEnd('/')}/{DocumentPath}{(placement ? "#toolbar=0&navpanes=0&zoom=100" : "")}");
+            builder.AddAttribute(8, "style", placement ? "width: 803px; height: 1128px" : "width: 100%; height: 100%");
             builder.CloseElement();
             if (deplacee != null)
             {
                 // Pendant le déplacement, un calque capte la souris au-dessus du lecteur PDF.
                 builder.OpenElement(11, "div");
-                builder.AddAttribute(12, "style", "position: absolute; inset: 0; cursor: move; z-index: 2");
+                builder.AddAttribute(12, "style", "position: absolute; inset: 0; min-height: 1128px; cursor: move; z-index: 2");
                 builder.AddAttribute(13, "onmousemove", EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, Deplacer));
                 builder.AddAttribute(14, "onmouseup", EventCallback.Factory.Create(this, Lacher));
                 builder.CloseElement();
@@ -249,8 +255,8 @@ namespace Syncfusion.Blazor.PdfViewer
                 builder.AddAttribute(16, "class", "sf-annotation-tampon");
                 builder.AddAttribute(17, "src", annotation.Image);
                 builder.AddAttribute(18, "draggable", "false");
-                builder.AddAttribute(19, "style", $"position: absolute; left: {annotation.Bound.X.ToString(System.Globalization.CultureInfo.InvariantCulture)}px; " +
-                    $"top: {annotation.Bound.Y.ToString(System.Globalization.CultureInfo.InvariantCulture)}px; cursor: move; z-index: 1; border: 1px dashed #dce3ef");
+                builder.AddAttribute(19, "style", $"position: absolute; left: {(annotation.Bound.X + 5).ToString(System.Globalization.CultureInfo.InvariantCulture)}px; " +
+                    $"top: {(annotation.Bound.Y + 3).ToString(System.Globalization.CultureInfo.InvariantCulture)}px; cursor: move; z-index: 1; border: 1px dashed #dce3ef");
                 builder.AddAttribute(20, "onmousedown", EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, e => Saisir(annotation, e)));
                 builder.CloseElement();
             }

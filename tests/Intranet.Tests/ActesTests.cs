@@ -10,6 +10,7 @@ using Module.Actes.Preparer;
 using Module.Actes.Signer;
 using Module.Actes.Viser;
 using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.AspNetCore.Components.Web;
 
 namespace Intranet.Tests;
 
@@ -315,19 +316,28 @@ public class ActesTests : Environnement
         Assert.Contains(Lignes(historique), l => l.Contains("AI2025_031") && l.Contains("Envoyé"));
     }
 
-    [Fact]
-    public void Tamponner_TelechargerEtEnvoyerLeDocumentTamponne()
+    /// <summary>
+    /// Ouvre le tamponnage de DEL2025_003 depuis l'historique (les options du tampon sont gardées pour l'utilisateur connecté).
+    /// </summary>
+    private void TamponnerDEL2025_003()
     {
         Services.GetRequiredService<IAuthService>().Login("admin", "admin").GetAwaiter().GetResult();
         var page = OuvrirHistorique();
         Cocher(page, "DEL2025_003");
         Action(page, "Tamponner");
+    }
+
+    [Fact]
+    public void Tamponner_TelechargerEtEnvoyerLeDocumentTamponne()
+    {
+        TamponnerDEL2025_003();
         Dialogues.WaitForAssertion(() => Dialogues.FindAll("label").First(l => l.TextContent.Trim() == "Publication").QuerySelector("input").Change(true));
         Dialogue("Tamponner");
         Dialogues.WaitForAssertion(() => Assert.Contains("Tout télécharger (.zip)", Dialogues.Markup));
 
         Dialogues.Find(".mud-dialog tbody button").Click();
-        Dialogues.WaitForAssertion(() => Assert.Matches(@"\[Tampon page 1[^\]]*\] Acte DEL2025_003 - ", Telecharge("DEL2025_003.pdf")));
+        // Aucun placement encore choisi : le tampon est posé dans le coin haut gauche de la page
+        Dialogues.WaitForAssertion(() => Assert.Contains("BT /F1 8 Tf 9 827 Td 13.5 TL\n(Acte DEL2025_003) Tj", Telecharge("DEL2025_003.pdf")));
 
         Dialogue("Envoyer les documents par mail");
         Dialogue("Ajouter un destinataire");
@@ -335,6 +345,23 @@ public class ActesTests : Environnement
         Dialogue("Valider");
         Messages.WaitForAssertion(() => Assert.Contains(Api.Points.Actes.CourrielsActes, c => c.Destinataires.Contains("redaction@journal.example")
             && c.PiecesJointes.Contains("Tamponné - DEL2025_003.pdf")));
+    }
+
+    [Fact]
+    public void Tamponner_PositionnerLeTamponALaMain_LePdfTamponneLePoseLa()
+    {
+        TamponnerDEL2025_003();
+        Dialogue("Positionner le tampon");
+
+        // Glissé de la moitié de la page A4 (793 × 1122 px) en largeur et en hauteur, depuis son coin haut gauche
+        Dialogues.WaitForElement("img.sf-annotation-tampon").MouseDown(new MouseEventArgs { ClientX = 0, ClientY = 0 });
+        Dialogues.WaitForElement("div[style*='cursor: move; z-index: 2']").MouseMove(new MouseEventArgs { ClientX = 396.5, ClientY = 561 });
+        Dialogues.Find("div[style*='cursor: move; z-index: 2']").MouseUp();
+        Dialogue("Accepter");
+        Dialogues.WaitForAssertion(() => Dialogues.Find(".mud-dialog tbody button").Click());
+
+        // Coin haut gauche du tampon au milieu de la page de 595 × 842 points : ses lignes commencent 9 et 15 points plus loin
+        Dialogues.WaitForAssertion(() => Assert.Contains("BT /F1 8 Tf 306.5 406 Td 13.5 TL\n(Acte DEL2025_003) Tj", Telecharge("DEL2025_003.pdf")));
     }
 
     [Fact]

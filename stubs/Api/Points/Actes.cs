@@ -347,15 +347,24 @@ public static partial class Actes
         HistoriqueBrut(acte, magasin).Select(h => (h.date, h.etat, (object)new { date = h.date, idEtat = h.idEtat, etat = h.etat, utilisateur = h.utilisateur, commentaire = h.commentaire })).ToList();
 
     /// <summary>
-    /// PDF d'une page dont chaque ligne est un texte (Helvetica).
+    /// PDF d'une page dont chaque ligne est un texte (Helvetica) ; le tampon éventuel, un cadre de ses lignes, a son coin
+    /// haut gauche en (x, haut), en points, et la taille de l'image du tampon (240 px de large) affichée à 100 %.
     /// </summary>
-    internal static byte[] Pdf(IEnumerable<string> lignes)
+    internal static byte[] Pdf(IEnumerable<string> lignes, (double x, double haut, List<string> lignes)? tampon = null)
     {
         string Echapper(string t) => (t ?? string.Empty).Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)");
         var contenu = new System.Text.StringBuilder("BT /F1 12 Tf 50 800 Td 16 TL\n");
         foreach (string ligne in lignes)
             contenu.Append('(').Append(Echapper(ligne)).Append(") Tj T*\n");
         contenu.Append("ET");
+        if (tampon is (var x, var haut, var lignesTampon))
+        {
+            double hauteur = 18 + 13.5 * lignesTampon.Count;
+            contenu.Append(FormattableString.Invariant($"\n0.12 0.24 0.59 RG 0.12 0.24 0.59 rg 2.25 w {x + 1.125} {haut - hauteur + 1.125} 177.75 {hauteur - 2.25} re S\nBT /F1 8 Tf {x + 9} {haut - 15} Td 13.5 TL\n"));
+            foreach (string ligne in lignesTampon)
+                contenu.Append('(').Append(Echapper(ligne)).Append(") Tj T*\n");
+            contenu.Append("ET");
+        }
         var latin = System.Text.Encoding.Latin1;
         string flux = contenu.ToString();
         var objets = new[]

@@ -584,11 +584,18 @@ public static partial class Actes
     }
 
     /// <summary>
-    /// Document tamponné : le PDF du document avec, en tête, le texte du tampon, sa page et la dernière position choisie.
+    /// Document tamponné : le PDF du document, le tampon posé à la position choisie, en pourcentage de la page A4 de
+    /// 595 × 842 points depuis son coin haut gauche : celle enregistrée au placement (exacte, écrite dans la culture du
+    /// navigateur), sinon celle de la demande (Positions, en entiers).
     /// </summary>
-    private static byte[] Tamponner(ActeSeme acte, PieceActe piece, JsonNode donnees) =>
-        Pdf(new[] { $"[Tampon page {donnees?["Page"] ?? "1"}{(dernierTampon is { } d ? $" en {d.x.Split('_')[0]}, {d.y.Split('_')[0]}" : "")}] "
-            + string.Join(" - ", LignesTampon(acte, donnees)), piece.Nom, acte.Objet });
+    private static byte[] Tamponner(ActeSeme acte, PieceActe piece, JsonNode donnees)
+    {
+        double Pourcent(string enregistre, string axe) => enregistre != null
+            ? double.Parse(enregistre.Split('_')[0].TrimEnd('%').Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture)
+            : donnees?["Positions"]?[axe]?.GetValue<double>() ?? 0;
+        return Pdf([$"Acte {acte.Numero}", acte.Objet, piece.Nom],
+            (595 * Pourcent(dernierTampon?.x, "X") / 100, 842 * (1 - Pourcent(dernierTampon?.y, "Y") / 100), LignesTampon(acte, donnees)));
+    }
 
     private static byte[] Zip(List<ActeSeme> choisis, JsonNode donnees, bool annexes)
     {
