@@ -1,3 +1,4 @@
+using Api.Points;
 using Authentification.Service;
 using Bunit;
 using Microsoft.Extensions.DependencyInjection;
@@ -290,6 +291,22 @@ public class ActesTests : Environnement
         Messages.WaitForAssertion(() => Assert.Contains("Signature du dossier DEL2025_002 impossible", Messages.Markup));
 
         Signer("actes");
+        Messages.WaitForAssertion(() => Assert.Contains("Signature du dossier DEL2025_002 réalisé avec succès", Messages.Markup));
+        var viser = Render<PageViser>();
+        viser.WaitForAssertion(() => Assert.Contains(Lignes(viser), l => l.Contains("DEL2025_002")));
+    }
+
+    [Fact]
+    public async Task Signer_ParLeCertificatLocalDeLAgent_LActePasseAuVisa()
+    {
+        await using var agent = await DemarrerAgent(a => a.MapAgentActes());
+        // Le certificat de l'agent, tel que la boîte de choix le garde en session.
+        JSInterop.Setup<string>("sessionStorage.getItem", "CertificatSelectionne").SetResult("{\"identifiant\":\"CERT-LOCAL-POSTE\",\"local\":true}");
+        var page = OuvrirListe<PageSigner>(1);
+        Cocher(page, "DEL2025_002");
+        Action(page, "Signer");
+        Dialogue("Valider");
+
         Messages.WaitForAssertion(() => Assert.Contains("Signature du dossier DEL2025_002 réalisé avec succès", Messages.Markup));
         var viser = Render<PageViser>();
         viser.WaitForAssertion(() => Assert.Contains(Lignes(viser), l => l.Contains("DEL2025_002")));

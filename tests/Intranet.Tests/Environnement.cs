@@ -1,3 +1,4 @@
+using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.Configuration;
 using Bunit;
 using Fluxor;
@@ -62,6 +63,20 @@ public class Environnement : BunitContext, IAsyncLifetime
             page.Render();
         }
         return page;
+    }
+
+    /// <summary>
+    /// L'agent local de signature du poste (remplaçant de stubs/Api) sur sa propre adresse, que le client lit dans UrlAgent.
+    /// </summary>
+    protected async Task<WebApplication> DemarrerAgent(Action<WebApplication> points)
+    {
+        var agent = WebApplication.Create();
+        agent.Urls.Add("http://127.0.0.1:0");
+        agent.UseWebSockets();
+        points(agent);
+        await agent.StartAsync();
+        Services.GetRequiredService<IConfiguration>()["UrlAgent"] = agent.Urls.First() + "/";
+        return agent;
     }
 
     public Task InitializeAsync() => Task.CompletedTask;

@@ -1,9 +1,7 @@
 using System.Text;
 using Api.Points;
 using Bunit;
-using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Components.Forms;
-using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Module.Helios.Composants.Pages;
 using Module.Helios.Envoi;
@@ -160,13 +158,7 @@ public class HeliosTests : Environnement
     [Fact]
     public async Task Signer_ParLeCertificatLocalDeLaSession_LAgentSigneEtLeFluxPasseAuVisa()
     {
-        // L'agent local du poste (remplaçant de stubs/Api) écoute sur sa propre adresse.
-        await using var agent = WebApplication.Create();
-        agent.Urls.Add("http://127.0.0.1:0");
-        agent.UseWebSockets();
-        agent.MapAgentXades();
-        await agent.StartAsync();
-        Services.GetRequiredService<IConfiguration>()["UrlAgent"] = agent.Urls.First() + "/";
+        await using var agent = await DemarrerAgent(a => a.MapAgentXades());
         JSInterop.Setup<string>("sessionStorage.getItem", "CertificatSelectionne").SetResult("{\"identifiant\":\"CERT-LOCAL-POSTE\",\"local\":true}");
 
         Passer<PageSigner, PageViser>("Titres_005", "Signer");

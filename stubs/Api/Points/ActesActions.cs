@@ -177,33 +177,7 @@ public static partial class Actes
             return Results.Text("true");
         });
 
-        // Agent local de signature (remplaçant simple) : révocation du certificat, signature technique PAdES.
-        app.Map("agent/Certificats/VerifierRevocationCertificat", async (HttpContext contexte) =>
-        {
-            if (!contexte.WebSockets.IsWebSocketRequest)
-                return Results.BadRequest();
-            using var socket = await contexte.WebSockets.AcceptWebSocketAsync();
-            var demande = JsonNode.Parse(Encoding.UTF8.GetString(await Recevoir(socket)));
-            string identifiant = demande?["identifiantCertificat"]?.GetValue<string>();
-            bool connu = ((JsonArray)semis["certificats"]).Any(c => c["identifiant"]!.GetValue<string>() == identifiant);
-            await Envoyer(socket, Encoding.UTF8.GetBytes(connu ? "true" : "false"));
-            await socket.CloseAsync(WebSocketCloseStatus.NormalClosure, null, CancellationToken.None);
-            return Results.Empty;
-        });
-
-        app.Map("agent/Pades/ApposerSignatureTechnique", async (HttpContext contexte) =>
-        {
-            if (!contexte.WebSockets.IsWebSocketRequest)
-                return Results.BadRequest();
-            using var socket = await contexte.WebSockets.AcceptWebSocketAsync();
-            byte[] document = await Recevoir(socket);
-            await Envoyer(socket, Encoding.UTF8.GetBytes(document.Length > 0 ? "true" : "false"));
-            var demande = JsonNode.Parse(Encoding.UTF8.GetString(await Recevoir(socket)));
-            string empreinte = Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(document)).ToLowerInvariant();
-            await Envoyer(socket, Encoding.UTF8.GetBytes($"<SignaturePades certificat=\"{demande?["identifiantCertificat"]}\"><Empreinte>{empreinte}</Empreinte></SignaturePades>"));
-            await socket.CloseAsync(WebSocketCloseStatus.NormalClosure, null, CancellationToken.None);
-            return Results.Empty;
-        });
+        MapAgentActes(app);
 
         // ---------- Historique ----------
         app.MapPost("ControleLegalite/ObtenirNaturesNonAutoriseesActionMessages", (JsonObject corps, HttpRequest requete) =>
@@ -676,6 +650,39 @@ public static partial class Actes
                 crc = (crc & 1) != 0 ? (crc >> 1) ^ 0xEDB88320 : crc >> 1;
         }
         return ~crc;
+    }
+
+    /// <summary>
+    /// Agent local de signature (remplaçant simple) : révocation du certificat, signature technique PAdES.
+    /// </summary>
+    public static void MapAgentActes(this IEndpointRouteBuilder app)
+    {
+        app.Map("agent/Certificats/VerifierRevocationCertificat", async (HttpContext contexte) =>
+        {
+            if (!contexte.WebSockets.IsWebSocketRequest)
+                return Results.BadRequest();
+            using var socket = await contexte.WebSockets.AcceptWebSocketAsync();
+            var demande = JsonNode.Parse(Encoding.UTF8.GetString(await Recevoir(socket)));
+            string identifiant = demande?["identifiantCertificat"]?.GetValue<string>();
+            bool connu = ((JsonArray)semis["certificats"]).Any(c => c["identifiant"]!.GetValue<string>() == identifiant);
+            await Envoyer(socket, Encoding.UTF8.GetBytes(connu ? "true" : "false"));
+            await socket.CloseAsync(WebSocketCloseStatus.NormalClosure, null, CancellationToken.None);
+            return Results.Empty;
+        });
+
+        app.Map("agent/Pades/ApposerSignatureTechnique", async (HttpContext contexte) =>
+        {
+            if (!contexte.WebSockets.IsWebSocketRequest)
+                return Results.BadRequest();
+            using var socket = await contexte.WebSockets.AcceptWebSocketAsync();
+            byte[] document = await Recevoir(socket);
+            await Envoyer(socket, Encoding.UTF8.GetBytes(document.Length > 0 ? "true" : "false"));
+            var demande = JsonNode.Parse(Encoding.UTF8.GetString(await Recevoir(socket)));
+            string empreinte = Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(document)).ToLowerInvariant();
+            await Envoyer(socket, Encoding.UTF8.GetBytes($"<SignaturePades certificat=\"{demande?["identifiantCertificat"]}\"><Empreinte>{empreinte}</Empreinte></SignaturePades>"));
+            await socket.CloseAsync(WebSocketCloseStatus.NormalClosure, null, CancellationToken.None);
+            return Results.Empty;
+        });
     }
 
     private static async Task<byte[]> Recevoir(WebSocket socket)
