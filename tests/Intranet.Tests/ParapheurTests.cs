@@ -62,6 +62,16 @@ public class ParapheurTests : Environnement
     }
 
     [Fact]
+    public void RechercheParRoute_LaListeSOuvreFiltree()
+    {
+        var suivi = Ouvrir<PageSuivi>(p => p.Add(s => s.Recherche, "Contrat"));
+
+        suivi.WaitForAssertion(() => Assert.NotEmpty(suivi.Instance.Dossiers));
+        suivi.WaitForAssertion(() => Assert.All(suivi.FindAll("tr.e-row"), r => Assert.Contains("Contrat", r.TextContent)));
+        Assert.InRange(suivi.FindAll("tr.e-row").Count, 1, suivi.Instance.Dossiers.Count - 1);
+    }
+
+    [Fact]
     public void Visualisation_ParRoute_DocumentsCircuitEtMenuDesActions()
     {
         var page = OuvrirDossier("Convocation du conseil municipal");
