@@ -83,6 +83,18 @@ public class ParapheurTests : Environnement
     }
 
     [Fact]
+    public void DialogueDeVisualisation_PrecedentEtSuivantSActiventApresLeChargement()
+    {
+        var suivi = OuvrirListe<PageSuivi>();
+        _ = suivi.InvokeAsync(() => suivi.Instance.AfficherMessage(suivi.Instance.Dossiers[1]));
+
+        Dialogues.WaitForAssertion(() => Assert.False(Dialogues.Find("#fleche-precedent").HasAttribute("disabled")));
+        Dialogues.Find("#fleche-suivant").Click();
+        Dialogues.WaitForAssertion(() => Assert.Contains("Dossier 3 sur", Dialogues.Markup));
+        Dialogues.WaitForAssertion(() => Assert.False(Dialogues.Find("#fleche-suivant").HasAttribute("disabled")));
+    }
+
+    [Fact]
     public void Informations_AutresDocumentsEtConsultations()
     {
         var page = OuvrirDossier("Convocation du conseil municipal");

@@ -88,6 +88,7 @@ namespace Module.Parapheur.Composants.Dossier
 
             DesactiverBoutons = false;
             StateHasChanged();
+            pageVisualisation?.Rafraichir();
         }
 
         public bool DisablePrecedent()
@@ -185,6 +186,7 @@ namespace Module.Parapheur.Composants.Dossier
             }
 
             DesactiverBoutons = false;
+            pageVisualisation?.Rafraichir();
             await base.OnInitializedAsync();
         }
 

@@ -144,6 +144,11 @@ public partial class Visualisation : ComponentBase
         return Ui.EstMobileOuPortrait() && Apercu.ChargementMobile;
     }
 
+    /// <summary>
+    /// Redessine la visualisation (flèches précédent / suivant du dialogue).
+    /// </summary>
+    public void Rafraichir() => StateHasChanged();
+
     public void Reset()
     {
         menuDocuments.SelectedItem = null;
