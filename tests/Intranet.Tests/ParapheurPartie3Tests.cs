@@ -133,6 +133,7 @@ public class ParapheurPartie3Tests : Environnement
         Action(viser, "Refuser");
         Dialogues.WaitForAssertion(() => Dialogues.Find(".mud-select .mud-input-control").Click());
         Bulles.WaitForAssertion(() => Bulles.FindAll(".mud-list-item").Last(l => l.TextContent.Contains("Autre")).Click());
+        Dialogues.WaitForAssertion(() => Assert.Equal("Autre", Dialogues.Find(".mud-select input").GetAttribute("value")));
         Saisir("Motif de refus", "");
         Dialogues.WaitForAssertion(() => Assert.True(Dialogues.FindAll(".mud-dialog button").Last(b => b.TextContent.Trim() == "Valider").HasAttribute("disabled")));
         Saisir("Motif de refus", new string('x', 251));
