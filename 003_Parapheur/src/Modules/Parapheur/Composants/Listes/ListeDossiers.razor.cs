@@ -211,8 +211,8 @@ public class ListeDossiers : Partage.Composants.Listes.ListeDossiers<Dossier>
             grille.OpenComponent<MudItem>(12);
             grille.AddComponentParameter(13, "Class", "d-flex flex-column align-center");
             grille.AddComponentParameter(14, "Style", "align-self: center;");
-            grille.AddComponentParameter(15, "xs", 2);
-            grille.AddComponentParameter(16, "md", 2);
+            grille.AddComponentParameter(15, "xs", 12);
+            grille.AddComponentParameter(16, "md", 12);
             grille.AddAttribute(17, "ChildContent", (RenderFragment)(selection =>
             {
                 if (Options.Selection)
@@ -229,8 +229,8 @@ public class ListeDossiers : Partage.Composants.Listes.ListeDossiers<Dossier>
             grille.CloseComponent();
 
             grille.OpenComponent<MudItem>(25);
-            grille.AddComponentParameter(26, "xs", 10);
-            grille.AddComponentParameter(27, "md", 10);
+            grille.AddComponentParameter(26, "xs", 12);
+            grille.AddComponentParameter(27, "md", 12);
             grille.AddAttribute(28, "ChildContent", (RenderFragment)(contenu => RenderContenu(contenu, dossier)));
             grille.CloseComponent();
         }));
