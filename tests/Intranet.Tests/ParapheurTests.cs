@@ -95,6 +95,16 @@ public class ParapheurTests : Environnement
     }
 
     [Fact]
+    public void Visualisation_DocumentPrincipalXml_SonContenuSAffiche()
+    {
+        var dossier = OuvrirListe<PageSuivi>().Instance.Dossiers.First(d => d.Libelle == "Mandats de décembre");
+
+        var page = OuvrirVisualisationParapheur(dossier.Identifiant, (int)Module.Parapheur.Modeles.EtatDossier.Suivi);
+
+        page.WaitForAssertion(() => Assert.Contains("PES_Aller", page.Find("pre.apercu-xml").TextContent));
+    }
+
+    [Fact]
     public void Informations_AutresDocumentsEtConsultations()
     {
         var page = OuvrirDossier("Convocation du conseil municipal");

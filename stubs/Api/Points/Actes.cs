@@ -106,12 +106,12 @@ public static partial class Actes
             return piece == null ? Results.NotFound() : Results.File(piece.Contenu, piece.TypeMime);
         });
 
-        // Aperçu HTML d'une annexe XML (identifiant = acte × 10 + rang de l'annexe).
-        app.MapGet("ParapheurDossiers/ObtenirAnnexeXml", (int idAnnexe) =>
+        // Aperçu HTML d'une annexe XML (identifiant = acte × 10 + rang de l'annexe) ou d'un fichier XML d'iXParapheur.
+        app.MapGet("ParapheurDossiers/ObtenirAnnexeXml", (int idAnnexe, Api.Donnees.MagasinParapheur parapheur) =>
         {
-            PieceActe piece = TrouverPiece(idAnnexe).piece;
+            PieceActe piece = TrouverPiece(idAnnexe).piece ?? (parapheur.TrouverFichier(idAnnexe) is { } f ? new(f.Identifiant, 0, f.Libelle, null, f.Contenu) : null);
             return piece == null || !piece.Nom.EndsWith(".xml", StringComparison.OrdinalIgnoreCase) ? Results.NotFound()
-                : Results.Content($"<pre class=\"apercu-xml\">{System.Net.WebUtility.HtmlEncode(System.Text.Encoding.UTF8.GetString(piece.Contenu))}</pre>", "text/html");
+                : Results.Content($"<pre class=\"apercu-xml\" style=\"white-space: pre-wrap; overflow-wrap: anywhere\">{System.Net.WebUtility.HtmlEncode(System.Text.Encoding.UTF8.GetString(piece.Contenu))}</pre>", "text/html");
         });
 
         app.MapGet("api/actes/{idMsg:int}/accuseReception", (int idMsg) =>
