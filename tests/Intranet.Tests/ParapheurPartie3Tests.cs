@@ -124,6 +124,30 @@ public class ParapheurPartie3Tests : Environnement
     }
 
     [Fact]
+    public void VisaIntermediaire_LeDemandeurLeSuit_SonDelegueLAnnuleDepuisLeSuivi()
+    {
+        Connecter("admin");
+        int id = CopieTransmise("Courrier au préfet");
+        Connecter("jdupont");
+        var viser = Cocher<PageViser>(id);
+        Action(viser, "Visa intermédiaire");
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-list-item").First(l => l.TextContent.Contains("Moreau")).Click());
+        Cliquer("Valider");
+        Quitte(viser, id);
+        Cocher<PageSuivi>(id);
+
+        // admin a reçu de jdupont une délégation permanente.
+        Connecter("admin");
+        var suivi = Cocher<PageSuivi>(id);
+        _ = suivi.InvokeAsync(() => suivi.Instance.AfficherMessage(suivi.Instance.Dossiers.First(d => d.Identifiant == id)));
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-list-item").First(e => e.TextContent.Trim() == "Annuler le visa intermédiaire").Click());
+        Cliquer("Valider");
+
+        Messages.WaitForAssertion(() => Assert.Contains("est supprimé", Messages.Markup));
+        Assert.False(Charger(id).PossedeUnVisaIntermediaire);
+    }
+
+    [Fact]
     public void Refuser_MotifLibreTropLongOuVideRefuse_PuisDossierRefuseAvecSonMotif()
     {
         Connecter("admin");

@@ -177,12 +177,13 @@ public static class ParapheurActions
                         && d.AjouterVisaIntermediaire(magasin, idUtilisateurVisaIntermediaire, session.Id));
         });
 
-        // Annulation du visa intermédiaire en attente, par celui qui l'a demandé : l'étape d'origine reprend.
+        // Annulation du visa intermédiaire en attente, par celui qui l'a demandé ou son délégué : l'étape d'origine reprend.
         app.MapPost("ParapheurDossier/AnnulerVisaIntermediaire", async (HttpContext contexte) =>
         {
             var session = contexte.Session();
             var d = magasin.Trouver((await Corps(contexte.Request)).Lire<int>("IdDossier"));
-            if (d?.EtapeEnCours is not { EstVisaIntermediaire: true } visa || visa.IdentifiantUtilisateurEmetteur != session.Id)
+            if (d?.EtapeEnCours is not { EstVisaIntermediaire: true } visa
+                || (visa.IdentifiantUtilisateurEmetteur != session.Id && !ParapheurDossiers.EstDelegueDuDemandeur(magasin, d, visa, session.Id)))
                 return Json(new { error = true, message = "Aucun visa intermédiaire à annuler", payload = false });
             d.Parapheur.Circuits.Remove(visa);
             var reprise = d.Parapheur.Circuits.First(c => !c.Etat);

@@ -252,7 +252,14 @@ public static class ParapheurDossiers
     private static bool Participe(DossierParapheurStocke d, long idUtilisateur) =>
         d.Redacteur == idUtilisateur || d.Referent == idUtilisateur
         || d.Parapheur.Circuits.Any(c => c.Etat && c.Utilisateur == idUtilisateur)
+        || d.Parapheur.Circuits.Any(c => c.EstVisaIntermediaire && c.IdentifiantUtilisateurEmetteur == idUtilisateur)
         || d.Parapheur.UtilisateursAInformer.Any(o => o.UtilisateurId == idUtilisateur && o.AccesSuivi);
+
+    /// <summary>
+    /// L'utilisateur a reçu du demandeur d'un visa intermédiaire une délégation sur la nature du dossier.
+    /// </summary>
+    public static bool EstDelegueDuDemandeur(MagasinParapheur magasin, DossierParapheurStocke d, Circuit visa, long idUtilisateur) =>
+        visa.IdentifiantUtilisateurEmetteur != idUtilisateur && magasin.DelegationsRecues(idUtilisateur, d.Nature).Any(x => x.Delegant == visa.IdentifiantUtilisateurEmetteur);
 
     public static bool PeutExercerRemords(DossierParapheurStocke d, long idUtilisateur)
     {
@@ -310,7 +317,7 @@ public static class ParapheurDossiers
                 ParamUrl = c.Destinataire == Circuit.CategorieDestinataire.Utilisateur ? $"idUsr={c.Identifiant}" : $"texte={c.Libelle}",
                 Tooltip = $"{(c.Type == Circuit.TypeEtape.Visa ? "Visa" : "Signature")} : {c.Libelle}",
                 UtilisateurPossedeDroit = propre || delegation, UtilisateurPossedeDroitParDelegation = delegation && !propre,
-                EstDelegueSurVisaIntermediaire = c.EstVisaIntermediaire && delegation && !propre,
+                EstDelegueSurVisaIntermediaire = c.EstVisaIntermediaire && EstDelegueDuDemandeur(magasin, d, c, session.Id),
                 IdsUtilisateurFonction = c.Destinataire == Circuit.CategorieDestinataire.Fonction ? magasin.Acteurs(c).Select(a => (int)a).ToList() : []
             };
         }
