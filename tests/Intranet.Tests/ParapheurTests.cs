@@ -105,6 +105,17 @@ public class ParapheurTests : Environnement
     }
 
     [Fact]
+    public void Annoter_OuvreLesEtiquettesEtNonLePlacementDesSignatures()
+    {
+        var page = OuvrirDossier("Convocation du conseil municipal");
+
+        page.WaitForAssertion(() => page.FindAll(".mud-list-item").First(e => e.TextContent.Trim() == "Annoter").Click());
+
+        Dialogues.WaitForAssertion(() => Assert.NotNull(Dialogues.Find("#ajouter-etiquette")));
+        Assert.Empty(Dialogues.FindAll(".signataire-pdf button"));
+    }
+
+    [Fact]
     public void Informations_AutresDocumentsEtConsultations()
     {
         var page = OuvrirDossier("Convocation du conseil municipal");
