@@ -237,6 +237,26 @@ public class ParapheurPartie3Tests : Environnement
     }
 
     [Fact]
+    public async Task PlacerUneSignature_RelueUneFoisSurSaPage()
+    {
+        Connecter("admin");
+        int id = CopieTransmise("Arrêté de délégation de signature");
+        var parapheur = await Services.GetRequiredService<Dossier>().ChargerParapheur(id);
+        Ouvrir<PageViser>();
+        // Ce qu'ouvre « Placer une signature » du menu du dossier (Apercu.Annoter(true)) ; le dossier a deux PDF.
+        Task Placer() => Dialogues.InvokeAsync(() => Services.GetRequiredService<MudBlazor.IDialogService>().ShowAsync<Module.Parapheur.Composants.Dialog.Annoter>("Placement des signatures",
+            new MudBlazor.DialogParameters { { "Parapheur", parapheur }, { "Fichiers", parapheur.DocumentsPrincipaux.Concat(parapheur.Annexes).ToList() } }));
+
+        await Placer();
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll(".signataire-pdf").First(s => s.TextContent.Contains("Paul Moreau")).QuerySelector("button").Click());
+        Cliquer("Valider");
+        Dialogues.WaitForAssertion(() => Assert.Empty(Dialogues.FindAll(".dialog-annoter")));
+        await Placer();
+
+        Dialogues.WaitForAssertion(() => Assert.Equal("1", Assert.Single(Dialogues.FindAll(".emplacement")).QuerySelector("input").GetAttribute("value")));
+    }
+
+    [Fact]
     public async Task ModificationFormulaire_LaSaisieModifieeRendUnNouveauPdf()
     {
         Connecter("admin");

@@ -240,10 +240,12 @@ public static class ParapheurDocuments
             magasin.Trouver(idMsg) is { } d && Documents(magasin, d, true).Any(f => f.Signatures.Count > 0)
                 ? Results.File(Archive(magasin, [d], false, false, true), "application/zip") : Results.NotFound());
 
-        // Emplacements de signature du document principal (pages comptées à partir de 1).
+        // Emplacements de signature du dossier, gardés avec son document principal (pages comptées à partir de 1) ; chacun vise
+        // un document (Cible), le principal quand il n'en nomme pas.
         List<Emplacement> Emplacements(int idDossier) => magasin.Trouver(idDossier)?.Parapheur.DocumentPrincipal.Emplacements;
         app.MapPost("ParapheurAnnotation/RecupererEmplacementsSignatures", (int idDocument) =>
-            magasin.TrouverParFichier(idDocument) is { } d ? Retour(d.Parapheur.DocumentPrincipal.Emplacements) : Erreur("Document introuvable"));
+            magasin.TrouverParFichier(idDocument) is { } d ? Retour(d.Parapheur.DocumentPrincipal.Emplacements.Where(e => (e.Cible?.Identifiant is > 0 and var cible
+                ? cible : d.Parapheur.DocumentPrincipal.Identifiant) == idDocument).ToList()) : Erreur("Document introuvable"));
         app.MapGet("ParapheurEmplacement/ChargerEmplacements", (int idDossier) =>
             Emplacements(idDossier) is { } e ? Retour(e) : Erreur("Dossier introuvable"));
         app.MapPost("ParapheurAnnotation/SauvegarderEmplacement", async (HttpRequest requete) =>
@@ -253,6 +255,8 @@ public static class ParapheurDocuments
             if (Emplacements(corps.Lire<int>("IdDossier")) is not { } liste || emplacement == null)
                 return Erreur("Dossier introuvable");
             liste.RemoveAll(e => e.Code == emplacement.Code && e.Code > 0);
+            // Le client envoie l'indice de la page (à partir de 0) ; il retranche 1 aux pages qu'il relit.
+            emplacement.Page += 1;
             emplacement.Code = emplacement.Code > 0 ? emplacement.Code : magasin.NouveauCode();
             liste.Add(emplacement);
             return Retour(emplacement.Code);
