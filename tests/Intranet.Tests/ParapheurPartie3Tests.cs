@@ -237,6 +237,28 @@ public class ParapheurPartie3Tests : Environnement
     }
 
     [Fact]
+    public async Task ModifierLeCircuit_LeViseurAjouteEstEnregistreAvecSonNomEtHistorise()
+    {
+        Connecter("admin");
+        int id = CopieTransmise("Arrêté de voirie rue des Lilas");
+        Ouvrir<PageViser>();
+        var page = OuvrirVisualisationParapheur(id, 13);
+
+        page.FindAll("button").First(b => b.TextContent.Trim() == "Modifier").Click();
+        Cliquer("Ajouter un viseur");
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll("tr.e-row").Last(r => r.TextContent.Contains("Moreau")).Click());
+        Cliquer("Valider");
+        Cliquer("Valider");
+
+        async Task<bool> Historise() => (await Services.GetRequiredService<Dossier>().ObtenirHistorique(id)).Any(h => h.Type == Module.Parapheur.Modeles.Historique.TypeHistorique.ModificationCircuit);
+        for (int i = 0; i < 120 && !await Historise(); i++)
+            await Task.Delay(250);
+        Assert.True(await Historise());
+        var parapheur = await Services.GetRequiredService<Dossier>().ChargerParapheur(id);
+        Assert.Contains(parapheur.Circuits, c => c.Libelle == "Paul Moreau" && !c.Etat);
+    }
+
+    [Fact]
     public async Task PlacerUneSignature_RelueUneFoisSurSaPage()
     {
         Connecter("admin");

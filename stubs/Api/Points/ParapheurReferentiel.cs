@@ -196,7 +196,9 @@ public static class ParapheurReferentiel
             {
                 etape.Code = p.Circuits.Any(c => c.Code == etape.Code) ? etape.Code : magasin.NouvelleEtape();
                 (etape.Etat, etape.DateRealisation) = (false, null);
-                etape.Libelle ??= magasin.LibelleActeur(etape.Destinataire.ToString(), etape.Identifiant);
+                // Le choix d'un utilisateur (DialogActeurCircuit) donne son identifiant de connexion : l'étape porte son nom.
+                etape.Libelle = etape.Destinataire == Circuit.CategorieDestinataire.Utilisateur ? magasin.Nom(etape.Identifiant)
+                    : etape.Libelle ?? magasin.LibelleActeur(etape.Destinataire.ToString(), etape.Identifiant);
             }
             var enCours = d.EtapeEnCours;
             p.Circuits = realisees.Concat(aVenir).ToList();
@@ -204,7 +206,7 @@ public static class ParapheurReferentiel
             if (enCours != null && aVenir.Count > 0)
             {
                 aVenir.ForEach(e => e.DateEnAttente = null);
-                aVenir[0].DateEnAttente = DateTime.Now.ToString(MagasinParapheur.FormatDate);
+                aVenir[0].DateEnAttente = aVenir[0].Code == enCours.Code ? enCours.DateEnAttente : DateTime.Now.ToString(MagasinParapheur.FormatDate);
                 p.Etat = aVenir[0].Type == Circuit.TypeEtape.Visa ? 13 : 12;
             }
             else if (enCours != null)

@@ -691,16 +691,21 @@ public partial class Visualisation : ComponentBase
 
             Modeles.Dossier dossierCourant = DossiersSelectionnes.FirstOrDefault(d => d.Identifiant == Parapheur.Identifiant);
             int indexCourant = DossiersSelectionnes.IndexOf(dossierCourant);
-            DossiersSelectionnes[indexCourant] = DossierCourant;
+            // Page /parapheur/dossier/{Identifiant} : ni liste ni dialogue autour de la visualisation.
+            if (indexCourant >= 0)
+                DossiersSelectionnes[indexCourant] = DossierCourant;
 
             menuActions.Actualiser();
 
-            Partage.Composants.PageBase<Modeles.Dossier> pageBase = Page ?? DialogVisualisation.Page;
+            Partage.Composants.PageBase<Modeles.Dossier> pageBase = Page ?? DialogVisualisation?.Page;
 
-            Modeles.Dossier dossier = pageBase.Dossiers.FirstOrDefault(d => d.Identifiant == Parapheur.Identifiant);
-            int index = pageBase.Dossiers.IndexOf(dossier);
-            pageBase.Dossiers[index] = DossierCourant;
-            pageBase.Actualiser(false);
+            Modeles.Dossier dossier = pageBase?.Dossiers.FirstOrDefault(d => d.Identifiant == Parapheur.Identifiant);
+            int index = pageBase?.Dossiers.IndexOf(dossier) ?? -1;
+            if (index >= 0)
+            {
+                pageBase.Dossiers[index] = DossierCourant;
+                pageBase.Actualiser(false);
+            }
 
             List<Modeles.Circuit> circuitsExternes = Parapheur.Circuits.Where(c => c.Destinataire == Modeles.Circuit.CategorieDestinataire.ActeurExterne).ToList();
 
@@ -745,8 +750,11 @@ public partial class Visualisation : ComponentBase
                     await ChargerDossiers();
                     await ActualiserPageDossiers();
 
-                    Page.ListeBase.ListeDossiers.Liste.DefinirDossiersAffiches();
-                    await Page.ListeBase.ListeDossiers.Liste.SelectionnerPremierDossier();
+                    if (Page?.ListeBase != null)
+                    {
+                        Page.ListeBase.ListeDossiers.Liste.DefinirDossiersAffiches();
+                        await Page.ListeBase.ListeDossiers.Liste.SelectionnerPremierDossier();
+                    }
                 }
                 else
                 {
