@@ -25,7 +25,9 @@ public static class ParapheurDocuments
     {
         // Contenu d'un fichier par son adresse (Partage.Helpers.Annexes) : les fichiers du parapheur sont numérotés à partir
         // de 500001, les autres restent servis par les modules qui les possèdent.
-        hote.MapGet("api/annexe/{id:int:min(500001)}/contenu", (int id, string hash) => magasin.TrouverFichier(id) is { } f && f.Hash == hash
+        // Le PDF d'un document converti est demandé avec l'empreinte du document (Fichier.HashFichier).
+        hote.MapGet("api/annexe/{id:int:min(500001)}/contenu", (int id, string hash) => magasin.TrouverFichier(id) is { } f && (f.Hash == hash
+                || magasin.Trouver(f.Dossier)?.TousLesFichiers().Any(x => x.IdentifiantPdf == id && magasin.TrouverFichier(x.Identifiant)?.Hash == hash) == true)
             ? Results.File(f.Contenu, TypeMime(f.Libelle)) : Results.NotFound()).WithOrder(-1);
         // Visionneuse PDF du mobile : le remplaçant Syncfusion demande le document à {ServiceUrl}/{identifiant}.
         hote.MapGet("api/PdfViewer/{id:int:min(500001)}", (int id) => magasin.TrouverFichier(id) is { } f
