@@ -240,7 +240,7 @@ public class ParapheurPartie3Tests : Environnement
     public async Task ModifierLeCircuit_LeViseurAjouteEstEnregistreAvecSonNomEtHistorise()
     {
         Connecter("admin");
-        int id = CopieTransmise("Arrêté de voirie rue des Lilas");
+        int id = CopieTransmise("Courrier au préfet");
         Ouvrir<PageViser>();
         var page = OuvrirVisualisationParapheur(id, 13);
 

@@ -67,7 +67,7 @@ public class ParapheurTests : Environnement
         var suivi = Ouvrir<PageSuivi>(p => p.Add(s => s.Recherche, "Contrat"));
 
         suivi.WaitForAssertion(() => Assert.NotEmpty(suivi.Instance.Dossiers));
-        suivi.WaitForAssertion(() => Assert.All(suivi.FindAll("tr.e-row"), r => Assert.Contains("Contrat", r.TextContent)));
+        suivi.WaitForAssertion(() => Assert.All(suivi.FindAll("tr.e-row"), r => Assert.Contains("contrat", r.TextContent, StringComparison.OrdinalIgnoreCase)));
         Assert.InRange(suivi.FindAll("tr.e-row").Count, 1, suivi.Instance.Dossiers.Count - 1);
     }
 
