@@ -124,6 +124,30 @@ public class ParapheurPartie3Tests : Environnement
     }
 
     [Fact]
+    public void VisaIntermediaire_LeDemandeurLeSuit_SonDelegueLAnnuleDepuisLeSuivi()
+    {
+        Connecter("admin");
+        int id = CopieTransmise("Courrier au préfet");
+        Connecter("jdupont");
+        var viser = Cocher<PageViser>(id);
+        Action(viser, "Visa intermédiaire");
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-list-item").First(l => l.TextContent.Contains("Moreau")).Click());
+        Cliquer("Valider");
+        Quitte(viser, id);
+        Cocher<PageSuivi>(id);
+
+        // admin a reçu de jdupont une délégation permanente.
+        Connecter("admin");
+        var suivi = Cocher<PageSuivi>(id);
+        _ = suivi.InvokeAsync(() => suivi.Instance.AfficherMessage(suivi.Instance.Dossiers.First(d => d.Identifiant == id)));
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-list-item").First(e => e.TextContent.Trim() == "Annuler le visa intermédiaire").Click());
+        Cliquer("Valider");
+
+        Messages.WaitForAssertion(() => Assert.Contains("est supprimé", Messages.Markup));
+        Assert.False(Charger(id).PossedeUnVisaIntermediaire);
+    }
+
+    [Fact]
     public void Refuser_MotifLibreTropLongOuVideRefuse_PuisDossierRefuseAvecSonMotif()
     {
         Connecter("admin");
@@ -133,6 +157,7 @@ public class ParapheurPartie3Tests : Environnement
         Action(viser, "Refuser");
         Dialogues.WaitForAssertion(() => Dialogues.Find(".mud-select .mud-input-control").Click());
         Bulles.WaitForAssertion(() => Bulles.FindAll(".mud-list-item").Last(l => l.TextContent.Contains("Autre")).Click());
+        Dialogues.WaitForAssertion(() => Assert.Equal("Autre", Dialogues.Find(".mud-select input").GetAttribute("value")));
         Saisir("Motif de refus", "");
         Dialogues.WaitForAssertion(() => Assert.True(Dialogues.FindAll(".mud-dialog button").Last(b => b.TextContent.Trim() == "Valider").HasAttribute("disabled")));
         Saisir("Motif de refus", new string('x', 251));
@@ -225,6 +250,48 @@ public class ParapheurPartie3Tests : Environnement
 
         page.WaitForAssertion(() => Assert.Contains("Chiffres à vérifier avant signature", page.Markup));
         Assert.Contains(Services.GetRequiredService<Dossier>().ChargerParapheur(id).Result.Annotations, a => a.Texte == "Chiffres à vérifier avant signature");
+    }
+
+    [Fact]
+    public async Task ModifierLeCircuit_LeViseurAjouteEstEnregistreAvecSonNomEtHistorise()
+    {
+        Connecter("admin");
+        int id = CopieTransmise("Courrier au préfet");
+        Ouvrir<PageViser>();
+        var page = OuvrirVisualisationParapheur(id, 13);
+
+        page.FindAll("button").First(b => b.TextContent.Trim() == "Modifier").Click();
+        Cliquer("Ajouter un viseur");
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll("tr.e-row").Last(r => r.TextContent.Contains("Moreau")).Click());
+        Cliquer("Valider");
+        Cliquer("Valider");
+
+        async Task<bool> Historise() => (await Services.GetRequiredService<Dossier>().ObtenirHistorique(id)).Any(h => h.Type == Module.Parapheur.Modeles.Historique.TypeHistorique.ModificationCircuit);
+        for (int i = 0; i < 120 && !await Historise(); i++)
+            await Task.Delay(250);
+        Assert.True(await Historise());
+        var parapheur = await Services.GetRequiredService<Dossier>().ChargerParapheur(id);
+        Assert.Contains(parapheur.Circuits, c => c.Libelle == "Paul Moreau" && !c.Etat);
+    }
+
+    [Fact]
+    public async Task PlacerUneSignature_RelueUneFoisSurSaPage()
+    {
+        Connecter("admin");
+        int id = CopieTransmise("Arrêté de délégation de signature");
+        var parapheur = await Services.GetRequiredService<Dossier>().ChargerParapheur(id);
+        Ouvrir<PageViser>();
+        // Ce qu'ouvre « Placer une signature » du menu du dossier (Apercu.Annoter(true)) ; le dossier a deux PDF.
+        Task Placer() => Dialogues.InvokeAsync(() => Services.GetRequiredService<MudBlazor.IDialogService>().ShowAsync<Module.Parapheur.Composants.Dialog.Annoter>("Placement des signatures",
+            new MudBlazor.DialogParameters { { "Parapheur", parapheur }, { "Fichiers", parapheur.DocumentsPrincipaux.Concat(parapheur.Annexes).ToList() } }));
+
+        await Placer();
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll(".signataire-pdf").First(s => s.TextContent.Contains("Paul Moreau")).QuerySelector("button").Click());
+        Cliquer("Valider");
+        Dialogues.WaitForAssertion(() => Assert.Empty(Dialogues.FindAll(".dialog-annoter")));
+        await Placer();
+
+        Dialogues.WaitForAssertion(() => Assert.Equal("1", Assert.Single(Dialogues.FindAll(".emplacement")).QuerySelector("input").GetAttribute("value")));
     }
 
     [Fact]

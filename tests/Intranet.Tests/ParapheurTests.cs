@@ -62,6 +62,16 @@ public class ParapheurTests : Environnement
     }
 
     [Fact]
+    public void RechercheParRoute_LaListeSOuvreFiltree()
+    {
+        var suivi = Ouvrir<PageSuivi>(p => p.Add(s => s.Recherche, "Contrat"));
+
+        suivi.WaitForAssertion(() => Assert.NotEmpty(suivi.Instance.Dossiers));
+        suivi.WaitForAssertion(() => Assert.All(suivi.FindAll("tr.e-row"), r => Assert.Contains("contrat", r.TextContent, StringComparison.OrdinalIgnoreCase)));
+        Assert.InRange(suivi.FindAll("tr.e-row").Count, 1, suivi.Instance.Dossiers.Count - 1);
+    }
+
+    [Fact]
     public void Visualisation_ParRoute_DocumentsCircuitEtMenuDesActions()
     {
         var page = OuvrirDossier("Convocation du conseil municipal");
@@ -70,6 +80,39 @@ public class ParapheurTests : Environnement
         Assert.Contains("Préparé le", page.Markup);
         Assert.Contains("Messages (1)", page.Markup);
         Assert.Contains("Annoter", page.Markup);
+    }
+
+    [Fact]
+    public void DialogueDeVisualisation_PrecedentEtSuivantSActiventApresLeChargement()
+    {
+        var suivi = OuvrirListe<PageSuivi>();
+        _ = suivi.InvokeAsync(() => suivi.Instance.AfficherMessage(suivi.Instance.Dossiers[1]));
+
+        Dialogues.WaitForAssertion(() => Assert.False(Dialogues.Find("#fleche-precedent").HasAttribute("disabled")));
+        Dialogues.Find("#fleche-suivant").Click();
+        Dialogues.WaitForAssertion(() => Assert.Contains("Dossier 3 sur", Dialogues.Markup));
+        Dialogues.WaitForAssertion(() => Assert.False(Dialogues.Find("#fleche-suivant").HasAttribute("disabled")));
+    }
+
+    [Fact]
+    public void Visualisation_DocumentPrincipalXml_SonContenuSAffiche()
+    {
+        var dossier = OuvrirListe<PageSuivi>().Instance.Dossiers.First(d => d.Libelle == "Mandats de décembre");
+
+        var page = OuvrirVisualisationParapheur(dossier.Identifiant, (int)Module.Parapheur.Modeles.EtatDossier.Suivi);
+
+        page.WaitForAssertion(() => Assert.Contains("PES_Aller", page.Find("pre.apercu-xml").TextContent));
+    }
+
+    [Fact]
+    public void Annoter_OuvreLesEtiquettesEtNonLePlacementDesSignatures()
+    {
+        var page = OuvrirDossier("Convocation du conseil municipal");
+
+        page.WaitForAssertion(() => page.FindAll(".mud-list-item").First(e => e.TextContent.Trim() == "Annoter").Click());
+
+        Dialogues.WaitForAssertion(() => Assert.NotNull(Dialogues.Find("#ajouter-etiquette")));
+        Assert.Empty(Dialogues.FindAll(".signataire-pdf button"));
     }
 
     [Fact]

@@ -25,7 +25,9 @@ public static class ParapheurDocuments
     {
         // Contenu d'un fichier par son adresse (Partage.Helpers.Annexes) : les fichiers du parapheur sont numérotés à partir
         // de 500001, les autres restent servis par les modules qui les possèdent.
-        hote.MapGet("api/annexe/{id:int:min(500001)}/contenu", (int id, string hash) => magasin.TrouverFichier(id) is { } f && f.Hash == hash
+        // Le PDF d'un document converti est demandé avec l'empreinte du document (Fichier.HashFichier).
+        hote.MapGet("api/annexe/{id:int:min(500001)}/contenu", (int id, string hash) => magasin.TrouverFichier(id) is { } f && (f.Hash == hash
+                || magasin.Trouver(f.Dossier)?.TousLesFichiers().Any(x => x.IdentifiantPdf == id && magasin.TrouverFichier(x.Identifiant)?.Hash == hash) == true)
             ? Results.File(f.Contenu, TypeMime(f.Libelle)) : Results.NotFound()).WithOrder(-1);
         // Visionneuse PDF du mobile : le remplaçant Syncfusion demande le document à {ServiceUrl}/{identifiant}.
         hote.MapGet("api/PdfViewer/{id:int:min(500001)}", (int id) => magasin.TrouverFichier(id) is { } f
@@ -240,10 +242,12 @@ public static class ParapheurDocuments
             magasin.Trouver(idMsg) is { } d && Documents(magasin, d, true).Any(f => f.Signatures.Count > 0)
                 ? Results.File(Archive(magasin, [d], false, false, true), "application/zip") : Results.NotFound());
 
-        // Emplacements de signature du document principal (pages comptées à partir de 1).
+        // Emplacements de signature du dossier, gardés avec son document principal (pages comptées à partir de 1) ; chacun vise
+        // un document (Cible), le principal quand il n'en nomme pas.
         List<Emplacement> Emplacements(int idDossier) => magasin.Trouver(idDossier)?.Parapheur.DocumentPrincipal.Emplacements;
         app.MapPost("ParapheurAnnotation/RecupererEmplacementsSignatures", (int idDocument) =>
-            magasin.TrouverParFichier(idDocument) is { } d ? Retour(d.Parapheur.DocumentPrincipal.Emplacements) : Erreur("Document introuvable"));
+            magasin.TrouverParFichier(idDocument) is { } d ? Retour(d.Parapheur.DocumentPrincipal.Emplacements.Where(e => (e.Cible?.Identifiant is > 0 and var cible
+                ? cible : d.Parapheur.DocumentPrincipal.Identifiant) == idDocument).ToList()) : Erreur("Document introuvable"));
         app.MapGet("ParapheurEmplacement/ChargerEmplacements", (int idDossier) =>
             Emplacements(idDossier) is { } e ? Retour(e) : Erreur("Dossier introuvable"));
         app.MapPost("ParapheurAnnotation/SauvegarderEmplacement", async (HttpRequest requete) =>
@@ -253,6 +257,8 @@ public static class ParapheurDocuments
             if (Emplacements(corps.Lire<int>("IdDossier")) is not { } liste || emplacement == null)
                 return Erreur("Dossier introuvable");
             liste.RemoveAll(e => e.Code == emplacement.Code && e.Code > 0);
+            // Le client envoie l'indice de la page (à partir de 0) ; il retranche 1 aux pages qu'il relit.
+            emplacement.Page += 1;
             emplacement.Code = emplacement.Code > 0 ? emplacement.Code : magasin.NouveauCode();
             liste.Add(emplacement);
             return Retour(emplacement.Code);
