@@ -41,10 +41,6 @@ namespace Module.Parapheur.Composants.Dialog
 
         protected override async Task OnInitializedAsync()
         {
-            // Apercu.Annoter ne passe que le titre de la fenêtre : « Annoter » ouvre les étiquettes, le placement les emplacements.
-            if (MudDialog?.Title == Resources.TitreFenetreAnnoter)
-                AfficherSigner = false;
-
             List<Emplacement> emplacements = new();
             foreach (Fichier fichier in FichiersPdf)
             {

@@ -101,7 +101,8 @@ namespace Module.Parapheur.Composants.Dossier
 			{
 				{ nameof(Dialog.Annoter.Parapheur), Parapheur },
 				{ nameof(Dialog.Annoter.Fichiers), Fichiers },
-				{ nameof(Dialog.Annoter.FichierSelectionne), Fichier }
+				{ nameof(Dialog.Annoter.FichierSelectionne), Fichier },
+				{ nameof(Dialog.Annoter.AfficherSigner), isPlacement }
 			};
 			var titre = isPlacement ? Resources.TitreFenetrePlacementSignature : Resources.TitreFenetreAnnoter;
 			var diaContent = DialogService.Show<Annoter>(titre, parameters, options);
