@@ -45,6 +45,22 @@ public class ParapheurPartie2Tests : Environnement
         Dialogues.FindAll(".mud-dialog button").First(b => b.TextContent.Trim() is "Oui" or "Valider" or "Confirmer").Click();
     }
 
+    /// <summary>
+    /// Coche la ligne puis lance l'action de la barre ; repris si la liste s'est rechargée entre-temps (sélection perdue).
+    /// </summary>
+    private void CocherPuis<T>(IRenderedComponent<T> page, Func<IElement, bool> ligne, string action) where T : IComponent =>
+        page.WaitForAssertion(() =>
+        {
+            bool Confirmation() => Dialogues.FindAll(".mud-dialog button").Any(b => b.TextContent.Trim() is "Oui" or "Valider" or "Confirmer");
+            if (Confirmation())
+                return;
+            var caseACocher = page.FindAll("tr.e-row").First(ligne).QuerySelector("input[type=checkbox]");
+            if (!caseACocher.IsChecked())
+                caseACocher.Change(true);
+            Bouton(page, action).Click();
+            Assert.True(Confirmation());
+        });
+
     private void AttendreMessage(string texte) => Messages.WaitForAssertion(() => Assert.Contains(texte, Messages.Markup));
 
     /// <summary>Choisit la ligne d'un utilisateur dans DialogActeurCircuit ouvert par le bouton donné, et valide.</summary>
@@ -296,14 +312,12 @@ public class ParapheurPartie2Tests : Environnement
         foreach (string action in new[] { "Transmettre", "Supprimer" })
         {
             int avant = Copies();
-            page.FindAll("tr.e-row").First(r => r.TextContent.Contains("Note de service congés d'été") && !r.TextContent.Contains("copie")).QuerySelector("input[type=checkbox]").Change(true);
-            Bouton(page, "Copier").Click();
+            CocherPuis(page, r => r.TextContent.Contains("Note de service congés d'été") && !r.TextContent.Contains("copie"), "Copier");
             Confirmer();
             page.WaitForAssertion(() => Assert.Equal(avant + 1, Copies()));
             while (page.FindAll("tr.e-row input[type=checkbox]").FirstOrDefault(c => c.IsChecked()) is { } cochee)
                 cochee.Change(false);
-            page.FindAll("tr.e-row").First(r => r.TextContent.Contains("(copie)")).QuerySelector("input[type=checkbox]").Change(true);
-            Bouton(page, action).Click();
+            CocherPuis(page, r => r.TextContent.Contains("(copie)"), action);
             Confirmer();
             page.WaitForAssertion(() => Assert.Equal(avant, Copies()));
         }
