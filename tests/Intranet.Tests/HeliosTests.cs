@@ -153,7 +153,13 @@ public class HeliosTests : Environnement
     }
 
     [Fact]
-    public void Signer_ParLeCertificatDuServeur_LeFluxPasseAuVisa() => Passer<PageSigner, PageViser>("Mandats_004", "Signer");
+    public void Signer_ParLeCertificatDuServeur_PuisViser_LaSortieEstLePesSigne()
+    {
+        Passer<PageSigner, PageViser>("Mandats_004", "Signer");
+        Passer<PageViser, PageEnvoi>("Mandats_004", "Viser");
+
+        Assert.Matches("^<\\?xml.*<PES_Aller>.*<ds:Signature .*CERT-SERVEUR.*</ds:Signature></PES_Aller>$", TelechargerSortie("Mandats_004"));
+    }
 
     [Fact]
     public async Task Signer_ParLeCertificatLocalDeLaSession_LAgentSigneEtLeFluxPasseAuVisa()
@@ -221,13 +227,25 @@ public class HeliosTests : Environnement
     }
 
     [Fact]
-    public void TelechargerSortie_DUnFluxEnvoye()
+    public void TelechargerSortie_DUnFluxEnvoyeNonSigne_EstSonPes()
+    {
+        var sortie = TelechargerSortie("Mandats_009");
+
+        Assert.Equal("PESV2_2026_Mandats_009.xml", JSInterop.VerifyInvoke("telechargerFichier").Arguments[0]);
+        Assert.EndsWith("</PES_DepenseAller></PES_Aller>", sortie);
+    }
+
+    /// <summary>
+    /// Coche le flux dans les éléments envoyés et télécharge sa sortie : le texte du fichier reçu.
+    /// </summary>
+    private string TelechargerSortie(string libelle)
     {
         var page = OuvrirCorbeille<PageEnvoi>();
-        Cocher(page, "Mandats_009");
+        Cocher(page, libelle);
 
         page.FindAll(".barre-outils button").First(b => b.TextContent.Contains("sortie")).Click();
 
-        page.WaitForAssertion(() => Assert.Equal("PESV2_2026_Mandats_009.xml", JSInterop.VerifyInvoke("telechargerFichier").Arguments[0]));
+        page.WaitForAssertion(() => JSInterop.VerifyInvoke("telechargerFichier"));
+        return Encoding.UTF8.GetString((byte[])JSInterop.VerifyInvoke("telechargerFichier").Arguments[2]);
     }
 }

@@ -163,6 +163,11 @@ public class FluxHelios
         return true;
     }
 
+    /// <summary>
+    /// Fichier PES de sortie : signé, la signature est enveloppée dans la racine du PES.
+    /// </summary>
+    public string Sortie() => Signature == null ? Contenu : Contenu.Insert(Contenu.LastIndexOf("</", StringComparison.Ordinal), Signature);
+
     public string Empreinte() => Convert.ToBase64String(SHA256.HashData(Encoding.UTF8.GetBytes(Contenu ?? string.Empty)));
 }
 

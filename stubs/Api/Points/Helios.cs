@@ -52,7 +52,7 @@ public static class Helios
         app.MapGet("Helios/TelechargerApercu", (int idMsg) => flux.Trouver(idMsg) is { } f
             ? Results.File(Encoding.UTF8.GetBytes(f.Contenu), "application/xml", f.Libelle + ".xml") : Results.NotFound());
         app.MapGet("Helios/TelechargerSortie", (int idMsg) => flux.Trouver(idMsg) is { } f && (f.IsReception || EstEnvoye(f))
-            ? Results.File(Encoding.UTF8.GetBytes(f.Signature ?? f.Contenu), "application/xml", f.Libelle + ".xml") : Results.NotFound());
+            ? Results.File(Encoding.UTF8.GetBytes(f.Sortie()), "application/xml", f.Libelle + ".xml") : Results.NotFound());
         app.MapGet("Helios/TelechargerFichier", (int idFichier) => flux.TrouverFichier(idFichier) is { } p
             ? Results.File(p.Contenu, "application/octet-stream", p.Nom) : Results.NotFound());
         app.MapGet("Helios/PieceJointe", (int idFichier) => flux.TrouverFichier(idFichier) is { } p
