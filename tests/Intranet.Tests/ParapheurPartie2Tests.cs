@@ -202,6 +202,45 @@ public class ParapheurPartie2Tests : Environnement
         Assert.Equal("contrat.pdf", page.Instance.Fichiers.Single(f => f.EstPrincipal).Libelle);
     }
 
+    /// <summary>Copie de « Note de service congés d'été » ouverte dans Préparer, un .docx déposé à côté de son PDF principal.</summary>
+    private async Task<IRenderedComponent<Creer>> CopieAvecDocx()
+    {
+        int identifiant = await Copie("Note de service congés d'été");
+        var page = Ouvrir<Creer>(p => p.Add(x => x.Identifiant, identifiant));
+        page.WaitForAssertion(() => page.FindComponent<InputFile>());
+        Deposer(page, ("note.docx", "Contenu de la note\nSeconde ligne"u8.ToArray()));
+        page.WaitForAssertion(() => Assert.Contains(page.Instance.Fichiers, f => f.Libelle == "note.docx" && f.Identifiant > 0 && !f.UploadEnCours));
+        return page;
+    }
+
+    [Fact]
+    public async Task Documents_OfficeConvertiEnPdf_GardeSonPdfALEnregistrement()
+    {
+        var page = await CopieAvecDocx();
+
+        Ligne(page, "note.docx").QuerySelectorAll("td")[7].QuerySelector("input").Change(true);
+        Bouton(page, "Sauvegarder").Click();
+        AttendreMessage("Dossier enregistré");
+
+        Assert.NotNull((await Charger(page.Instance.Parapheur.Identifiant)).Annexes.Single(a => a.Libelle == "note.docx").IdentifiantPdf);
+    }
+
+    [Fact]
+    public async Task Documents_OfficeDevenuPrincipal_RemplaceLAncienPrincipalAvecSonPdf()
+    {
+        var page = await CopieAvecDocx();
+
+        Ligne(page, "note.docx").QuerySelector("[aria-label=principal]").Click();
+        page.WaitForAssertion(() => Assert.Equal("note.docx", page.Instance.Fichiers.Single(f => f.EstPrincipal).Libelle));
+        Bouton(page, "Sauvegarder").Click();
+        AttendreMessage("Dossier enregistré");
+
+        var parapheur = await Charger(page.Instance.Parapheur.Identifiant);
+        Assert.Equal("note.docx", Assert.Single(parapheur.DocumentsPrincipaux).Libelle);
+        Assert.NotNull(parapheur.DocumentPrincipal.IdentifiantPdf);
+        Assert.Equal("Note de service congés d'été.pdf", Assert.Single(parapheur.Annexes).Libelle);
+    }
+
     [Fact]
     public void DepuisUneUrl_PremierDocumentDUnNouveauDossier()
     {

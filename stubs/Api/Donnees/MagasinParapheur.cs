@@ -445,6 +445,11 @@ public class FichierParapheurStocke
     /// </summary>
     public List<string> Lignes { get; set; }
     public List<(string Signataire, DateTime Date, string Certificat)> Signatures { get; } = new();
+
+    /// <summary>
+    /// PDF du document converti, gardé quand la page Préparer renvoie sa liste de documents.
+    /// </summary>
+    public int? IdentifiantPdf { get; set; }
 }
 
 public class DelegationParapheur

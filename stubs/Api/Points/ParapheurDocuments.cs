@@ -113,6 +113,8 @@ public static class ParapheurDocuments
             if (magasin.TrouverFichier(idAnnexe) is not { } f || envoi == null)
                 return Json(new { resultat = false });
             magasin.RemplacerContenu(f, await Lire(envoi));
+            if (f.IdentifiantPdf != null)
+                Convertir(magasin, f);
             magasin.Trouver(f.Dossier).Historiser(magasin, contexte.Session().Id, $"Document {f.Libelle} modifié", TypeHistorique.Document);
             return Json(new { resultat = true });
         });
@@ -141,15 +143,7 @@ public static class ParapheurDocuments
 
         // Conversion en PDF d'un document qui n'en est pas un : un PDF de son texte, rattaché au document.
         app.MapGet("ParapheurDossiers/ConvertirAnnexePdf", (int idAnnexe) =>
-        {
-            if (magasin.TrouverFichier(idAnnexe) is not { } f)
-                return Results.Text("false");
-            int id = EnPdf(magasin, f);
-            if (magasin.Trouver(f.Dossier) is { } d)
-                foreach (var fichier in d.TousLesFichiers().Where(x => x.Identifiant == idAnnexe))
-                    fichier.IdentifiantPdf = id == idAnnexe ? null : id;
-            return Results.Text(id.ToString());
-        });
+            magasin.TrouverFichier(idAnnexe) is { } f ? Results.Text(Convertir(magasin, f).ToString()) : Results.Text("false"));
 
         app.MapPost("ParapheurAnnexes/GenererApercusAnnexes", (int idDossier) =>
         {
@@ -160,15 +154,11 @@ public static class ParapheurDocuments
             return Retour(d.Parapheur.Annexes);
         });
 
-        // Aperçu du dossier : le document principal, en PDF.
         IResult Regenerer(int idDossier, bool enveloppe)
         {
             if (magasin.Trouver(idDossier) is not { } d)
                 return enveloppe ? Erreur("Dossier introuvable") : Results.NotFound();
-            var principal = d.Parapheur.DocumentPrincipal;
-            if (principal.Identifiant > 0 && !principal.EstExtension(".pdf"))
-                principal.IdentifiantPdf = EnPdf(magasin, magasin.TrouverFichier(principal.Identifiant));
-            d.Parapheur.Apercu = principal;
+            var principal = GenererApercu(magasin, d);
             return enveloppe ? Retour(string.Empty) : Results.Text((principal.IdentifiantPdf ?? principal.Identifiant).ToString());
         }
         app.MapPost("ParapheurDossier/RegenererApercu", async (HttpRequest requete) => Regenerer((await Corps(requete)).Lire<int>("IdDossier"), true));
@@ -451,6 +441,30 @@ public static class ParapheurDocuments
     /// <summary>
     /// Identifiant du PDF d'un document : lui-même s'il en est un, sinon un PDF de son texte.
     /// </summary>
+    /// <summary>
+    /// Aperçu du dossier : le document principal, en PDF (un document qui n'en est pas un est converti).
+    /// </summary>
+    public static Fichier GenererApercu(MagasinParapheur magasin, DossierParapheurStocke d)
+    {
+        var principal = d.Parapheur.DocumentPrincipal;
+        if (principal.Identifiant > 0 && !principal.EstExtension(".pdf"))
+            Convertir(magasin, magasin.TrouverFichier(principal.Identifiant));
+        return d.Parapheur.Apercu = principal;
+    }
+
+    /// <summary>
+    /// Convertit le document et rattache son PDF au document, dans le magasin et dans les listes du dossier.
+    /// </summary>
+    private static int Convertir(MagasinParapheur magasin, FichierParapheurStocke f)
+    {
+        int id = EnPdf(magasin, f);
+        f.IdentifiantPdf = id == f.Identifiant ? null : id;
+        if (magasin.Trouver(f.Dossier) is { } d)
+            foreach (var fichier in d.TousLesFichiers().Where(x => x.Identifiant == f.Identifiant))
+                fichier.IdentifiantPdf = f.IdentifiantPdf;
+        return id;
+    }
+
     private static int EnPdf(MagasinParapheur magasin, FichierParapheurStocke f)
     {
         if (f.Contenu.AsSpan().StartsWith("%PDF"u8))

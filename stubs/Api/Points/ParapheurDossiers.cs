@@ -202,14 +202,20 @@ public static class ParapheurDossiers
             foreach (var etape in p.Circuits.Where(e => e.Code <= 0))
                 etape.Code = magasin.NouvelleEtape();
             p.Modele = recu.Modele ?? p.Modele;
-            // Documents : ceux que le magasin connaît, avec les drapeaux choisis sur la page.
-            var principaux = (recu.DocumentsPrincipaux?.Count > 0 ? recu.DocumentsPrincipaux : [recu.DocumentPrincipal])
+            // Documents : ceux que le magasin connaît, avec les drapeaux choisis sur la page et le PDF de leur conversion.
+            // Hors création par lot, la page ne renvoie que le document principal choisi ; sa liste des principaux est celle du chargement.
+            var principaux = (recu.DocumentsPrincipaux?.Count > 0 && (recu.DocumentPrincipal is not { Identifiant: > 0 } choisi || recu.DocumentsPrincipaux.Any(f => f.Identifiant == choisi.Identifiant))
+                    ? recu.DocumentsPrincipaux : [recu.DocumentPrincipal])
                 .Where(f => f != null && magasin.TrouverFichier(f.Identifiant)?.Dossier == p.Identifiant).ToList();
+            foreach (var f in principaux.Concat(recu.Annexes ?? []))
+                f.IdentifiantPdf = magasin.TrouverFichier(f.Identifiant)?.IdentifiantPdf ?? f.IdentifiantPdf;
             if (principaux.Count > 0)
             {
                 principaux.ForEach(f => f.Contenu = null);
                 p.DocumentsPrincipaux = principaux;
                 p.DocumentPrincipal = p.Apercu = principaux[0];
+                if (p.DocumentPrincipal.IdentifiantPdf == null)
+                    ParapheurDocuments.GenererApercu(magasin, d);
             }
             if (recu.Annexes != null)
                 p.Annexes = recu.Annexes.Where(f => magasin.TrouverFichier(f.Identifiant)?.Dossier == p.Identifiant).ToList();
