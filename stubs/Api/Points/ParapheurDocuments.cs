@@ -439,9 +439,6 @@ public static class ParapheurDocuments
     };
 
     /// <summary>
-    /// Identifiant du PDF d'un document : lui-même s'il en est un, sinon un PDF de son texte.
-    /// </summary>
-    /// <summary>
     /// Aperçu du dossier : le document principal, en PDF (un document qui n'en est pas un est converti).
     /// </summary>
     public static Fichier GenererApercu(MagasinParapheur magasin, DossierParapheurStocke d)
@@ -465,6 +462,9 @@ public static class ParapheurDocuments
         return id;
     }
 
+    /// <summary>
+    /// Identifiant du PDF d'un document : lui-même s'il en est un, sinon un PDF de son texte.
+    /// </summary>
     private static int EnPdf(MagasinParapheur magasin, FichierParapheurStocke f)
     {
         if (f.Contenu.AsSpan().StartsWith("%PDF"u8))
