@@ -44,6 +44,11 @@ namespace Module.Formulaire.Composants.Actions
     private ResourcesHelper ResourcesHelper { get; set; }
 
     /// <summary>
+    /// Indique si l'utilisateur a le droit d'exporter vers le parapheur
+    /// </summary>
+    private bool droitExportParapheur;
+
+    /// <summary>
     /// Dossier courant
     /// </summary>
     [Parameter]
@@ -58,7 +63,7 @@ namespace Module.Formulaire.Composants.Actions
       Icone = PartageResources.IconParapheurGris;
       var authentification = AuthentificationState.Value.Authentification;
 
-      bool droitExportParapheur = authentification.Roles.Any(m => m == "86");
+      droitExportParapheur = authentification.Roles.Any(m => m == "86");
 
       // Si l'export se fait depuis le dialog de visualisation, ne pas vérifier 
       // la présence de dossiers sélectionnés
@@ -78,6 +83,7 @@ namespace Module.Formulaire.Composants.Actions
     /// <returns>Vrai si le bouton doit être désactivé</returns>
     public override bool EstDesactive()
     {
+      Desactiver = !droitExportParapheur || ObtenirIdFormulaire() == 0;
       return Desactiver;
     }
     [Inject]
