@@ -47,7 +47,7 @@ public class AgregerParNature : BoutonAction<Dossier>
 
             }
 
-            if (naturesCommunes.Count == 0) naturesCommunes = dossier.IdsNature;
+            if (dossier == dossiersATelecharger[0]) naturesCommunes = dossier.IdsNature;
 
             naturesCommunes = naturesCommunes.Intersect(dossier.IdsNature).ToList();
 
@@ -55,6 +55,13 @@ public class AgregerParNature : BoutonAction<Dossier>
             {
                 idTypeDocument = naturesCommunes.First();
             }
+        }
+
+        idTypeDocument ??= naturesCommunes.Intersect(NaturesSelectionnees).Select(n => (int?)n).FirstOrDefault();
+        if (idTypeDocument == null)
+        {
+            Snackbar.Add("Les lignes sélectionnées doivent posséder au moins une nature en commun.", Severity.Error);
+            return false;
         }
 
         string libelleNature = dossiersATelecharger.First().LibelleNature;
