@@ -400,6 +400,9 @@ public class PageBase : Partage.Composants.PageBase<Dossier>
 
         foreach (var keySplit in keys)
         {
+            if (jsonValeurs == null)
+                break;
+
             temp = jsonValeurs
                 .FirstOrDefault(v => v.GetType().GetProperty("Name").GetValue(v)?.ToString() == keySplit);
             jsonValeurs = temp != null ? temp.FirstOrDefault() : null;
