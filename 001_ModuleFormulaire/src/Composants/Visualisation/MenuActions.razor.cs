@@ -93,7 +93,7 @@ namespace Module.Formulaire.Composants.Visualisation
                 grille.AddAttribute(17, "Lg", 4);
                 grille.AddAttribute(18, "Affichage", ModeAffichage.IconeEtTexte);
                 grille.AddAttribute(19, "IdIframe", IdIframe);
-                grille.AddAttribute(20, "SelectedIdModele", Dossier.IdentifiantFormulaire);
+                grille.AddAttribute(20, "SelectedIdModele", Dossier?.IdentifiantFormulaire ?? 0);
                 grille.AddAttribute(21, "DansMenuHistorique", DansMenuHistorique);
                 grille.CloseComponent();
             }));
