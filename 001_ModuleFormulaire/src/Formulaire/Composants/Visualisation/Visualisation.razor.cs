@@ -216,7 +216,7 @@ public class Visualisation : Partage.Composants.Visualisation<Modeles.Dossier>
             contenuBuilder.AddAttribute(19, "Dossier", DossierCourant);
             contenuBuilder.AddAttribute(20, "DialogVisualisation", DialogVisualisation);
             contenuBuilder.AddAttribute(21, "IdIframe", idIframe);
-            contenuBuilder.AddAttribute(22, "SelectedIdModele", "formulaire.SelectedIdModele");
+            contenuBuilder.AddAttribute(22, "SelectedIdModele", formulaire?.SelectedIdModele.ToString());
             contenuBuilder.AddAttribute(23, "OnClickFormulaire", EventCallback.Factory.Create(this, () => Composant = ComposantApercu()));
             contenuBuilder.AddAttribute(24, "OnClickHistorique", EventCallback.Factory.Create(this, () => Composant = ComposantHistorique()));
             contenuBuilder.AddAttribute(25, "DansMenuHistorique", Composant == ComposantHistorique() ? true : false);
