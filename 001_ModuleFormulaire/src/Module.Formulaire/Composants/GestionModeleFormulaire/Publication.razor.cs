@@ -31,7 +31,7 @@ public class Publication : ComponentBase
 
     private string IframeFormulaire()
     {
-        return @"<script>function rixform(){window.addEventListener(""message"",function(e){if(e.data.resizeMe){var i=document.getElementById(""iframeIxFormulaire"");i.style.visibility=""visible"",i.height=e.data.resizeMe}})}rixform();<\/script>\n<iframe id=""iframeIxFormulaire"" src=""" + UrlFormulaire() + @""" scrolling=""no"" frameborder=""0"" style=""width: 100%;"" ></iframe>";
+        return @"<script>function rixform(){window.addEventListener(""message"",function(e){if(e.data.resizeMe){var i=document.getElementById(""iframeIxFormulaire"");i.style.visibility=""visible"",i.height=e.data.resizeMe}})}rixform();</script>" + "\n" + @"<iframe id=""iframeIxFormulaire"" src=""" + UrlFormulaire() + @""" scrolling=""no"" frameborder=""0"" style=""width: 100%;"" ></iframe>";
     }
 
     [Inject]
