@@ -128,7 +128,7 @@ namespace Module.Formulaire.Helpers
 
         private static List<Key> GetContainerKeys(Component colonne)
         {
-            var parentKey = GetKey(colonne);
+            var parentKey = GetKey(colonne) ?? new Key { Label = colonne.Label, Field = colonne.Key, ArrayKeys = new List<Key>() };
             var containerComponents = colonne.Components;
 
             var containerKeys = new List<Key>();
