@@ -254,6 +254,8 @@ namespace Module.Formulaire.ClientApi
             // Association du formulaire avec la nature
             var _content = new StringContent(@"[{id: " + (-1) + ", identifiantFormulaire: " + idFormulaire + ", identifiantNature: "+ idNatureDefault + ", identifiantOrgantisation: "+ -1 + "}]", Encoding.UTF8, "application/json");
             var _response = await HttpClient.PostAsync($"api/formulaire/v1/natures/associations/save/{idFormulaire}", _content);
+            if (_response.IsSuccessStatusCode == false)
+                return false;
             var _result = JsonConvert.DeserializeObject<RetourApi<bool>>(await _response.Content.ReadAsStringAsync());
 
             if (_result is {Error: true} )
@@ -267,6 +269,8 @@ namespace Module.Formulaire.ClientApi
                 return (false, "Impossible de supprimer un modèle de formualire, aucun identifiant fourni.");
 
             var response = await HttpClient.DeleteAsync($"Formulaire/SupprimerModeleFormulaire?identifiantFormulaire={idFormulaire}");
+            if (response.IsSuccessStatusCode == false)
+                return (false, response.ReasonPhrase ?? "");
             var content = await response.Content.ReadAsStringAsync();
 
             var retourApi = JsonConvert.DeserializeObject<RetourApi<bool?>>(content);
