@@ -82,6 +82,7 @@ namespace Module.Formulaire.GestionModeles
                 if (result.Canceled)
                 {
                     ModelesFormulaire[indexModele] = clone;
+                    await DefaultGrid.Refresh();
                     return;
                 }
 
