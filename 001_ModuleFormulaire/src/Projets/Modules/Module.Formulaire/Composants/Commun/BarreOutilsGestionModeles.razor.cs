@@ -101,10 +101,11 @@ public class BarreOutilsGestionModeles : ComponentBase
         {
             Snackbar.Add("Copie du modèle de formulaire effectué.", Severity.Success);
         }
-        foreach (var idModele in idsModeleCree)
+        for (var i = 0; i < idsModeleCree.Count; i++)
         {
+            var idModele = idsModeleCree[i];
             //Recupération la première association du modèle (il ne devrait y en avoir que une)
-            var idAssociation = Page.ModelesFormulaireSelectionne.First().IdsNature.First();
+            var idAssociation = Page.ModelesFormulaireSelectionne.ElementAt(i).IdsNature.First();
             //Effectue une sauvegarde rapide pour rafraichir la liste.
             var saveReussi = await ClientModeleFormulaire.ApiSave(idModele, idAssociation);
             if (!saveReussi)
