@@ -598,11 +598,11 @@ namespace Module.Formulaire.Composants.Tableaux
                 var value = string.Empty;
                 try
                 {
-                    if (dossier.DynamicProperties.ContainsKey(cle))
+                    if (dossier.DynamicProperties?.ContainsKey(cle) == true)
                     {
                         value = dossier[cle]?.ToString();
                     }
-                    else
+                    else if (dossier.DynamicProperties != null)
                     {
                         dossier[cle] = value;
                     }
