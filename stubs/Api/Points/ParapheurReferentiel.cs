@@ -86,7 +86,7 @@ public static class ParapheurReferentiel
             Json(AvecDroit(idOrg, Natures(idOrg).Where(n => n.Libelle == nature).Select(n => n.Identifiant), "Viser").Select(u => new
             {
                 identifiant = u.Identifiant, email = u.Email, nom = u.Nom, prenom = u.Prenom,
-                services = semis.Services.Where(s => s.Utilisateurs.Contains(u.Identifiant)).Select(s => new { s.Identifiant })
+                services = semis.Services.Where(s => s.Utilisateurs.Contains(u.Identifiant)).Select(s => new { identifiant = s.Identifiant })
             })));
         app.MapGet("ParapheurRecherche/ChargerUtilisateursParNature", (string idsNature, HttpContext contexte) =>
         {

@@ -89,9 +89,14 @@ public class Natures : ClientApiBase
         List<Utilisateur> utilisateurs = [];
 
         //Charger les utilisateurs dispo
-        var retour =
-            await (await HttpClient.GetAsync(
-                $"ParapheurNatures/ChargerUtilisateursVisaIntermediaire?idOrg={idOrganisation}&idService={idService}&nature={Uri.EscapeDataString(dossier.LibelleNature ?? string.Empty)}")).Content
+        var reponse =
+            await HttpClient.GetAsync(
+                $"ParapheurNatures/ChargerUtilisateursVisaIntermediaire?idOrg={idOrganisation}&idService={idService}&nature={Uri.EscapeDataString(dossier.LibelleNature ?? string.Empty)}");
+        if (!reponse.IsSuccessStatusCode)
+        {
+            return utilisateurs;
+        }
+        var retour = await reponse.Content
             .ReadAsByteArrayAsync();
 
         foreach (var user in SpanJson.JsonSerializer.Generic.Utf8.Deserialize<List<dynamic>>(retour))
@@ -109,7 +114,7 @@ public class Natures : ClientApiBase
             {
                 foreach (var service in user.services)
                 {
-                    utilisateur.IdServices.Add((int)service.Identifiant);
+                    utilisateur.IdServices.Add((int)service.identifiant);
                 }
 
                 utilisateurs.Add(utilisateur);
