@@ -106,7 +106,9 @@ namespace Module.Helios.Signer.Dialogs
                     if (!AutoriseAction(dossier))
                     {
                         Snackbar.Add(Resources.ActionImpossible, Severity.Warning);
-                        throw new OperationCanceledException();
+                        progressionDossier.Etat = Severity.Warning;
+                        MudDialog.Cancel();
+                        return;
                     }
 
                     string resultatSignature;

@@ -87,7 +87,8 @@ public class DialogSigner : ComponentBase
             if (!AutoriseAction(dossier))
             {
                 Snackbar.Add(Resources.ActionImpossible, Severity.Warning);
-                throw new OperationCanceledException();
+                progressionDossier.Etat = Severity.Warning;
+                break;
             }
 
             try
@@ -132,14 +133,14 @@ public class DialogSigner : ComponentBase
             catch (OperationCanceledException oc)
             {
                 progressionDossier.Etat = Severity.Warning;
-                MudDialog.Cancel();
+                break;
             }
             catch (Exception e)
             {
                 progressionDossier.Etat = Severity.Error;
                 Console.WriteLine(e);
                 Snackbar.Add(string.Format(Resources.SignatureErreur, dossier.Libelle, e.Message), Severity.Error);
-                MudDialog.Cancel();
+                break;
             }
         }
 
