@@ -158,7 +158,7 @@ namespace Module.Parapheur.Composants.Dialog
             if (modifies.Any())
             {
                 modificationAnnotation = true;
-                modificationAnnotationNonPdf = modifies.Any(e => Fichiers.Any(f => f.Identifiant == e.Cible.Identifiant && !f.EstExtension(".pdf")));
+                modificationAnnotationNonPdf |= modifies.Any(e => Fichiers.Any(f => f.Identifiant == e.Cible.Identifiant && !f.EstExtension(".pdf")));
                 Snackbar.Add(Resources.SuccesEnregistrementEmplacement, Severity.Success);
             }
 
