@@ -14,7 +14,7 @@ using Partage.Helpers.Services;
 
 namespace Module.Parapheur.Preparer;
 
-public class DialogCreer : ComponentBase
+public class DialogCreer : ComponentBase, IDisposable
 {
     private const string IconePrecedent = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M15.41 7.41L14 6l-6 6 6 6 1.41-1.41L10.83 12z\"/>";
     private const string IconeSuivant = "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M10 6L8.59 7.41 13.17 12l-4.58 4.59L10 18l6-6z\"/>";
@@ -35,6 +35,7 @@ public class DialogCreer : ComponentBase
     private int nombreMotClefNombreObligatoireVide;
     private Creer pageCreer;
     private bool mustInitializeParapheur = false;
+    private System.Timers.Timer aTimer;
     [Inject] private IDialogService DialogService { get; set; }
     [Inject] private ISnackbar Snackbar { get; set; }
     [Inject] private ResourcesHelper ResourcesHelper { get; set; }
@@ -51,9 +52,17 @@ public class DialogCreer : ComponentBase
         StateHasChanged();
     }
 
+    public void Dispose()
+    {
+        if (aTimer == null) return;
+        aTimer.Elapsed -= OnTimedEvent;
+        aTimer.Stop();
+        aTimer.Dispose();
+    }
+
     protected override async Task OnInitializedAsync()
     {
-        var aTimer = new System.Timers.Timer();
+        aTimer = new System.Timers.Timer();
         aTimer.Elapsed += OnTimedEvent;
 
         aTimer.Enabled = true;
@@ -202,7 +211,7 @@ public class DialogCreer : ComponentBase
         }
         finally
         {
-            if (mustStateHasChanged) StateHasChanged();
+            if (mustStateHasChanged) _ = InvokeAsync(StateHasChanged);
         }
     }
 
