@@ -181,11 +181,19 @@ namespace Module.Parapheur.ClientApi
                     new KeyValuePair<string, string>("idMsgs[]", $"{dossier.Identifiant}")});
 
             var serveur = await HttpClient.PostAsync("ParapheurSignature/ActionServeurSiPossible?Certificat=-1&MotDePasse=&Etat=13", content);
+
+            if (!serveur.IsSuccessStatusCode)
+            {
+                snackbar.Add(string.Format(Resources.ViserErreur, dossier.Libelle), Severity.Error);
+
+                return false;
+            }
+
             var json = await serveur.Content.ReadAsStringAsync();
 
             dynamic actionServeur = JsonConvert.DeserializeObject<ExpandoObject>(json, new ExpandoObjectConverter());
 
-            if (actionServeur != null && !actionServeur.Valide)
+            if (actionServeur == null || !actionServeur.Valide)
             {
                 snackbar.Add(string.Format(Resources.ViserErreur, dossier.Libelle), Severity.Error);
 
