@@ -99,6 +99,8 @@ public class DialogModificationDocument : ComponentBase
         if (result == false)
         {
             Snackbar.Add(Resources.ErreurDocMajServeur, Severity.Error);
+            enregistrementEnCours = false;
+            StateHasChanged();
             return;
         }
         result = await AnnexesClient.AjouterHistoriqueModification(Parapheur.Identifiant);
@@ -149,7 +151,7 @@ public class DialogModificationDocument : ComponentBase
         builder.AddAttribute(15, "DialogActions", (RenderFragment)(actions =>
         {
             actions.OpenComponent<IconBouton>(16);
-            actions.AddComponentParameter(17, "Disabled", webSocketDisponible || !Chargement);
+            actions.AddComponentParameter(17, "Disabled", webSocketDisponible || Chargement);
             actions.AddComponentParameter(18, "Libelle", PartageResources.Annuler);
             actions.AddComponentParameter(19, "Icon", "<path d=\"M0 0h24v24H0z\" fill=\"none\"/><path d=\"M19 6.41L17.59 5 12 10.59 6.41 5 5 6.41 10.59 12 5 17.59 6.41 19 12 13.41 17.59 19 19 17.59 13.41 12z\"/>");
             actions.AddComponentParameter(20, "Type", IconBouton.TypeBouton.Annuler);
