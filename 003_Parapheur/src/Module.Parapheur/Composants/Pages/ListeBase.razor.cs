@@ -148,7 +148,7 @@ public class ListeBase : ListeBase<Modeles.Dossier>
             colonne.AddComponentParameter(22, "OnSelectAll", EventCallback.Factory.Create(this, () => { Page.BarreOutilsBase?.Actualiser(); }));
             colonne.AddComponentParameter(23, "OnSelectDossier", EventCallback.Factory.Create(this, () => { Page.BarreOutilsBase?.Actualiser(); }));
             colonne.AddComponentParameter(24, "Recherche", Page.Recherche);
-            colonne.AddComponentParameter(25, "RechercheChanged", EventCallback.Factory.Create<string>(this, valeur => { Page.Recherche = valeur; }));
+            colonne.AddComponentParameter(25, "RechercheChanged", EventCallback.Factory.Create<string>(this, OnRechercherChanged));
             colonne.AddComponentParameter(26, "Dossiers", Page.Dossiers);
             colonne.AddComponentParameter(27, "DossiersChanged", EventCallback.Factory.Create<List<Modeles.Dossier>>(this, valeur => { Page.Dossiers = valeur; }));
             colonne.AddComponentReferenceCapture(28, valeur => { ListeDossiers = (Listes.ListeDossiers)valeur; });
