@@ -201,11 +201,13 @@ namespace Module.Parapheur.Preparer
 
                     StateHasChanged();
 
-                    Parapheur = await DossierClient.ChargerParapheur(identifiant);
-                    if (Parapheur == null)
+                    Module.Parapheur.Modeles.Parapheur parapheurCharge = await DossierClient.ChargerParapheur(identifiant);
+                    if (parapheurCharge == null)
                     {
                         return;
                     }
+
+                    Parapheur = parapheurCharge;
 
                     Parapheur.NbEmplacementTags = Parapheur.Emplacements.Count(e => e.Tag == "#signature#" && !e.Determine);
                     Parapheur.NbEmplacementManuels = Parapheur.Emplacements.Count(e => e.Tag == "#signature#" && e.Determine);
@@ -219,9 +221,12 @@ namespace Module.Parapheur.Preparer
                     }
 
                     Fichiers.Clear();
-                    Fichiers.Add(Parapheur.DocumentPrincipal);
-                    Parapheur.DocumentPrincipal.EstPrincipal = true;
-                    ChargerImprimanteVirtuelle();
+                    if (Parapheur.DocumentPrincipal != null)
+                    {
+                        Fichiers.Add(Parapheur.DocumentPrincipal);
+                        Parapheur.DocumentPrincipal.EstPrincipal = true;
+                        ChargerImprimanteVirtuelle();
+                    }
 
                     // Chargement emplacements
                     if (Parapheur.DocumentPrincipal != null)
@@ -549,7 +554,10 @@ namespace Module.Parapheur.Preparer
                 {
                     Parapheur.DocumentPrincipal = fichier;
                     Parapheur.Libelle = Path.GetFileNameWithoutExtension(fichier.Libelle);
-                    await EnregistrerDossier(true);
+                    if (!await EnregistrerDossier(true))
+                    {
+                        return false;
+                    }
                 }
 
                 await EnregistrementTraitementLotImprimanteVirtuelle();
@@ -946,7 +954,7 @@ namespace Module.Parapheur.Preparer
                 return true;
             }
 
-            if (!NatureSelectionne.MotsClefs.Any(m => m.Obligatoire && string.IsNullOrEmpty(m.Contenu.Valeur)))
+            if (NatureSelectionne == null || !NatureSelectionne.MotsClefs.Any(m => m.Obligatoire && string.IsNullOrEmpty(m.Contenu.Valeur)))
             {
                 return true;
             }
