@@ -196,7 +196,7 @@ public static class PdfViewer
             var width = Convert.ToInt32(textMeasurement.Width);
             width += 30;
 
-            var libelleSansAccent = libelle.SansAccent();
+            var libelleSansAccent = System.Security.SecurityElement.Escape(libelle.SansAccent());
             
             var svg = $"""
 <svg xmlns="http://www.w3.org/2000/svg" width="{width}" height="{height}" style="border-radius: 5px;">
@@ -255,8 +255,8 @@ public static class PdfViewer
 
     public static void SetCoordonnees(Modeles.Emplacement emplacement, SizeF pageSize, double x, double y)
     {
-        emplacement.Coordonnees.XPourcent = x / pageSize.Width;
-        emplacement.Coordonnees.YPourcent = 1 - (y / pageSize.Height);
+        emplacement.Coordonnees.XPourcent = x / (pageSize.Width * Ratio);
+        emplacement.Coordonnees.YPourcent = 1 - (y / (pageSize.Height * Ratio));
     }
 
     public static (float x, float y) VerifierLimitesCoordonnees(SizeF pageSize, Stampannotation annotation)
@@ -352,6 +352,9 @@ public static class PdfViewer
                 {
                     image = await GetImage(emplacement, jsRuntime);
                 }
+
+                if (image == null)
+                    continue;
 
                 double x, y;
                 if (isImport)
