@@ -26,6 +26,7 @@ namespace Module.Parapheur.Modeles
         public List<int> Etats { get; set; } = [];
         private bool activerDateLimite;
 
+        [JsonProperty(Order = -2)]
         public bool ActiverDateLimite
         {
             get { return this.activerDateLimite; }
@@ -43,6 +44,7 @@ namespace Module.Parapheur.Modeles
 
         private bool activerFiltreDate = false;
 
+        [JsonProperty(Order = -2)]
         public bool ActiverFiltreDate
         {
             get { return this.activerFiltreDate; }
