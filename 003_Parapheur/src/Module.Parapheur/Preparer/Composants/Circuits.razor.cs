@@ -168,6 +168,10 @@ namespace Module.Parapheur.Preparer.Composants
 
             ActeursCircuit.AddRange(acteurs);
             await ActualisationServiceFonctionVide(acteurs, true);
+            if (PageCreer != null)
+            {
+                PageCreer.AvertissementFonctionServiceSansActeur = ActeursCircuit.Any(a => a.Destinataire is Modeles.Circuit.CategorieDestinataire.Service or Modeles.Circuit.CategorieDestinataire.Fonction && a.NombreUtilisateurs == 0);
+            }
             await ActeursCircuitChanged.InvokeAsync(ActeursCircuit);
         }
 
