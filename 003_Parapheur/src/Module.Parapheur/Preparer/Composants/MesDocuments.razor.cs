@@ -947,7 +947,7 @@ public class MesDocuments : ComponentBase
         if (nomFichier.Length > nombreCaractereMax)
         {
             string nomFichierAvantModif = nomFichier;
-            string extension = $".{nomFichier.Split(".").LastOrDefault()}";
+            string extension = Path.GetExtension(nomFichier);
             nomFichier = $"{nomFichier.Substring(0, nombreCaractereMax - extension.Length)}{extension}";
 
             Snackbar.Add(string.Format(Resources.AvertissementNomFichierTronque, nomFichierAvantModif, nomFichier), Severity.Warning);
