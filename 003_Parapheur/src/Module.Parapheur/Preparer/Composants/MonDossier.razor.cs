@@ -168,7 +168,7 @@ public class MonDossier : ComponentBase
             Parapheur.DateLimite = DateTime.Now;
 
         ChargementReferent();
-        ChargerNatures();
+        await ChargerNatures();
         await ChargerServices();
         StateHasChanged();
 
