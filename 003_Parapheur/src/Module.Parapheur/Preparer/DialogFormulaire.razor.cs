@@ -97,29 +97,38 @@ public class DialogFormulaire : ComponentBase
         
         IEnumerable<ModeleFormulaire> result = ModelesFormulaire.Where(n => n.Libelle.Contains(value, StringComparison.InvariantCultureIgnoreCase));
         var difference = ModelesFormulaire.Except(result);
-        return result.Concat(difference).OrderBy(m => m.Libelle).ToList();
+        return result.OrderBy(m => m.Libelle).Concat(difference.OrderBy(m => m.Libelle)).ToList();
     }
 
     private async void Submit()
     {
         Chargement = true;
-        Authentification.Modeles.Authentification authentification = AuthentificationState.Value.Authentification;
-        await JsRuntime.InvokeVoidAsync("sauvegarderIframeFomulaire", authentification.Utilisateur.Identifiant, IdMessage);
-        List<Fichier>? fichiers = await ClientPreparer.RecupererAnnexesFormulairesUtilisateur(IdMessage);
-        Personne? referent = null;
-        if (ModeleFormulaireChoisi?.EstReferentInclu ?? false)
+        try
         {
-            var parapheur = await DossierApi.ChargerParapheur(IdMessage, pageVisualiser: false);
-            if (parapheur != null)
+            Authentification.Modeles.Authentification authentification = AuthentificationState.Value.Authentification;
+            await JsRuntime.InvokeVoidAsync("sauvegarderIframeFomulaire", authentification.Utilisateur.Identifiant, IdMessage);
+            List<Fichier>? fichiers = await ClientPreparer.RecupererAnnexesFormulairesUtilisateur(IdMessage);
+            Personne? referent = null;
+            if (ModeleFormulaireChoisi?.EstReferentInclu ?? false)
             {
-                referent = parapheur.Emetteur;
+                var parapheur = await DossierApi.ChargerParapheur(IdMessage, pageVisualiser: false);
+                if (parapheur != null)
+                {
+                    referent = parapheur.Emetteur;
+                }
             }
+            MudDialog.Close(DialogResult.Ok(new
+            {
+                Fichiers = fichiers,
+                ReferentDocument = referent
+            }));
         }
-        MudDialog.Close(DialogResult.Ok(new
+        catch (Exception ex)
         {
-            Fichiers = fichiers,
-            ReferentDocument = referent
-        }));
+            Chargement = false;
+            Snackbar.Add(ex.Message, Severity.Error);
+            StateHasChanged();
+        }
     }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
