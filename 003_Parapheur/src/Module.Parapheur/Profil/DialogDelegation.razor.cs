@@ -78,9 +78,9 @@ public partial class DialogDelegation : ComponentBase, IAsyncDisposable, IBrowse
             foreach (var item in d.Droits)
             {
                 if (item.Libelle.ToLower() == "signer")
-                    nature.Signer = item.Valeur = true;
+                    nature.Signer = item.Valeur;
                 if (item.Libelle.ToLower() == "viser")
-                    nature.Viser = item.Valeur = true;
+                    nature.Viser = item.Valeur;
             }
             if (nature.Signer || nature.Viser)
             {
