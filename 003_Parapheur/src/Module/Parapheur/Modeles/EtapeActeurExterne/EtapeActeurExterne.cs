@@ -114,7 +114,7 @@ public class EtapeActeurExterne
 
 	public override string ToString()
 	{
-		string text = ((Nom.Length > 0 && Prenom.Length > 0) ? (Nom.ToUpperInvariant() + " " + Prenom[0].ToString().ToUpperInvariant() + Prenom.Substring(1)) : string.Empty);
+		string text = ((!string.IsNullOrEmpty(Nom) && !string.IsNullOrEmpty(Prenom)) ? (Nom.ToUpperInvariant() + " " + Prenom[0].ToString().ToUpperInvariant() + Prenom.Substring(1)) : string.Empty);
 		if (IsSigne || IsRefuse)
 		{
 			string text2 = (IsSigne ? "signé" : "refusé");
