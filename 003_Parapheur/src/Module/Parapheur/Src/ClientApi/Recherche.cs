@@ -38,7 +38,7 @@ namespace Module.Parapheur.ClientApi
 		public async Task<List<UtilisateurRecherche>> ChargerUtilisateursParNature(List<int> natures, TypeUtilisateur typeUtilisateur)
 		{
 			var utilisateurRecherches =
-				(await HttpClient.GetJsonCacheAsync<RetourApi<List<UtilisateurRecherche>>>($"{nameof(Parapheur)}{nameof(Recherche)}/{nameof(ChargerUtilisateursParNature)}?idsNature=" + String.Join(',', natures), cacheSession) ?? new RetourApi<List<UtilisateurRecherche>>()).Payload;
+				(await HttpClient.GetJsonCacheAsync<RetourApi<List<UtilisateurRecherche>>>($"{nameof(Parapheur)}{nameof(Recherche)}/{nameof(ChargerUtilisateursParNature)}?idsNature=" + String.Join(',', natures), cacheSession) ?? new RetourApi<List<UtilisateurRecherche>>()).Payload ?? new List<UtilisateurRecherche>();
 			return UtilisateursParDroit(utilisateurRecherches, typeUtilisateur);
 		}
 
@@ -88,7 +88,7 @@ namespace Module.Parapheur.ClientApi
 		public async Task<PrenomNom> ObtenirPrenomNomUtilisateur(long idUtilisateur)
 		{
 			var contenu = await HttpClient.GetJsonCacheAsync<RetourApi<string>>($"{nameof(Parapheur)}{nameof(Recherche)}/{nameof(ObtenirPrenomNomUtilisateur)}?idUtilisateur={idUtilisateur}", cacheSession) ?? new RetourApi<string>();
-			var prenomNom = JsonConvert.DeserializeObject<PrenomNom>(contenu?.Payload);
+			var prenomNom = contenu?.Payload is null ? null : JsonConvert.DeserializeObject<PrenomNom>(contenu.Payload);
 			return prenomNom;
 		}
 
