@@ -42,7 +42,8 @@ public class Annexe(HttpClient httpClient) : Core.ClientApiBase(httpClient)
   public async Task<bool> AjouterAnnexes(Modeles.Parapheur parapheur, List<Modeles.Fichier> fichiers)
   {
     foreach (var fichier in fichiers)
-      await AjouterAnnexe(parapheur, fichier);
+      if (!await AjouterAnnexe(parapheur, fichier))
+        return false;
 
     var parametres = JsonConvert.SerializeObject(new { IdDossier = parapheur.Identifiant, IdAnnexesAAjouter = fichiers.Select(f => f.Identifiant).ToList() });
 
