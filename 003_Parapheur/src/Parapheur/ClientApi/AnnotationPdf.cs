@@ -120,7 +120,7 @@ public class AnnotationPdf(HttpClient httpClient) : Core.ClientApiBase(httpClien
       data = ms.ToArray();
     }
 
-    var webAnnotations = await ChargerAnnotations(idDocument);
+    var webAnnotations = await ChargerAnnotations(idDocument) ?? new List<WebAnnotation>();
     var identifiant = -1;
     if (webAnnotations.Any(a => a.IdentifiantAnnexe == idDocument))
       identifiant = webAnnotations.First(a => a.IdentifiantAnnexe == idDocument).Identifiant;
