@@ -107,7 +107,7 @@ namespace Module.Parapheur.ClientApi
         /// </summary>
         public async Task<List<Modeles.Fonction>> ObtenirFonctionsDetailleesOrganisation(long identifiantOrganisation, int identifiantNature, TypeEtape typeEtape, bool afficherFonctionsSansUtilisateurs = false)
         {
-            var cleCache = $"fonctionsOrganisation{identifiantOrganisation}_{typeEtape}_{afficherFonctionsSansUtilisateurs}";
+            var cleCache = $"fonctionsOrganisation{identifiantOrganisation}_{identifiantNature}_{typeEtape}_{afficherFonctionsSansUtilisateurs}";
 
             var fonctions = cacheSession.Obtenir<List<Modeles.Fonction>>(cleCache);
             if (fonctions is not null)
@@ -116,8 +116,13 @@ namespace Module.Parapheur.ClientApi
             }
 
             var reponseParapheur = await HttpClient.GetAsync($"ParapheurFonctions/ObtenirListeFonctionsDetailleesParOrganisation?idOrganisation={identifiantOrganisation}&idNature={identifiantNature}&typeEtape={typeEtape}");
+            if (!reponseParapheur.IsSuccessStatusCode)
+            {
+                return [];
+            }
+
             var resultat = JsonConvert.DeserializeObject<RetourApi<List<Modeles.Fonction>>>(await reponseParapheur.Content.ReadAsStringAsync());
-            fonctions = resultat.Payload;
+            fonctions = resultat?.Payload ?? [];
 
             if (!afficherFonctionsSansUtilisateurs)
             {
