@@ -63,16 +63,27 @@ namespace Module.Parapheur.TableauDeBord.Composants
 
         private async Task OnChangeDelegations(bool value)
         {
-            CurrentOptions.AfficherDelegations = value;
+            ObtenirOuAjouterOptions().AfficherDelegations = value;
             await OnChange();
             await ComposantMenuOptions.CloseMenuAsync();
         }
 
         public async Task OnChangeDiagrammeCirculaire(bool value)
         {
-            CurrentOptions.DiagrammeCirculaire = value;
+            ObtenirOuAjouterOptions().DiagrammeCirculaire = value;
             await OnChange();
             await ComposantMenuOptions.CloseMenuAsync();
+        }
+
+        private OptionTableauDeBord ObtenirOuAjouterOptions()
+        {
+            var options = Options.FirstOrDefault(o => o.NomOption == NomOption);
+            if (options == null)
+            {
+                options = new OptionTableauDeBord { NomOption = NomOption };
+                Options.Add(options);
+            }
+            return options;
         }
 
         [Inject]
