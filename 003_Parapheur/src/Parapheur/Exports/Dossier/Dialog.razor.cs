@@ -120,6 +120,7 @@ namespace Module.Parapheur.Exports.Dossier
                     Logger.LogError(Resources.ReponseDossierExporter);
                     Snackbar.Add(Resources.ExportAEchoueSansLibelleSnackbar, Severity.Error);
                     ExportEnCours = false;
+                    StateHasChanged();
                     return;
                 }
 
@@ -128,6 +129,7 @@ namespace Module.Parapheur.Exports.Dossier
                     Logger.LogError(Resources.ReponseServeur);
                     Snackbar.Add(Resources.ExportAEchoueSansLibelleSnackbar, Severity.Error);
                     ExportEnCours = false;
+                    StateHasChanged();
                     return;
                 }
 
@@ -145,6 +147,7 @@ namespace Module.Parapheur.Exports.Dossier
                 Logger.LogError(string.Format(Resources.ExportException, e.ToString()));
                 Snackbar.Add(Resources.ExportAEchoueSansLibelleSnackbar, Severity.Error);
                 ExportEnCours = false;
+                StateHasChanged();
             }
         }
 
