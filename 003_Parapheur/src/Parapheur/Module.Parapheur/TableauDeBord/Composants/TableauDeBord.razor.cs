@@ -85,7 +85,11 @@ public class TableauDeBord : Partage.Composants.TableauDeBord.TableauDeBord
         
         var dossiersParEtat = await ClientTableauDeBord.ObtenirDossiersEmis();
         if (dossiersParEtat == null)
+        {
+            chargementDossiersEmis = false;
+            StateHasChanged();
             return;
+        }
         
         foreach (var item in dossiersParEtat)
         {
