@@ -37,6 +37,10 @@ namespace Module.Parapheur.Preparer.Composants
                                         __builder7.OpenComponent<global::Module.Parapheur.Preparer.Composants.OptionsMonDossier>(23);
                                         __builder7.AddComponentParameter(24, "Parapheur", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::Module.Parapheur.Modeles.Parapheur>(this.Parapheur));
                                         __builder7.AddComponentParameter(25, "ParapheurChanged", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::Microsoft.AspNetCore.Components.EventCallback<global::Module.Parapheur.Modeles.Parapheur>>(global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::Module.Parapheur.Modeles.Parapheur>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => Parapheur = __value, Parapheur))));
+                                        __builder7.AddComponentParameter(52, "ActualiserDateLimite", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<global::Microsoft.AspNetCore.Components.EventCallback<global::System.Nullable<global::System.DateTime>>>(global::Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.Nullable<global::System.DateTime>>(this, async d =>
+                                        {
+                                            await ActualiserDateLimite.InvokeAsync(d);
+                                        })));
                                         __builder7.CloseComponent();
                                         __builder7.AddMarkupContent(26, "\r\n                            <br>\r\n                            ");
                                         __builder7.OpenComponent<global::Module.Parapheur.Preparer.Composants.OptionsMesDocuments>(27);
