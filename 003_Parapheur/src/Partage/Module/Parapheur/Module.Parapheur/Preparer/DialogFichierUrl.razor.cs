@@ -126,7 +126,7 @@ namespace Module.Parapheur.Preparer
         {
             if (string.IsNullOrEmpty(Path.GetExtension(LibelleFichier)))
             {
-                LibelleFichier += Path.GetExtension(UrlFichier);
+                LibelleFichier += Path.GetExtension(UrlFichier.Split("?").First());
             }
 
             var fichierCree = new Fichier
