@@ -10,11 +10,9 @@ namespace Module.Parapheur.Modeles
 
         public DateTime? DateFin { get; set; }
 
-        public string DateDebutToolTip => DateTime.ParseExact(DateDebut.ToString(), "dd/MM/yyyy HH:mm:ss",
-                System.Globalization.CultureInfo.InvariantCulture).ToString("dddd dd MMMM yyyy, HH:mm");
+        public string DateDebutToolTip => DateDebut?.ToString("dddd dd MMMM yyyy, HH:mm") ?? string.Empty;
 
-        public string DateFinToolTip => DateTime.ParseExact(DateFin.ToString(), "dd/MM/yyyy HH:mm:ss",
-                System.Globalization.CultureInfo.InvariantCulture).ToString("dddd dd MMMM yyyy, HH:mm");
+        public string DateFinToolTip => DateFin?.ToString("dddd dd MMMM yyyy, HH:mm") ?? string.Empty;
 
         public int Delegant { get; set; }
 
