@@ -209,7 +209,7 @@ namespace Module.Parapheur.Modeles
 
         public string DateLimiteDossier()
         {
-            if (string.IsNullOrEmpty(DateCreation)) return string.Empty;
+            if (string.IsNullOrEmpty(DateLimite)) return string.Empty;
             var date = ParserEnConsiderantDateFrancaise(DateLimite);
             return
                 $"Date limite : {date.Humanize(utcDate: false, culture: new CultureInfo("fr-FR"))} le {date:dddd dd MMMM yyyy, HH:mm}";
