@@ -137,6 +137,9 @@ public class MenuDocuments : ComponentBase
 
     protected override async Task OnParametersSetAsync()
     {
+        FichiersAAfficher = AfficherSigner
+            ? ListItemFichiers.Where(item => item.Model.EstASigner == true).ToList()
+            : ListItemFichiers;
 
         await base.OnParametersSetAsync();
     }
