@@ -81,7 +81,7 @@ public class HeliosExportService(HttpClient httpClient, ISnackbar snackbar, ILog
                     snackbar.Add(String.Format(Resources.ExportAReussiSnackbar, dossier.Libelle), Severity.Success); //Snack
                     var module = Cache.ObtenirModule((int)Modules.Module.Helios);
                     if (module == null)
-                        return true;
+                        continue;
 
                     if (listeDossiers.Count <= 1)
                     {
