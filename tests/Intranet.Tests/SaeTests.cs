@@ -130,7 +130,7 @@ public class SaeTests : Environnement
         var page = Ouvrir<PageNatures>();
         page.WaitForAssertion(() => Assert.Equal(3, page.FindAll(".selection-plan-classement").Count));
 
-        page.FindAll(".selection-plan-classement")[2].Click();
+        page.InvokeAsync(() => page.FindAll(".selection-plan-classement")[2].Click());
         Dialogues.WaitForAssertion(() => Assert.NotEmpty(Dialogues.FindAll(".plan-class-liste-ligne")));
         Choisir("PC-FACTURE");
         Messages.WaitForAssertion(() => Assert.Contains("n'est plus valide", Messages.Markup));
@@ -148,7 +148,7 @@ public class SaeTests : Environnement
         var page = Ouvrir<PageNatures>();
         page.WaitForAssertion(() => Assert.Equal(3, page.FindAll("tr.e-row").Count));
 
-        page.FindAll(".mud-tab").Single(o => o.TextContent.Contains("Actes")).Click();
+        page.InvokeAsync(() => page.FindAll(".mud-tab").Single(o => o.TextContent.Contains("Actes")).Click());
 
         page.WaitForAssertion(() => Assert.Contains("Arrêtés réglementaires", page.Find("tbody").TextContent));
     }

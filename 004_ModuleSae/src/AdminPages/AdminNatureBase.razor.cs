@@ -37,7 +37,7 @@ namespace Module.Sae.Composants.Administration
 
         protected override async Task OnInitializedAsync()
         {
-            ChargerDroitNatures();
+            await ChargerDroitNatures();
             await base.OnInitializedAsync();
         }
 
