@@ -145,12 +145,12 @@ public class PageBase : Partage.Composants.PageBase<Dossier>
 
                     var te = Dossiers[indexDossier];
 
-                    dossier.Actes = dossierMaj.Actes;
-                    dossier.Libelle = dossierMaj.Actes.Nom;
-                    dossier.DateDecision = dossierMaj.Actes.Transaction.ActDate.Value;
-                    dossier.Nature = dossierMaj.Actes.NatureActeLong;
-                    dossier.LibelleMatiere = ClassificationHelper.ObtenirLibelleMatiere(dossierMaj.Actes.Transaction.Content, MatieresEnfants);
-                    dossier.Objet = dossierMaj.Actes.Transaction.Subject.ToString();
+                    te.Actes = dossierMaj.Actes;
+                    te.Libelle = dossierMaj.Actes.Nom;
+                    te.DateDecision = dossierMaj.Actes.Transaction.ActDate.Value;
+                    te.Nature = dossierMaj.Actes.NatureActeLong;
+                    te.LibelleMatiere = ClassificationHelper.ObtenirLibelleMatiere(dossierMaj.Actes.Transaction.Content, MatieresEnfants);
+                    te.Objet = dossierMaj.Actes.Transaction.Subject.ToString();
                 }
 
                 if (ModeTableau)
@@ -340,12 +340,12 @@ public class PageBase : Partage.Composants.PageBase<Dossier>
         {
             if (dossier.Actes == null)
             {
-                return;
+                continue;
             }
 
             if (dossier.Actes.Transaction == null)
             {
-                return;
+                continue;
             }
 
             dossier.DateDecision = dossier.Actes.Transaction.ActDate.Value;
