@@ -266,7 +266,7 @@ namespace Module.Actes.Composants.Visualisation
                 __builder.OpenComponent<Informations>(0);
                 __builder.AddComponentParameter(1, "EstMenuElementsRecus", EstMenuElementsRecus);
                 __builder.AddComponentParameter(2, "EtapeHistoriques", Historiques);
-                __builder.AddComponentParameter(3, "EtatDossier", Historiques.LastOrDefault().IdEtat);
+                __builder.AddComponentParameter(3, "EtatDossier", Historiques.Count > 0 ? Historiques[^1].IdEtat : default);
                 __builder.AddComponentParameter(4, "DossierCourant", DossierCourant);
                 __builder.AddComponentParameter(5, "Document", VisualisationModel);
                 __builder.AddComponentParameter(6, "DocumentsList", DocumentsList);
