@@ -68,7 +68,8 @@ namespace Module.Actes.Composants.Visualisation
 
                 if (retour != null && retour.Error)
                 {
-                    throw new Exception(retour.Message);
+                    Snackbar.Add(retour.Message, Severity.Error);
+                    return;
                 }
                 await JsRuntime.InvokeVoidAsync("telechargerFichier", nomFichier, "application/octet-stream", octet);
             }
