@@ -48,10 +48,11 @@ namespace Module.Actes.Composants.Dialogs
                 FullWidth = true,
             };
 
+            var utilisateursExclus = Destinataires.Select(u => u.Identifiant).ToList();
             var paramListeUtilisateur = new DialogParameters<DialogListeUtilisateurs>
             {
                 { x => x.SelectionMultiple, true },
-                { x => x.UtilisateursExclus, Destinataires.Select(u => u.Identifiant).ToList() }
+                { x => x.UtilisateursExclus, utilisateursExclus }
             };
 
             var resultDialogUtilisateurs = await DialogService.Show<DialogListeUtilisateurs>("Utilisateurs", paramListeUtilisateur, parameters).Result;
@@ -64,7 +65,7 @@ namespace Module.Actes.Composants.Dialogs
 
             if (selectedItemsCopier == null) return false;
             var destinatairesToRemove = new List<Destinataire>();
-            foreach (var item in Destinataires.Where(u => u.Identifiant > 0))
+            foreach (var item in Destinataires.Where(u => u.Identifiant > 0 && !utilisateursExclus.Contains(u.Identifiant)))
             {
                 var toRemove = false;
                 foreach (var item2 in selectedItemsCopier)
