@@ -458,9 +458,10 @@ namespace Module.Actes.Preparer.Composants
             }
 
             fichier.Identifiant = retourEnvoiFichier.Identifiant;
-            fichier.Nom = typesAnnexesSelectionnable.First().Code + "-" + retourEnvoiFichier.Libelle;
+            string codeType = typesAnnexesSelectionnable.FirstOrDefault()?.Code;
+            fichier.Nom = (codeType == null ? string.Empty : codeType + "-") + retourEnvoiFichier.Libelle;
             fichier.Taille = retourEnvoiFichier.Taille;
-            fichier.TypePJ = typesAnnexesSelectionnable.First().Code;
+            fichier.TypePJ = codeType;
 
             // Contrôle si document budgétaire scellé
             bool documentEnregistrer = fichier.Identifiant != -1 && await ControleDocumentBudgetaire(fichier.Identifiant, fichier.Nom, fichier.EstPrincipal);
@@ -486,12 +487,13 @@ namespace Module.Actes.Preparer.Composants
 
                 ActualiserListeTypeAnnexes();
 
-                fichier.Nom = typesAnnexesSelectionnable.First().Code + "-" + retourEnvoiFichier.Libelle;
+                codeType = typesAnnexesSelectionnable.FirstOrDefault()?.Code;
+                fichier.Nom = (codeType == null ? string.Empty : codeType + "-") + retourEnvoiFichier.Libelle;
                 fichier.Taille = retourEnvoiFichier.Taille;
 
                 if (fichier.Nom.ToLower().EndsWith(".xml"))
                 {
-                    fichier.TypePJ = typesAnnexesSelectionnable.First().Code;
+                    fichier.TypePJ = codeType;
 
                     if (Creer.DesactiverNatureEtMatiere)
                     {
@@ -517,7 +519,7 @@ namespace Module.Actes.Preparer.Composants
                 }
                 else
                 {
-                    fichier.TypePJ = typesAnnexesSelectionnable.First(t => t.Code.StartsWith("99", StringComparison.CurrentCultureIgnoreCase)).Code;
+                    fichier.TypePJ = typesAnnexesSelectionnable.FirstOrDefault(t => t.Code.StartsWith("99", StringComparison.CurrentCultureIgnoreCase))?.Code;
                 }
             }
             //Sinon, je supprime le fichier de la liste et j'affiche un message d'erreur
@@ -551,8 +553,11 @@ namespace Module.Actes.Preparer.Composants
         {
             if (fichier?.TypePJ == null)
             {
-                TypageAnnexe(typesAnnexesSelectionnable.Select(t => t.Code), fichier);
-                return typesAnnexesSelectionnable.First().Code;
+                if (typesAnnexesSelectionnable.Any())
+                {
+                    TypageAnnexe(typesAnnexesSelectionnable.Select(t => t.Code), fichier);
+                }
+                return typesAnnexesSelectionnable.FirstOrDefault()?.Code;
             }
             else
             {
@@ -756,6 +761,7 @@ namespace Module.Actes.Preparer.Composants
         private void TypageAnnexe(IEnumerable<string> valeur, FichierMesDocuments fichier)
         {
             string nouveauType = valeur.ToList().FirstOrDefault().ToString();
+            string ancienTypeFichier = DocumentPrincipal.Identifiant == fichier.Identifiant ? DocumentPrincipal.TypePJ : Annexes.FirstOrDefault(f => f.Identifiant == fichier.Identifiant)?.TypePJ;
 
             if (DocumentPrincipal.Identifiant == fichier.Identifiant)
             {
@@ -775,7 +781,7 @@ namespace Module.Actes.Preparer.Composants
             if (fichier.Identifiant == DossierCourant.Document.Identifiant)
             {
                 //On modifie le nom du document principal avec le nouveau type.
-                var ancienType = DossierCourant.Document.TypePJ; //J'enregistre l'ancien type
+                var ancienType = ancienTypeFichier; //J'enregistre l'ancien type
                 DossierCourant.Document.TypePJ = nouveauType;
                 RenomageDocumentPrincipalAvecType(nouveauType, ancienType);
             }
@@ -783,7 +789,7 @@ namespace Module.Actes.Preparer.Composants
             {
                 //On modifie le nom des annexes avec le nouveau type. 
                 //Je récupère l'ancien type de l'annexe
-                var ancienType = DossierCourant.Annexes.Where(a => a.Identifiant == fichier.Identifiant).FirstOrDefault().TypePJ;
+                var ancienType = ancienTypeFichier;
                 DossierCourant.Annexes.Where(a => a.Identifiant == fichier.Identifiant).FirstOrDefault().TypePJ = nouveauType;
                 //Je passe en paramettre le nouveau type
                 RenomageAnnexeAvecType(nouveauType, ancienType, fichier.Identifiant);
