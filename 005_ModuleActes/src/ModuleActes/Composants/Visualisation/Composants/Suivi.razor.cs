@@ -67,6 +67,12 @@ namespace Module.Actes.Composants.Visualisation
         /// <param name="e">file dropped or selected</param>
         private async Task NewOnInputFileChanged(InputFileChangeEventArgs e)
         {
+            if (e.FileCount > 10)
+            {
+                Snackbar.Add("Vous ne pouvez pas importer plus de 10 documents à la fois.", Severity.Warning);
+                return;
+            }
+
             chargement = true;
             var imageFiles = e.GetMultipleFiles(10);
 
