@@ -59,21 +59,28 @@ namespace Module.Actes.Historique.Dialogs
 
         private async void Valider()
         {
-            StringContent content = new StringContent(
-                JsonConvert.SerializeObject(new { ids = IdsDossiersSelectionnes, options = ObtenirOptions() }),
-                Encoding.UTF8,
-                "application/json");
-            HttpResponseMessage return1 =
-                await HttpClient!.PostAsync("ControleLegalite/ExporterActe", content);
-            if (!return1.IsSuccessStatusCode)
+            try
+            {
+                StringContent content = new StringContent(
+                    JsonConvert.SerializeObject(new { ids = IdsDossiersSelectionnes, options = ObtenirOptions() }),
+                    Encoding.UTF8,
+                    "application/json");
+                HttpResponseMessage return1 =
+                    await HttpClient!.PostAsync("ControleLegalite/ExporterActe", content);
+                if (!return1.IsSuccessStatusCode)
+                {
+                    MudDialog!.Close(DialogResult.Ok(false));
+                    return;
+                }
+                var testToExport = await return1.Content.ReadAsByteArrayAsync();
+                await JsRuntime!.InvokeVoidAsync("telechargerFichier", "Export.txt", "application/octet-stream",
+                    testToExport);
+                MudDialog!.Close(DialogResult.Ok(true));
+            }
+            catch (Exception)
             {
                 MudDialog!.Close(DialogResult.Ok(false));
-                return;
             }
-            var testToExport = await return1.Content.ReadAsByteArrayAsync();
-            await JsRuntime!.InvokeVoidAsync("telechargerFichier", "Export.txt", "application/octet-stream",
-                testToExport);
-            MudDialog!.Close(DialogResult.Ok(true));
         }
 
         protected override void BuildRenderTree(RenderTreeBuilder builder)
