@@ -174,6 +174,7 @@ namespace Module.Actes.Composants.Tampon
                 {
                     Snackbar.Add("Une erreur est survenue lors de l'enregistrement des coordonnées du tampon.", Severity.Error);
                     await OnClose.InvokeAsync();
+                    return;
                 }
             }
 
