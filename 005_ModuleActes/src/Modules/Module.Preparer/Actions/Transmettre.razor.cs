@@ -40,6 +40,7 @@ namespace Module.Actes.Preparer.Actions
             List<int> identifiants = DossiersSelectionnes.Select(dossier => dossier.Identifiant).ToList();
 
             PreparerHelper preparerHelper = new(ClientPreparer, CertificatService, WebsocketFactory);
+            List<Dossier> dossiersEnvoyes = new();
 
             foreach (Dossier dossierEnvoyer in DossiersSelectionnes)
             {
@@ -54,8 +55,13 @@ namespace Module.Actes.Preparer.Actions
                     {
                         Snackbar.Add(string.Format(PartageResources.ErreurAuthentificationParCertificat), Severity.Error);
                     }
+                    foreach (Dossier dossierEnvoye in dossiersEnvoyes)
+                    {
+                        await SupprimerDossier(dossierEnvoye);
+                    }
                     return false;
                 }
+                dossiersEnvoyes.Add(dossierEnvoyer);
             }
 
             foreach (Dossier dossierEnvoyer in DossiersSelectionnes)
