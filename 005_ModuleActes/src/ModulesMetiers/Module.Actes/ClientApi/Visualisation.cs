@@ -35,7 +35,8 @@ public class Visualisation(HttpClient httpClient) : ClientApiBase(httpClient)
         string chaine = await httpRep.Content.ReadAsStringAsync();
         if (string.IsNullOrEmpty(chaine)) return null;
 
-        DocumentActes document = JsonConvert.DeserializeObject<Core.Modeles.RetourApi<DocumentActes>>(chaine).Payload;
+        DocumentActes? document = JsonConvert.DeserializeObject<Core.Modeles.RetourApi<DocumentActes>>(chaine)?.Payload;
+        if (document == null) return null;
         document.Identifiant = idMsg;
 
         return document;
