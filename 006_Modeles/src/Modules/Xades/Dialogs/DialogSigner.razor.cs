@@ -147,6 +147,7 @@ namespace Module.Helios.Signer.Dialogs
                     {
                         progressionDossier.Etat = Severity.Warning;
                         MudDialog.Cancel();
+                        return;
                     }
                     catch (Exception ex)
                     {
@@ -154,6 +155,7 @@ namespace Module.Helios.Signer.Dialogs
                         Console.WriteLine(ex.ToString());
                         Snackbar.Add(string.Format(Resources.SignatureErreur, dossier.Libelle, ex.Message), Severity.Error);
                         MudDialog.Cancel();
+                        return;
                     }
                 }
             }
@@ -329,7 +331,7 @@ namespace Module.Helios.Signer.Dialogs
 
             dynamic signatureReponse = await SignatureClient.SignerDossier(dossier.Identifiant, certificat.Identifiant, certificat.MotdePasse);
 
-            if (!signatureReponse.Valeur || signatureReponse.Motif == null)
+            if (!signatureReponse.Valeur)
             {
                 throw new DataException("La signature a échoué");
             }
