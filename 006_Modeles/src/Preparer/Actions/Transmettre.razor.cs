@@ -45,6 +45,7 @@ namespace Module.Helios.Preparer.Actions
                 return false;
             }
 
+            List<Dossier> dossiersEnvoyes = new List<Dossier>();
             foreach (Dossier dossier in DossiersSelectionnes)
             {
                 (bool reussite, bool certificat) = await EnvoyerDossier(dossier);
@@ -61,8 +62,13 @@ namespace Module.Helios.Preparer.Actions
                         Severity.Error);
                     }
                     
+                    foreach (Dossier dossierEnvoye in dossiersEnvoyes)
+                    {
+                        await SupprimerDossier(dossierEnvoye);
+                    }
                     return false;
                 }
+                dossiersEnvoyes.Add(dossier);
             }
 
             foreach (Dossier dossier in DossiersSelectionnes)
