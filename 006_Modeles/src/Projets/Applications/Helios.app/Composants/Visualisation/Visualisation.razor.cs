@@ -159,6 +159,8 @@ namespace Module.Helios.Composants.Visualisation
                 // On obtient l’aperçu HTML
                 this.Html = await this.ClientVisualisation.ObtenirApercuHtml(identifiantDossier);
 
+                this.Texte = null;
+
                 if (!string.IsNullOrEmpty(Html) && (EtatDossier)Etat != EtatDossier.Preparation && !Html.Contains("table") && !Html.Contains(".contenuTexte"))
                 {
                     this.Texte = Html;
