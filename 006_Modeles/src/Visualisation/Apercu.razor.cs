@@ -202,7 +202,7 @@ namespace Module.Helios.Composants.Visualisation
                 {
                     __builder.OpenComponent<MudText>(21);
                     __builder.AddAttribute(22, "Style", " height: 100%; overflow-x: auto;");
-                    __builder.AddAttribute(23, "ChildContent", (RenderFragment)(xmlBuilder => xmlBuilder.AddContent(24, (MarkupString) contenuXml)));
+                    __builder.AddAttribute(23, "ChildContent", (RenderFragment)(xmlBuilder => xmlBuilder.AddContent(24, contenuXml)));
                     __builder.CloseComponent();
                 }
                 else
