@@ -32,6 +32,9 @@ public partial class PageTableauDeBord : FluxorComponent
         DateFin = dateFin;
         tableauDeBordReception?.ActiverChargement();
         Stats = await ClientTableauDeBord.ChargerStatistiques(dateDebut, dateFin);
-        await tableauDeBordReception.Reinitialiser();
+        if (tableauDeBordReception != null)
+        {
+            await tableauDeBordReception.Reinitialiser();
+        }
     }
 }
