@@ -115,9 +115,9 @@ public class PageBase : Partage.Composants.PageBase<Dossier>
       else
       {
         if (EtatEnfant > 0)
-          await (TableauDossiers?.DefaultGrid?.FilterByColumnAsync("EtatLibelle", "equal", Helpers.Etat.ObtenirLibelle(EtatEnfant)));
+          await (TableauDossiers?.DefaultGrid?.FilterByColumnAsync("EtatLibelle", "equal", Helpers.Etat.ObtenirLibelle(EtatEnfant)) ?? Task.CompletedTask);
         else
-          await (TableauDossiers?.DefaultGrid?.ClearFilteringAsync());
+          await (TableauDossiers?.DefaultGrid?.ClearFilteringAsync() ?? Task.CompletedTask);
       }
 
       OnChargerDossiers();
@@ -127,6 +127,9 @@ public class PageBase : Partage.Composants.PageBase<Dossier>
     catch (Exception exception)
     {
       Console.WriteLine(exception);
+      Chargement = false;
+      Snackbar.Add(exception.Message, Severity.Error);
+      StateHasChanged();
     }
   }
 
