@@ -147,7 +147,7 @@ namespace Module.Facture.Composants.Dialogs
                         {
                             foreach (string valeur in recherche.Valeurs)
                             {
-                                AjouterCaseACocher(elements, recherche);
+                                AjouterOption(elements, valeur, valeur);
                             }
                         }));
                     }
