@@ -84,6 +84,7 @@ public partial class PageBase<TItem> : ComponentBase where TItem : class, IDossi
         if (changement && premierChargementFait)
         {
             FiltreEtatsTextuels = string.IsNullOrEmpty(Etats) ? new() : Etats.Split(',', StringSplitOptions.RemoveEmptyEntries).ToList();
+            FiltreNatureSuivi = string.IsNullOrEmpty(NatureSuivi) ? null : NatureSuivi;
             if (TableauDossiers?.DefaultGrid != null)
                 await TableauDossiers.DefaultGrid.ClearFilteringAsync();
             await ChargerDossiers();
