@@ -34,9 +34,10 @@ public class RechercheAvanceeBase<TRecherche> : ComponentBase where TRecherche :
 
     protected override void OnInitialized()
     {
-        Recherche ??= Activator.CreateInstance<TRecherche>();
+        if (Recherche == null && !typeof(TRecherche).IsInterface && !typeof(TRecherche).IsAbstract)
+            Recherche = Activator.CreateInstance<TRecherche>();
         // Une recherche qui n'est celle d'aucun profil est gardée comme recherche temporaire (sans libellé).
-        ProfilSelectionne = Profils?.FirstOrDefault(p => Recherche.IdProfil == p.Identifiant || IsEqualsRecherche(p.Recherche, Recherche))
+        ProfilSelectionne = Recherche == null ? null : Profils?.FirstOrDefault(p => Recherche.IdProfil == p.Identifiant || IsEqualsRecherche(p.Recherche, Recherche))
             ?? new ProfilRecherche { Identifiant = Recherche.IdProfil, Recherche = Recherche };
         chargementCriteresRecherche = false;
         Etat = EtatRecherche.EnAttenteTermine;
