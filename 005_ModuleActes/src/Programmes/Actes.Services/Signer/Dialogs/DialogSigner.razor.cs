@@ -111,7 +111,9 @@ public class DialogSigner: ComponentBase
                 if (!AutoriseAction(dossier))
                 {
                     Snackbar.Add("Action impossible ", Severity.Warning);
-                    throw new OperationCanceledException();
+                    progressionDossier.Etat = Severity.Warning;
+                    MudDialog.Cancel();
+                    return;
                 }
 
                 try
