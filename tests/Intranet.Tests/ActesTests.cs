@@ -216,6 +216,10 @@ public class ActesTests : Environnement
 
         page.FindAll("tr.e-row").First(l => l.TextContent.Contains("DEL2026_100")).QuerySelector(".row-openable").Click();
         Dialogues.WaitForAssertion(() => Assert.Contains("99_AU-deliberation.pdf", Dialogues.Markup));
+        // Un autre type de pièce : son code remplace l'ancien en tête du nom
+        var typage = Dialogues.FindComponents<MudBlazor.MudSelect<string>>().First(s => s.Instance.Value == "99_AU").Instance.SelectedValuesChanged;
+        Dialogues.InvokeAsync(() => typage.InvokeAsync(["99_DE"]));
+        Dialogues.WaitForAssertion(() => Assert.Contains("99_DE-deliberation.pdf", Dialogues.Markup));
         Saisir("Objet", "Aire de jeux du parc");
         Dialogue("Enregistrer");
         var rechargee = Render<PagePreparer>();
@@ -422,9 +426,17 @@ public class ActesTests : Environnement
         Bulles.WaitForAssertion(() => Bulles.FindAll(".mud-menu-item, .mud-list-item").First(e => e.TextContent.Contains("Transférer un mail")).Click());
         Dialogue("Ajouter un destinataire");
         Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-dialog tbody input").Last().Change("prefecture@example.org"));
+        // Des utilisateurs choisis en deux fois : le second choix garde le premier
+        foreach (string utilisateur in new[] { "Hugo Bernard", "Jeanne Dupont" })
+        {
+            Dialogue("Sélectionner un utilisateur");
+            Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-list-item").First(i => i.TextContent.Contains(utilisateur)).Click());
+            Dialogue("Valider");
+        }
+        Dialogues.WaitForAssertion(() => Assert.Contains("jeanne.dupont@demo.local", Dialogues.Markup));
         Dialogue("Valider");
         Messages.WaitForAssertion(() => Assert.Contains(Api.Points.Actes.CourrielsActes, c => c.Destinataires.Contains("prefecture@example.org")
-            && c.Objet == "Actes DEL2025_003"));
+            && c.Destinataires.Contains("hugo.bernard@demo.local") && c.Destinataires.Contains("jeanne.dupont@demo.local") && c.Objet == "Actes DEL2025_003"));
     }
 
     [Fact]

@@ -146,6 +146,34 @@ public class FormulaireTests : Environnement
     }
 
     [Fact]
+    public async Task GestionModeles_CopieDeDeuxModeles_ChaqueCopieGardeLaNatureDeSonModele()
+    {
+        var page = OuvrirListe<PageListeModeles>();
+        void Cocher(string modele) => page.WaitForAssertion(() => page.FindAll("tr.e-row").First(r => r.TextContent.Contains(modele)).Click());
+        Cocher("Bon de commande");
+        Cocher("Demande de congés");
+        Cliquer(page, "Copier");
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-dialog button").First(b => b.TextContent.Trim() == "Valider").Click());
+        page.WaitForAssertion(() => Assert.Equal(2, page.FindAll("tr.e-row").Count(r => r.TextContent.Contains("(copie)"))));
+
+        var modeles = Services.GetRequiredService<Module.Formulaire.ClientApi.ModeleFormulaire>();
+        var copies = (await modeles.ChargerModelesGestion()).Where(m => m.Libelle.EndsWith("(copie)")).ToList();
+        foreach (var copie in copies)
+            await modeles.SupprimerModele(copie.Identifiant);
+        Assert.Equal([2], copies.Single(m => m.Libelle == "Bon de commande (copie)").IdsNature);
+        Assert.Equal([1], copies.Single(m => m.Libelle == "Demande de congés (copie)").IdsNature);
+    }
+
+    [Fact]
+    public void GestionModeles_Publication_LeCodeDIntegrationFermeSonScriptAvantLIframe()
+    {
+        var page = OuvrirListe<PageListeModeles>();
+        page.WaitForAssertion(() => page.FindAll("tr.e-row").First(r => r.TextContent.Contains("Demande de congés")).QuerySelector(".row-openable").Click());
+        Dialogues.WaitForAssertion(() => Dialogues.FindAll(".mud-tab").First(o => o.TextContent.Contains("Publication")).Click());
+        Dialogues.WaitForAssertion(() => Assert.Contains("rixform();</script>\n<iframe id=\"iframeIxFormulaire\"", Dialogues.Find("code.code-iframe-formulaire").TextContent));
+    }
+
+    [Fact]
     public async Task GestionModeles_ExportVersIXParapheur_ReglagesEnregistres_LaSaisieEnregistreeEstExportee()
     {
         // Le concepteur form.io (JavaScript) rend les composants du modèle à l'enregistrement.

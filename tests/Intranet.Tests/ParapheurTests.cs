@@ -72,6 +72,19 @@ public class ParapheurTests : Environnement
     }
 
     [Fact]
+    public void RechercheAvancee_LaCopieDeLaRechercheGardeLesDatesChoisies()
+    {
+        // La recherche avancée s'ouvre sur une copie de la recherche de la page (IRecherche.Clone)
+        var recherche = new Module.Parapheur.Modeles.Recherche { ActiverDateLimite = true, ActiverFiltreDate = true };
+        recherche.DateLimite.DateFin = recherche.DateReference.DateFin = new DateTime(2026, 3, 31);
+
+        var copie = (Module.Parapheur.Modeles.Recherche)((Partage.Helpers.Modeles.IRecherche)recherche).Clone();
+
+        Assert.Equal(new DateTime(2026, 3, 31), copie.DateLimite.DateFin);
+        Assert.Equal(new DateTime(2026, 3, 31), copie.DateReference.DateFin);
+    }
+
+    [Fact]
     public void Visualisation_ParRoute_DocumentsCircuitEtMenuDesActions()
     {
         var page = OuvrirDossier("Convocation du conseil municipal");
