@@ -27,8 +27,8 @@ app.MapHelios();
 app.MapFacture();
 app.MapFormulaire();
 app.MapParapheur();
-app.MapParapheurPartie2();
-app.MapParapheurPartie3();
+app.MapParapheurFormulaires();
+app.MapParapheurAgent();
 
 app.MapFallbackToFile("index.html");
 app.Run();

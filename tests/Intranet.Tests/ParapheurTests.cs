@@ -8,7 +8,7 @@ using Module.Parapheur.Viser;
 namespace Intranet.Tests;
 
 /// <summary>
-/// iXParapheur partie 1 : listes par état, recherche, visualisation d'un dossier (documents, informations, messages,
+/// iXParapheur : listes par état, recherche, visualisation d'un dossier (documents, informations, messages,
 /// circuit), contre stubs/Api.
 /// </summary>
 public class ParapheurTests : Environnement

@@ -8,9 +8,9 @@ namespace Api.Points;
 /// iXParapheur, actions du circuit : l'agent local du poste (remplaçant simple) qui répond, présente ses certificats
 /// et ouvre un document dans l'éditeur du poste (sa signature PAdES est dans ParapheurActions).
 /// </summary>
-public static class ParapheurPartie3
+public static class ParapheurAgent
 {
-    public static void MapParapheurPartie3(this WebApplication app)
+    public static void MapParapheurAgent(this WebApplication app)
     {
         // L'agent répond : il est lancé.
         app.MapGet("agent/Version", () => Results.Text("1.0.0"));

@@ -6,9 +6,9 @@ namespace Api.Points;
 /// iXParapheur, préparation d'un dossier : modèles de formulaire iXFormulaire proposés pour créer des annexes
 /// (les autres points de la préparation sont dans ParapheurDossiers, ParapheurDocuments et ParapheurReferentiel).
 /// </summary>
-public static class ParapheurPartie2
+public static class ParapheurFormulaires
 {
-    public static void MapParapheurPartie2(this WebApplication app)
+    public static void MapParapheurFormulaires(this WebApplication app)
     {
         var formulaires = app.Services.GetRequiredService<DonneesFormulaire>();
 

@@ -18,14 +18,14 @@ using ClientEmplacement = Module.Parapheur.ClientApi.Emplacement;
 namespace Intranet.Tests;
 
 /// <summary>
-/// iXParapheur partie 2 : préparer un dossier (Creer, DialogCreer, documents, identité, circuit, annexes, barre d'outils),
+/// iXParapheur : préparer un dossier (Creer, DialogCreer, documents, identité, circuit, annexes, barre d'outils),
 /// à travers les composants du module et ses ClientApi, contre stubs/Api.
 /// </summary>
-public class ParapheurPartie2Tests : Environnement
+public class ParapheurPreparerTests : Environnement
 {
     private static readonly byte[] Pdf = "%PDF-1.4\n1 0 obj<</Type/Catalog>>endobj\ntrailer<</Root 1 0 R>>\n%%EOF\n"u8.ToArray();
 
-    public ParapheurPartie2Tests()
+    public ParapheurPreparerTests()
     {
         Services.GetRequiredService<IAuthService>().Login("admin", "admin").GetAwaiter().GetResult();
     }

@@ -14,13 +14,13 @@ using Module.Parapheur.Viser;
 namespace Intranet.Tests;
 
 /// <summary>
-/// iXParapheur partie 3 : actions du circuit depuis les listes (visa, visa intermédiaire, récupération, refus,
+/// iXParapheur : actions du circuit depuis les listes (visa, visa intermédiaire, récupération, refus,
 /// signature, clôture, interruption) et messages du dossier, contre stubs/Api. Chaque test travaille sur une copie
 /// neuve d'un dossier semé.
 /// </summary>
-public class ParapheurPartie3Tests : Environnement
+public class ParapheurCircuitTests : Environnement
 {
-    public ParapheurPartie3Tests()
+    public ParapheurCircuitTests()
     {
         // Écran de bureau : les actions masquées sur petit écran (Récupérer) et la colonne de la visualisation s'affichent.
         JSInterop.Setup<MudBlazor.Services.BrowserWindowSize>("mudResizeListener.getBrowserWindowSize")

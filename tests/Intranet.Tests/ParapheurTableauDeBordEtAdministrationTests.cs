@@ -15,11 +15,11 @@ using MudBlazor.Services;
 namespace Intranet.Tests;
 
 /// <summary>
-/// iXParapheur partie 4 : tableau de bord, délégations, administration, exports et relance, contre stubs/Api.
+/// iXParapheur : tableau de bord, délégations, administration, exports et relance, contre stubs/Api.
 /// </summary>
-public class ParapheurPartie4Tests : Environnement
+public class ParapheurTableauDeBordEtAdministrationTests : Environnement
 {
-    public ParapheurPartie4Tests()
+    public ParapheurTableauDeBordEtAdministrationTests()
     {
         Services.GetRequiredService<IAuthService>().Login("admin", "admin").GetAwaiter().GetResult();
         // Fenêtre d'un poste de bureau, que MudBlazor lit en JavaScript

@@ -1,7 +1,7 @@
 namespace Api.Points;
 
 /// <summary>
-/// iXParapheur partie 4 : un dossier du parapheur exporté vers iXActes y devient un acte à préparer
+/// iXParapheur : un dossier du parapheur exporté vers iXActes y devient un acte à préparer
 /// (appelé par le point ExportParapheurActe/Exporter du bouchon d'iXParapheur).
 /// </summary>
 public static partial class Actes
