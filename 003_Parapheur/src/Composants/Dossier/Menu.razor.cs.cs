@@ -1,3 +1,0 @@
-namespace Module.Parapheur.Composants.Dossier
-{
-}
