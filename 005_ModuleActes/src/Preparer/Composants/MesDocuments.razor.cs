@@ -761,7 +761,8 @@ namespace Module.Actes.Preparer.Composants
         private void TypageAnnexe(IEnumerable<string> valeur, FichierMesDocuments fichier)
         {
             string nouveauType = valeur.ToList().FirstOrDefault().ToString();
-            string ancienTypeFichier = DocumentPrincipal.Identifiant == fichier.Identifiant ? DocumentPrincipal.TypePJ : Annexes.FirstOrDefault(f => f.Identifiant == fichier.Identifiant)?.TypePJ;
+            //J'enregistre l'ancien type, avant que le document ou l'annexe ne prenne le nouveau
+            string ancienType = DocumentPrincipal.Identifiant == fichier.Identifiant ? DocumentPrincipal.TypePJ : Annexes.FirstOrDefault(f => f.Identifiant == fichier.Identifiant)?.TypePJ;
 
             if (DocumentPrincipal.Identifiant == fichier.Identifiant)
             {
@@ -781,15 +782,12 @@ namespace Module.Actes.Preparer.Composants
             if (fichier.Identifiant == DossierCourant.Document.Identifiant)
             {
                 //On modifie le nom du document principal avec le nouveau type.
-                var ancienType = ancienTypeFichier; //J'enregistre l'ancien type
                 DossierCourant.Document.TypePJ = nouveauType;
                 RenomageDocumentPrincipalAvecType(nouveauType, ancienType);
             }
             else
             {
                 //On modifie le nom des annexes avec le nouveau type. 
-                //Je récupère l'ancien type de l'annexe
-                var ancienType = ancienTypeFichier;
                 DossierCourant.Annexes.Where(a => a.Identifiant == fichier.Identifiant).FirstOrDefault().TypePJ = nouveauType;
                 //Je passe en paramettre le nouveau type
                 RenomageAnnexeAvecType(nouveauType, ancienType, fichier.Identifiant);
