@@ -134,23 +134,23 @@ public class PageBase : Partage.Composants.PageBase<Dossier>
 
                 foreach (var item in dossiers)
                 {
-                    var dsp = Dossiers.FirstOrDefault(d => d.Identifiant == item.Identifiant);
+                    var dossierSupprime = Dossiers.FirstOrDefault(d => d.Identifiant == item.Identifiant);
 
-                    Dossiers.Remove(dsp);
+                    Dossiers.Remove(dossierSupprime);
                 }
 
                 foreach (var dossierMaj in lstDossierModifie.Except(dossiers).ToList())
                 {
                     var indexDossier = Dossiers.IndexOf(Dossiers.FirstOrDefault(d => d.Identifiant == dossierMaj.Identifiant));
 
-                    var te = Dossiers[indexDossier];
+                    var dossierAffiche = Dossiers[indexDossier];
 
-                    te.Actes = dossierMaj.Actes;
-                    te.Libelle = dossierMaj.Actes.Nom;
-                    te.DateDecision = dossierMaj.Actes.Transaction.ActDate.Value;
-                    te.Nature = dossierMaj.Actes.NatureActeLong;
-                    te.LibelleMatiere = ClassificationHelper.ObtenirLibelleMatiere(dossierMaj.Actes.Transaction.Content, MatieresEnfants);
-                    te.Objet = dossierMaj.Actes.Transaction.Subject.ToString();
+                    dossierAffiche.Actes = dossierMaj.Actes;
+                    dossierAffiche.Libelle = dossierMaj.Actes.Nom;
+                    dossierAffiche.DateDecision = dossierMaj.Actes.Transaction.ActDate.Value;
+                    dossierAffiche.Nature = dossierMaj.Actes.NatureActeLong;
+                    dossierAffiche.LibelleMatiere = ClassificationHelper.ObtenirLibelleMatiere(dossierMaj.Actes.Transaction.Content, MatieresEnfants);
+                    dossierAffiche.Objet = dossierMaj.Actes.Transaction.Subject.ToString();
                 }
 
                 if (ModeTableau)

@@ -65,16 +65,16 @@ namespace Module.Actes.Historique.Dialogs
                     JsonConvert.SerializeObject(new { ids = IdsDossiersSelectionnes, options = ObtenirOptions() }),
                     Encoding.UTF8,
                     "application/json");
-                HttpResponseMessage return1 =
+                HttpResponseMessage reponse =
                     await HttpClient!.PostAsync("ControleLegalite/ExporterActe", content);
-                if (!return1.IsSuccessStatusCode)
+                if (!reponse.IsSuccessStatusCode)
                 {
                     MudDialog!.Close(DialogResult.Ok(false));
                     return;
                 }
-                var testToExport = await return1.Content.ReadAsByteArrayAsync();
+                var contenuExport = await reponse.Content.ReadAsByteArrayAsync();
                 await JsRuntime!.InvokeVoidAsync("telechargerFichier", "Export.txt", "application/octet-stream",
-                    testToExport);
+                    contenuExport);
                 MudDialog!.Close(DialogResult.Ok(true));
             }
             catch (Exception)
