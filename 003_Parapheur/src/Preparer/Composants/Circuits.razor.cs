@@ -62,6 +62,10 @@ namespace Module.Parapheur.Preparer.Composants
             }
         }
 
+        /// <summary>Étape de service ou de fonction sans aucun utilisateur.</summary>
+        private static bool EstEtapeVide(Modeles.Circuit acteur) =>
+            acteur.Destinataire is Modeles.Circuit.CategorieDestinataire.Service or Modeles.Circuit.CategorieDestinataire.Fonction && acteur.NombreUtilisateurs == 0;
+
         /// <summary>Compte les utilisateurs des services et fonctions du circuit ; prévient si l'un n'en a aucun.</summary>
         public async Task ActualisationServiceFonctionVide(List<Modeles.Circuit> acteurs, bool afficherAvertissement)
         {
@@ -79,10 +83,11 @@ namespace Module.Parapheur.Preparer.Composants
             }
 
             verificationFaite = true;
-            bool etapeVide = (acteurs ?? new List<Modeles.Circuit>()).Any(a => a.Destinataire is Modeles.Circuit.CategorieDestinataire.Service or Modeles.Circuit.CategorieDestinataire.Fonction && a.NombreUtilisateurs == 0);
+            bool etapeVide = (acteurs ?? new List<Modeles.Circuit>()).Any(EstEtapeVide);
             if (PageCreer != null)
             {
-                PageCreer.AvertissementFonctionServiceSansActeur = etapeVide;
+                // L'avertissement de la page vaut pour tout le circuit, pas seulement pour les étapes comptées ici.
+                PageCreer.AvertissementFonctionServiceSansActeur = ActeursCircuit.Any(EstEtapeVide);
             }
 
             if (etapeVide && afficherAvertissement)
@@ -168,10 +173,6 @@ namespace Module.Parapheur.Preparer.Composants
 
             ActeursCircuit.AddRange(acteurs);
             await ActualisationServiceFonctionVide(acteurs, true);
-            if (PageCreer != null)
-            {
-                PageCreer.AvertissementFonctionServiceSansActeur = ActeursCircuit.Any(a => a.Destinataire is Modeles.Circuit.CategorieDestinataire.Service or Modeles.Circuit.CategorieDestinataire.Fonction && a.NombreUtilisateurs == 0);
-            }
             await ActeursCircuitChanged.InvokeAsync(ActeursCircuit);
         }
 
