@@ -201,7 +201,7 @@ namespace Module.Parapheur.Preparer
 
                     StateHasChanged();
 
-                    Module.Parapheur.Modeles.Parapheur parapheurCharge = await DossierClient.ChargerParapheur(identifiant);
+                    var parapheurCharge = await DossierClient.ChargerParapheur(identifiant);
                     if (parapheurCharge == null)
                     {
                         return;
