@@ -242,6 +242,15 @@ public class ActesTests : Environnement
         page.WaitForAssertion(() => Assert.DoesNotContain(Lignes(page), l => l.Contains("DEL2025_001")));
         var signer = Render<PageSigner>();
         signer.WaitForAssertion(() => Assert.Contains(Lignes(signer), l => l.Contains("DEL2025_001")));
+
+        // Avec le certificat exigé, choisi dans la boîte de choix, l'acte part ; son mot de passe ne paraît dans aucune adresse.
+        Services.GetRequiredService<Partage.Composants.Certificats.CertificatService>().CertificatSelectionne =
+            new Partage.Composants.Modeles.Certificat { Identifiant = "CERT-SERVEUR-ACTES", NumeroSerie = "CERT-SERVEUR-ACTES", MotdePasse = "actes" };
+        Cocher(page, "ARR2025_014");
+        Action(page, "Transmettre");
+        Dialogue("Valider");
+        page.WaitForAssertion(() => Assert.DoesNotContain(Lignes(page), l => l.Contains("ARR2025_014")));
+        Assert.DoesNotContain(Requetes, r => r.Query.Contains("motDePasse", StringComparison.OrdinalIgnoreCase));
     }
 
     [Fact]
@@ -296,6 +305,7 @@ public class ActesTests : Environnement
 
         Signer("actes");
         Messages.WaitForAssertion(() => Assert.Contains("Signature du dossier DEL2025_002 réalisé avec succès", Messages.Markup));
+        Assert.DoesNotContain(Requetes, r => r.Query.Contains("MotDePasse", StringComparison.OrdinalIgnoreCase));
         var viser = Render<PageViser>();
         viser.WaitForAssertion(() => Assert.Contains(Lignes(viser), l => l.Contains("DEL2025_002")));
     }

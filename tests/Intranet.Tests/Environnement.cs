@@ -24,7 +24,7 @@ public class Environnement : BunitContext, IAsyncLifetime
     {
         DefaultWaitTimeout = TimeSpan.FromSeconds(30);
         JSInterop.Mode = JSRuntimeMode.Loose;
-        Services.AddScoped(_ => api.CreateClient());
+        Services.AddScoped(_ => api.CreateDefaultClient(new Journal(Requetes)));
         // Réglages que le programme lit dans wwwroot/appsettings.json.
         Services.AddSingleton<IConfiguration>(new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string>
         {
@@ -77,6 +77,20 @@ public class Environnement : BunitContext, IAsyncLifetime
         await agent.StartAsync();
         Services.GetRequiredService<IConfiguration>()["UrlAgent"] = agent.Urls.First() + "/";
         return agent;
+    }
+
+    /// <summary>
+    /// Adresses des requêtes que le programme a envoyées au bouchon, dans l'ordre.
+    /// </summary>
+    protected List<Uri> Requetes { get; } = [];
+
+    private class Journal(List<Uri> requetes) : DelegatingHandler
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage requete, CancellationToken annulation)
+        {
+            lock (requetes) requetes.Add(requete.RequestUri);
+            return base.SendAsync(requete, annulation);
+        }
     }
 
     public Task InitializeAsync() => Task.CompletedTask;

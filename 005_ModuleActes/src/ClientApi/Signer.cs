@@ -69,7 +69,8 @@ public class Signer(HttpClient httpClient) : ClientApiBase(httpClient)
     /// <returns><bool/></returns>
     public async Task<bool> SignerDossier(int idMsg, string certifIdentifiant, string motDePasse)
     {
-        var response = await HttpClient.GetAsync($"ControleLegalite/Signer?idMsg={idMsg}&Certificat={certifIdentifiant}&MotDePasse={Uri.EscapeDataString(motDePasse ?? string.Empty)}");
+        var contenu = new StringContent(JsonConvert.SerializeObject(new { MotDePasse = motDePasse ?? string.Empty }), System.Text.Encoding.UTF8, "application/json");
+        var response = await HttpClient.PostAsync($"ControleLegalite/Signer?idMsg={idMsg}&Certificat={certifIdentifiant}", contenu);
 
         if (!response.IsSuccessStatusCode)
         {

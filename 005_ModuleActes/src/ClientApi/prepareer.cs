@@ -264,9 +264,9 @@ public class Preparer(HttpClient httpClient) : ClientApiBase(httpClient)
 	/// <returns><bool/></returns>
 	public async Task<bool> VerifierCertificat(Certificat certificat)
 	{
-		var jsonIdentifiantContenu = new StringContent("{}", Encoding.UTF8, "application/json");
+		var jsonIdentifiantContenu = new StringContent(JsonConvert.SerializeObject(new { MotDePasse = certificat.MotdePasse ?? string.Empty }), Encoding.UTF8, "application/json");
 
-		var response = await HttpClient.PostAsync($"ControleLegalite/VerifierCertificat?numeroSerie={certificat.NumeroSerie}&idCert={certificat.Identifiant}&motDePasse={Uri.EscapeDataString(certificat.MotdePasse ?? string.Empty)}", jsonIdentifiantContenu);
+		var response = await HttpClient.PostAsync($"ControleLegalite/VerifierCertificat?numeroSerie={certificat.NumeroSerie}&idCert={certificat.Identifiant}", jsonIdentifiantContenu);
 
 		if (!response.IsSuccessStatusCode)
 		{

@@ -100,8 +100,8 @@ public static partial class Actes
         app.MapGet("ControleLegalite/DoitPresenterCertificat", (int idMsg) =>
             Trouver(idMsg) is { } acte ? (acte.CertificatsRequis.Count == 0 ? Results.Text("false") : Results.Ok(acte.CertificatsRequis)) : Results.NotFound());
 
-        app.MapPost("ControleLegalite/VerifierCertificat", (string numeroSerie, string idCert, string motDePasse) =>
-            Vrai(CertificatValide(idCert ?? numeroSerie, motDePasse)));
+        app.MapPost("ControleLegalite/VerifierCertificat", (string numeroSerie, string idCert, JsonObject corps) =>
+            Vrai(CertificatValide(idCert ?? numeroSerie, (string)corps["MotDePasse"])));
 
         // Etat du message : un acte à viser attend le visa du serveur libératoire (102).
         app.MapGet("ControleLegalite/ObtenirEtat", (int idMsg) =>
@@ -150,10 +150,10 @@ public static partial class Actes
         });
 
         // Signature par un certificat du serveur.
-        app.MapGet("ControleLegalite/Signer", (int idMsg, string certificat, string motDePasse) =>
+        app.MapPost("ControleLegalite/Signer", (int idMsg, string certificat, JsonObject corps) =>
         {
             ActeSeme acte = Trouver(idMsg);
-            if (acte is not { Etat: 12 } || !CertificatValide(certificat, motDePasse))
+            if (acte is not { Etat: 12 } || !CertificatValide(certificat, (string)corps["MotDePasse"]))
                 return Results.Text("false");
             Changer(acte, 13, "Signé", $"Certificat {certificat}");
             return Results.Text("true");
