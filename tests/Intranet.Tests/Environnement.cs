@@ -23,6 +23,8 @@ public class Environnement : BunitContext, IAsyncLifetime
     public Environnement()
     {
         DefaultWaitTimeout = TimeSpan.FromSeconds(30);
+        // Portail en français, comme Program.cs le fixe : les dates que le serveur écrit en jj/MM/aaaa s'y lisent.
+        System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.DefaultThreadCurrentUICulture = new("fr-FR");
         JSInterop.Mode = JSRuntimeMode.Loose;
         Services.AddScoped(_ => api.CreateDefaultClient(new Journal(Requetes)));
         // Réglages que le programme lit dans wwwroot/appsettings.json.
