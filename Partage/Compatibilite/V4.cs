@@ -1,3 +1,5 @@
+using Authentification.Store;
+using Fluxor;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Configuration;
 using Partage.Helpers.Extensions;
@@ -6,9 +8,10 @@ namespace Compatibilite;
 
 /// <summary>
 /// Passerelle vers les pages de l'ancienne version (V4) du socle, affichées en iframe :
-/// construit l'adresse complète d'une page à partir du socle web, avec le ticket de connexion de l'utilisateur.
+/// construit l'adresse complète d'une page à partir du socle web, avec le ticket de connexion de l'utilisateur :
+/// le jeton de sa session, que seul le serveur a remis.
 /// </summary>
-public class V4(IConfiguration configuration, NavigationManager navigation)
+public class V4(IConfiguration configuration, NavigationManager navigation, IState<AuthentificationState> authentification)
 {
     /// <summary>
     /// Adresse complète de <paramref name="url"/> sur le socle web, munie du ticket de l'utilisateur.
@@ -18,7 +21,7 @@ public class V4(IConfiguration configuration, NavigationManager navigation)
         var socle = configuration.ObtenirUrlSocleWeb() ?? string.Empty;
         var adresse = socle.TrimEnd('/') + "/" + url.TrimStart('/');
         var separateur = adresse.Contains('?') ? "&" : "?";
-        return Task.FromResult($"{adresse}{separateur}ticket={Uri.EscapeDataString(nomUtilisateur ?? string.Empty)}");
+        return Task.FromResult($"{adresse}{separateur}ticket={Uri.EscapeDataString(authentification.Value.Authentification.Bearer ?? string.Empty)}");
     }
 
     /// <summary>

@@ -310,6 +310,8 @@ public class ParapheurCircuitTests : Environnement
         var dialogue = await Dialogues.InvokeAsync(() => Services.GetRequiredService<MudBlazor.IDialogService>().ShowAsync<DialogModificationFormulaire>(
             string.Empty, new MudBlazor.DialogParameters { { "IdMessage", id }, { "TokenFormulaire", jeton } }));
         Dialogues.WaitForAssertion(() => Assert.Contains($"Form/Edit/{jeton}?mode=iframe&idMsg={id}", Dialogues.Find("iframe").GetAttribute("src")));
+        // Le ticket de la page V4 est le jeton de la session, et non le nom de l'utilisateur.
+        Assert.EndsWith($"ticket={Http.DefaultRequestHeaders.Authorization.Parameter}", Dialogues.Find("iframe").GetAttribute("src"));
         (await Http.PostAsJsonAsync("api/formulaire/v4/annexe", new { token = jeton, idMessage = id, valeurs = "{\"nom\":\"Durand\"}" })).EnsureSuccessStatusCode();
         Cliquer("Valider");
 
