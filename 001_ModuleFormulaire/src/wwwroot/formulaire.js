@@ -58,7 +58,7 @@
 
     // Feuille de style personnalisée (onglet Publication).
     window.updatePublicationCss = (css) => { const e = document.getElementById('publication-css'); if (e) e.value = css ?? ''; };
-    window.getValuePublicationCss = () => document.getElementById('publication-css')?.value ?? '';
+    window.getValuePublicationCss = () => document.getElementById('editing')?.value ?? '';
     window.setCustomCssSize = () => { };
     window.sync_scroll = () => { };
     window.check_tab = (e) => { };
