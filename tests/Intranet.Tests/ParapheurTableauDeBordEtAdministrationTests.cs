@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Net.Http.Json;
 using Authentification.Service;
 using Authentification.Store;
@@ -73,21 +72,6 @@ public class ParapheurTableauDeBordEtAdministrationTests : Environnement
 
     [Fact]
     public void MesDelegations_AjouterPourUneNature_PuisSupprimer()
-    {
-        // Portail en français (Program.cs) : les dates des délégations s'y lisent au format français
-        var culture = CultureInfo.CurrentCulture;
-        CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
-        try
-        {
-            AjouterPuisSupprimer();
-        }
-        finally
-        {
-            CultureInfo.CurrentCulture = culture;
-        }
-    }
-
-    private void AjouterPuisSupprimer()
     {
         var page = Ouvrir<MesDelegations>();
         page.WaitForAssertion(() => page.FindAll("button").First(b => b.TextContent.Contains("Ajouter")).Click());
