@@ -1,5 +1,6 @@
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.Configuration;
+using System.Collections.Concurrent;
 using Bunit;
 using Fluxor;
 using Intranet;
@@ -84,13 +85,13 @@ public class Environnement : BunitContext, IAsyncLifetime
     /// <summary>
     /// Adresses des requêtes que le programme a envoyées au bouchon, dans l'ordre.
     /// </summary>
-    protected List<Uri> Requetes { get; } = [];
+    protected ConcurrentQueue<Uri> Requetes { get; } = [];
 
-    private class Journal(List<Uri> requetes) : DelegatingHandler
+    private class Journal(ConcurrentQueue<Uri> requetes) : DelegatingHandler
     {
         protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage requete, CancellationToken annulation)
         {
-            lock (requetes) requetes.Add(requete.RequestUri);
+            requetes.Enqueue(requete.RequestUri);
             return base.SendAsync(requete, annulation);
         }
     }

@@ -28,6 +28,8 @@ public class ParapheurPreparerTests : Environnement
     public ParapheurPreparerTests()
     {
         Services.GetRequiredService<IAuthService>().Login("admin", "admin").GetAwaiter().GetResult();
+        // Le menu que l'Intranet construit à la connexion : le module y lit les options de l'organisation (dépôt par URL...).
+        new Module.Parapheur.Parapheur().ObtenirNavigation(Services.GetRequiredService<HttpClient>(), Services.GetRequiredService<IState<AuthentificationState>>().Value.Authentification).GetAwaiter().GetResult();
     }
 
     private static IElement Bouton<T>(IRenderedComponent<T> rendu, string texte) where T : IComponent =>
